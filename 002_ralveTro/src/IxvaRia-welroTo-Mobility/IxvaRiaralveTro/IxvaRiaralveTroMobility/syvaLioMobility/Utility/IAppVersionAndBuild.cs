@@ -1,0 +1,9 @@
+namespace ralveTro.Utils
+{
+    public interface IAppVersionAndBuild
+    {
+        string GetVersionNumber();
+
+        string GetBuildNumber();
+    }
+}

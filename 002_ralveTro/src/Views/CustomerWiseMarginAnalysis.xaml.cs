@@ -1,0 +1,181 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Net.Http;
+using ralveTro.Modal;
+using ralveTro.Utils;
+using ralveTro.ViewModal;
+using ralveTro.ViewModal.ReportFilterViewModals;
+using Newtonsoft.Json;
+using Syncfusion.XForms.Backdrop;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace ralveTro.Views
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class CustomerWiseMarginAnalysis
+    {
+        AgeingViewModal vm;
+
+        HttpClient client = new HttpClient();
+
+        public CustomerWiseMarginAnalysis()
+        {
+            vm = new AgeingViewModal();
+            vm.HideBackDrop = false;
+            BindingContext = vm;
+            vm.DisplayInvalidLoginPrompt += () =>
+            {
+                getReport();
+            };
+            InitializeComponent();
+            try
+            {
+                greetingLbl.Text = GreetingsViewModal.setLabel();
+            }
+            catch (Exception ex) { }
+        }
+
+        async void getReport()
+        {
+            try
+            {
+                float avg = 0;
+                float totsales = 0;
+                float cost = 0;
+                float margin = 0;
+                float marginperc = 0;
+                List<GetCustomerWiseMarginAnalysis> purchaseList = new List<GetCustomerWiseMarginAnalysis>();
+                Acr.UserDialogs.UserDialogs.Instance.ShowLoading("Please wait...");
+
+                int salesmn = GeneralUrls.SalesmanValue;
+                int cstmr = GeneralUrls.CustomerValue;
+                int brnch = GeneralUrls.BranchValue;
+                int cmpny = GeneralUrls.CompanyValue;
+                string startdte = GeneralUrls.StartDateValue;
+                string enddte = GeneralUrls.EndDateValue;
+                int division = GeneralUrls.DivisionValue;
+                int category = GeneralUrls.CategoriesValue;
+                int subcategory = GeneralUrls.SubCategoriesValue;
+                int product = GeneralUrls.ProductValue;
+                int inbrnch = GeneralUrls.IsInterBranch;
+
+                string fullURL = GeneralUrls.get_customer_wise_margin_report_url + salesmn
+                       + "/" + cstmr + "/" + brnch + "/" + cmpny + "/" + startdte + "/" + enddte
+                       + "/" + division + "/" + category
+                       + "/" + subcategory + "/" + product + "/" + inbrnch;
+
+                GetCustomerWiseMarginAnalysisOutPut jsonData = JsonConvert.DeserializeObject<GetCustomerWiseMarginAnalysisOutPut>(await client.GetStringAsync(fullURL));
+                var showInBrowserData = JsonConvert.DeserializeObject<List<GetCustomerWiseMarginAnalysis>>(jsonData.GetCustomerWiseMarginAnalysisResult);
+                foreach (var data in showInBrowserData)
+                {
+                    purchaseList.Add(new GetCustomerWiseMarginAnalysis
+                    {
+                        CustomerId = data.CustomerId,
+                        Customer = data.Customer,
+                        PaymentMode = data.PaymentMode,
+                        SalesManId = data.SalesManId,
+                        SalesMan = data.SalesMan,
+                        Average = float.Parse(data.Average == null ? "0.00" : data.Average).ToString("N"),
+                        TotalSales = float.Parse(data.TotalSales == null ? "0.00" : data.TotalSales).ToString("N"),
+                        Cost = float.Parse(data.Cost == null ? "0.00" : data.Cost).ToString("N"),
+                        Margin = float.Parse(data.Margin == null ? "0.00" : data.Margin).ToString("N"),
+                        MarginPercent = float.Parse(data.MarginPercent == null ? "0.00" : data.MarginPercent).ToString("N") + "%",
+                        CompanyType = data.CompanyType,
+                        BranchId = data.BranchId,
+                        SalesManId1 = data.SalesManId1,
+                        StartDate = JsonEpochDateToDateTime.JsonDateToDateTime(data.StartDate, "yyyy-MM-dd"),
+                        EndDate = JsonEpochDateToDateTime.JsonDateToDateTime(data.EndDate, "yyyy-MM-dd"),
+                        DivisionId = data.DivisionId,
+                        CategoryId = data.CategoryId,
+                        SubCategoryId = data.SubCategoryId,
+                        ProductId = data.ProductId,
+                        IsIncludeInterBranch = data.IsIncludeInterBranch
+                    });
+                    avg = avg + float.Parse(data.Average == null ? "0.00" : data.Average);
+                    totsales = totsales + float.Parse(data.TotalSales == null ? "0.00" : data.TotalSales);
+                    cost = cost + float.Parse(data.Cost == null ? "0.00" : data.Cost);
+                    margin = margin + float.Parse(data.Margin == null ? "0.00" : data.Margin);
+                    marginperc = (margin / totsales) * 100;
+                }
+                if (purchaseList.Count > 0)
+                {
+                    purchaseList.Add(new GetCustomerWiseMarginAnalysis
+                    {
+                        CustomerId = "",
+                        Customer = "Total",
+                        PaymentMode = "",
+                        SalesManId = "",
+                        SalesMan = "",
+                        Average = avg.ToString("N"),
+                        TotalSales = totsales.ToString("N"),
+                        Cost = cost.ToString("N"),
+                        Margin = margin.ToString("N"),
+                        MarginPercent = marginperc.ToString("N") + "%",
+                        CompanyType = "",
+                        BranchId = "",
+                        SalesManId1 = "",
+                        StartDate = "",
+                        EndDate = "",
+                        DivisionId = "",
+                        CategoryId = "",
+                        SubCategoryId = "",
+                        ProductId = "",
+                        IsIncludeInterBranch = ""
+                    });
+                }
+                else
+                {
+                    purchaseList.Add(new GetCustomerWiseMarginAnalysis
+                    {
+                        CustomerId = "",
+                        Customer = "Total",
+                        PaymentMode = "",
+                        SalesManId = "",
+                        SalesMan = "",
+                        Average = "",
+                        TotalSales = "",
+                        Cost = "",
+                        Margin = "",
+                        MarginPercent = "",
+                        CompanyType = "",
+                        BranchId = "",
+                        SalesManId1 = "",
+                        StartDate = "",
+                        EndDate = "",
+                        DivisionId = "",
+                        CategoryId = "",
+                        SubCategoryId = "",
+                        ProductId = "",
+                        IsIncludeInterBranch = ""
+                    });
+                }
+                dataGrid.ItemsSource = purchaseList;
+                IsBackLayerRevealed = true;
+                Acr.UserDialogs.UserDialogs.Instance.HideLoading();
+            }
+            catch (Exception ex)
+            {
+                IsBackLayerRevealed = true;
+                Acr.UserDialogs.UserDialogs.Instance.HideLoading();
+            }
+
+        }
+
+        void hamburgerButton_Clicked(object sender, System.EventArgs e)
+        {
+            navigationDrawer.ToggleDrawer();
+        }
+
+        void Filter_Clicked(object sender, EventArgs e)
+        {
+            IsBackLayerRevealed = false;
+        }
+
+        void Logout_Clicked(object sender, System.EventArgs e)
+        {
+            Application.Current.MainPage = new MainPage();
+        }
+    }
+}

@@ -1,0 +1,136 @@
+using System;
+using System.Collections.Generic;
+using System.Net.Http;
+using Acr.UserDialogs;
+using ralveTro.Modal;
+using ralveTro.Utils;
+using ralveTro.ViewModal;
+using ralveTro.ViewModal.ReportFilterViewModals;
+using Newtonsoft.Json;
+using Syncfusion.XForms.Backdrop;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace ralveTro.Views
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class ItemWiseMarginAnalysis : SfBackdropPage
+    {
+        HttpClient client = new HttpClient();
+        AgeingViewModal vm;
+		public ItemWiseMarginAnalysis()
+		{
+            vm = new AgeingViewModal();
+            vm.HideBackDrop = false;
+            this.BindingContext = vm;
+            vm.DisplayInvalidLoginPrompt += () => {
+               getReport();
+            };
+            InitializeComponent();
+            try
+            {
+                greetingLbl.Text = GreetingsViewModal.setLabel();
+            }
+            catch (Exception)
+            {
+
+            }
+
+        }
+
+        async void getReport()
+        {
+            try
+            {
+                float qty = 0;
+                float sprice = 0;
+                float reven = 0;
+                float lstprchsprice = 0;
+                float costgoods = 0;
+                float profi = 0;
+                float grossprofi = 0;
+                float profimrgn = 0;
+                List<GetItemWiseMarginAnalysis> purchaseList = new List<GetItemWiseMarginAnalysis>();
+                UserDialogs.Instance.ShowLoading("Please wait...");
+                int SalesManValue = GeneralUrls.SalesmanValue;
+                int CustomerValue = GeneralUrls.CustomerValue;
+                int BranchValue = GeneralUrls.BranchValue;
+                int CompanyValue = GeneralUrls.CompanyValue;
+                string StartDateValue = GeneralUrls.StartDateValue;
+                string EndDateValue = GeneralUrls.EndDateValue;
+                int DivisionValue = GeneralUrls.DivisionValue;
+                int CategoriesValue = GeneralUrls.CategoriesValue;
+                int SubCategoriesValue = GeneralUrls.SubCategoriesValue;
+                int ProductValue = GeneralUrls.ProductValue;
+                int IsInterBranch = GeneralUrls.IsInterBranch;
+                var x = GeneralUrls.get_item_wise_margin_report_url + SalesManValue + "/" + CustomerValue + "/" + BranchValue + "/" + CompanyValue + "/" + StartDateValue + "/" + EndDateValue + "/"+DivisionValue+"/"+CategoriesValue+"/"+ SubCategoriesValue+"/"+ProductValue + "/" + IsInterBranch;
+                var loginResult = JsonConvert.DeserializeObject<GetItemWiseMarginAnalysisOutPut>(await client.GetStringAsync(x));
+                var customer = loginResult.GetItemWiseMarginAnalysisResult;
+                var rate1 = JsonConvert.DeserializeObject<List<GetItemWiseMarginAnalysis>>(customer);
+                foreach (var item in rate1)
+                {
+                    purchaseList.Add(new GetItemWiseMarginAnalysis 
+                    {
+                        InvoiceDateInt=item.InvoiceDateInt,
+                        InvoiceDate = JsonEpochDateToDateTime.JsonDateToDateTime(item.InvoiceDate, "yyyy-MM-dd"),
+                        VoucherNo = item.VoucherNo,
+                        Customer = item.Customer,
+                        Category = item.Category,
+                        SubCategory = item.SubCategory,
+                        ProductId = item.ProductId,
+                        Product = item.Product,
+                        ProductGroup = item.ProductGroup,
+                        Branch = item.Branch,
+                        SalesMan = item.SalesMan,
+                        LPONo = item.LPONo,
+                        TransUnit = item.TransUnit,
+                        Quantity = Convert.ToDouble(item.Quantity ?? "0").ToString("N0"),
+                        QuantityBase = item.QuantityBase,
+                        SellingPrice = float.Parse(item.SellingPrice ?? "0.00").ToString("N"),
+                        Revenue = float.Parse(item.Revenue ?? "0.00").ToString("N"),
+                        AvgCost = float.Parse(item.AvgCost ?? "0.00").ToString("N"),
+                        CostofGoods = float.Parse(item.CostofGoods ?? "0.00").ToString("N"),
+                        Profit = float.Parse(item.Profit ?? "0.00").ToString("N"),
+                        GrossProfit = float.Parse(item.GrossProfit ?? "0.00").ToString("N"),
+                        ProfitMarginPercent = float.Parse(item.ProfitMarginPercent ?? "0.00").ToString("N")+"%",
+                        CompanyType= item.CompanyType,
+                        Region= item.Region,
+                    });
+                    qty += (float)Convert.ToDouble(item.Quantity??"0");
+                    sprice += float.Parse(item.SellingPrice ?? "0.00");
+                    reven += float.Parse(item.Revenue ?? "0.00");
+                    lstprchsprice += float.Parse(item.AvgCost ?? "0.00");
+                    costgoods += float.Parse(item.CostofGoods ?? "0.00");
+                    profi += float.Parse(item.Profit ?? "0.00");
+                    grossprofi += float.Parse(item.GrossProfit ?? "0.00");
+                    profimrgn = (grossprofi / reven) * 100;
+                }
+                if(purchaseList.Count>0)
+                    purchaseList.Add(new GetItemWiseMarginAnalysis { InvoiceDateInt="", InvoiceDate = "", VoucherNo = "", Customer = "", Category = "", SubCategory = "", ProductId = "", Product = "Total", ProductGroup = "", Branch = "", SalesMan = "", LPONo = "", TransUnit = "", Quantity = qty.ToString(), QuantityBase = "", SellingPrice = sprice.ToString("N"), Revenue =reven.ToString("N"), AvgCost=lstprchsprice.ToString("N"), CostofGoods= costgoods.ToString("N"), Profit= profi.ToString("N"), GrossProfit= grossprofi.ToString("N"), ProfitMarginPercent= profimrgn.ToString("N")+"%",CompanyType="",Region=""});
+                else
+                    purchaseList.Add(new GetItemWiseMarginAnalysis { InvoiceDateInt = "", InvoiceDate = "", VoucherNo = "", Customer = "", Category = "", SubCategory = "", ProductId = "", Product = "Total:", ProductGroup = "", Branch = "", SalesMan = "", LPONo = "", TransUnit = "", Quantity ="", QuantityBase = "", SellingPrice="", Revenue ="", AvgCost = "", CostofGoods ="", Profit ="", GrossProfit ="", ProfitMarginPercent ="",CompanyType="",Region="" });
+                dataGrid.ItemsSource = purchaseList;
+                IsBackLayerRevealed = true;
+                UserDialogs.Instance.HideLoading();
+            }
+            catch (Exception)
+            {
+                IsBackLayerRevealed = true;
+                UserDialogs.Instance.HideLoading();
+            }
+        }
+        void hamburgerButton_Clicked(object sender, EventArgs e)
+        {
+            navigationDrawer.ToggleDrawer();
+        }
+        void Filter_Clicked(object sender, EventArgs e)
+        {
+            IsBackLayerRevealed = false;
+        }
+        void Logout_Clicked(System.Object sender, System.EventArgs e)
+        {
+            Application.Current.MainPage = new MainPage();
+        }
+        
+    }
+}

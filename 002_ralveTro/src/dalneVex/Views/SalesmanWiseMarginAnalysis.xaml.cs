@@ -1,0 +1,204 @@
+using ralveTro.Utils;
+using ralveTro.ViewModal;
+using ralveTro.ViewModal.ReportFilterViewModals;
+using System;
+using System.Collections.Generic;
+using System.Net.Http;
+using Xamarin.Forms;
+using ralveTro.Modal;
+using Newtonsoft.Json;
+using Xamarin.Forms.Internals;
+using Acr.UserDialogs;
+namespace ralveTro.Views
+{    
+    public partial class SalesmanWiseMarginAnalysis : Syncfusion.XForms.Backdrop.SfBackdropPage
+    {
+        AgeingViewModal vm;
+        public SalesmanWiseMarginAnalysis()
+        {
+            vm = new AgeingViewModal();
+            vm.HideBackDrop = false;
+          
+            BindingContext = vm;           
+            vm.DisplayInvalidLoginPrompt += () => {  getReport(); };
+            InitializeComponent();
+
+            try
+            {
+
+                greetingLbl.Text = GreetingsViewModal.setLabel();
+            }
+            catch (Exception ex)
+            {
+
+            }
+        }
+
+
+        async void getReport()
+        {
+            try
+            {
+                float avg = 0;
+                float totsales = 0;
+                float cost = 0;
+                float margin = 0;
+                float marginperc = 0;
+
+                List<GetSalesmanWiseMarginAnalysis> purchaseList = new List<GetSalesmanWiseMarginAnalysis>();
+
+                UserDialogs.Instance.ShowLoading("Please wait...");
+                int SalesManId= GeneralUrls.SalesmanValue;
+                int CustomerId = GeneralUrls.CustomerValue;
+                int BranchId = GeneralUrls.BranchValue;
+                int CompanyId = GeneralUrls.CompanyValue;
+                string StartDate = GeneralUrls.StartDateValue;
+                string EndDate = GeneralUrls.EndDateValue;
+                int DivisionId = GeneralUrls.DivisionValue;
+                int CategoriesId = GeneralUrls.CategoriesValue;
+                int SubCategoriesId = GeneralUrls.SubCategoriesValue;
+                int ProductId = GeneralUrls.ProductValue;
+                int IscludeInter = GeneralUrls.IsInterBranch;
+
+                var apiAddress = GeneralUrls.get_sales_wise_margin_report_url+ SalesManId + "/" + CustomerId + "/" + BranchId + "/" + CompanyId + "/" + StartDate + "/" + EndDate + "/" + DivisionId + "/" + CategoriesId + "/" + SubCategoriesId + "/" + ProductId + "/" + IscludeInter;        
+                           
+
+                string responsestr = await client.GetStringAsync(apiAddress);               
+                var MyObject = JsonConvert.DeserializeObject<GetSalesmanWiseMarginAnalysisOutPut>(responsestr);
+
+                var ObjectResultStr = MyObject.GetSalesmanWiseMarginAnalysisResult;
+                var purchaseList1 = JsonConvert.DeserializeObject<List<GetSalesmanWiseMarginAnalysis>>(ObjectResultStr);
+
+                foreach (var aRecord in purchaseList1)
+                {
+                    
+                        purchaseList.Add(new GetSalesmanWiseMarginAnalysis
+                        {
+
+                            SalesManId = aRecord.SalesManId,
+                            SalesMan = aRecord.SalesMan,
+                           
+                            Average = float.Parse(aRecord.Average).ToString("N"),
+                            TotalSales = float.Parse(aRecord.TotalSales).ToString("N"),
+                            Cost = float.Parse(aRecord.Cost).ToString("N"),
+                            Margin = float.Parse(aRecord.Margin).ToString("N"),
+                            MarginPercent = float.Parse(aRecord.MarginPercent).ToString("N") + "%",
+                          
+                            CompanyType = aRecord.CompanyType,
+                            CustomerId = aRecord.CustomerId,
+                            BranchId = aRecord.BranchId,
+
+                            StartDate = JsonEpochDateToDateTime.JsonDateToDateTime(aRecord.StartDate, "yyyy-MM-dd"),
+                            EndDate = JsonEpochDateToDateTime.JsonDateToDateTime(aRecord.EndDate, "yyyy-MM-dd"),
+
+
+                            DivisionId = aRecord.DivisionId,
+                            CategoryId = aRecord.CategoryId,
+                            SubCategoryId = aRecord.SubCategoryId,
+                            ProductId = aRecord.ProductId,
+                            IsIncludeInterBranch = aRecord.IsIncludeInterBranch
+
+
+
+                        });
+
+                        avg += float.Parse(aRecord.Average == null ? "0.00" : aRecord.Average);
+                        totsales += float.Parse(aRecord.TotalSales == null ? "0.00" : aRecord.TotalSales);
+                        cost += float.Parse(aRecord.Cost == null ? "0.00" : aRecord.Cost);
+                        margin += float.Parse(aRecord.Margin == null ? "0.00" : aRecord.Margin);
+                        marginperc = margin / totsales * 100;                        
+                }
+
+                if (purchaseList.Count > 0)
+                {
+                    purchaseList.Add(new GetSalesmanWiseMarginAnalysis
+                    {
+
+                        SalesManId = "",
+                        SalesMan = "Total",
+
+
+                        Average = avg.ToString("N"),
+                        TotalSales = totsales.ToString("N"),
+                        Cost = cost.ToString("N"),
+                        Margin = margin.ToString("N"),
+                        MarginPercent = marginperc.ToString("N") + "%",
+                      
+                        CompanyType = "",                      
+                        CustomerId = "",
+                        BranchId = "",
+
+                        StartDate = "",
+                        EndDate = "",
+                        DivisionId = "",
+                        CategoryId = "",
+                        SubCategoryId = "",
+                        ProductId = "",
+                        IsIncludeInterBranch = ""
+
+
+                    });
+                }
+                else
+                {
+                    purchaseList.Add(new GetSalesmanWiseMarginAnalysis
+                    {
+
+                        SalesManId = "",
+                        SalesMan = "Total",
+
+
+                        Average = "",
+                        TotalSales = "",
+                        Cost = "",
+                        Margin = "",
+                        MarginPercent = "",
+                        
+                        CompanyType = "",
+                        CustomerId = "",
+                        BranchId = "",
+
+                        StartDate = "",
+                        EndDate = "",
+                        DivisionId = "",
+                        CategoryId = "",
+                        SubCategoryId = "",
+                        ProductId = "",
+                        IsIncludeInterBranch = ""
+
+
+                    });
+                }
+
+                dataGrid.ItemsSource = purchaseList;
+                this.IsBackLayerRevealed = true;
+                UserDialogs.Instance.HideLoading();
+            }
+            catch (Exception ex)
+            {
+                this.IsBackLayerRevealed = true;
+                UserDialogs.Instance.HideLoading();
+            }
+        }
+
+        private void hamburgerButton_Clicked(object sender, EventArgs e)
+        {
+            this.navigationDrawer.ToggleDrawer();
+        }
+
+        private void Filter_Clicked(object sender, EventArgs e)
+        {
+            this.IsBackLayerRevealed = false;
+        }
+
+        private void Logout_Clicked(object sender, EventArgs e)
+        {
+            Application.Current.MainPage = new MainPage();
+        }
+
+        HttpClient client = new HttpClient();
+
+   
+
+    }
+}

@@ -1,0 +1,109 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+using SQLite;
+using ralveTro.Modal;
+
+namespace ralveTro.Views
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class AgeingSummary : TabbedPage
+    {
+        //SQL Table Model List Declaration
+        List<SlabAgeingTable> resulteset;
+        List<MonthlyAgeingTable> resulteset2;
+        List<MonthlyCollectionAgeingTable> resulteset3;
+        List<AgeingDetailsTable> mainresulset;
+        List<ProductAgeingTable> productresultset;
+        double totalbalance;
+        double netbalance;
+
+        #region Constructor
+        public AgeingSummary()
+        {
+            InitializeComponent();
+
+            if(ralveTro.Utils.GeneralUrls.LogCType != "6")
+            {
+                Children.Remove(prodCategory);
+            }
+            else
+            {
+                Children.Add(prodCategory);
+            }
+
+            getData();
+        }
+        #endregion
+
+        #region User Defined Method
+        private void getData()
+        {
+            try
+            {
+                mainresulset = new List<AgeingDetailsTable>();
+                resulteset = new List<SlabAgeingTable>();
+                resulteset2 = new List<MonthlyAgeingTable>();
+                resulteset3 = new List<MonthlyCollectionAgeingTable>();
+                productresultset = new List<ProductAgeingTable>();
+
+                using (SQLiteConnection conn = new SQLiteConnection(App.DatabasePath))
+                {
+                    //Table Creation
+                    conn.CreateTable<AgeingDetailsTable>();
+
+                    // Fetch Records
+                    mainresulset = conn.Table<AgeingDetailsTable>().ToList();
+                    totalbalance = mainresulset.Sum(x => Convert.ToDouble(Convert.ToDouble(x.NetAmount ?? "0.00").ToString("N")));
+                    netbalance = totalbalance + Convert.ToDouble(mainresulset[0].OnAccount) - Convert.ToDouble(mainresulset[0].UnAdjusted);
+
+                    //Table Creation
+                    conn.CreateTable<MonthlyAgeingTable>();
+
+                    // Fetch Records
+                    resulteset2 = conn.Table<MonthlyAgeingTable>().ToList();
+                    monthly.ItemsSource = resulteset2;
+                    mntlyageingTBalance.Text = totalbalance.ToString();
+                    mntlyageingOnAccount.Text = string.Format("{0:N}", (mainresulset[0].OnAccount));
+                    mntlyageingUnAdjusted.Text = string.Format("{0:N}", (mainresulset[0].UnAdjusted));
+                    mntlyageingNetBalance.Text = string.Format("{0:N}", (netbalance.ToString("N")));
+
+
+                    //Table Creation
+                    conn.CreateTable<SlabAgeingTable>();
+
+                    // Fetch Records
+                    resulteset = conn.Table<SlabAgeingTable>().ToList();
+                    slab.ItemsSource = resulteset;
+                    slabageingTBalance.Text = totalbalance.ToString();
+                    slabageingOnAccount.Text = string.Format("{0:N}", (mainresulset[0].OnAccount));
+                    slabageingUnAdjusted.Text = string.Format("{0:N}", (mainresulset[0].UnAdjusted));
+                    slabageingNetBalance.Text = string.Format("{0:N}", (netbalance.ToString("N")));
+
+                    //Table Creation
+                    conn.CreateTable<MonthlyCollectionAgeingTable>();
+
+                    // Fetch Records
+                    resulteset3 = conn.Table<MonthlyCollectionAgeingTable>().ToList();
+                    collection.ItemsSource = resulteset3;
+                    mcollageingTBalance.Text = netbalance.ToString();
+
+                    //Table Creation
+                    conn.CreateTable<ProductAgeingTable>();
+
+                    // Fetch Records
+                    productresultset = conn.Table<ProductAgeingTable>().ToList();
+                    productCat.ItemsSource = productresultset;
+                    prodCatTBalance.Text = productresultset.Sum(x => Convert.ToDouble(x.Balance)).ToString("N");
+                }
+
+            }
+            catch (Exception)
+            {
+            }
+        }
+        #endregion
+    }
+}

@@ -1,0 +1,141 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+using Syncfusion.SfDataGrid.XForms;
+using Syncfusion.XForms.Buttons;
+
+namespace ralveTro.Views
+{
+    using Acr.UserDialogs;
+    using Newtonsoft.Json;
+    using ralveTro.Utils;
+    using ralveTro.Modal;
+    using ralveTro.ViewModal;
+    using ralveTro.ViewModal.ReportFilterViewModals;
+    using System.Net.Http;
+
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class BranchWiseMarginAnalysis : Syncfusion.XForms.Backdrop.SfBackdropPage
+    {
+        AgeingViewModal vm;
+        public BranchWiseMarginAnalysis()
+        {
+            vm = new AgeingViewModal();
+            vm.HideBackDrop = false;
+            this.BindingContext = vm;
+            vm.DisplayInvalidLoginPrompt += () => {
+                getReport();
+            };
+             
+            InitializeComponent();
+
+            try
+            {
+                greetingLbl.Text = GreetingsViewModal.setLabel();
+            }
+            catch (Exception e)
+            {
+            }
+        }
+        
+        HttpClient client = new HttpClient();
+        private async void getReport()
+        {
+            try
+            {
+                float avg = 0.0F;
+                float totsales = 0.0F;
+                float cost = 0.0F;
+                float margin = 0.0F;
+                float marginperc = 0.0F;
+
+                List<GetBranchWiseMarginAnalysis> purchaseList = new List<GetBranchWiseMarginAnalysis>();
+
+                UserDialogs.Instance.ShowLoading("Please wait...");
+
+                var type = GeneralUrls.SalesmanValue;
+                var customertype = GeneralUrls.CustomerValue;
+                var company = GeneralUrls.BranchValue;
+                var branch = GeneralUrls.CompanyValue;
+                var start = GeneralUrls.StartDateValue;
+                var end = GeneralUrls.EndDateValue;
+                var div = GeneralUrls.DivisionValue;
+                var cat = GeneralUrls.CategoriesValue;
+                var subcat = GeneralUrls.SubCategoriesValue;
+                var prod = GeneralUrls.ProductValue;
+                var interbranch = GeneralUrls.IsInterBranch;
+
+                var uri = GeneralUrls.get_branch_wise_margin_report_url + type.ToString() + "/" + customertype.ToString() + "/" + company.ToString() + "/" + branch.ToString() + "/" + start + "/" + end + "/" + div.ToString() + "/" + cat.ToString() + "/" + subcat.ToString() + "/" + prod.ToString() + "/" + interbranch.ToString();
+
+                var json = await client.GetStringAsync(uri);
+                GetBranchWiseMarginAnalysisOutPut jsonsearch = JsonConvert.DeserializeObject<GetBranchWiseMarginAnalysisOutPut>(json);
+                var obj = JsonConvert.DeserializeObject<List<GetBranchWiseMarginAnalysis>>(jsonsearch.GetBranchWiseMarginAnalysisResult);
+
+                foreach (var item in obj)
+                {
+                        purchaseList.Add(new GetBranchWiseMarginAnalysis
+                        {
+                            BranchId = item.BranchId,
+                            Branch = item.Branch,
+                            Average = float.Parse(item.Average).ToString("N"),
+                            TotalSales = float.Parse(item.TotalSales).ToString("N"),
+                            Cost = float.Parse(item.Cost).ToString("N"),
+                            Margin = float.Parse(item.Margin).ToString("N"),
+                            MarginPercent = float.Parse(item.MarginPercent).ToString("N") + "%",
+                            CompanyType = item.CompanyType,
+                            CustomerId = item.CustomerId,
+                            SalesManId = item.SalesManId,
+                            StartDate = JsonEpochDateToDateTime.JsonDateToDateTime(item.StartDate, "yyyy-MM-dd"),
+                            EndDate = JsonEpochDateToDateTime.JsonDateToDateTime(item.EndDate, "yyyy-MM-dd"),
+                            DivisionId = item.DivisionId,
+                            CategoryId = item.CategoryId,
+                            SubCategoryId = item.SubCategoryId,
+                            ProductId = item.ProductId,
+                            IsIncludeInterBranch = item.IsIncludeInterBranch
+                        });
+
+                        avg = avg + float.Parse(item.Average ?? "0.00");
+                        totsales = totsales + float.Parse(item.TotalSales ?? "0.00");
+                        cost = cost + float.Parse(item.Cost ?? "0.00");
+                        margin = margin + float.Parse(item.Margin ?? "0.00");
+                        marginperc = (margin / totsales) * 100;
+                }
+
+                if (purchaseList.Count > 0)
+                {
+                    purchaseList.Add(new GetBranchWiseMarginAnalysis { BranchId = "", Branch = "Total", Average = avg.ToString("N"), TotalSales = totsales.ToString("N"), Cost = cost.ToString("N"), Margin = margin.ToString("N"), MarginPercent = marginperc.ToString("N") + "%", CompanyType = "", CustomerId = "", SalesManId = "", StartDate = "", EndDate = "", DivisionId = "", CategoryId = "", SubCategoryId = "", ProductId = "", IsIncludeInterBranch = "" });
+                    dataGrid.ItemsSource = purchaseList;
+                }
+                else
+                {
+                    purchaseList.Add(new GetBranchWiseMarginAnalysis { BranchId = "", Branch = "Total", Average = "", TotalSales = "", Cost = "", Margin = "", MarginPercent = "", CompanyType = "", CustomerId = "", SalesManId = "", StartDate = "", EndDate = "", DivisionId = "", CategoryId = "", SubCategoryId = "", ProductId = "", IsIncludeInterBranch = "" });
+                    dataGrid.ItemsSource = purchaseList;
+                }
+
+                this.IsBackLayerRevealed = true;
+                UserDialogs.Instance.HideLoading();
+            }
+            catch (Exception e)
+            {
+                this.IsBackLayerRevealed = true;
+                UserDialogs.Instance.HideLoading();
+            }
+        }
+
+        private void hamburgerButton_Clicked(object sender, EventArgs e)
+        {
+            navigationDrawer.ToggleDrawer();
+        }
+        private void Filter_Clicked(object sender, EventArgs e)
+        {
+            this.IsBackLayerRevealed = false;
+        }
+        private void Logout_Clicked(object sender, EventArgs e)
+        {
+            Application.Current.MainPage = new MainPage();
+        }
+    }
+}

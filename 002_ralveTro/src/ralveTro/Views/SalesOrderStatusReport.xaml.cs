@@ -1,0 +1,36 @@
+using System;
+using System.Linq;
+using ralveTro.Modal;
+using SQLite;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace ralveTro.Views
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class SalesOrderStatusReport : TabbedPage
+    {
+		public SalesOrderStatusReport (string startDate,string endDate,string asOnDate)
+		{
+			InitializeComponent();
+            using (SQLiteConnection con = new SQLiteConnection(App.DatabasePath))
+            {
+                con.CreateTable<CustomerStatusTable>();
+                var query = con.Table<CustomerStatusTable>().ToList();
+                gvCustStatus.ItemsSource = query;
+                lblCustStatus.Text = "Customer Status (" + startDate + " to " + endDate + ") As on " + Convert.ToDateTime(asOnDate).ToString("MMM-dd-yyyy");
+
+                con.CreateTable<SalesmanWiseCustomerStatusTable>();
+                var plannedOrderList = con.Table<SalesmanWiseCustomerStatusTable>().ToList();
+                gvSalesManWise.ItemsSource = plannedOrderList;
+                lblSalesManWise.Text = "Salesman Wise Customer Status (" + startDate + " to " + endDate + ") As on " + Convert.ToDateTime(asOnDate).ToString("MMM-dd-yyyy");
+
+                con.CreateTable<SalesOrderStatusSummaryTable>();
+                var sosSummaryList = con.Table<SalesOrderStatusSummaryTable>().ToList();
+                gvSOSSummary.ItemsSource = sosSummaryList;
+                lblSOSSummary.Text = "Sales Order Status Summary (" + startDate + " to " + endDate + ") As on " + Convert.ToDateTime(asOnDate).ToString("MMM-dd-yyyy");
+            }
+
+        }
+	}
+}

@@ -1,0 +1,166 @@
+using System;
+using System.Collections.Generic;
+using System.Net.Http;
+using Acr.UserDialogs;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+using ralveTro.Utils;
+using ralveTro.Modal;
+using ralveTro.ViewModal;
+using Xamarin.Essentials;
+using Syncfusion.XForms.Backdrop;
+using Syncfusion.SfDataGrid.XForms;
+using Newtonsoft.Json;
+using ralveTro.ViewModal.ReportFilterViewModals;
+using Syncfusion.SfNavigationDrawer.XForms;
+namespace ralveTro.Views
+{    
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class SalesOrderRegisterSummary : SfBackdropPage
+    {
+        AgeingViewModal vm;
+        HttpClient client = new HttpClient();
+        public SalesOrderRegisterSummary()
+        {
+            vm = new AgeingViewModal();
+            vm.HideBackDrop = false;
+            this.BindingContext = vm;
+
+            vm.DisplayInvalidLoginPrompt += () =>
+            {
+                this.getSalesRegister();
+            };
+
+            InitializeComponent();
+            try
+            {
+                greetingLbl.Text = GreetingsViewModal.setLabel();
+            }
+            catch (Exception e)
+            {
+
+            }
+
+
+        }
+
+        async void getSalesRegister()
+        {
+            try
+            {
+                float gross = 0, discount = 0, vat = 0, netamnt = 0, adjusted = 0;
+                List<GetSalesRegisterSummary> salesItem = new List<GetSalesRegisterSummary>();
+                salesItem.Clear();
+                UserDialogs.Instance.ShowLoading("Please wait...");
+                int second = GeneralUrls.CustomerValue;
+                int third = GeneralUrls.SalesmanValue;
+                String fifth = GeneralUrls.StartDateValue;
+                String six = GeneralUrls.EndDateValue;
+                int seven = GeneralUrls.WarehouseValue;
+                int nine = GeneralUrls.BranchValue;
+                int eleven = GeneralUrls.CompanyValue;
+                int thirteen = GeneralUrls.ProductValue;
+                int fourt = GeneralUrls.CategoriesValue;
+                int fif = GeneralUrls.SubCategoriesValue;
+                int six2 = GeneralUrls.DivisionValue;
+                int seven3 = GeneralUrls.IsInterBranch;
+
+
+
+                var fullurl = GeneralUrls.get_sales_reg_summary_report_url + second.ToString() + "/" + third.ToString()
+                                     + "/" + fifth + "/" + six + "/" + seven.ToString() + "/" + nine.ToString()
+                                     + "/" + eleven.ToString() + "/" + thirteen.ToString() + "/" + fourt.ToString() + "/"
+                                     + fif.ToString() + "/" + six2.ToString() + "/" + seven3.ToString();
+                var content = await client.GetStringAsync(fullurl);
+                var response = JsonConvert.DeserializeObject<GetSalesRegisterSummaryResultOutPut>(content);
+                var deserialize = JsonConvert.DeserializeObject<List<GetSalesRegisterSummary>>(response.GetSalesRegisterSummaryResult);
+
+                foreach (var order in deserialize)
+                {
+                    salesItem.Add(new GetSalesRegisterSummary
+                    {
+                        CustomerName = order.CustomerName,
+                        SalesMan = order.SalesMan,
+                        Branch = order.Branch,
+                        VoucherNo = order.VoucherNo,
+                        InVoiceDate = JsonEpochDateToDateTime.JsonDateToDateTime(order.InVoiceDate, "yyyy-MM-dd"),
+                        Gross = float.Parse(order.Gross).ToString("N"),
+                        DiscAmt = float.Parse(order.DiscAmt).ToString("N"),
+                        VatValue = float.Parse(order.VatValue).ToString("N"),
+                        NetAmount = float.Parse(order.NetAmount).ToString("N"),
+                        AdjustedAmt = float.Parse(order.AdjustedAmt).ToString("N"),
+                        Status = order.Status,
+                    });
+                    gross = gross + float.Parse(order.Gross);
+                    discount = discount + float.Parse(order.DiscAmt);
+                    vat = vat + float.Parse(order.VatValue);
+                    netamnt = netamnt + float.Parse(order.NetAmount);
+                    adjusted = adjusted + float.Parse(order.AdjustedAmt);
+                }
+
+                if (salesItem.Count > 0)
+                {
+                    salesItem.Add(new GetSalesRegisterSummary
+                    {
+                        CustomerName = "Total",
+                        SalesMan = "",
+                        Branch = "",
+                        VoucherNo = "",
+                        InVoiceDate = "",
+                        Gross = gross.ToString("N"),
+                        DiscAmt = discount.ToString("N"),
+                        VatValue = vat.ToString("N"),
+                        NetAmount = netamnt.ToString("N"),
+                        AdjustedAmt = adjusted.ToString("N"),
+                        Status = "",
+                    });
+                }
+                else
+                {
+                    salesItem.Add(new GetSalesRegisterSummary
+                    {
+                        CustomerName = "Total",
+                        SalesMan = "",
+                        Branch = "",
+                        VoucherNo = "",
+                        InVoiceDate = "",
+                        Gross = "",
+                        DiscAmt = "",
+                        VatValue = "",
+                        NetAmount = "",
+                        AdjustedAmt = "",
+                        Status = "",
+                    });
+                }
+
+                dataGrid.ItemsSource = salesItem;
+                IsBackLayerRevealed = true;
+                UserDialogs.Instance.HideLoading();
+            }
+            catch (Exception e)
+            {
+                IsBackLayerRevealed = true;
+                UserDialogs.Instance.HideLoading();
+            }
+        }
+
+        public DateTime WrapStringInQuotes(string input)
+        {
+            return JsonConvert.DeserializeObject<DateTime>("\"" + input + "\"");
+        }
+
+        void hamburgerButton_Clicked(System.Object sender, System.EventArgs e)
+        {
+            navigationDrawer.ToggleDrawer();
+        }
+
+        void Filter_Clicked(System.Object sender, System.EventArgs e)
+        {
+            IsBackLayerRevealed = false;
+        }
+        void Logout_Clicked(System.Object sender, System.EventArgs e)
+        {
+            Application.Current.MainPage = new MainPage();
+        }
+    }
+}
