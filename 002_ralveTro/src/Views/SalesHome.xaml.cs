@@ -9,6 +9,19 @@ using ralveTro.ViewModal.ReportFilterViewModals;
 using Newtonsoft.Json.Linq;
 using System.Globalization;
 using Toasts.Forms.Plugin.Abstractions;
+using System.Collections.Generic;
+using Syncfusion.SfChart.XForms;
+using System.Drawing;
+using Syncfusion.DataSource;
+using Syncfusion.ListView.XForms;
+using Plugin.Media;
+using Syncfusion.XForms.NavigationDrawer;
+using Plugin.Media.Abstractions;
+using Newtonsoft.Json;
+using ralveTro.Modal;
+using Acr.UserDialogs;
+using ralveTro.Utils;
+using System.Data.SqlTypes;
 
 namespace ralveTro.Views
 {
@@ -27,7 +40,7 @@ namespace ralveTro.Views
             InitializeComponent();
             try { 
                 this.greetingLbl.Text = GreetingsViewModal.setLabel();
-                getData();
+                GetSalesCarddetails();
                
             }
             catch(Exception ex) {  }
@@ -42,56 +55,6 @@ namespace ralveTro.Views
         float WSalesPercentTotal;
         float GTotalSalesPercentTotal;
         float ETOTotal;
-
-        public async void getData()
-        {
-            await SalesReportViewModal.GetYTDKPIPercentage(YTDQueries.YTDPlusYr);
-            string picResult = await SalesReportViewModal.GetYTDKPIPercentage(YTDQueries.YTDPercentage);
-            string YTDResult = await SalesReportViewModal.GetYTDKPIPercentage(YTDQueries.YTDAchievedSP);
-            string _noOfCustomerResult = await SalesReportViewModal.GetYTDKPIPercentage(YTDQueries.NumberOfCustomer);
-
-            var ytdAchieved = Convert.ToDecimal(YTDResult);
-            var ytdPct = $"{Math.Round(Convert.ToDouble(picResult), 2).ToString()}%";
-            this.ytdLbl.Text = $"YTD${ ToKMB(ytdAchieved)}";
-            this.ytdHeader.DescriptionText = ytdPct;
-            this.ytdPointer.Value = Convert.ToDouble(ytdPct.Replace("%", ""));
-            this.customerBdg.Value = Convert.ToDouble(_noOfCustomerResult);
-
-
-            string picResultMTD = await SalesReportViewModal.GetYTDKPIPercentage(YTDQueries.MTDPercentage);
-            string YTDResultMTD = await SalesReportViewModal.GetYTDKPIPercentage(YTDQueries.MTDAchievedSP);
-            string _noOfCustomerResultMTD = await SalesReportViewModal.GetYTDKPIPercentage(YTDQueries.MTDCustomer);
-            string _noOfNewCustomerResultMTD = await SalesReportViewModal.GetYTDKPIPercentage(YTDQueries.NumberOfNewCustomer);
-
-            var mtdAchieved = Convert.ToDecimal(YTDResultMTD);
-            var mtdPct = $"{Math.Round(Convert.ToDouble(picResultMTD), 2).ToString()}%";
-            this.mtdLbl.Text = $"MTD${ ToKMB(mtdAchieved)}";
-            this.mtdHeader.DescriptionText = mtdPct;
-            this.mtdPointer.Value = Convert.ToDouble(mtdPct.Replace("%", ""));
-            this.customersBdg.Value = Convert.ToDouble(_noOfCustomerResultMTD);
-            this.newcustomersBdg.Value = Convert.ToDouble(_noOfNewCustomerResultMTD);
-            
-
-            string picResultETO = await SalesReportViewModal.GetYTDKPIPercentage(YTDQueries.ETOPercentage);
-            string YTDResultETO = await SalesReportViewModal.GetYTDKPIPercentage(YTDQueries.ETOAchievedSP);
-
-            var etoAchieved = Convert.ToDecimal(YTDResultETO);
-            var etoPct = $"{Math.Round(Convert.ToDouble(picResultETO), 2).ToString()}%";
-            this.etoLbl.Text = $"ETO${ ToKMB(etoAchieved)}";
-            this.etoHeader.DescriptionText = etoPct;
-            this.etoPointer.Value = Convert.ToDouble(etoPct.Replace("%", ""));
-
-            try
-            { 
-            this.profitImg.Source = ImageSource.FromFile(etoAchieved >= 0 ? "green.png" : "red.png");
-            this.profitImg.Rotation = etoAchieved >= 0 ? 270 : 90;
-            this.lblProfit.Text = $"${ToKMB(etoAchieved)}";
-            this.lblProfit.TextColor = etoAchieved >= 0 ? Color.ForestGreen : Color.Red;
-            this.lblDescription.Text = etoAchieved >= 0 ? "Your profit for last 5 years" : "Your Profit for last 5 years is";
-            
-            }
-            catch (Exception e) { }
-        }
 
         private DateTime CurrentMonthStartDate()
         {
@@ -164,6 +127,242 @@ namespace ralveTro.Views
                     args.LabelContent = ToKMB(2400000).ToString();
                     break;
             }
+        }
+
+        public async void GetSalesCarddetails()
+        {
+            string SalemanId = GeneralUrls.LogSalesManId;
+            int TyrrenhistID = 1;
+            int BranchId = 0;
+            int isByComp = 0;
+
+            if(Convert.ToInt32(GeneralUrls.LogCType) > 0)
+            {
+                TyrrenhistID = Convert.ToInt32(GeneralUrls.LogCType);
+
+                if (TyrrenhistID == 1)
+                {
+                    lblHeader.Text = "Dashboard Based on Trading Company";
+                }
+                else if (TyrrenhistID == 2)
+                {
+                    lblHeader.Text = "Dashboard Based on Norsazo Company";
+                }
+                else if (TyrrenhistID == 3)
+                {
+                    lblHeader.Text = "Dashboard Based on Tyre Company";
+                }
+                else if (TyrrenhistID == 4)
+                {
+                    lblHeader.Text = "Dashboard Based on Transport Company";
+                }
+            }
+
+            if (Convert.ToInt32(GeneralUrls.LogBranchId) == 12)
+            {
+                isByComp = 2;
+                BranchId = 12;
+
+                lblHeader.Text = "Dashboard Based on Norsazo under Trading";
+            }
+
+            UserDialogs.Instance.ShowLoading("Please wait...");
+            try
+            {
+                TargetTotal = 0; WTargetTotal = 0; TotalTargetTotal = 0; TotalSalesTotal = 0; WTotalSalesTotal = 0; GTotalSalesTotal = 0;
+                    SalesPercentTotal = 0; WSalesPercentTotal = 0; GTotalSalesPercentTotal = 0; ETOTotal = 0;
+
+                string req_url = GeneralUrls.get_bind_sales_card_details_url + SalemanId + "/" + BranchId + "/" + isByComp + "/" + TyrrenhistID + "/" + "0";
+                var values = await client.GetStringAsync(req_url);
+
+                BindSalesCardDetailsOutPut outputcd = JsonConvert.DeserializeObject<BindSalesCardDetailsOutPut>(values);
+                List<BindSalesCardDetails> TargetDetails = JsonConvert.DeserializeObject<List<BindSalesCardDetails>>(outputcd.BindSalesCardDetailsResult);
+
+                ytdPointer.Value = Convert.ToDouble(TargetDetails[0].TotalYTD);
+                ytdHeader.Text = this.ToKMB(Convert.ToDecimal(TargetDetails[0].TotalYTD));
+                ytdLbl.Text = "YTD " + this.ToKMB(Convert.ToDecimal(TargetDetails[0].TotalYTD)) + " AED";
+
+                mtdPointer.Value = Convert.ToDouble(TargetDetails[0].TotalMTD);
+                mtdHeader.Text = this.ToKMB(Convert.ToDecimal(TargetDetails[0].TotalMTD));
+                mtdLbl.Text = "MTD " + this.ToKMB(Convert.ToDecimal(TargetDetails[0].TotalMTD)) + " AED";
+
+                etoPointer.Value = Convert.ToDouble(TargetDetails[0].ETOAmount);
+                etoHeader.Text = this.ToKMB(Convert.ToDecimal(TargetDetails[0].ETOAmount));
+                etoLbl.Text = "ETO " + this.ToKMB(Convert.ToDecimal(TargetDetails[0].ETOAmount)) + " AED";
+
+                customerBdg.BadgeText = TargetDetails[0].TotalRevenueCompaniesYTD;
+                customersBdg.BadgeText = TargetDetails[0].CustomerCount;
+                newcustomersBdg.BadgeText = TargetDetails[0].NewCustomerCount;
+
+                if (Convert.ToBoolean(TargetDetails[0].Profit))
+                {
+                    profitImg.Source = "profitup.png";
+                    lblProfit.TextColor = System.Drawing.Color.Green;
+                }
+                else
+                {
+                    profitImg.Source = "profitdown.png";
+                    lblProfit.TextColor = System.Drawing.Color.Red;
+                }
+
+                lblProfit.Text = this.ToKMB(Convert.ToDecimal(TargetDetails[0].MTDDiff)) +  " AED ";
+                lblDescription.Text = float.Parse(TargetDetails[0].ProfitPercent).ToString("0.00") + "% Sales Compared to Last Month. Last Month Sales " + this.ToKMB(Convert.ToDecimal(TargetDetails[0].TotalPreviousMTD)) + " AED";
+
+                //sales vs target details
+
+                req_url = GeneralUrls.get_sales_target_vs_acheive_url + SalemanId + "/" + BranchId + "/" +
+                    isByComp + "/" + TyrrenhistID + "/" + "0";
+                var values1 = await client.GetStringAsync(req_url);
+
+                SalesTargetVsAcheivedOutPut output1 = JsonConvert.DeserializeObject<SalesTargetVsAcheivedOutPut>(values1);
+                List<SalesTargetVsAcheived> targetvssales = JsonConvert.DeserializeObject<List<SalesTargetVsAcheived>>(output1.SalesTargetVsAcheivedResult);
+
+                var griddata = new List<SalesTargetVsAcheived>();
+
+                foreach (var item in targetvssales)
+                {
+                    griddata.Add(new SalesTargetVsAcheived()
+                    {
+                        Salesman = item.Salesman,
+                        Target = float.Parse(item.Target).ToString("N"),
+                        WTarget = float.Parse(item.WTarget).ToString("N"),
+                        TotalTarget = float.Parse(item.TotalTarget).ToString("N"),
+                        TotalSales = float.Parse(item.TotalSales).ToString("N"),
+                        WTotalSales = float.Parse(item.WTotalSales).ToString("N"),
+                        GTotalSales = float.Parse(item.GTotalSales).ToString("N"),
+                        SalesPercent = float.Parse(item.SalesPercent).ToString("N") + "%",
+                        WSalesPercent = float.Parse(item.WSalesPercent).ToString("N") + "%",
+                        GTotalSalesPercent = float.Parse(item.GTotalSalesPercent).ToString("N") + "%",
+                        ETO = float.Parse(item.ETO).ToString("N"),
+                    });
+
+                    TargetTotal = TargetTotal + float.Parse(item.Target);
+                    WTargetTotal = WTargetTotal + float.Parse(item.WTarget);
+                    TotalTargetTotal = TotalTargetTotal + float.Parse(item.TotalTarget);
+                    TotalSalesTotal = TotalSalesTotal + float.Parse(item.TotalSales);
+                    WTotalSalesTotal = WTotalSalesTotal + float.Parse(item.WTotalSales);
+                    GTotalSalesTotal = GTotalSalesTotal + float.Parse(item.GTotalSales);
+                    SalesPercentTotal = SalesPercentTotal + float.Parse(item.SalesPercent);
+                    WSalesPercentTotal = WSalesPercentTotal + float.Parse(item.WSalesPercent);
+                    GTotalSalesPercentTotal = GTotalSalesPercentTotal + float.Parse(item.GTotalSalesPercent);
+                    ETOTotal = ETOTotal + float.Parse(item.ETO);
+                }
+
+                griddata.Add(new SalesTargetVsAcheived()
+                {
+                    Salesman = "Total:",
+                    Target = TargetTotal.ToString("N"),
+                    WTarget = WTargetTotal.ToString("N"),
+                    TotalTarget = TotalTargetTotal.ToString("N"),
+                    TotalSales = TotalSalesTotal.ToString("N"),
+                    WTotalSales = WTotalSalesTotal.ToString("N"),
+                    GTotalSales = GTotalSalesTotal.ToString("N"),
+                    SalesPercent = SalesPercentTotal.ToString("N") + "%",
+                    WSalesPercent = WSalesPercentTotal.ToString("N") + "%",
+                    GTotalSalesPercent = GTotalSalesPercentTotal.ToString("N") + "%",
+                    ETO = ETOTotal.ToString("N"),
+                });
+
+                salesdataGrid.ItemsSource = griddata;
+
+                //Collection vs Target details
+
+                TargetTotal = 0; WTargetTotal = 0; TotalTargetTotal = 0; TotalSalesTotal = 0; WTotalSalesTotal = 0; GTotalSalesTotal = 0;
+                    SalesPercentTotal = 0; WSalesPercentTotal = 0; GTotalSalesPercentTotal = 0; ETOTotal = 0;
+
+                req_url = GeneralUrls.get_collection_vs_acheived_url + SalemanId + "/" + BranchId + "/" + isByComp + "/" + 
+                    TyrrenhistID + "/" + "3";
+                var values5 = await client.GetStringAsync(req_url);
+
+                BindCollectionVsAcheivedOutPut output5 = JsonConvert.DeserializeObject<BindCollectionVsAcheivedOutPut>(values5);
+                List<BindCollectionVsAcheived> collectionvstarget = JsonConvert.DeserializeObject<List<BindCollectionVsAcheived>>(output5.BindCollectionVsAcheivedResult);
+
+                var collectiongriddata = new List<BindCollectionVsAcheived>();
+
+                foreach (var item in collectionvstarget)
+                {
+                    collectiongriddata.Add(new BindCollectionVsAcheived()
+                    {
+                        Salesman = item.Salesman,
+                        CollectionTarget = float.Parse(item.CollectionTarget).ToString("N"),
+                        AchievedCollection = float.Parse(item.AchievedCollection).ToString("N"),
+                        ActualCollected = float.Parse(item.ActualCollected).ToString("N"),
+                        BalanceTobeCollected = float.Parse(item.BalanceTobeCollected).ToString("N"),
+                        CollectionAchievedPercent = float.Parse(item.CollectionAchievedPercent).ToString("N") + "%",
+                    });
+
+                    TargetTotal = TargetTotal + float.Parse(item.CollectionTarget);
+                    WTargetTotal = WTargetTotal + float.Parse(item.AchievedCollection);
+                    TotalTargetTotal = TotalTargetTotal + float.Parse(item.ActualCollected);
+                    TotalSalesTotal = TotalSalesTotal + float.Parse(item.BalanceTobeCollected);
+                    WTotalSalesTotal = WTotalSalesTotal + float.Parse(item.CollectionAchievedPercent);
+                }
+
+                collectiongriddata.Add(new BindCollectionVsAcheived()
+                {
+                    Salesman = "Total:",
+                    CollectionTarget = TargetTotal.ToString("N"),
+                    AchievedCollection = WTargetTotal.ToString("N"),
+                    ActualCollected = TotalTargetTotal.ToString("N"),
+                    BalanceTobeCollected = TotalSalesTotal.ToString("N"),
+                    CollectionAchievedPercent = WTotalSalesTotal.ToString("N") + "%",
+                });
+
+                collectionGrid.ItemsSource = collectiongriddata;
+
+                //Year wise chart
+
+                req_url = GeneralUrls.get_year_wise_chart_url + SalemanId + "/" + BranchId + "/" + isByComp + "/" +
+                    TyrrenhistID + "/" + "0";
+                var values10 = await client.GetStringAsync(req_url);
+
+                BindMonthlyTotalSalesDetailsOutPut output10 = JsonConvert.DeserializeObject<BindMonthlyTotalSalesDetailsOutPut>(values10);
+                List<BindMonthlyTotalSalesDetails> yearchart = JsonConvert.DeserializeObject<List<BindMonthlyTotalSalesDetails>>(output10.BindMonthlyTotalSalesDetailsResult);
+
+                yearChart.ItemsSource = yearchart;
+                sfYearChart.Title.Text = "Total Sales of " + collectiongriddata[0].Salesman + " for the Year of " + yearchart[0].YearValue;
+                sfYearChart.Title.TextColor = Xamarin.Forms.Color.FromHex("#060404");
+
+                collectiongriddata = null;
+            }
+            catch (Exception)
+            {
+                UserDialogs.Instance.HideLoading();
+            }
+
+
+            UserDialogs.Instance.HideLoading();
+        }
+
+        private DataTemplate CreateListViewItemTemplate()
+        {
+            return new DataTemplate(() =>
+            {
+                var nameLabel = new Label
+                {
+                    TextColor = Xamarin.Forms.Color.Black,
+                    FontAttributes = FontAttributes.Bold,
+                    Margin = new Thickness(5, 0),
+                    HorizontalOptions = LayoutOptions.StartAndExpand,
+                    VerticalOptions = LayoutOptions.CenterAndExpand
+                };
+                nameLabel.SetBinding(Label.TextProperty, "Name");
+
+                var itemLayout = new StackLayout
+                {
+                    Padding = new Thickness(5, 0, 0, 0),
+                    VerticalOptions = LayoutOptions.FillAndExpand,
+                    HorizontalOptions = LayoutOptions.FillAndExpand,
+                    BackgroundColor = Xamarin.Forms.Color.FromRgb(222, 222, 222)
+                };
+                itemLayout.Children.Add(nameLabel);
+
+                return new ViewCell
+                {
+                    Height = 25,
+                    View = itemLayout
+                };
+            });
         }
     }
 }

@@ -408,6 +408,12 @@ namespace ralveTro.Droid
 			{
 			}
 		}
+		
+		public class Layout
+		{
+			public const int Tabbar = 2131427328;
+			public const int Toolbar = 2131427329;
+		}
 	}
 }
 #pragma warning restore 1591

@@ -1,0 +1,11 @@
+using System;
+
+namespace ralveTro.ViewModal.ReportFilterViewModals
+{
+    class AgeingViewModal
+    {
+        public bool HideBackDrop { get; set; }
+
+        public Action DisplayInvalidLoginPrompt;
+    }
+}
