@@ -176,7 +176,7 @@ namespace ralveTro.Device
             else
             {
                 text.AppendLine($"== {page.GetType().Name} \"{page.Title}\" ==");
-                Write(text, page, 0);
+                Write(text, page, 0, page.GetType().Name, page.GetType().Name + ": " + page.Title);   // the header already names the page
             }
             if (Phone.Loading != null) text.AppendLine($"(loading: {Phone.Loading})");
             for (; openedShown < Phone.Opened.Count; openedShown++) text.AppendLine($"(opened: {Phone.Opened[openedShown]})");
@@ -195,10 +195,10 @@ namespace ralveTro.Device
         }
 
         // Each element's own lines indented by depth; an element without lines adds no depth for its children.
-        static void Write(StringBuilder text, Element element, int depth)
+        static void Write(StringBuilder text, Element element, int depth, params string[] skip)
         {
             var view = (IPhoneView)element;
-            var lines = (view.PhoneLines() ?? Enumerable.Empty<string>()).Where(l => l != null)
+            var lines = (view.PhoneLines() ?? Enumerable.Empty<string>()).Where(l => l != null && !skip.Contains(l))
                 .SelectMany(l => l.Split('\n')).ToList();
             foreach (var l in lines) text.Append(' ', depth * 2).AppendLine(l.TrimEnd('\r'));
             var childDepth = lines.Count > 0 ? depth + 1 : depth;

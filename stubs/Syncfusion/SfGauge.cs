@@ -37,15 +37,13 @@ namespace Syncfusion.SfGauge.XForms
     public class Header : View
     {
         public string Text { get; set; }
-        public string DescriptionText { get; set; }
         public Color ForegroundColor { get; set; }
         public double TextSize { get; set; }
         public Point Position { get; set; }
 
         public override IEnumerable<string> PhoneLines()
         {
-            var shown = new[] { Text, DescriptionText }.Where(t => !string.IsNullOrEmpty(t));
-            yield return PhoneHead("Header") + ": " + string.Join(" ", shown);
+            yield return PhoneHead("Header") + ": " + Text;
         }
     }
 
