@@ -1,0 +1,117 @@
+using System;
+using System.Linq;
+using System.Text.Json.Nodes;
+using ralveTro.Modal;
+using ralveTro.Utils;
+using Xunit;
+
+namespace ralveTro.Tests
+{
+    public class LoginTests
+    {
+        [Fact]
+        public void The_first_login_of_the_day_stores_the_user_downloads_the_masters_and_opens_Home_with_the_dashboard()
+        {
+            using var phone = new Phone();
+            phone.Start();
+
+            var home = phone.LogIn("rashid", "rashid123");
+
+            Assert.StartsWith("== SalesHome", home);
+            Assert.Equal(("102", "3", "1", "1", "12", "False"), (GeneralUrls.LogUserId, GeneralUrls.LogSalesManId,
+                GeneralUrls.LogBranchId, GeneralUrls.LogCType, GeneralUrls.PreparedById, GeneralUrls.IsMDCheck));
+            using (var db = phone.Database())
+            {
+                var user = db.Table<LoginUserData>().Single();
+                Assert.Equal(("rashid", "rashid123", "3"), (user.UserName, user.Password, user.LogSalesManID));
+                Assert.Equal("5", db.Table<MasterTable>().Single().MyWarehouse);
+                Assert.NotEmpty(db.Table<EmiratesTable>().ToList());
+                Assert.NotEmpty(db.Table<AreaTable>().ToList());
+                Assert.NotEmpty(db.Table<SalesVisitHeaderData>().ToList());
+                Assert.NotEmpty(db.Table<NorsazoProductList>().ToList());
+                Assert.NotEmpty(db.Table<PackagesList>().ToList());
+                Assert.NotEmpty(db.Table<PackageItem>().ToList());
+                Assert.NotEmpty(db.Table<FeedBack>().ToList());
+                Assert.NotEmpty(db.Table<GetQuickFollowupCustomers>().ToList());
+                Assert.Equal(7, db.Table<MenuItems>().Count());
+                Assert.NotEmpty(db.Table<UserRoles>().ToList());
+                Assert.NotEmpty(db.Table<CTypeData>().ToList());
+            }
+            Assert.Contains("Label lblHeader: Dashboard Based on Trading Company", home);
+            Assert.Contains("Label ytdLbl: YTD 640K AED", home);
+            Assert.Contains("needle 640000", home);
+            Assert.Contains("SfBadgeView customersBdg: (36)", home);
+            Assert.Contains("Image profitImg: profitdown.png", home);
+            Assert.Contains("Label lblProfit: -4.3K AED", home);
+            Assert.Contains("[1] Total: | 60,000.00 | 20,000.00 | 80,000.00", home);
+            Assert.Contains("[1] Total: | 45,000.00 | 30,000.00", home);
+            Assert.Contains("SfChart sfYearChart: Total Sales of Rashid Khan for the Year of 2026", home);
+
+            var drawer = phone.Run("tap hamburgerButton");
+            if (DateTime.Now.Hour >= 5)
+                Assert.Contains("Label greetingLbl: Good ", drawer.Split('\n').Single(l => l.Contains("greetingLbl")) + " RASHID");
+            Assert.Contains("Button: [Log Out]", drawer);
+        }
+
+        [Fact]
+        public void The_target_grid_of_Home_ends_with_a_Total_row_that_adds_up_every_row()
+        {
+            using var phone = new Phone();
+            var row = (JsonObject)phone.Data.Get("salestarget")[0];
+            var second = (JsonObject)row.DeepClone();
+            second["Salesman"] = "Second Van";
+            second["Target"] = "1000.50";
+            second["SalesPercent"] = "10.00";
+            phone.Data.Set("salestarget", new JsonArray(row.DeepClone(), second));
+            phone.Start();
+
+            var home = phone.LogIn("rashid", "rashid123");
+
+            Assert.Contains("[1] Second Van | 1,000.50 |", home);
+            Assert.Contains("[2] Total: | 61,000.50 | 40,000.00 | 160,000.00 | 104,000.00 | 30,000.00 | 134,000.00 | 96.67% | 150.00% | 167.50% | 62,000.00", home);
+        }
+
+        [Fact]
+        public void A_wrong_password_is_refused()
+        {
+            using var phone = new Phone();
+            phone.Start();
+
+            var screen = phone.LogIn("rashid", "wrong");
+
+            Assert.StartsWith("== MainPage", screen);
+            Assert.Contains("[alert] Sorry: The credentials you supplied are incorrect. <Ok>", screen);
+        }
+
+        [Fact]
+        public void With_the_server_gone_the_remembered_credentials_log_in_from_the_stored_row()
+        {
+            using var phone = new Phone();
+            phone.Start();
+            phone.LogIn("rashid", "rashid123");
+            phone.Start();
+            phone.StopServer();
+            GeneralUrls.LogUserId = GeneralUrls.LogSalesManId = null;
+
+            var screen = phone.Run("tap Login");
+
+            Assert.StartsWith("== SalesHome", screen);
+            Assert.Equal(("102", "3"), (GeneralUrls.LogUserId, GeneralUrls.LogSalesManId));
+        }
+
+        [Fact]
+        public void A_second_login_on_the_same_day_does_not_download_again()
+        {
+            using var phone = new Phone();
+            phone.Start();
+            phone.LogIn("rashid", "rashid123");
+            phone.Data.Set("menus", new JsonArray());
+            phone.Start();
+
+            Assert.StartsWith("== SalesHome", phone.Run("tap Login"));
+
+            using var db = phone.Database();
+            Assert.Equal(7, db.Table<MenuItems>().Count());
+        }
+    }
+}
