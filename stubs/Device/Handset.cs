@@ -29,6 +29,8 @@ namespace ralveTro.Device
         public Handset()
         {
             Phone.Reset();
+            Plugin.Media.Abstractions.PhoneCamera.File = null;
+            Plugin.Geolocator.Abstractions.PhoneGps.Reset();
             Phone.MainContext = loop;
         }
 
@@ -68,11 +70,34 @@ namespace ralveTro.Device
                 case "tap": Act(() => Tap(rest)); break;
                 case "back": Act(() => Phone.Back() ? null : "nothing to go back to"); break;
                 case "answer": Act(() => { if (Phone.Dialogs.Count == 0) return "no dialog is open"; Phone.Answer(rest); return null; }); break;
-                case "camera": case "gps": notes.Add($"{command}: not supported yet"); break;
+                case "camera": Act(() => Camera(rest)); break;
+                case "gps": Act(() => Gps(rest)); break;
                 case "quit": Dispose(); return "(phone switched off)";
                 default: notes.Add($"error: unknown command '{command}' (type, tap, pick, date, row, back, answer, camera, gps, screen, quit)"); break;
             }
             return Screen();
+        }
+
+        // `camera <file>`: the picture the camera takes next (Plugin.Media stand-in); without one the camera is backed out of.
+        static string Camera(string file)
+        {
+            if (file.Length == 0) return "camera needs a picture file";
+            if (!System.IO.File.Exists(file)) return $"no picture file '{file}'";
+            Plugin.Media.Abstractions.PhoneCamera.File = System.IO.Path.GetFullPath(file);
+            return null;
+        }
+
+        // `gps <lat> <lon>`: where the handset is (GPS on); `gps off`: GPS off (Plugin.Geolocator stand-in).
+        static string Gps(string args)
+        {
+            var parts = args.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+            if (parts.Length == 1 && parts[0].Equals("off", StringComparison.OrdinalIgnoreCase))
+                Plugin.Geolocator.Abstractions.PhoneGps.Position = null;
+            else if (parts.Length == 2 && double.TryParse(parts[0], NumberStyles.Float, CultureInfo.InvariantCulture, out var lat) && lat >= -90 && lat <= 90
+                     && double.TryParse(parts[1], NumberStyles.Float, CultureInfo.InvariantCulture, out var lon) && lon >= -180 && lon <= 180)
+                Plugin.Geolocator.Abstractions.PhoneGps.Position = new Plugin.Geolocator.Abstractions.Position { Latitude = lat, Longitude = lon };
+            else return "gps needs <latitude> <longitude> (decimal degrees) or 'off'";
+            return null;
         }
 
         // Waits until the app is idle and returns what the phone shows.
@@ -123,10 +148,11 @@ namespace ralveTro.Device
 
         string Tap(string target)
         {
-            var element = Find(target);
-            if (element == null) return $"nothing called '{target}' on the screen";
-            for (var e = element; e != null; e = e.Parent)
-                if (((IPhoneView)e).PhoneTap()) return null;
+            var found = FindAll(target).ToList();   // the first that reacts: a group header "Home" passes to the item "Home"
+            if (found.Count == 0) return $"nothing called '{target}' on the screen";
+            foreach (var element in found)
+                for (var e = element; e != null; e = e.Parent)
+                    if (((IPhoneView)e).PhoneTap()) return null;
             return $"'{target}' does not react to a tap";
         }
 
@@ -157,14 +183,17 @@ namespace ralveTro.Device
         }
 
         // By x:Name, else by shown text: exact, then ignoring case, then contained.
-        static Element Find(string name)
+        static Element Find(string name) => FindAll(name).FirstOrDefault();
+
+        static IEnumerable<Element> FindAll(string name)
         {
-            if (string.IsNullOrEmpty(name) || Phone.TopPage == null) return null;
+            if (string.IsNullOrEmpty(name) || Phone.TopPage == null) return Enumerable.Empty<Element>();
             var all = Visible(Phone.TopPage).ToList();
-            return all.FirstOrDefault(e => e.StyleId == name)
-                ?? all.FirstOrDefault(e => ((IPhoneView)e).PhoneText == name)
-                ?? all.FirstOrDefault(e => string.Equals(((IPhoneView)e).PhoneText, name, StringComparison.OrdinalIgnoreCase))
-                ?? all.FirstOrDefault(e => ((IPhoneView)e).PhoneText?.IndexOf(name, StringComparison.OrdinalIgnoreCase) >= 0);
+            return all.Where(e => e.StyleId == name)
+                .Concat(all.Where(e => ((IPhoneView)e).PhoneText == name))
+                .Concat(all.Where(e => string.Equals(((IPhoneView)e).PhoneText, name, StringComparison.OrdinalIgnoreCase)))
+                .Concat(all.Where(e => ((IPhoneView)e).PhoneText?.IndexOf(name, StringComparison.OrdinalIgnoreCase) >= 0))
+                .Distinct();
         }
 
         // The screen as text (on the main thread): page, visible tree, loading, opened URIs, dialogs.

@@ -2,7 +2,9 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Globalization;
 using System.Linq;
+using System.Text.RegularExpressions;
 using System.Text.Json.Nodes;
 
 namespace ralveTro.Server;
@@ -10,6 +12,10 @@ namespace ralveTro.Server;
 // The data file is one JSON object: "version" (the app version offered by Version/version.txt) and
 // tables, each an array of row objects. Column names are matched case-insensitively, as the app's
 // JSON reader does. Changes live in memory only; the file is never written.
+// Dates relative to the day the file is read may be written as {today}, {today-7}, {today+1} (yyyy-MM-dd),
+// or to the first of January of its year as {jan1}, {jan1+14} (rows there stay within the app's default range),
+// with a .NET format after a colon ({today-7:dd/MM/yyyy}, {today:yyyy}) or ":ms" for milliseconds since
+// 1970 at noon UTC ("/Date({today-7:ms})/"); they are replaced by Load and by the admin PUT (see Expand).
 public class ServerData
 {
     public static readonly JsonNodeOptions Options = new() { PropertyNameCaseInsensitive = true };
@@ -19,7 +25,18 @@ public class ServerData
     public ServerData(JsonObject root) { this.root = root; }
 
     public static ServerData Load(string file) =>
-        new(JsonNode.Parse(File.ReadAllText(file), Options).AsObject());
+        new(JsonNode.Parse(Expand(File.ReadAllText(file)), Options).AsObject());
+
+    // The text with each {today…} replaced (see above).
+    public static string Expand(string text) => Regex.Replace(text, @"\{(?<base>today|jan1)(?<days>[+-]\d+)?(:(?<format>[^}]+))?\}", m =>
+    {
+        var day = (m.Groups["base"].Value == "jan1" ? new DateTime(DateTime.Today.Year, 1, 1) : DateTime.Today)
+            .AddDays(m.Groups["days"].Success ? int.Parse(m.Groups["days"].Value) : 0);
+        string format = m.Groups["format"].Success ? m.Groups["format"].Value : "yyyy-MM-dd";
+        return format == "ms"
+            ? ((long)(DateTime.SpecifyKind(day, DateTimeKind.Utc).AddHours(12) - DateTime.UnixEpoch).TotalMilliseconds).ToString(CultureInfo.InvariantCulture)
+            : day.ToString(format, CultureInfo.InvariantCulture);
+    });
 
     // A copy of an entry ("version" or a table); null when absent.
     public JsonNode Get(string key)

@@ -4,6 +4,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
+using System.Linq;
 using System.Reflection;
 using Xamarin.Forms;
 
@@ -13,6 +14,58 @@ namespace Syncfusion
     {
         public static string Text(object value) =>
             value == null ? "" : Convert.ToString(value, CultureInfo.InvariantCulture);
+
+        // "#RRGGBB" ("#AARRGGBB" when not opaque); "default" for an unset colour.
+        public static string Hex(Color c)
+        {
+            if (c.IsDefault) return "default";
+            int Byte(double v) => (int)Math.Round(v * 255);
+            return "#" + (c.A < 1 ? Byte(c.A).ToString("X2") : "") + Byte(c.R).ToString("X2") + Byte(c.G).ToString("X2") + Byte(c.B).ToString("X2");
+        }
+
+        // ---- item lists of pickers (SfAutoComplete, SfComboBox) ----
+
+        // The text an item shows: its DisplayMemberPath value, or the item itself.
+        public static string ItemText(object item, string displayPath) =>
+            Text(string.IsNullOrEmpty(displayPath) ? item : Read(item, displayPath));
+
+        public static int IndexOf(IEnumerable items, object item)
+        {
+            if (items == null || item == null) return -1;
+            int i = 0;
+            foreach (var x in items)
+            {
+                if (ReferenceEquals(x, item) || Equals(x, item)) return i;
+                i++;
+            }
+            return -1;
+        }
+
+        // The item whose text is wanted (exact match first, then ignoring case); null when none.
+        public static object FindItem(IEnumerable items, string displayPath, string wanted)
+        {
+            if (items == null) return null;
+            var all = items.Cast<object>().ToList();
+            return all.FirstOrDefault(x => ItemText(x, displayPath) == wanted)
+                ?? all.FirstOrDefault(x => string.Equals(ItemText(x, displayPath), wanted, StringComparison.OrdinalIgnoreCase));
+        }
+
+        // "a | b | c" (the first few, then how many more).
+        public static string Options(IEnumerable items, string displayPath)
+        {
+            if (items == null) return "";
+            var texts = items.Cast<object>().Select(x => ItemText(x, displayPath)).ToList();
+            const int shown = 12;
+            return string.Join(" | ", texts.Take(shown)) + (texts.Count > shown ? " | … +" + (texts.Count - shown) + " more" : "");
+        }
+
+        // A control takes input only when it and every element around it are enabled and visible.
+        public static bool Usable(VisualElement view)
+        {
+            for (Element e = view; e != null; e = e.Parent)
+                if (e is VisualElement v && (!v.IsEnabled || !v.IsVisible)) return false;
+            return true;
+        }
 
         // Makes newChild a child of parent (Parent link, which also hands down the BindingContext); releases oldChild.
         public static void Adopt(Element parent, Element oldChild, Element newChild)

@@ -4,7 +4,7 @@ using Xamarin.Forms;
 
 namespace Syncfusion.SfNavigationDrawer.XForms
 {
-    public enum Transition { SlideOnTop }
+    public enum Transition { SlideOnTop, Push }
 
     public class SfNavigationDrawer : View
     {

@@ -137,6 +137,10 @@ namespace ralveTro.Views
                 await _datas.GetCustomersForTrading(GeneralUrls.LogBranchId, GeneralUrls.LogSalesManId);
                 await _datas.CTypeDataFunction();
                 await _datas.GetLoggedInUserRole();
+                if (GeneralUrls.LogCType == "6")
+                {
+                    await _datas.GetRPFeedbackMaster();
+                }
             }
         }
     }

@@ -1,6 +1,9 @@
-// Stand-in for Xamarin.Forms (Core): Label, Entry, Button, Image and ImageSource, and how the phone shows and drives them.
+// Stand-in for Xamarin.Forms (Core): Label, Entry, Editor, Button, ImageButton, Switch, Image, BoxView, ImageSource and Keyboard,
+// and how the phone shows and drives them.
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
 using System.Windows.Input;
 
 namespace Xamarin.Forms
@@ -40,7 +43,9 @@ namespace Xamarin.Forms
         public static readonly BindableProperty PlaceholderProperty = BindableProperty.Create(nameof(Placeholder), typeof(string), typeof(InputView), null);
         public static readonly BindableProperty PlaceholderColorProperty = BindableProperty.Create(nameof(PlaceholderColor), typeof(Color), typeof(InputView), Color.Default);
         public static readonly BindableProperty TextColorProperty = BindableProperty.Create(nameof(TextColor), typeof(Color), typeof(InputView), Color.Default);
+        public static readonly BindableProperty KeyboardProperty = BindableProperty.Create(nameof(Keyboard), typeof(Keyboard), typeof(InputView), Keyboard.Default);
 
+        public Keyboard Keyboard { get => (Keyboard)GetValue(KeyboardProperty); set => SetValue(KeyboardProperty, value); }
         public string Text { get => (string)GetValue(TextProperty); set => SetValue(TextProperty, value); }
         public string Placeholder { get => (string)GetValue(PlaceholderProperty); set => SetValue(PlaceholderProperty, value); }
         public Color PlaceholderColor { get => (Color)GetValue(PlaceholderColorProperty); set => SetValue(PlaceholderColorProperty, value); }
@@ -79,6 +84,43 @@ namespace Xamarin.Forms
         }
     }
 
+    // Multi-line text: "Editor txtRemarks: text".
+    public class Editor : InputView
+    {
+        public override IEnumerable<string> PhoneLines()
+        {
+            yield return PhoneHead("Editor") + (string.IsNullOrEmpty(Placeholder) ? "" : " [" + Placeholder + "]") + ": " + Text
+                + (IsEnabled ? "" : " (disabled)");
+        }
+    }
+
+    // The on-screen keyboard an entry asks for; XAML names one of the static members ("Numeric").
+    [TypeConverter(typeof(KeyboardTypeConverter))]
+    public class Keyboard
+    {
+        readonly string name;
+        Keyboard(string name) { this.name = name; }
+
+        public static Keyboard Default { get; } = new Keyboard("Default");
+        public static Keyboard Numeric { get; } = new Keyboard("Numeric");
+        public static Keyboard Telephone { get; } = new Keyboard("Telephone");
+        public static Keyboard Email { get; } = new Keyboard("Email");
+
+        public override string ToString() => name;
+    }
+
+    public sealed class KeyboardTypeConverter : TypeConverter
+    {
+        public override object ConvertFromInvariantString(string value)
+        {
+            var s = (value ?? "").Trim();
+            if (s.StartsWith("Keyboard.")) s = s.Substring("Keyboard.".Length);
+            var p = typeof(Keyboard).GetProperty(s, BindingFlags.Public | BindingFlags.Static);
+            if (p != null) return p.GetValue(null);
+            throw new InvalidOperationException($"Cannot convert \"{value}\" into Xamarin.Forms.Keyboard");
+        }
+    }
+
     public class Button : View
     {
         public static readonly BindableProperty TextProperty = BindableProperty.Create(nameof(Text), typeof(string), typeof(Button), null);
@@ -98,6 +140,8 @@ namespace Xamarin.Forms
         public Color BorderColor { get => (Color)GetValue(BorderColorProperty); set => SetValue(BorderColorProperty, value); }
         public double BorderWidth { get => (double)GetValue(BorderWidthProperty); set => SetValue(BorderWidthProperty, value); }
         public int CornerRadius { get => (int)GetValue(CornerRadiusProperty); set => SetValue(CornerRadiusProperty, value); }
+        // The old name of CornerRadius.
+        public int BorderRadius { get => CornerRadius; set => CornerRadius = value; }
         public Thickness Padding { get => (Thickness)GetValue(PaddingProperty); set => SetValue(PaddingProperty, value); }
         public ICommand Command { get => (ICommand)GetValue(CommandProperty); set => SetValue(CommandProperty, value); }
         public object CommandParameter { get => GetValue(CommandParameterProperty); set => SetValue(CommandParameterProperty, value); }
@@ -127,6 +171,7 @@ namespace Xamarin.Forms
     public abstract class ImageSource : Element
     {
         public static ImageSource FromFile(string file) => new FileImageSource { File = file };
+        public static ImageSource FromStream(Func<Stream> stream) => new StreamImageSource { Stream = stream };
 
         public static implicit operator ImageSource(string source) => source == null ? null : FromFile(source);
     }
@@ -135,6 +180,13 @@ namespace Xamarin.Forms
     {
         public string File { get; set; }
         public override string ToString() => File;
+    }
+
+    // Read when the image is shown; the phone only names it.
+    public sealed class StreamImageSource : ImageSource
+    {
+        public Func<Stream> Stream { get; set; }
+        public override string ToString() => "(picture from a stream)";
     }
 
     public sealed class ImageSourceConverter : TypeConverter
@@ -157,5 +209,76 @@ namespace Xamarin.Forms
             if (Source == null && string.IsNullOrEmpty(StyleId)) yield break;
             yield return PhoneHead("Image") + ": " + Source;
         }
+
+        // `tap cart.png` taps the image (its gesture recognizers, else what holds it).
+        public override string PhoneText => Source?.ToString();
+    }
+}
+
+namespace Xamarin.Forms
+{
+    // "ImageButton Filter: [filter.png]"; a tap raises Clicked.
+    public class ImageButton : View
+    {
+        public static readonly BindableProperty SourceProperty = BindableProperty.Create(nameof(Source), typeof(ImageSource), typeof(ImageButton), null);
+
+        public ImageSource Source { get => (ImageSource)GetValue(SourceProperty); set => SetValue(SourceProperty, value); }
+
+        public event EventHandler Clicked;
+
+        public override IEnumerable<string> PhoneLines()
+        {
+            yield return PhoneHead("ImageButton") + ": [" + Source + "]" + (IsEnabled ? "" : " (disabled)");
+        }
+
+        public override string PhoneText => Source?.ToString();
+
+        public override bool PhoneTap()
+        {
+            if (!IsEnabled || InputTransparent) return false;
+            Clicked?.Invoke(this, EventArgs.Empty);
+            return true;
+        }
+    }
+
+    public class ToggledEventArgs : EventArgs
+    {
+        public ToggledEventArgs(bool value) { Value = value; }
+        public bool Value { get; }
+    }
+
+    // "Switch: on" / "Switch: off"; a tap flips it and raises Toggled. With no text of its own, `tap Switch` finds it.
+    public class Switch : View
+    {
+        public static readonly BindableProperty IsToggledProperty = BindableProperty.Create(nameof(IsToggled), typeof(bool), typeof(Switch), false,
+            BindingMode.TwoWay, propertyChanged: (b, o, n) => ((Switch)b).Toggled?.Invoke(b, new ToggledEventArgs((bool)n)));
+        public static readonly BindableProperty OnColorProperty = BindableProperty.Create(nameof(OnColor), typeof(Color), typeof(Switch), Color.Default);
+
+        public bool IsToggled { get => (bool)GetValue(IsToggledProperty); set => SetValue(IsToggledProperty, value); }
+        public Color OnColor { get => (Color)GetValue(OnColorProperty); set => SetValue(OnColorProperty, value); }
+
+        public event EventHandler<ToggledEventArgs> Toggled;
+
+        public override IEnumerable<string> PhoneLines()
+        {
+            yield return PhoneHead("Switch") + ": " + (IsToggled ? "on" : "off") + (IsEnabled ? "" : " (disabled)");
+        }
+
+        public override string PhoneText => "Switch";
+
+        public override bool PhoneTap()
+        {
+            if (!IsEnabled || InputTransparent) return false;
+            IsToggled = !IsToggled;
+            return true;
+        }
+    }
+
+    // A coloured rectangle; shows nothing on the phone.
+    public class BoxView : View
+    {
+        public static readonly BindableProperty ColorProperty = BindableProperty.Create(nameof(Color), typeof(Color), typeof(BoxView), Color.Default);
+
+        public Color Color { get => (Color)GetValue(ColorProperty); set => SetValue(ColorProperty, value); }
     }
 }

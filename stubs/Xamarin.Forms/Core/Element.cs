@@ -21,6 +21,7 @@ namespace Xamarin.Forms
     sealed class NameScope
     {
         readonly Dictionary<string, object> names = new Dictionary<string, object>();
+        public NameScope Outer;   // a data template's copy sits in the scope of the XAML that holds the template
 
         public void Register(string name, object value)
         {
@@ -122,7 +123,7 @@ namespace Xamarin.Forms
         public bool IsFocused { get; }
     }
 
-    public class VisualElement : NavigableElement
+    public class VisualElement : NavigableElement, IAnimatable
     {
         public static readonly BindableProperty IsVisibleProperty = BindableProperty.Create(nameof(IsVisible), typeof(bool), typeof(VisualElement), true);
         public static readonly BindableProperty IsEnabledProperty = BindableProperty.Create(nameof(IsEnabled), typeof(bool), typeof(VisualElement), true);
@@ -131,6 +132,9 @@ namespace Xamarin.Forms
         public static readonly BindableProperty HeightRequestProperty = BindableProperty.Create(nameof(HeightRequest), typeof(double), typeof(VisualElement), -1d);
         public static readonly BindableProperty MinimumHeightRequestProperty = BindableProperty.Create(nameof(MinimumHeightRequest), typeof(double), typeof(VisualElement), -1d);
         public static readonly BindableProperty RotationProperty = BindableProperty.Create(nameof(Rotation), typeof(double), typeof(VisualElement), 0d);
+        public static readonly BindableProperty OpacityProperty = BindableProperty.Create(nameof(Opacity), typeof(double), typeof(VisualElement), 1d,
+            coerceValue: (b, v) => Math.Min(1, Math.Max(0, (double)v)));
+        public static readonly BindableProperty InputTransparentProperty = BindableProperty.Create(nameof(InputTransparent), typeof(bool), typeof(VisualElement), false);
 
         ResourceDictionary resources;
 
@@ -141,6 +145,13 @@ namespace Xamarin.Forms
         public double HeightRequest { get => (double)GetValue(HeightRequestProperty); set => SetValue(HeightRequestProperty, value); }
         public double MinimumHeightRequest { get => (double)GetValue(MinimumHeightRequestProperty); set => SetValue(MinimumHeightRequestProperty, value); }
         public double Rotation { get => (double)GetValue(RotationProperty); set => SetValue(RotationProperty, value); }
+        public double Opacity { get => (double)GetValue(OpacityProperty); set => SetValue(OpacityProperty, value); }
+        // Taps go through to what lies below (the parent, on the phone).
+        public bool InputTransparent { get => (bool)GetValue(InputTransparentProperty); set => SetValue(InputTransparentProperty, value); }
+
+        BehaviorCollection behaviors;
+        // Each behavior is attached when added and detached when removed.
+        public IList<Behavior> Behaviors => behaviors ?? (behaviors = new BehaviorCollection(this));
 
         // Nothing is laid out here, so the size stays unknown (-1) as before a real layout pass.
         public double Width => -1;
@@ -183,6 +194,18 @@ namespace Xamarin.Forms
 
     public class View : VisualElement
     {
+        readonly List<IGestureRecognizer> gestureRecognizers = new List<IGestureRecognizer>();
+        public IList<IGestureRecognizer> GestureRecognizers => gestureRecognizers;
+
+        // A tap on a view with a TapGestureRecognizer raises its Tapped (sender: the view).
+        public override bool PhoneTap()
+        {
+            if (!IsEnabled || InputTransparent) return false;
+            var taps = gestureRecognizers.OfType<TapGestureRecognizer>().ToList();
+            foreach (var t in taps) t.SendTapped(this);
+            return taps.Count > 0;
+        }
+
         public static readonly BindableProperty MarginProperty = BindableProperty.Create(nameof(Margin), typeof(Thickness), typeof(View), default(Thickness));
         public static readonly BindableProperty HorizontalOptionsProperty = BindableProperty.Create(nameof(HorizontalOptions), typeof(LayoutOptions), typeof(View), LayoutOptions.Fill);
         public static readonly BindableProperty VerticalOptionsProperty = BindableProperty.Create(nameof(VerticalOptions), typeof(LayoutOptions), typeof(View), LayoutOptions.Fill);

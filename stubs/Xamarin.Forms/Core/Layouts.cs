@@ -1,4 +1,4 @@
-// Stand-in for Xamarin.Forms (Core): layouts and content containers (StackLayout, Grid, RelativeLayout,
+// Stand-in for Xamarin.Forms (Core): layouts and content containers (StackLayout, Grid, RelativeLayout, AbsoluteLayout,
 // ScrollView, ContentView, Frame). Nothing is measured or drawn; they hold their children in screen order.
 using System;
 using System.Collections.Generic;
@@ -13,12 +13,14 @@ namespace Xamarin.Forms
     sealed class ElementCollection<T> : Collection<T> where T : Element
     {
         readonly Element owner;
-        public ElementCollection(Element owner) { this.owner = owner; }
+        readonly Action changed;
+        public ElementCollection(Element owner, Action changed = null) { this.owner = owner; this.changed = changed; }
 
         protected override void InsertItem(int index, T item)
         {
             base.InsertItem(index, item);
             item.Parent = owner;
+            changed?.Invoke();
         }
 
         protected override void SetItem(int index, T item)
@@ -27,6 +29,7 @@ namespace Xamarin.Forms
             base.SetItem(index, item);
             if (old != null && old.Parent == owner && !Contains(old)) old.Parent = null;
             item.Parent = owner;
+            changed?.Invoke();
         }
 
         protected override void RemoveItem(int index)
@@ -34,6 +37,7 @@ namespace Xamarin.Forms
             var old = this[index];
             base.RemoveItem(index);
             if (old.Parent == owner && !Contains(old)) old.Parent = null;
+            changed?.Invoke();
         }
 
         protected override void ClearItems()
@@ -41,6 +45,7 @@ namespace Xamarin.Forms
             var old = this.ToList();
             base.ClearItems();
             foreach (var e in old) if (e.Parent == owner) e.Parent = null;
+            changed?.Invoke();
         }
     }
 
@@ -179,6 +184,52 @@ namespace Xamarin.Forms
         public static void SetHeightConstraint(BindableObject bindable, Constraint value) => bindable.SetValue(HeightConstraintProperty, value);
     }
 
+    [Flags]
+    public enum AbsoluteLayoutFlags
+    {
+        None = 0, XProportional = 1, YProportional = 2, WidthProportional = 4, HeightProportional = 8,
+        PositionProportional = 3, SizeProportional = 12, All = ~0,
+    }
+
+    // Children placed by LayoutBounds (x, y, width, height; -1 = own size) read as LayoutFlags say; kept in the
+    // order added, later ones drawn on top.
+    public class AbsoluteLayout : Layout<View>
+    {
+        public const double AutoSize = -1;
+
+        public static readonly BindableProperty LayoutBoundsProperty = BindableProperty.CreateAttached("LayoutBounds", typeof(Rectangle), typeof(AbsoluteLayout), new Rectangle(0, 0, AutoSize, AutoSize));
+        public static readonly BindableProperty LayoutFlagsProperty = BindableProperty.CreateAttached("LayoutFlags", typeof(AbsoluteLayoutFlags), typeof(AbsoluteLayout), AbsoluteLayoutFlags.None);
+
+        [TypeConverter(typeof(BoundsTypeConverter))]
+        public static Rectangle GetLayoutBounds(BindableObject bindable) => (Rectangle)bindable.GetValue(LayoutBoundsProperty);
+        public static void SetLayoutBounds(BindableObject bindable, Rectangle bounds) => bindable.SetValue(LayoutBoundsProperty, bounds);
+        public static AbsoluteLayoutFlags GetLayoutFlags(BindableObject bindable) => (AbsoluteLayoutFlags)bindable.GetValue(LayoutFlagsProperty);
+        public static void SetLayoutFlags(BindableObject bindable, AbsoluteLayoutFlags flags) => bindable.SetValue(LayoutFlagsProperty, flags);
+    }
+
+    public struct Rectangle
+    {
+        public Rectangle(double x, double y, double width, double height) { X = x; Y = y; Width = width; Height = height; }
+        public double X { get; set; }
+        public double Y { get; set; }
+        public double Width { get; set; }
+        public double Height { get; set; }
+        public override string ToString() => string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0},{1},{2},{3}", X, Y, Width, Height);
+    }
+
+    // "x, y" or "x, y, width, height"; "AutoSize" for a size.
+    public sealed class BoundsTypeConverter : TypeConverter
+    {
+        public override object ConvertFromInvariantString(string value)
+        {
+            var n = (value ?? "").Split(',').Select(p => p.Trim())
+                .Select(p => p.Equals("AutoSize", StringComparison.OrdinalIgnoreCase) ? AbsoluteLayout.AutoSize : Num.Parse(p)).ToArray();
+            if (n.Length == 2) return new Rectangle(n[0], n[1], AbsoluteLayout.AutoSize, AbsoluteLayout.AutoSize);
+            if (n.Length == 4) return new Rectangle(n[0], n[1], n[2], n[3]);
+            throw new InvalidOperationException($"Cannot convert \"{value}\" into Xamarin.Forms.Rectangle");
+        }
+    }
+
     [ContentProperty("Content")]
     public class ScrollView : Layout
     {
@@ -210,5 +261,7 @@ namespace Xamarin.Forms
         public bool HasShadow { get => (bool)GetValue(HasShadowProperty); set => SetValue(HasShadowProperty, value); }
         public float CornerRadius { get => (float)GetValue(CornerRadiusProperty); set => SetValue(CornerRadiusProperty, value); }
         public Color BorderColor { get => (Color)GetValue(BorderColorProperty); set => SetValue(BorderColorProperty, value); }
+        // The old name of BorderColor.
+        public Color OutlineColor { get => BorderColor; set => BorderColor = value; }
     }
 }

@@ -100,6 +100,10 @@ namespace Xamarin.Forms
         public int ItemIndex { get; }
     }
 
+    public enum SeparatorVisibility { Default, None }
+    public enum ListViewSelectionMode { None, Single }
+    public enum ListViewCachingStrategy { RetainElement, RecycleElement, RecycleElementAndDataTemplate = 3 }
+
     public class ListView : View
     {
         public static readonly BindableProperty ItemsSourceProperty = BindableProperty.Create(nameof(ItemsSource), typeof(IEnumerable), typeof(ListView), null);
@@ -108,6 +112,9 @@ namespace Xamarin.Forms
             BindingMode.TwoWay, propertyChanged: (b, o, n) => ((ListView)b).OnSelectedItemChanged(n));
         public static readonly BindableProperty IsGroupingEnabledProperty = BindableProperty.Create(nameof(IsGroupingEnabled), typeof(bool), typeof(ListView), false);
         public static readonly BindableProperty GroupHeaderTemplateProperty = BindableProperty.Create(nameof(GroupHeaderTemplate), typeof(DataTemplate), typeof(ListView), null);
+        public static readonly BindableProperty HasUnevenRowsProperty = BindableProperty.Create(nameof(HasUnevenRows), typeof(bool), typeof(ListView), false);
+        public static readonly BindableProperty SeparatorVisibilityProperty = BindableProperty.Create(nameof(SeparatorVisibility), typeof(SeparatorVisibility), typeof(ListView), SeparatorVisibility.Default);
+        public static readonly BindableProperty SelectionModeProperty = BindableProperty.Create(nameof(SelectionMode), typeof(ListViewSelectionMode), typeof(ListView), ListViewSelectionMode.Single);
 
         // Cells made so far, per item (and per group for headers), by reference.
         readonly Dictionary<object, Cell> cells = new Dictionary<object, Cell>(new SameObject());
@@ -119,6 +126,12 @@ namespace Xamarin.Forms
         public bool IsGroupingEnabled { get => (bool)GetValue(IsGroupingEnabledProperty); set => SetValue(IsGroupingEnabledProperty, value); }
         public DataTemplate GroupHeaderTemplate { get => (DataTemplate)GetValue(GroupHeaderTemplateProperty); set => SetValue(GroupHeaderTemplateProperty, value); }
         public BindingBase GroupDisplayBinding { get; set; }
+        public bool HasUnevenRows { get => (bool)GetValue(HasUnevenRowsProperty); set => SetValue(HasUnevenRowsProperty, value); }
+        public SeparatorVisibility SeparatorVisibility { get => (SeparatorVisibility)GetValue(SeparatorVisibilityProperty); set => SetValue(SeparatorVisibilityProperty, value); }
+        // None: a tap raises ItemTapped but selects nothing.
+        public ListViewSelectionMode SelectionMode { get => (ListViewSelectionMode)GetValue(SelectionModeProperty); set => SetValue(SelectionModeProperty, value); }
+        // How cells are reused while scrolling; here every item keeps its cell, whatever the strategy.
+        public ListViewCachingStrategy CachingStrategy { get; set; }
 
         public event EventHandler<SelectedItemChangedEventArgs> ItemSelected;
         public event EventHandler<ItemTappedEventArgs> ItemTapped;
@@ -146,7 +159,7 @@ namespace Xamarin.Forms
 
         void Tap(object group, object item, int index)
         {
-            SelectedItem = item;
+            if (SelectionMode != ListViewSelectionMode.None) SelectedItem = item;
             ItemTapped?.Invoke(this, new ItemTappedEventArgs(group, item, index));
         }
 

@@ -1,4 +1,5 @@
-// Stand-in for Xamarin.Forms (Core): Application, pages, navigation (stacks, modal pages, life cycle) and page dialogs.
+// Stand-in for Xamarin.Forms (Core): Application, pages (ContentPage, NavigationPage, TabbedPage), navigation (stacks,
+// modal pages, life cycle) and page dialogs.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -199,6 +200,77 @@ namespace Xamarin.Forms
             CurrentPage == null ? Enumerable.Empty<Element>() : new Element[] { CurrentPage };
     }
 
+    // Pages shown one at a time, chosen by CurrentPage (the first child until one is chosen).
+    [ContentProperty("Children")]
+    public abstract class MultiPage<T> : Page where T : Page
+    {
+        readonly ElementCollection<T> children;
+        T current;
+
+        protected MultiPage() { children = new ElementCollection<T>(this, OnChildrenChanged); }
+
+        public IList<T> Children => children;
+
+        public T CurrentPage
+        {
+            get => current;
+            set
+            {
+                if (value == current) return;
+                if (value != null && !children.Contains(value)) throw new ArgumentException("CurrentPage must be one of Children.");
+                var old = current;
+                current = value;
+                OnPropertyChanged();
+                if (Phone.IsShown(this)) PostSwitch(old, value);
+            }
+        }
+
+        void OnChildrenChanged()
+        {
+            if (current == null || !children.Contains(current)) CurrentPage = children.FirstOrDefault();
+        }
+
+        internal override void SendAppearing()
+        {
+            base.SendAppearing();
+            current?.SendAppearing();
+        }
+
+        internal override void SendDisappearing()
+        {
+            current?.SendDisappearing();
+            base.SendDisappearing();
+        }
+    }
+
+    // "Tab: [Monthly Ageing] (shown)" per child, then the current child's content; `tap <tab title>` switches tab.
+    public class TabbedPage : MultiPage<Page>
+    {
+        public static readonly BindableProperty BarBackgroundColorProperty = BindableProperty.Create(nameof(BarBackgroundColor), typeof(Color), typeof(TabbedPage), Color.Default);
+        public static readonly BindableProperty BarTextColorProperty = BindableProperty.Create(nameof(BarTextColor), typeof(Color), typeof(TabbedPage), Color.Default);
+
+        public Color BarBackgroundColor { get => (Color)GetValue(BarBackgroundColorProperty); set => SetValue(BarBackgroundColorProperty, value); }
+        public Color BarTextColor { get => (Color)GetValue(BarTextColorProperty); set => SetValue(BarTextColorProperty, value); }
+
+        public override IEnumerable<Element> PhoneChildren()
+        {
+            var list = new List<Element>(Children.Select(p => new Tab(this, p)));
+            if (CurrentPage != null) list.Add(CurrentPage);
+            return list;
+        }
+
+        sealed class Tab : Element
+        {
+            readonly TabbedPage owner;
+            readonly Page page;
+            public Tab(TabbedPage owner, Page page) { this.owner = owner; this.page = page; }
+            public override IEnumerable<string> PhoneLines() { yield return "Tab: [" + page.Title + "]" + (owner.CurrentPage == page ? " (shown)" : ""); }
+            public override IEnumerable<Element> PhoneChildren() => Enumerable.Empty<Element>();
+            public override string PhoneText => page.Title;
+            public override bool PhoneTap() { owner.CurrentPage = page; return true; }
+        }
+    }
+
     public class Application : Element
     {
         public static Application Current { get; set; }
@@ -261,6 +333,19 @@ namespace Xamarin.Forms
             page.Parent = null;
             return page;
         }
+    }
+}
+
+namespace Xamarin.Forms.PlatformConfiguration.AndroidSpecific
+{
+    // Swipe animation between tabs: kept, nothing is animated on the phone.
+    public static class TabbedPage
+    {
+        public static readonly BindableProperty IsSmoothScrollEnabledProperty =
+            BindableProperty.CreateAttached("IsSmoothScrollEnabled", typeof(bool), typeof(TabbedPage), true);
+
+        public static bool GetIsSmoothScrollEnabled(BindableObject element) => (bool)element.GetValue(IsSmoothScrollEnabledProperty);
+        public static void SetIsSmoothScrollEnabled(BindableObject element, bool value) => element.SetValue(IsSmoothScrollEnabledProperty, value);
     }
 }
 

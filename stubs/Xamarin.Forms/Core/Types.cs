@@ -15,7 +15,7 @@ namespace Xamarin.Forms
         public abstract object ConvertFromInvariantString(string value);
     }
 
-    [AttributeUsage(AttributeTargets.Class | AttributeTargets.Struct | AttributeTargets.Property | AttributeTargets.Enum | AttributeTargets.Interface)]
+    [AttributeUsage(AttributeTargets.Class | AttributeTargets.Struct | AttributeTargets.Property | AttributeTargets.Method | AttributeTargets.Enum | AttributeTargets.Interface)]
     public sealed class TypeConverterAttribute : Attribute
     {
         public TypeConverterAttribute(Type type) { ConverterTypeName = type.AssemblyQualifiedName; ConverterType = type; }
@@ -61,6 +61,8 @@ namespace Xamarin.Forms
         public static readonly Color GreenYellow = FromRgb(173, 255, 47);
         public static readonly Color Teal = FromRgb(0, 128, 128);
         public static readonly Color SkyBlue = FromRgb(135, 206, 235);
+        public static readonly Color Orange = FromRgb(255, 165, 0);
+        public static readonly Color IndianRed = FromRgb(205, 92, 92);
 
         public static Color FromRgb(int r, int g, int b) => FromRgba(r, g, b, 255);
         public static Color FromRgba(int r, int g, int b, int a) => new Color(r / 255.0, g / 255.0, b / 255.0, a / 255.0);

@@ -110,6 +110,14 @@ namespace Xamarin.Forms.Internals
         }
     }
 
+    // Keeps members from the linker (which does not run here).
+    [AttributeUsage(AttributeTargets.All)]
+    public sealed class PreserveAttribute : Attribute
+    {
+        public bool AllMembers;
+        public bool Conditional;
+    }
+
     // How the phone sees and drives an element. Element implements it with virtual defaults.
     public interface IPhoneView
     {

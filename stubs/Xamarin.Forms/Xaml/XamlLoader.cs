@@ -136,7 +136,7 @@ namespace Xamarin.Forms.Xaml
                 var snapshot = ancestors.ToList();
                 ((Internals.IDataTemplate)template).LoadTemplate = () =>
                 {
-                    var b = new XamlBuilder(handlerTarget, new NameScope(), snapshot.ToList(), ignorable, local);
+                    var b = new XamlBuilder(handlerTarget, new NameScope { Outer = scope }, snapshot.ToList(), ignorable, local);
                     var obj = b.Create(content[0]);
                     if (obj is Element e && e.NameScope == null) e.NameScope = b.scope;
                     return obj;
@@ -255,6 +255,7 @@ namespace Xamarin.Forms.Xaml
         // Through the BindableProperty when there is one (bindings need it), else the CLR property.
         void SetMember(object obj, string name, object value, XObject at)
         {
+            if (value == NoValue) return;
             var type = obj.GetType();
             var bp = FindBindable(type, name, out int bpLevel);
             var pi = FindProperty(type, name, out int piLevel);
@@ -285,6 +286,7 @@ namespace Xamarin.Forms.Xaml
         // Grid.Row, RelativeLayout.WidthConstraint, ios:Page.UseSafeArea: static Set<Name>, else <Name>Property.
         void SetAttached(object obj, Type owner, string prop, object value, XObject at)
         {
+            if (value == NoValue) return;
             var bp = FindBindable(owner, prop, out _);
             if (value is BindingBase binding)
             {
@@ -420,7 +422,9 @@ namespace Xamarin.Forms.Xaml
                     case "Null": return null;
                     case "Reference":
                         var refName = (string)(Positional() ?? Named(args, "Name"));
-                        return scope.Find(refName) ?? throw Error(el, $"x:Reference: no element named {refName}");
+                        for (var sc = scope; sc != null; sc = sc.Outer)
+                            if (sc.Find(refName) is object found) return found;
+                        throw Error(el, $"x:Reference: no element named {refName}");
                     case "Type": return ResolveQualified((string)(Positional() ?? Named(args, "TypeName")), el);
                     case "Static":
                         var member = (string)(Positional() ?? Named(args, "Member"));
@@ -437,6 +441,9 @@ namespace Xamarin.Forms.Xaml
             }
             if (ns == Forms && localName == "StaticResource")
                 return FindResource((string)(Positional() ?? Named(args, "Key")), el);
+            // Resources never change here, so a dynamic resource is its current value; without one the property keeps its value.
+            if (ns == Forms && localName == "DynamicResource")
+                return TryFindResource((string)(Positional() ?? Named(args, "Key")), out var dyn) ? dyn : NoValue;
             if (ns == Forms && localName == "Binding")
             {
                 var b = new Binding();
@@ -505,19 +512,24 @@ namespace Xamarin.Forms.Xaml
             return -1;
         }
 
+        // Markup result meaning "leave the property as it is".
+        static readonly object NoValue = new object();
+
+        object FindResource(string key, XElement el) =>
+            TryFindResource(key, out var value) ? value : throw Error(el, $"StaticResource not found for key {key}");
+
         // Up the enclosing objects (page and element Resources), then the application's.
-        object FindResource(string key, XElement el)
+        bool TryFindResource(string key, out object value)
         {
-            object value;
             for (int i = ancestors.Count - 1; i >= 0; i--)
             {
                 var a = ancestors[i];
-                if (a is VisualElement ve && ve.TryGetResource(key, out value)) return value;
-                if (a is Application app && app.TryGetResource(key, out value)) return value;
-                if (a is ResourceDictionary rd && rd.TryGetValue(key, out value)) return value;
+                if (a is VisualElement ve && ve.TryGetResource(key, out value)) return true;
+                if (a is Application app && app.TryGetResource(key, out value)) return true;
+                if (a is ResourceDictionary rd && rd.TryGetValue(key, out value)) return true;
             }
-            if (Application.Current != null && Application.Current.TryGetResource(key, out value)) return value;
-            throw Error(el, $"StaticResource not found for key {key}");
+            value = null;
+            return Application.Current != null && Application.Current.TryGetResource(key, out value);
         }
 
         // ---------- types ----------

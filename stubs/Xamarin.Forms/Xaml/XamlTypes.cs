@@ -109,3 +109,27 @@ namespace Xamarin.Forms.Xaml
                                    && m.GetParameters()[0].ParameterType.IsAssignableFrom(from));
     }
 }
+
+namespace Xamarin.Forms.Xaml
+{
+    // {OnPlatform Android='#009688', UWP='#0078D7', Default='#1C73F2'}: the Android value, else Default
+    // (a string here; the loader converts it to the property's type).
+    public sealed class OnPlatformExtension : IMarkupExtension
+    {
+        public object Default { get; set; }
+        public object Android { get; set; }
+        public object UWP { get; set; }
+
+        public object ProvideValue(IServiceProvider serviceProvider) => Android ?? Default;
+    }
+
+    // {OnIdiom Phone=13, Tablet=15}: the Phone value, else Default.
+    public sealed class OnIdiomExtension : IMarkupExtension
+    {
+        public object Default { get; set; }
+        public object Phone { get; set; }
+        public object Tablet { get; set; }
+
+        public object ProvideValue(IServiceProvider serviceProvider) => Phone ?? Default;
+    }
+}

@@ -98,6 +98,38 @@ namespace ralveTro.Modal
     {
         public string BindMonthlyTotalSalesDetailsResult { get; set; }
     }
+    public class GetSalesRegister
+    {
+        public string GetSalesRegisterResult { get; set; }
+    }
+    public class GetSalesOrderRegister
+    {
+        public string GetSalesOrderRegisterResult { get; set; }
+    }
+    public class GetTdsMsdsOutput
+    {
+        public string GetTdsMsdsResult { get; set; }
+    }
+    public class CreateAreaOutput
+    {
+        public string CreateAreaResult { get; set; }
+    }
+    public class CreateRpAreaOutput
+    {
+        public string CreateRpAreaResult { get; set; }
+    }
+    public class CreateCustomerOutput
+    {
+        public string CreateCustomerResult { get; set; }
+    }
+    public class CreateRpCustomerOutput
+    {
+        public string CreateRpCustomerResult { get; set; }
+    }
+    public class SetSalesManStatusResponse
+    {
+        public string SetSalesManStatusResult { get; set; }
+    }
     #endregion
 
     // One row of CreateSalesVisitHeaderResult.

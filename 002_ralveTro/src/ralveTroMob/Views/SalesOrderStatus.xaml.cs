@@ -21,7 +21,7 @@ namespace ralveTro.Views
 
         public SalesOrderStatus()
         {
-            vm = new ReportFilterViewModals.AgeingViewModal
+            vm = new ViewModal.ReportFilterViewModals.AgeingViewModal
             {
                 HideBackDrop = false
             };
@@ -115,7 +115,7 @@ namespace ralveTro.Views
                 var subCategories = SubCategoriesValue;
                 var division = DivisionValue;
                 var isInterBranch = IsInterBranch;
-                var custStatus = CustStatus;
+                var custStatus = Utils.GeneralUrls.CustStatus;
                 if (await _data.GetSalesOrderStatusData(
                      customer.ToString(),
                      salesPerson.ToString(),
@@ -180,6 +180,6 @@ namespace ralveTro.Views
             e.Handled = true;
         }
 
-        ReportFilterViewModals.AgeingViewModal vm;
+        ViewModal.ReportFilterViewModals.AgeingViewModal vm;
     }
 }

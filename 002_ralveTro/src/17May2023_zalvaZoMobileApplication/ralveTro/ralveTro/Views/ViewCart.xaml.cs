@@ -25,7 +25,7 @@ namespace ralveTro.Views
         public ObservableCollection<NorsazoProductLists> Items { get; set; }
        
         private GetServerDatas _datas = new GetServerDatas(); int SalesId;
-        ReportFilterViewModals.AgeingViewModal vm;
+        ViewModal.ReportFilterViewModals.AgeingViewModal vm;
         CustomerDetailsViewModal custDetailsViewModal;
 
         public List<SubCategoryTable> SubCategoryTable;
@@ -40,7 +40,7 @@ namespace ralveTro.Views
 
         public ViewCart(int Ids)
         {
-            vm = new ReportFilterViewModals.AgeingViewModal();
+            vm = new ViewModal.ReportFilterViewModals.AgeingViewModal();
             vm.HideBackDrop = false;
             BindingContext = vm;
             InitializeComponent();

@@ -1,0 +1,6 @@
+namespace ralveTro.Utils
+{
+    static class DTO
+    {
+    }
+}

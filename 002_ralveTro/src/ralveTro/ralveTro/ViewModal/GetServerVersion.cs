@@ -1,0 +1,6 @@
+namespace ralveTro.ViewModal
+{
+    class GetServerVersion
+    {
+    }
+}

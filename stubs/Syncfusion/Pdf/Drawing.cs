@@ -1,0 +1,26 @@
+// Stand-in for Syncfusion.Drawing (Syncfusion.Compression/Pdf's point, size and rectangle types, in points).
+namespace Syncfusion.Drawing
+{
+    public struct PointF
+    {
+        public PointF(float x, float y) { X = x; Y = y; }
+        public float X { get; set; }
+        public float Y { get; set; }
+    }
+
+    public struct SizeF
+    {
+        public SizeF(float width, float height) { Width = width; Height = height; }
+        public float Width { get; set; }
+        public float Height { get; set; }
+    }
+
+    public struct RectangleF
+    {
+        public RectangleF(float x, float y, float width, float height) { X = x; Y = y; Width = width; Height = height; }
+        public float X { get; set; }
+        public float Y { get; set; }
+        public float Width { get; set; }
+        public float Height { get; set; }
+    }
+}
