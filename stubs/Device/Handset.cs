@@ -52,8 +52,11 @@ namespace ralveTro.Device
             if (off) return "(phone switched off)";
             var line = (commandLine ?? "").Trim();
             var (command, rest) = Split(line);
+            if (Phone.Dialogs.Count > 0 && "type pick date row tap".Split(' ').Contains(command.ToLowerInvariant()))
+                command = "dialog";   // a dialog is modal: the page under it takes no input
             switch (command.ToLowerInvariant())
             {
+                case "dialog": notes.Add("error: a dialog is open: answer it, or go back"); break;
                 case "": case "screen": break;
                 case "type": Act(() => OnElement(rest, (v, text) => v.PhoneType(text) ? null : "does not take text")); break;
                 case "pick": Act(() => OnElement(rest, (v, item) => v.PhonePick(item) ? null : $"has no item '{item}'")); break;

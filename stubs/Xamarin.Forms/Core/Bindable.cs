@@ -161,9 +161,6 @@ namespace Xamarin.Forms
         {
             if (binding == null) throw new ArgumentNullException(nameof(binding));
             RemoveBinding(targetProperty);
-            // A template binding reads the control whose ControlTemplate holds the element; there are no
-            // control templates here, so it has no source and sets nothing.
-            if (binding is TemplateBinding) return;
             var e = new BindingExpression(this, targetProperty, (Binding)binding);
             bindings[targetProperty] = e;
             e.Apply();
@@ -213,13 +210,6 @@ namespace Xamarin.Forms
             StringFormat = stringFormat;
             Source = source;
         }
-    }
-
-    public sealed class TemplateBinding : BindingBase
-    {
-        public string Path { get; set; } = Binding.SelfPath;
-        public IValueConverter Converter { get; set; }
-        public object ConverterParameter { get; set; }
     }
 
     public static class BindableObjectExtensions

@@ -77,9 +77,15 @@ namespace Xamarin.Forms.Internals
             return false;
         }
 
-        // Hardware back: pop the shown navigation page, else a modal page.
+        // Hardware back: dismiss an open dialog (as its cancel), else pop the shown navigation page, else a modal page.
         public static bool Back()
         {
+            lock (Dialogs)
+                if (Dialogs.Count > 0)
+                {
+                    Answer(null);
+                    return true;
+                }
             var app = App;
             var root = RootShown;
             if (app == null || root == null) return false;

@@ -255,7 +255,6 @@ namespace Xamarin.Forms.Xaml
         // Through the BindableProperty when there is one (bindings need it), else the CLR property.
         void SetMember(object obj, string name, object value, XObject at)
         {
-            if (value == NoValue) return;
             var type = obj.GetType();
             var bp = FindBindable(type, name, out int bpLevel);
             var pi = FindProperty(type, name, out int piLevel);
@@ -286,7 +285,6 @@ namespace Xamarin.Forms.Xaml
         // Grid.Row, RelativeLayout.WidthConstraint, ios:Page.UseSafeArea: static Set<Name>, else <Name>Property.
         void SetAttached(object obj, Type owner, string prop, object value, XObject at)
         {
-            if (value == NoValue) return;
             var bp = FindBindable(owner, prop, out _);
             if (value is BindingBase binding)
             {
@@ -398,8 +396,8 @@ namespace Xamarin.Forms.Xaml
 
         // ---------- markup extensions ----------
 
-        // {Binding Path, Mode=TwoWay}, {StaticResource key}, {x:Static local:Type.Member}, {x:Reference name},
-        // {x:Null}, {x:Type T}, and any IMarkupExtension type (Name or NameExtension, e.g. ConstraintExpression).
+        // {Binding Path, Mode=TwoWay}, {StaticResource key}, and any IMarkupExtension type (Name or NameExtension,
+        // e.g. ConstraintExpression, OnPlatform, OnIdiom).
         object Markup(string s, XElement el)
         {
             if (!s.StartsWith("{") || !s.EndsWith("}")) throw Error(el, $"Bad markup extension: {s}");
@@ -415,35 +413,8 @@ namespace Xamarin.Forms.Xaml
             var localName = colon < 0 ? extName : extName.Substring(colon + 1);
             if (ns == null) throw Error(el, $"Unknown prefix in {{{extName}}}");
 
-            if (ns == X)
-            {
-                switch (localName)
-                {
-                    case "Null": return null;
-                    case "Reference":
-                        var refName = (string)(Positional() ?? Named(args, "Name"));
-                        for (var sc = scope; sc != null; sc = sc.Outer)
-                            if (sc.Find(refName) is object found) return found;
-                        throw Error(el, $"x:Reference: no element named {refName}");
-                    case "Type": return ResolveQualified((string)(Positional() ?? Named(args, "TypeName")), el);
-                    case "Static":
-                        var member = (string)(Positional() ?? Named(args, "Member"));
-                        int dot = member.LastIndexOf('.');
-                        var t = ResolveQualified(member.Substring(0, dot), el);
-                        var mname = member.Substring(dot + 1);
-                        var f = t.GetField(mname, BindingFlags.Public | BindingFlags.Static);
-                        if (f != null) return f.GetValue(null);
-                        var p = t.GetProperty(mname, BindingFlags.Public | BindingFlags.Static);
-                        if (p != null) return p.GetValue(null);
-                        throw Error(el, $"x:Static: no static member {member}");
-                }
-                throw Error(el, $"Unsupported markup extension x:{localName}");
-            }
             if (ns == Forms && localName == "StaticResource")
                 return FindResource((string)(Positional() ?? Named(args, "Key")), el);
-            // Resources never change here, so a dynamic resource is its current value; without one the property keeps its value.
-            if (ns == Forms && localName == "DynamicResource")
-                return TryFindResource((string)(Positional() ?? Named(args, "Key")), out var dyn) ? dyn : NoValue;
             if (ns == Forms && localName == "Binding")
             {
                 var b = new Binding();
@@ -512,8 +483,6 @@ namespace Xamarin.Forms.Xaml
             return -1;
         }
 
-        // Markup result meaning "leave the property as it is".
-        static readonly object NoValue = new object();
 
         object FindResource(string key, XElement el) =>
             TryFindResource(key, out var value) ? value : throw Error(el, $"StaticResource not found for key {key}");
