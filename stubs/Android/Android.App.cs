@@ -38,7 +38,7 @@ namespace Android.App
         public void CallActivityOnDestroy(Activity activity) => activity.OnDestroy();
     }
 
-    public enum NotificationImportance { Low = 2, Default = 3, High = 4 }
+    public enum NotificationImportance { High = 4 }
 
     public class NotificationChannel
     {

@@ -63,15 +63,8 @@ namespace Android.Runtime
     }
 }
 
-namespace Android.Widget
-{
-    public class Toast { }
-}
-
-namespace Android.Media
-{
-    public class MediaScannerConnection { }
-}
+namespace Android.Widget { internal static class NamespaceMarker { } }
+namespace Android.Media { internal static class NamespaceMarker { } }
 
 namespace Java.IO
 {

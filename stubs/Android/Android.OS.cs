@@ -4,7 +4,7 @@ namespace Android.OS
 {
     public class Bundle { }
 
-    public enum BuildVersionCodes { M = 23, N = 24, NMr1 = 25, O = 26, OMr1 = 27, P = 28, Q = 29 }
+    public enum BuildVersionCodes { M = 23, O = 26, Q = 29 }
 
     public static class Build
     {

@@ -11,7 +11,8 @@ using Xamarin.Forms.Internals;
 
 namespace Acr.UserDialogs
 {
-    public enum MaskType { Black, Clear, Gradient, None }
+    // The shade behind the loading box; the app passes none (null), so no kind is named here.
+    public enum MaskType { }
 
     // What the keyboard of a prompt is for (the phone's text commands take any text).
     public enum InputType { Default, Name }

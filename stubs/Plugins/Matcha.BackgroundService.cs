@@ -1,13 +1,7 @@
 // Stand-in for Matcha.BackgroundService: BackgroundAggregator.Init(activity) on Android. The app's pages import
-// Matcha.BackgroundService but use nothing from it yet; background jobs come with the callers that add them.
+// Matcha.BackgroundService (which exists as the parent of .Droid) but use nothing from it yet.
 using System;
 using Android.App;
-
-namespace Matcha.BackgroundService
-{
-    // A job run in the background (none is added in scope).
-    public interface IPeriodicTask { }
-}
 
 namespace Matcha.BackgroundService.Droid
 {

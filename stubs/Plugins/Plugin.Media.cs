@@ -18,7 +18,7 @@ namespace Plugin.Media.Abstractions
         public static string File { get; set; }
     }
 
-    public enum PhotoSize { Full, Medium }
+    public enum PhotoSize { Medium }
 
     public class StoreMediaOptions
     {

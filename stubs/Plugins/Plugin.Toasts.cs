@@ -28,6 +28,6 @@ namespace Plugin.Toasts
 
 namespace Toasts.Forms.Plugin.Droid
 {
-    // Android's toast options; MainActivity imports this namespace but uses nothing from it yet.
-    public class AndroidOptions : global::Plugin.Toasts.IAndroidOptions { }
+    // MainActivity imports this namespace but uses nothing from it; a namespace exists once it holds a type.
+    internal static class NamespaceMarker { }
 }

@@ -8,9 +8,9 @@ using Xamarin.Forms;
 
 namespace Syncfusion.SfAutoComplete.XForms
 {
-    public enum SuggestionMode { StartsWith, Contains }
-    public enum SuggestionBoxPlacement { Bottom, Top }
-    public enum TextHighlightMode { FirstOccurrence, MultipleOccurrence }
+    public enum SuggestionMode { Contains }
+    public enum SuggestionBoxPlacement { Bottom }
+    public enum TextHighlightMode { MultipleOccurrence }
 
     public class SelectionChangedEventArgs : EventArgs
     {

@@ -17,8 +17,8 @@ namespace Syncfusion.XForms.BadgeView
         }
     }
 
-    public enum BadgeType { Primary, None }
-    public enum BadgePosition { TopRight, TopLeft }
+    public enum BadgeType { None }
+    public enum BadgePosition { TopLeft }
 
     public class BadgeSetting : BindableObject
     {

@@ -114,7 +114,7 @@ namespace Syncfusion.SfChart.XForms
         public Color BackgroundColor { get; set; }
     }
 
-    public enum ChartColorPalette { Metro, Custom }
+    public enum ChartColorPalette { Custom }
 
     public class ChartColorModel : BindableObject
     {

@@ -9,7 +9,7 @@ using Xamarin.Forms;
 
 namespace Syncfusion.SfDataGrid.XForms
 {
-    public enum ColumnSizer { None, Auto, SizeToHeader, Star, AutoWithLastColumnFill }
+    public enum ColumnSizer { Auto, SizeToHeader, Star, AutoWithLastColumnFill }
 
     // Base of the grid's styles (the app derives its own, e.g. ralveTro.Utils.DefaultStyle).
     public class DataGridStyle

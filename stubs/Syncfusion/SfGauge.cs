@@ -109,7 +109,7 @@ namespace Syncfusion.SfGauge.XForms
         public double Value { get; set; }
     }
 
-    public enum NeedleType { Bar, Triangle }
+    public enum NeedleType { Triangle }
 
     public class NeedlePointer : Pointer
     {

@@ -8,7 +8,7 @@ using Xamarin.Forms;
 
 namespace Syncfusion.ListView.XForms
 {
-    public enum SelectionMode { None, Single, Multiple }
+    public enum SelectionMode { Single, Multiple }
 
     public enum ItemType { Record }
 

@@ -114,14 +114,6 @@ namespace Xamarin.Forms
 
         public void SetValue(BindableProperty property, object value) => SetValueCore(property, value, null);
 
-        public void ClearValue(BindableProperty property)
-        {
-            var old = GetValue(property);
-            values.Remove(property);
-            var now = GetValue(property);
-            if (!Equals(old, now)) Changed(property, old, now, null);
-        }
-
         internal void SetValueCore(BindableProperty property, object value, BindingExpression origin)
         {
             if (value != null && !property.ReturnType.IsInstanceOfType(value))

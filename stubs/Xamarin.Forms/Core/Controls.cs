@@ -67,12 +67,9 @@ namespace Xamarin.Forms
     public class Entry : InputView
     {
         public static readonly BindableProperty IsPasswordProperty = BindableProperty.Create(nameof(IsPassword), typeof(bool), typeof(Entry), false);
-        public static readonly BindableProperty FontSizeProperty = BindableProperty.Create(nameof(FontSize), typeof(double), typeof(Entry), -1d);
         public static readonly BindableProperty HorizontalTextAlignmentProperty = BindableProperty.Create(nameof(HorizontalTextAlignment), typeof(TextAlignment), typeof(Entry), TextAlignment.Start);
 
         public bool IsPassword { get => (bool)GetValue(IsPasswordProperty); set => SetValue(IsPasswordProperty, value); }
-        [TypeConverter(typeof(FontSizeConverter))]
-        public double FontSize { get => (double)GetValue(FontSizeProperty); set => SetValue(FontSizeProperty, value); }
         public TextAlignment HorizontalTextAlignment { get => (TextAlignment)GetValue(HorizontalTextAlignmentProperty); set => SetValue(HorizontalTextAlignmentProperty, value); }
 
         // "Entry UnameEntry [Username]: admin"; a password shows as ****.
@@ -98,15 +95,12 @@ namespace Xamarin.Forms
     [TypeConverter(typeof(KeyboardTypeConverter))]
     public class Keyboard
     {
-        readonly string name;
-        Keyboard(string name) { this.name = name; }
+        Keyboard() { }
 
-        public static Keyboard Default { get; } = new Keyboard("Default");
-        public static Keyboard Numeric { get; } = new Keyboard("Numeric");
-        public static Keyboard Telephone { get; } = new Keyboard("Telephone");
-        public static Keyboard Email { get; } = new Keyboard("Email");
-
-        public override string ToString() => name;
+        public static Keyboard Default { get; } = new Keyboard();
+        public static Keyboard Numeric { get; } = new Keyboard();
+        public static Keyboard Telephone { get; } = new Keyboard();
+        public static Keyboard Email { get; } = new Keyboard();
     }
 
     public sealed class KeyboardTypeConverter : TypeConverter

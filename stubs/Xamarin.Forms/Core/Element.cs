@@ -45,8 +45,6 @@ namespace Xamarin.Forms
         readonly List<Element> logicalChildren = new List<Element>();
         internal NameScope NameScope;
 
-        public Guid Id { get; } = Guid.NewGuid();
-
         public string StyleId { get; set; }
 
         public Element Parent
@@ -64,9 +62,6 @@ namespace Xamarin.Forms
         }
 
         protected virtual void OnParentSet() { }
-
-        // Children in the order they were attached.
-        internal IReadOnlyList<Element> LogicalChildren => logicalChildren;
 
         public object FindByName(string name)
         {
@@ -131,7 +126,6 @@ namespace Xamarin.Forms
         public static readonly BindableProperty WidthRequestProperty = BindableProperty.Create(nameof(WidthRequest), typeof(double), typeof(VisualElement), -1d);
         public static readonly BindableProperty HeightRequestProperty = BindableProperty.Create(nameof(HeightRequest), typeof(double), typeof(VisualElement), -1d);
         public static readonly BindableProperty MinimumHeightRequestProperty = BindableProperty.Create(nameof(MinimumHeightRequest), typeof(double), typeof(VisualElement), -1d);
-        public static readonly BindableProperty RotationProperty = BindableProperty.Create(nameof(Rotation), typeof(double), typeof(VisualElement), 0d);
         public static readonly BindableProperty OpacityProperty = BindableProperty.Create(nameof(Opacity), typeof(double), typeof(VisualElement), 1d,
             coerceValue: (b, v) => Math.Min(1, Math.Max(0, (double)v)));
         public static readonly BindableProperty InputTransparentProperty = BindableProperty.Create(nameof(InputTransparent), typeof(bool), typeof(VisualElement), false);
@@ -144,7 +138,6 @@ namespace Xamarin.Forms
         public double WidthRequest { get => (double)GetValue(WidthRequestProperty); set => SetValue(WidthRequestProperty, value); }
         public double HeightRequest { get => (double)GetValue(HeightRequestProperty); set => SetValue(HeightRequestProperty, value); }
         public double MinimumHeightRequest { get => (double)GetValue(MinimumHeightRequestProperty); set => SetValue(MinimumHeightRequestProperty, value); }
-        public double Rotation { get => (double)GetValue(RotationProperty); set => SetValue(RotationProperty, value); }
         public double Opacity { get => (double)GetValue(OpacityProperty); set => SetValue(OpacityProperty, value); }
         // Taps go through to what lies below (the parent, on the phone).
         public bool InputTransparent { get => (bool)GetValue(InputTransparentProperty); set => SetValue(InputTransparentProperty, value); }
@@ -152,10 +145,6 @@ namespace Xamarin.Forms
         BehaviorCollection behaviors;
         // Each behavior is attached when added and detached when removed.
         public IList<Behavior> Behaviors => behaviors ?? (behaviors = new BehaviorCollection(this));
-
-        // Nothing is laid out here, so the size stays unknown (-1) as before a real layout pass.
-        public double Width => -1;
-        public double Height => -1;
 
         public ResourceDictionary Resources
         {

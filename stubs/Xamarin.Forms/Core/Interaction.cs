@@ -89,13 +89,12 @@ namespace Xamarin.Forms
     {
     }
 
+    // An animation's timing curve; animations jump to their end value here, so no curve is evaluated.
     public class Easing
     {
-        readonly Func<double, double> f;
-        public Easing(Func<double, double> easingFunc) { f = easingFunc ?? throw new ArgumentNullException(nameof(easingFunc)); }
+        Easing() { }
 
-        public double Ease(double v) => f(v);
-        public static readonly Easing SinInOut = new Easing(x => -Math.Cos(Math.PI * x) / 2 + 0.5);
+        public static readonly Easing SinInOut = new Easing();
     }
 
     // Nothing is drawn on the phone, so an animation has no frames to show: it reaches its end value at once

@@ -129,55 +129,28 @@ namespace Xamarin.Forms
             base.PhoneChildren().OrderBy(GetRow).ThenBy(GetColumn).ToList();
     }
 
-    public enum ConstraintType { RelativeToParent, RelativeToView, Constant }
+    public enum ConstraintType { RelativeToParent }
 
+    // A child's size as a share of its RelativeLayout's; kept on the child (nothing is laid out on the phone).
     public sealed class Constraint
     {
-        Func<RelativeLayout, double> measure;
-
-        public static Constraint Constant(double size) => new Constraint { measure = _ => size };
-        public static Constraint RelativeToParent(Func<RelativeLayout, double> measure) => new Constraint { measure = measure };
-
-        internal double Compute(RelativeLayout parent) => measure(parent);
+        internal Constraint() { }
     }
 
-    // {ConstraintExpression Type=RelativeToParent, Property=Width, Factor=0.5, Constant=10}
+    // {ConstraintExpression Type=RelativeToParent, Property=Width}
     public sealed class ConstraintExpression : IMarkupExtension
     {
         public ConstraintType Type { get; set; }
         public string Property { get; set; }
-        public double Factor { get; set; } = 1;
-        public double Constant { get; set; }
-        public string ElementName { get; set; }
 
-        public object ProvideValue(IServiceProvider serviceProvider)
-        {
-            switch (Type)
-            {
-                case ConstraintType.Constant:
-                    return Constraint.Constant(Constant);
-                case ConstraintType.RelativeToParent:
-                    var prop = typeof(VisualElement).GetProperty(Property ?? "", BindingFlags.Public | BindingFlags.Instance)
-                        ?? throw new InvalidOperationException($"ConstraintExpression: no property '{Property}'");
-                    double factor = Factor, constant = Constant;
-                    return Constraint.RelativeToParent(p => factor * Convert.ToDouble(prop.GetValue(p)) + constant);
-                default:
-                    throw new NotSupportedException("ConstraintExpression Type=" + Type);
-            }
-        }
+        public object ProvideValue(IServiceProvider serviceProvider) => new Constraint();
     }
 
     public class RelativeLayout : Layout<View>
     {
-        public static readonly BindableProperty XConstraintProperty = BindableProperty.CreateAttached("XConstraint", typeof(Constraint), typeof(RelativeLayout), null);
-        public static readonly BindableProperty YConstraintProperty = BindableProperty.CreateAttached("YConstraint", typeof(Constraint), typeof(RelativeLayout), null);
         public static readonly BindableProperty WidthConstraintProperty = BindableProperty.CreateAttached("WidthConstraint", typeof(Constraint), typeof(RelativeLayout), null);
         public static readonly BindableProperty HeightConstraintProperty = BindableProperty.CreateAttached("HeightConstraint", typeof(Constraint), typeof(RelativeLayout), null);
 
-        public static Constraint GetXConstraint(BindableObject bindable) => (Constraint)bindable.GetValue(XConstraintProperty);
-        public static void SetXConstraint(BindableObject bindable, Constraint value) => bindable.SetValue(XConstraintProperty, value);
-        public static Constraint GetYConstraint(BindableObject bindable) => (Constraint)bindable.GetValue(YConstraintProperty);
-        public static void SetYConstraint(BindableObject bindable, Constraint value) => bindable.SetValue(YConstraintProperty, value);
         public static Constraint GetWidthConstraint(BindableObject bindable) => (Constraint)bindable.GetValue(WidthConstraintProperty);
         public static void SetWidthConstraint(BindableObject bindable, Constraint value) => bindable.SetValue(WidthConstraintProperty, value);
         public static Constraint GetHeightConstraint(BindableObject bindable) => (Constraint)bindable.GetValue(HeightConstraintProperty);
@@ -187,8 +160,7 @@ namespace Xamarin.Forms
     [Flags]
     public enum AbsoluteLayoutFlags
     {
-        None = 0, XProportional = 1, YProportional = 2, WidthProportional = 4, HeightProportional = 8,
-        PositionProportional = 3, SizeProportional = 12, All = ~0,
+        None = 0, PositionProportional = 3, All = ~0,
     }
 
     // Children placed by LayoutBounds (x, y, width, height; -1 = own size) read as LayoutFlags say; kept in the
@@ -214,7 +186,6 @@ namespace Xamarin.Forms
         public double Y { get; set; }
         public double Width { get; set; }
         public double Height { get; set; }
-        public override string ToString() => string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0},{1},{2},{3}", X, Y, Width, Height);
     }
 
     // "x, y" or "x, y, width, height"; "AutoSize" for a size.

@@ -20,7 +20,6 @@ namespace Xamarin.Forms
     {
         Func<object> loadTemplate;
         internal ElementTemplate() { }
-        internal ElementTemplate(Type type) { loadTemplate = () => Activator.CreateInstance(type); }
         internal ElementTemplate(Func<object> loadTemplate) { this.loadTemplate = loadTemplate ?? throw new ArgumentNullException(nameof(loadTemplate)); }
 
         Func<object> IDataTemplate.LoadTemplate { get => loadTemplate; set => loadTemplate = value; }
@@ -36,7 +35,6 @@ namespace Xamarin.Forms
     public class DataTemplate : ElementTemplate
     {
         public DataTemplate() { }
-        public DataTemplate(Type type) : base(type) { }
         public DataTemplate(Func<object> loadTemplate) : base(loadTemplate) { }
     }
 
@@ -76,7 +74,6 @@ namespace Xamarin.Forms
 
     public class SelectedItemChangedEventArgs : EventArgs
     {
-        public SelectedItemChangedEventArgs(object selectedItem) : this(selectedItem, -1) { }
         public SelectedItemChangedEventArgs(object selectedItem, int selectedItemIndex)
         {
             SelectedItem = selectedItem;
@@ -88,7 +85,6 @@ namespace Xamarin.Forms
 
     public class ItemTappedEventArgs : EventArgs
     {
-        public ItemTappedEventArgs(object group, object item) : this(group, item, -1) { }
         public ItemTappedEventArgs(object group, object item, int itemIndex)
         {
             Group = group;
@@ -102,7 +98,7 @@ namespace Xamarin.Forms
 
     public enum SeparatorVisibility { Default, None }
     public enum ListViewSelectionMode { None, Single }
-    public enum ListViewCachingStrategy { RetainElement, RecycleElement, RecycleElementAndDataTemplate = 3 }
+    public enum ListViewCachingStrategy { RetainElement, RecycleElement }
 
     public class ListView : View
     {

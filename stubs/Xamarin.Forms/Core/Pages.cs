@@ -10,8 +10,6 @@ namespace Xamarin.Forms
 {
     public interface INavigation
     {
-        IReadOnlyList<Page> NavigationStack { get; }
-        IReadOnlyList<Page> ModalStack { get; }
         Task PushAsync(Page page);
         Task<Page> PopAsync();
         Task PushModalAsync(Page page);
@@ -35,9 +33,6 @@ namespace Xamarin.Forms
         }
 
         static Application App => Phone.App ?? Application.Current ?? throw new InvalidOperationException("No application.");
-
-        public IReadOnlyList<Page> NavigationStack => (IReadOnlyList<Page>)Nav?.Pages ?? new Page[0];
-        public IReadOnlyList<Page> ModalStack => App.ModalStack;
 
         public Task PushAsync(Page page)
         {
@@ -144,22 +139,12 @@ namespace Xamarin.Forms
 
         readonly List<Page> pages = new List<Page>();
 
-        public NavigationPage() { }
         public NavigationPage(Page root) { PushPage(root); }
 
         internal List<Page> Pages => pages;
         public Page CurrentPage => pages.Count == 0 ? null : pages[pages.Count - 1];
-        public Page RootPage => pages.Count == 0 ? null : pages[0];
 
         internal override Page VisiblePage => CurrentPage?.VisiblePage ?? this;
-
-        public Task PushAsync(Page page)
-        {
-            PushPage(page);
-            return Task.CompletedTask;
-        }
-
-        public Task<Page> PopAsync() => Task.FromResult(PopPage());
 
         internal void PushPage(Page page)
         {
@@ -276,7 +261,6 @@ namespace Xamarin.Forms
         public static Application Current { get; set; }
 
         Page mainPage;
-        ResourceDictionary resources;
         internal readonly List<Page> ModalStack = new List<Page>();
 
         public Application() { Current = this; }
@@ -295,18 +279,6 @@ namespace Xamarin.Forms
                 OnPropertyChanged();
                 if (Phone.App == this) Page.PostSwitch(shown, value);
             }
-        }
-
-        public ResourceDictionary Resources
-        {
-            get => resources ?? (resources = new ResourceDictionary());
-            set => resources = value;
-        }
-
-        internal bool TryGetResource(string key, out object value)
-        {
-            value = null;
-            return resources != null && resources.TryGetValue(key, out value);
         }
 
         protected virtual void OnStart() { }

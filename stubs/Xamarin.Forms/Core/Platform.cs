@@ -9,16 +9,12 @@ using Xamarin.Forms.Xaml;
 
 namespace Xamarin.Forms
 {
-    public enum TargetIdiom { Unsupported, Phone, Tablet, Desktop, TV, Watch }
-
     public static class Device
     {
         public const string iOS = "iOS";
         public const string Android = "Android";
-        public const string UWP = "UWP";
 
         public static string RuntimePlatform => Android;
-        public static TargetIdiom Idiom => TargetIdiom.Phone;
 
         // Posted to the phone's main thread (run inline when there is none).
         public static void BeginInvokeOnMainThread(Action action)
@@ -41,13 +37,10 @@ namespace Xamarin.Forms
         internal Type Implementor { get; }
     }
 
-    public enum DependencyFetchTarget { GlobalInstance, NewInstance }
-
     public static class DependencyService
     {
         static readonly object gate = new object();
         static readonly List<Type> registered = new List<Type>();           // Register<T>() and [assembly: Dependency]
-        static readonly Dictionary<Type, Type> mapped = new Dictionary<Type, Type>(); // Register<T, TImpl>()
         static readonly Dictionary<Type, object> instances = new Dictionary<Type, object>();
         static readonly HashSet<Assembly> scanned = new HashSet<Assembly>();
 
@@ -56,28 +49,22 @@ namespace Xamarin.Forms
             lock (gate) if (!registered.Contains(typeof(T))) registered.Add(typeof(T));
         }
 
-        public static void Register<T, TImpl>() where T : class where TImpl : class, T
-        {
-            lock (gate) mapped[typeof(T)] = typeof(TImpl);
-        }
-
-        public static T Get<T>(DependencyFetchTarget fetchTarget = DependencyFetchTarget.GlobalInstance) where T : class
+        public static T Get<T>() where T : class
         {
             lock (gate)
             {
-                if (fetchTarget == DependencyFetchTarget.GlobalInstance && instances.TryGetValue(typeof(T), out var found))
+                if (instances.TryGetValue(typeof(T), out var found))
                     return (T)found;
                 var impl = Find(typeof(T));
                 if (impl == null) { Scan(); impl = Find(typeof(T)); }
                 if (impl == null) return null;
                 var obj = (T)Activator.CreateInstance(impl, true);
-                if (fetchTarget == DependencyFetchTarget.GlobalInstance) instances[typeof(T)] = obj;
+                instances[typeof(T)] = obj;
                 return obj;
             }
         }
 
-        static Type Find(Type t) =>
-            mapped.TryGetValue(t, out var m) ? m : registered.FirstOrDefault(t.IsAssignableFrom);
+        static Type Find(Type t) => registered.FirstOrDefault(t.IsAssignableFrom);
 
         // Reads [assembly: Dependency(typeof(X))] from the loaded assemblies and those the program references
         // (the Android project's assembly may not be loaded yet when the shared code asks).
@@ -102,7 +89,6 @@ namespace Xamarin.Forms
             lock (gate)
             {
                 registered.Clear();
-                mapped.Clear();
                 instances.Clear();
                 scanned.Clear();
             }
@@ -146,9 +132,6 @@ namespace Xamarin.Forms
         bool phoneSet;
         public T Phone { get => phone; set { phone = value; phoneSet = true; } }
         public T Tablet { get; set; }
-        public T Desktop { get; set; }
-        public T TV { get; set; }
-        public T Watch { get; set; }
         public T Default { get; set; }
 
         object IPlatformValue.Resolve() => (T)this;

@@ -11,16 +11,13 @@ namespace Xamarin.Forms
     // XAML attribute strings are turned into values by the converter named on the property or on its type.
     public abstract class TypeConverter
     {
-        public virtual bool CanConvertFrom(Type sourceType) => sourceType == typeof(string);
         public abstract object ConvertFromInvariantString(string value);
     }
 
     [AttributeUsage(AttributeTargets.Class | AttributeTargets.Struct | AttributeTargets.Property | AttributeTargets.Method | AttributeTargets.Enum | AttributeTargets.Interface)]
     public sealed class TypeConverterAttribute : Attribute
     {
-        public TypeConverterAttribute(Type type) { ConverterTypeName = type.AssemblyQualifiedName; ConverterType = type; }
-        public TypeConverterAttribute(string typeName) { ConverterTypeName = typeName; }
-        public string ConverterTypeName { get; }
+        public TypeConverterAttribute(Type type) { ConverterType = type; }
         internal Type ConverterType { get; }
     }
 
@@ -34,7 +31,6 @@ namespace Xamarin.Forms
     {
         readonly bool set;   // false only for Color.Default
 
-        public Color(double r, double g, double b) : this(r, g, b, 1) { }
         public Color(double r, double g, double b, double a)
         {
             R = Clamp(r); G = Clamp(g); B = Clamp(b); A = Clamp(a); set = true;
@@ -52,9 +48,6 @@ namespace Xamarin.Forms
         public static readonly Color Transparent = FromRgba(255, 255, 255, 0);
         public static readonly Color Black = FromRgb(0, 0, 0);
         public static readonly Color White = FromRgb(255, 255, 255);
-        public static readonly Color Red = FromRgb(255, 0, 0);
-        public static readonly Color Green = FromRgb(0, 128, 0);
-        public static readonly Color Blue = FromRgb(0, 0, 255);
         public static readonly Color Gray = FromRgb(128, 128, 128);
         public static readonly Color Silver = FromRgb(192, 192, 192);
         public static readonly Color ForestGreen = FromRgb(34, 139, 34);
@@ -84,12 +77,6 @@ namespace Xamarin.Forms
         public bool Equals(Color o) => set == o.set && R == o.R && G == o.G && B == o.B && A == o.A;
         public override bool Equals(object obj) => obj is Color c && Equals(c);
         public override int GetHashCode() => (R, G, B, A, set).GetHashCode();
-        public static bool operator ==(Color a, Color b) => a.Equals(b);
-        public static bool operator !=(Color a, Color b) => !a.Equals(b);
-
-        public override string ToString() => IsDefault ? "Default" :
-            string.Format(CultureInfo.InvariantCulture, "#{0:X2}{1:X2}{2:X2}{3:X2}",
-                (int)Math.Round(A * 255), (int)Math.Round(R * 255), (int)Math.Round(G * 255), (int)Math.Round(B * 255));
     }
 
     public sealed class ColorTypeConverter : TypeConverter
@@ -120,12 +107,9 @@ namespace Xamarin.Forms
         public double Right { get; set; }
         public double Bottom { get; set; }
 
-        public static implicit operator Thickness(double uniformSize) => new Thickness(uniformSize);
-
         public bool Equals(Thickness o) => Left == o.Left && Top == o.Top && Right == o.Right && Bottom == o.Bottom;
         public override bool Equals(object obj) => obj is Thickness t && Equals(t);
         public override int GetHashCode() => (Left, Top, Right, Bottom).GetHashCode();
-        public override string ToString() => string.Format(CultureInfo.InvariantCulture, "{0},{1},{2},{3}", Left, Top, Right, Bottom);
     }
 
     public sealed class ThicknessTypeConverter : TypeConverter
@@ -160,8 +144,6 @@ namespace Xamarin.Forms
         public static readonly LayoutOptions CenterAndExpand = new LayoutOptions(LayoutAlignment.Center, true);
         public static readonly LayoutOptions EndAndExpand = new LayoutOptions(LayoutAlignment.End, true);
         public static readonly LayoutOptions FillAndExpand = new LayoutOptions(LayoutAlignment.Fill, true);
-
-        public override string ToString() => Alignment + (Expands ? "AndExpand" : "");
     }
 
     public sealed class LayoutOptionsConverter : TypeConverter
@@ -185,16 +167,11 @@ namespace Xamarin.Forms
         public GridLength(double value, GridUnitType type) { Value = value; GridUnitType = type; }
         public double Value { get; }
         public GridUnitType GridUnitType { get; }
-        public bool IsAbsolute => GridUnitType == GridUnitType.Absolute;
-        public bool IsAuto => GridUnitType == GridUnitType.Auto;
-        public bool IsStar => GridUnitType == GridUnitType.Star;
 
         public static readonly GridLength Auto = new GridLength(1, GridUnitType.Auto);
         public static readonly GridLength Star = new GridLength(1, GridUnitType.Star);
 
         public static implicit operator GridLength(double absoluteValue) => new GridLength(absoluteValue);
-
-        public override string ToString() => IsAuto ? "Auto" : IsStar ? Value.ToString(CultureInfo.InvariantCulture) + "*" : Value.ToString(CultureInfo.InvariantCulture);
     }
 
     public sealed class GridLengthTypeConverter : TypeConverter
@@ -215,7 +192,6 @@ namespace Xamarin.Forms
         public Point(double x, double y) { X = x; Y = y; }
         public double X { get; set; }
         public double Y { get; set; }
-        public override string ToString() => string.Format(CultureInfo.InvariantCulture, "{0},{1}", X, Y);
     }
 
     public sealed class PointTypeConverter : TypeConverter
@@ -228,23 +204,16 @@ namespace Xamarin.Forms
         }
     }
 
-    public enum NamedSize { Default, Micro, Small, Medium, Large }
-
-    // Font sizes: a number, or a NamedSize name (Android sizes).
+    // Font sizes: a number, or a named size the XAML uses (Android sizes).
     public sealed class FontSizeConverter : TypeConverter
     {
         public override object ConvertFromInvariantString(string value)
         {
             var s = (value ?? "").Trim();
             if (double.TryParse(s, NumberStyles.Float, CultureInfo.InvariantCulture, out double d)) return d;
-            switch ((NamedSize)Enum.Parse(typeof(NamedSize), s, true))
-            {
-                case NamedSize.Micro: return 10d;
-                case NamedSize.Small: return 14d;
-                case NamedSize.Medium: return 17d;
-                case NamedSize.Large: return 22d;
-                default: return 14d;
-            }
+            if (s.Equals("Small", StringComparison.OrdinalIgnoreCase)) return 14d;
+            if (s.Equals("Large", StringComparison.OrdinalIgnoreCase)) return 22d;
+            throw new InvalidOperationException($"Cannot convert \"{value}\" into a font size");
         }
     }
 
@@ -255,26 +224,23 @@ namespace Xamarin.Forms
             (value ?? "").Split(',').Select(s => s.Trim()).Where(s => s != "").ToList();
     }
 
-    [Flags] public enum FontAttributes { None = 0, Bold = 1, Italic = 2 }
-    [Flags] public enum TextDecorations { None = 0, Underline = 1, Strikethrough = 2 }
+    [Flags] public enum FontAttributes { None = 0, Bold = 1 }
+    [Flags] public enum TextDecorations { None = 0, Underline = 1 }
     public enum TextAlignment { Start, Center, End }
-    public enum Aspect { AspectFit, AspectFill, Fill }
+    public enum Aspect { AspectFit, AspectFill }
     public enum StackOrientation { Vertical, Horizontal }
-    public enum ScrollOrientation { Vertical, Horizontal, Both, Neither }
+    public enum ScrollOrientation { Vertical, Horizontal }
 
     public class Command : ICommand
     {
         readonly Action<object> execute;
-        readonly Func<object, bool> canExecute;
 
         public Command(Action execute) : this(_ => execute()) { if (execute == null) throw new ArgumentNullException(nameof(execute)); }
         public Command(Action<object> execute) { this.execute = execute ?? throw new ArgumentNullException(nameof(execute)); }
-        public Command(Action execute, Func<bool> canExecute) : this(_ => execute(), _ => canExecute()) { }
-        public Command(Action<object> execute, Func<object, bool> canExecute) : this(execute) { this.canExecute = canExecute; }
 
-        public event EventHandler CanExecuteChanged;
-        public bool CanExecute(object parameter) => canExecute == null || canExecute(parameter);
+        // Always executable (no canExecute is given), so it never changes.
+        event EventHandler ICommand.CanExecuteChanged { add { } remove { } }
+        public bool CanExecute(object parameter) => true;
         public void Execute(object parameter) => execute(parameter);
-        public void ChangeCanExecute() => CanExecuteChanged?.Invoke(this, EventArgs.Empty);
     }
 }

@@ -121,7 +121,6 @@ namespace Xamarin.Forms.Internals
     public sealed class PreserveAttribute : Attribute
     {
         public bool AllMembers;
-        public bool Conditional;
     }
 
     // How the phone sees and drives an element. Element implements it with virtual defaults.

@@ -21,12 +21,6 @@ namespace Xamarin.Forms.Xaml
             return view;
         }
 
-        public static TXaml LoadFromXaml<TXaml>(this TXaml view, string xaml)
-        {
-            var root = XDocument.Parse(xaml, LoadOptions.SetLineInfo).Root;
-            XamlBuilder.LoadRoot(view, root, view.GetType().Assembly);
-            return view;
-        }
     }
 
     static class XamlResources
@@ -487,18 +481,17 @@ namespace Xamarin.Forms.Xaml
         object FindResource(string key, XElement el) =>
             TryFindResource(key, out var value) ? value : throw Error(el, $"StaticResource not found for key {key}");
 
-        // Up the enclosing objects (page and element Resources), then the application's.
+        // Up the enclosing objects (page and element Resources).
         bool TryFindResource(string key, out object value)
         {
             for (int i = ancestors.Count - 1; i >= 0; i--)
             {
                 var a = ancestors[i];
                 if (a is VisualElement ve && ve.TryGetResource(key, out value)) return true;
-                if (a is Application app && app.TryGetResource(key, out value)) return true;
                 if (a is ResourceDictionary rd && rd.TryGetValue(key, out value)) return true;
             }
             value = null;
-            return Application.Current != null && Application.Current.TryGetResource(key, out value);
+            return false;
         }
 
         // ---------- types ----------

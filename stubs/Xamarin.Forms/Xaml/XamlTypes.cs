@@ -9,7 +9,7 @@ using System.Xml;
 
 namespace Xamarin.Forms.Xaml
 {
-    public enum XamlCompilationOptions { Skip = 1, Compile = 2 }
+    public enum XamlCompilationOptions { Compile = 2 }
 
     [AttributeUsage(AttributeTargets.Assembly | AttributeTargets.Module | AttributeTargets.Class, Inherited = false)]
     public sealed class XamlCompilationAttribute : Attribute
@@ -18,21 +18,9 @@ namespace Xamarin.Forms.Xaml
         public XamlCompilationOptions XamlCompilationOptions { get; set; }
     }
 
-    [AttributeUsage(AttributeTargets.Class, Inherited = false)]
-    public sealed class XamlFilePathAttribute : Attribute
-    {
-        public XamlFilePathAttribute(string filePath = "") { FilePath = filePath; }
-        public string FilePath { get; }
-    }
-
     public interface IMarkupExtension
     {
         object ProvideValue(IServiceProvider serviceProvider);
-    }
-
-    public interface IMarkupExtension<out T> : IMarkupExtension
-    {
-        new T ProvideValue(IServiceProvider serviceProvider);
     }
 
     public class XamlParseException : Exception
@@ -55,8 +43,7 @@ namespace Xamarin.Forms.Xaml
         static TypeConverter ConverterFrom(TypeConverterAttribute attr)
         {
             if (attr == null) return null;
-            var type = attr.ConverterType ?? Type.GetType(attr.ConverterTypeName);
-            if (type == null) return null;
+            var type = attr.ConverterType;
             lock (converters)
             {
                 if (!converters.TryGetValue(type, out var c))
