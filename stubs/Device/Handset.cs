@@ -20,11 +20,8 @@ namespace ralveTro.Device
         int openedShown, errorsShown;
         bool off;
 
-        public TimeSpan Timeout { get; set; } = TimeSpan.FromSeconds(30);
-        public TimeSpan Settle { get; set; } = TimeSpan.FromMilliseconds(30);
-        public bool WasIdle { get; private set; } = true;                 // whether the last command ended idle
-        public IReadOnlyList<Exception> Errors => loop.Errors;            // exceptions that escaped the app on the main thread
-        public ralveTro.Droid.MainActivity Activity { get; private set; }
+        static readonly TimeSpan Timeout = TimeSpan.FromSeconds(30), Settle = TimeSpan.FromMilliseconds(30);
+        ralveTro.Droid.MainActivity Activity;
 
         public Handset()
         {
@@ -107,20 +104,18 @@ namespace ralveTro.Device
         public string Screen()
         {
             if (off) return "(phone switched off)";
-            WasIdle = loop.WaitIdle(() => Phone.Dialogs.Count > 0, Timeout, Settle);
+            bool idle = loop.WaitIdle(() => Phone.Dialogs.Count > 0, Timeout, Settle);
             var text = new StringBuilder();
             foreach (var note in notes) text.AppendLine(note);
             notes.Clear();
             var errors = loop.Errors;
             for (; errorsShown < errors.Count; errorsShown++) text.AppendLine($"(crash: {errors[errorsShown].GetType().Name}: {errors[errorsShown].Message})");
-            if (!WasIdle) text.AppendLine($"(still busy after {Timeout.TotalSeconds:0} s)");
+            if (!idle) text.AppendLine($"(still busy after {Timeout.TotalSeconds:0} s)");
             try { text.Append(loop.Invoke(Render, Timeout)); }
             catch (TimeoutException) { text.AppendLine("(the main thread is busy: no screen)"); }
             return text.ToString().TrimEnd('\r', '\n');
         }
 
-        // Runs f on the main thread (tests use it to look at the app's state).
-        public T OnMain<T>(Func<T> f) => loop.Invoke(f, Timeout);
 
         public void Dispose()
         {

@@ -15,7 +15,7 @@ namespace ralveTro.Server;
 // Dates relative to the day the file is read may be written as {today}, {today-7}, {today+1} (yyyy-MM-dd),
 // or to the first of January of its year as {jan1}, {jan1+14} (rows there stay within the app's default range),
 // with a .NET format after a colon ({today-7:dd/MM/yyyy}, {today:yyyy}) or ":ms" for milliseconds since
-// 1970 at noon UTC ("/Date({today-7:ms})/"); they are replaced by Load and by the admin PUT (see Expand).
+// 1970 at noon UTC ("/Date({today-7:ms})/"); Load replaces them.
 public class ServerData
 {
     public static readonly JsonNodeOptions Options = new() { PropertyNameCaseInsensitive = true };
@@ -28,7 +28,7 @@ public class ServerData
         new(JsonNode.Parse(Expand(File.ReadAllText(file)), Options).AsObject());
 
     // The text with each {today…} replaced (see above).
-    public static string Expand(string text) => Regex.Replace(text, @"\{(?<base>today|jan1)(?<days>[+-]\d+)?(:(?<format>[^}]+))?\}", m =>
+    static string Expand(string text) => Regex.Replace(text, @"\{(?<base>today|jan1)(?<days>[+-]\d+)?(:(?<format>[^}]+))?\}", m =>
     {
         var day = (m.Groups["base"].Value == "jan1" ? new DateTime(DateTime.Today.Year, 1, 1) : DateTime.Today)
             .AddDays(m.Groups["days"].Success ? int.Parse(m.Groups["days"].Value) : 0);

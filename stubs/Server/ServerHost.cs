@@ -219,15 +219,6 @@ public static class ServerHost
             return Results.Ok();
         });
 
-        // For tests and by hand: read or replace an entry of the data ("version" or a table).
-        app.MapGet("/admin/{key}", (string key) =>
-            Results.Text(data.Get(key)?.ToJsonString(Json) ?? "null", "application/json"));
-        app.MapPut("/admin/{key}", async (string key, HttpRequest req) =>
-        {
-            data.Set(key, JsonNode.Parse(ServerData.Expand(await new StreamReader(req.Body).ReadToEndAsync()), ServerData.Options));
-            return Results.Ok();
-        });
-
         app.StartAsync().GetAwaiter().GetResult();
         return app;
     }
