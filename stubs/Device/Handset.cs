@@ -180,18 +180,29 @@ namespace ralveTro.Device
                     foreach (var e in Visible(child)) yield return e;
         }
 
-        // By x:Name, else by shown text: exact, then ignoring case, then contained.
+        // By x:Name, else by shown text: exact, then ignoring case, then contained; a control with neither name nor
+        // text by its kind ("Entry"). "<name>#<n>" is the n-th control that the first of these ways finds (the one
+        // in the n-th row of a list).
         static Element Find(string name) => FindAll(name).FirstOrDefault();
 
         static IEnumerable<Element> FindAll(string name)
         {
             if (string.IsNullOrEmpty(name) || Phone.TopPage == null) return Enumerable.Empty<Element>();
             var all = Visible(Phone.TopPage).ToList();
-            return all.Where(e => e.StyleId == name)
-                .Concat(all.Where(e => ((IPhoneView)e).PhoneText == name))
-                .Concat(all.Where(e => string.Equals(((IPhoneView)e).PhoneText, name, StringComparison.OrdinalIgnoreCase)))
-                .Concat(all.Where(e => ((IPhoneView)e).PhoneText?.IndexOf(name, StringComparison.OrdinalIgnoreCase) >= 0))
-                .Distinct();
+            int hash = name.LastIndexOf('#');
+            if (hash > 0 && int.TryParse(name.Substring(hash + 1), NumberStyles.None, CultureInfo.InvariantCulture, out int n) && n > 0)
+                return Ways(all, name.Substring(0, hash)).Select(w => w.ToList()).FirstOrDefault(w => w.Count > 0)?.Skip(n - 1).Take(1)
+                    ?? Enumerable.Empty<Element>();
+            return Ways(all, name).SelectMany(w => w).Distinct();
+        }
+
+        static IEnumerable<IEnumerable<Element>> Ways(List<Element> all, string name)
+        {
+            yield return all.Where(e => e.StyleId == name);
+            yield return all.Where(e => ((IPhoneView)e).PhoneText == name);
+            yield return all.Where(e => string.Equals(((IPhoneView)e).PhoneText, name, StringComparison.OrdinalIgnoreCase));
+            yield return all.Where(e => ((IPhoneView)e).PhoneText?.IndexOf(name, StringComparison.OrdinalIgnoreCase) >= 0);
+            yield return all.Where(e => string.IsNullOrEmpty(e.StyleId) && string.IsNullOrEmpty(((IPhoneView)e).PhoneText) && e.GetType().Name == name);
         }
 
         // The screen as text (on the main thread): page, visible tree, loading, opened URIs, dialogs.

@@ -30,12 +30,12 @@ public record Route(string Op, string Table, string[] Columns, Func<JsonObject, 
     string[] Sections = null);
 
 // An operation that stores a row: the JSON body (POST) and/or the path segments named by Columns (GET),
-// completed by Fill (computed columns; it sees the table's rows). Keys identify a row. The answer is
+// completed by Fill (computed columns; it sees the table's rows and the data) before the Keys, which identify a row, are compared. The answer is
 // "<Op>Result": [{Answer: …, keys…}]:
 //   Answer "Result":    a row with the same keys already exists -> "Duplicate", else stored -> "Success";
 //   Answer "isSuccess": a row with the same keys is replaced (no keys: always added) -> "true".
 public record Store(string Op, string Table, string[] Columns, string[] Keys, string Answer,
-    Action<JsonObject, List<JsonObject>> Fill = null);
+    Action<JsonObject, List<JsonObject>, ServerData> Fill = null);
 
 public static class ServerHost
 {
@@ -69,7 +69,9 @@ public static class ServerHost
         new("GetMyPackages", "packages", new[] { "SalesManId", "CType" }),
         new("GetSellingItems", "products", new[] { "WarehouseId", "CType", "SalesManId" }),
         new("GetPackageItems", "packageitems", new[] { "SalesManId", "WarehouseId", "CType" }),
-        new("GetQuickFollowupCustomersList", "followups", new[] { "SalesManId", "CType" }),
+        // the reminders due on or before today
+        new("GetQuickFollowupCustomersList", "followups", new[] { "SalesManId", "CType" },
+            (row, p) => InRange(ServerData.Text(row, "ReminderOn"), null, DateTime.Today.ToString("yyyy-MM-dd"))),
         new("GetFeedbackMaster", "feedbacks", new string[0]),
         new("GetRPFeedbackMaster", "rpfeedbacks", new string[0]),
         new("GetMyMenus", "menus", new[] { "UserId" }),
@@ -150,14 +152,14 @@ public static class ServerHost
 
     public static readonly Store[] Stores =
     {
-        new("CreateSalesVisitHeader", "visits", new string[0], new[] { "VisitId" }, "isSuccess"),
+        new("CreateSalesVisitHeader", "visits", new string[0], new[] { "VisitId" }, "isSuccess", MoveReminder),
         new("CreateSalesOrder", "salesorders", new string[0], new string[0], "isSuccess"),
-        new("CreateCustomer", "newcustomers", new string[0], new[] { "CustomerName" }, "Result"),
-        new("CreateRpCustomer", "newcustomers", new string[0], new[] { "CustomerName" }, "Result"),
+        new("CreateCustomer", "customers", new string[0], new[] { "Customer" }, "Result", NewCustomer),
+        new("CreateRpCustomer", "customers", new string[0], new[] { "Customer" }, "Result", NewCustomer),
         new("CreateArea", "areas", new[] { "Name", "RegionId" }, new[] { "Name" }, "Result", NextMasterId),
         new("CreateRpArea", "rpareas", new[] { "Name", "RegionId", "UserId", "CType" }, new[] { "Name", "CType" }, "Result", NextMasterId),
         // the new status of a salesman: status text, a new block id and the time
-        new("SetSalesManStatus", "salesmanstatus", new string[0], new[] { "CompanyId", "SalesManId" }, "isSuccess", (row, rows) =>
+        new("SetSalesManStatus", "salesmanstatus", new string[0], new[] { "CompanyId", "SalesManId" }, "isSuccess", (row, rows, data) =>
         {
             row["Status"] = ServerData.Text(row, "StatusId") == "2" ? "Block" : "Open";
             row["BlockedId"] = Guid.NewGuid().ToString().ToUpperInvariant();
@@ -298,10 +300,10 @@ public static class ServerHost
         lock (data)
         {
             var rows = data.Rows(store.Table, _ => true);
+            store.Fill?.Invoke(row, rows, data);
             bool duplicate = store.Answer == "Result" && rows.Any(Same);
             if (!duplicate)
             {
-                store.Fill?.Invoke(row, rows);
                 var kept = rows.Where(r => !Same(r)).Append(row);
                 data.Set(store.Table, new JsonArray(kept.ToArray<JsonNode>()));
             }
@@ -312,8 +314,36 @@ public static class ServerHost
     }
 
     // MasterId = one more than the highest in the table.
-    static void NextMasterId(JsonObject row, List<JsonObject> rows) =>
+    static void NextMasterId(JsonObject row, List<JsonObject> rows, ServerData data) =>
         row["MasterId"] = rows.Select(r => int.TryParse(ServerData.Text(r, "MasterId"), out int id) ? id : 0).DefaultIfEmpty(0).Max() + 1;
+
+    // A new customer joins its salesman's list (GetMyCustomersList) under the next CustomerId, with the name of its
+    // area (an RP area for company type 6); nothing is owed, targeted or planned for it yet.
+    static void NewCustomer(JsonObject row, List<JsonObject> rows, ServerData data)
+    {
+        row["Customer"] = ServerData.Text(row, "CustomerName");
+        row["CustomerId"] = (rows.Select(r => int.TryParse(ServerData.Text(r, "CustomerId"), out int id) ? id : 0).DefaultIfEmpty(0).Max() + 1).ToString();
+        row["Area"] = data.Rows(ServerData.Text(row, "CType") == "6" ? "rpareas" : "areas",
+            r => ServerData.Text(r, "MasterId") == ServerData.Text(row, "AreaID")).Select(r => ServerData.Text(r, "Name")).FirstOrDefault();
+        row["VisitId"] = Guid.NewGuid().ToString().ToUpperInvariant();
+        foreach (var column in new[] { "CreditLimit", "CreditDays", "TotalOutstanding", "AvblBalance", "AverageSales", "CollectionTarget",
+            "SalesTarget", "PendingSO", "IsOpenSession" })
+            row[column] = "0";
+        foreach (var column in new[] { "IsVisitClosed", "IsVisited", "BlockSales" })
+            row[column] = "false";
+        row["Message"] = "";
+    }
+
+    // A visit whose feedback gives a reminder date (PaymentReminderOn) moves the customer's payment reminder
+    // (GetQuickFollowupCustomersList) to that day.
+    static void MoveReminder(JsonObject row, List<JsonObject> rows, ServerData data)
+    {
+        if (Day(ServerData.Text(row, "PaymentReminderOn")) is not DateTime day) return;
+        var followups = data.Rows("followups", _ => true);
+        foreach (var followup in followups.Where(f => ServerData.Text(f, "CustomerId") == ServerData.Text(row, "CustomerId")))
+            followup["ReminderOn"] = day.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture);
+        data.Set("followups", new JsonArray(followups.ToArray<JsonNode>()));
+    }
 
     // The user's row without name and password, with Success "True"; a wrong name or password gives
     // the single row Success "False".
