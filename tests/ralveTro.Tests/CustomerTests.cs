@@ -1,0 +1,126 @@
+using System;
+using System.Linq;
+using ralveTro.Server;
+using Xunit;
+
+namespace ralveTro.Tests
+{
+    public class CustomerTests
+    {
+        [Fact]
+        public void Add_to_cart_lists_the_products_and_View_Cart_sums_the_two_added()
+        {
+            using var phone = new Phone();
+            phone.Start();
+            phone.Run("gps 25.2 55.3");
+            phone.LogIn("rashid", "rashid123");
+            phone.Run("tap hamburgerButton");
+            phone.Run("tap My Customer");
+            phone.Run("tap View");   // the first card: Al Noor Building Materials
+            phone.Run("tap sales");
+            phone.Run("tap Start Session");
+            phone.Run("answer Yes");
+            phone.Run("pick Feedback Amount Collected");
+            phone.Run("type Remarks no POS");
+            phone.Run("pick Terms Credit");
+
+            var products = phone.Run("tap Add Items");
+            phone.Run("tap plus.png");
+            phone.Run("tap plus.png");
+            var added = phone.Run("type txtQty#3 5");
+            phone.Run("type Entry#3 24.00");   // the third row's rate
+            var cart = phone.Run("tap Continue Checkout");
+
+            // data.json products: the base units (UnitId 0) of 9001, 9002, 9003, each with its other unit
+            Assert.Contains("Label: Cement OPC 50kg", products);
+            Assert.Contains("SfComboBox unitComboBox: KG  (options: KG | TON)", products);
+            Assert.Contains("Label: Tile Adhesive 20kg", products);
+            Assert.Contains("Label txtCartLbl: 7", added);   // 2 bags of cement + 5 of tile adhesive
+            // gross 2 x 18.50 (cement) + 5 x 24.00 (tile adhesive, typed above its 22.00) = 157.00; VAT 5 % = 7.85; net 164.85
+            Assert.StartsWith("== ViewCart ", cart);
+            Assert.Contains("Entry txtGross: 157 (disabled)", cart);
+            Assert.Contains("Entry txtVat: 7.85 (disabled)", cart);
+            Assert.Contains("Entry txtNet: 164.85 (disabled)", cart);
+        }
+
+        [Fact]
+        public void The_RP_user_adds_a_customer_in_a_new_area_who_shows_after_Sync_All_and_the_same_name_is_a_duplicate()
+        {
+            using var phone = new Phone();
+            phone.Start();
+            phone.LogIn("imran", "imran123");
+            phone.Run("tap hamburgerButton");
+            phone.Run("tap My Customer");
+            FillRpCustomer(phone, "Palm Marine Works");
+            phone.Run("tap plus.png");
+            phone.Run("answer Khalifa City");
+            phone.Run("answer Ok");
+            phone.Run("pick area Khalifa City");
+
+            var saved = phone.Run("tap Save Customer");
+            phone.Run("answer Ok");
+            phone.Run("tap hamburgerButton");
+            phone.Run("tap Synchronize");
+            phone.Run("tap Sync All");
+            phone.Run("tap hamburgerButton");
+            var customers = phone.Run("tap My Customer");
+            FillRpCustomer(phone, "Palm Marine Works");
+            phone.Run("pick area Khalifa City");
+            var again = phone.Run("tap Save Customer");
+
+            Assert.Contains("[alert] New Customer: Successfully created new customer", saved);
+            Assert.Contains("Label nameLabel: Harbor Marine Supplies", customers);
+            Assert.Contains("Label nameLabel: Palm Marine Works", customers);
+            Assert.Contains("[alert] New Customer: Duplicate customer name", again);
+            // the new area is the next after data.json's RP areas 31 and 32
+            var kept = phone.Data.Rows("customers", r => ServerData.Text(r, "Customer") == "Palm Marine Works").Single();
+            Assert.Equal(("4", "33", "Khalifa City"), (ServerData.Text(kept, "SalesManId"), ServerData.Text(kept, "AreaID"), ServerData.Text(kept, "Area")));
+        }
+
+        static void FillRpCustomer(Phone phone, string name)
+        {
+            phone.Run("tap addCust");
+            foreach (var field in new[] { "txtcname " + name, "txtsname1 Omar", "txtsnumber1 0501234567", "txtsemail1 omar@palm.ae",
+                "txtcname1 Sara", "txtcnumber1 0507654321", "txtcemail1 sara@palm.ae" })
+                phone.Run("type " + field);
+            phone.Run("pick region Abu Dhabi");
+            phone.Run("pick plannedFrom Monday 1");
+        }
+
+        [Fact]
+        public void Notifications_list_the_reminders_due_by_today_and_a_new_date_keeps_one_away_after_Sync_All()
+        {
+            using var phone = new Phone();
+            phone.Start();
+            phone.Run("gps 25.2 55.3");
+            phone.LogIn("rashid", "rashid123");
+            phone.Run("tap hamburgerButton");
+            var due = phone.Run("tap Notifications");
+            string newDate = DateTime.Today.AddDays(3).ToString("yyyy-MM-dd");
+
+            phone.Run("tap Update");
+            phone.Run("pick collectionFeedback Check will be ready on");
+            phone.Run("tap reminderOn");
+            phone.Run("answer " + newDate);
+            phone.Run("type expectedValue 3400");
+            phone.Run("tap pdc");
+            phone.Run("tap btnUpdates");
+            var saved = phone.Run("answer Yes");
+            var after = phone.Run("answer Ok");
+            phone.Run("tap hamburgerButton");
+            phone.Run("tap Synchronize");
+            phone.Run("tap Sync All");
+            phone.Run("tap hamburgerButton");
+            var synced = phone.Run("tap Notifications");
+
+            // data.json followups: Desert Rose due yesterday, Gulf Star in four days
+            Assert.Contains("Label: Desert Rose Trading", due);
+            Assert.DoesNotContain("Gulf Star", due);
+            Assert.Contains("[alert] Alert: Successfully saved feedback", saved);
+            Assert.DoesNotContain("Desert Rose", after);
+            Assert.DoesNotContain("Desert Rose", synced);
+            var reminder = phone.Data.Rows("followups", r => ServerData.Text(r, "CustomerId") == "5003").Single();
+            Assert.Equal(newDate, ServerData.Text(reminder, "ReminderOn"));
+        }
+    }
+}
