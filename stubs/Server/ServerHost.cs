@@ -30,8 +30,8 @@ public record Route(string Op, string Table, string[] Columns, Func<JsonObject, 
     string[] Sections = null);
 
 // An operation that stores a row: the JSON body (POST) and/or the path segments named by Columns (GET),
-// completed by Fill (computed columns; it sees the table's rows and the data) before the Keys, which identify a row, are compared. The answer is
-// "<Op>Result": [{Answer: …, keys…}]:
+// completed by Fill (computed columns; it sees the table's rows and the data) before the Keys, which identify a
+// row, are compared. The answer is "<Op>Result": [{Answer: …, keys…}]:
 //   Answer "Result":    a row with the same keys already exists -> "Duplicate", else stored -> "Success";
 //   Answer "isSuccess": a row with the same keys is replaced (no keys: always added) -> "true".
 public record Store(string Op, string Table, string[] Columns, string[] Keys, string Answer,
@@ -71,7 +71,7 @@ public static class ServerHost
         new("GetPackageItems", "packageitems", new[] { "SalesManId", "WarehouseId", "CType" }),
         // the reminders due on or before today
         new("GetQuickFollowupCustomersList", "followups", new[] { "SalesManId", "CType" },
-            (row, p) => InRange(ServerData.Text(row, "ReminderOn"), null, DateTime.Today.ToString("yyyy-MM-dd"))),
+            (row, p) => InRange(ServerData.Text(row, "ReminderOn"), null, DateTime.Today.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture))),
         new("GetFeedbackMaster", "feedbacks", new string[0]),
         new("GetRPFeedbackMaster", "rpfeedbacks", new string[0]),
         new("GetMyMenus", "menus", new[] { "UserId" }),
