@@ -148,6 +148,7 @@ namespace ralveTro.Device
         {
             var found = FindAll(target).ToList();   // the first that reacts: a group header "Home" passes to the item "Home"
             if (found.Count == 0) return $"nothing called '{target}' on the screen";
+            LeaveFocus(found);
             foreach (var element in found)
                 for (var e = element; e != null; e = e.Parent)
                     if (((IPhoneView)e).PhoneTap()) return null;
@@ -163,10 +164,18 @@ namespace ralveTro.Device
                 var name = string.Join(" ", words.Take(n));
                 var element = Find(name);
                 if (element == null) continue;
+                LeaveFocus(new[] { element });
                 var problem = act((IPhoneView)element, string.Join(" ", words.Skip(n)));
                 return problem == null ? null : $"{Describe(element, name)} {problem}";
             }
             return $"nothing called '{Split(args).Head}' on the screen";
+        }
+
+        // As on Android, acting on another control first takes the focus from the one that has it: its Unfocused runs.
+        static void LeaveFocus(ICollection<Element> targets)
+        {
+            foreach (var focused in Visible(Phone.TopPage).OfType<VisualElement>().Where(v => v.IsFocused && !targets.Contains(v)).ToList())
+                focused.Unfocus();
         }
 
         static string Describe(Element e, string name) => $"{e.GetType().Name} '{name}'";

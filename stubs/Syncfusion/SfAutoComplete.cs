@@ -1,6 +1,7 @@
 // Stand-in for Syncfusion SfAutoComplete (Syncfusion.SfAutoComplete.XForms).
 // Holds its items (DataSource, or AutoCompleteSource for plain strings), the selected item and the text.
-// Setting a selection in code raises nothing; the user's choice raises SelectionChanged (see PhonePick/PhoneType).
+// A change of the selection raises SelectionChanged, whether the user's choice (see PhonePick/PhoneType) or code set it;
+// setting the item already selected raises nothing.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -37,14 +38,15 @@ namespace Syncfusion.SfAutoComplete.XForms
         public string SelectedValuePath { get; set; }
         public string Text { get; set; } = "";
 
-        // Selecting an item shows its text.
+        // Selecting an item shows its text and raises SelectionChanged.
         public object SelectedItem
         {
             get => selectedItem;
             set
             {
-                selectedItem = value;
-                Text = value == null ? "" : PhoneShow.ItemText(value, DisplayMemberPath);
+                if (Equals(selectedItem, value)) return;
+                Select(value);
+                SelectionChanged?.Invoke(this, new SelectionChangedEventArgs());
             }
         }
 
@@ -91,10 +93,16 @@ namespace Syncfusion.SfAutoComplete.XForms
             return null;
         }
 
-        // New items drop a selection they no longer hold.
+        void Select(object item)
+        {
+            selectedItem = item;
+            Text = item == null ? "" : PhoneShow.ItemText(item, DisplayMemberPath);
+        }
+
+        // New items drop a selection they no longer hold (silently: the items changed, not the choice).
         void KeepSelection()
         {
-            if (selectedItem != null && PhoneShow.IndexOf(Items, selectedItem) < 0) SelectedItem = null;
+            if (selectedItem != null && PhoneShow.IndexOf(Items, selectedItem) < 0) Select(null);
         }
 
         // ---- the phone ----
@@ -117,7 +125,6 @@ namespace Syncfusion.SfAutoComplete.XForms
             if (item == null) return false;
             Focus();
             SelectedItem = item;
-            SelectionChanged?.Invoke(this, new SelectionChangedEventArgs());
             Unfocus();
             return true;
         }

@@ -1,5 +1,6 @@
 // Stand-in for Syncfusion SfComboBox (Syncfusion.SfComboBox.XForms, namespace Syncfusion.XForms.ComboBox).
-// Holds DataSource and SelectedItem (both bindable; SelectedItem two-way); the user's choice raises SelectionChanged.
+// Holds DataSource and SelectedItem (both bindable; SelectedItem two-way); every change of SelectedItem, the user's choice
+// or one from code or a binding, raises SelectionChanged.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -16,7 +17,8 @@ namespace Syncfusion.XForms.ComboBox
         public static readonly BindableProperty DataSourceProperty =
             BindableProperty.Create(nameof(DataSource), typeof(IEnumerable), typeof(SfComboBox), null);
         public static readonly BindableProperty SelectedItemProperty =
-            BindableProperty.Create(nameof(SelectedItem), typeof(object), typeof(SfComboBox), null, BindingMode.TwoWay);
+            BindableProperty.Create(nameof(SelectedItem), typeof(object), typeof(SfComboBox), null, BindingMode.TwoWay,
+                propertyChanged: (b, o, n) => ((SfComboBox)b).SelectionChanged?.Invoke(b, new SelectionChangedEventArgs()));
 
         public IEnumerable DataSource
         {
@@ -50,7 +52,6 @@ namespace Syncfusion.XForms.ComboBox
             var item = PhoneShow.FindItem(DataSource, DisplayMemberPath, itemText);
             if (item == null) return false;
             SelectedItem = item;
-            SelectionChanged?.Invoke(this, new SelectionChangedEventArgs());
             return true;
         }
     }
