@@ -556,6 +556,7 @@ namespace ralveTro.Views
                 source.Add(new Modal.GetAssigneeData { MasterID = 0, Name = "All" });
                 sfAsignee.DataSource = source;
                 sfAsignee.SelectedItem = source[0];
+                GeneralUrls.AssigneeValue = 0;
             }
             catch (Exception e)
             {
