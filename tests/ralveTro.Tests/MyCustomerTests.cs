@@ -1,0 +1,92 @@
+using System.Linq;
+using ralveTro.Server;
+using Xunit;
+
+namespace ralveTro.Tests
+{
+    public class MyCustomerTests
+    {
+        // The cards of the customer list, each as "name | outstanding | target | credit days".
+        static string[] Cards(string screen) =>
+            screen.Split('\n').Select(l => l.Trim()).SkipWhile(l => l != "ListView ItemsListView").Skip(1)
+                .TakeWhile(l => l.StartsWith("Label ") || l == "Button: [View]").Where(l => l.StartsWith("Label "))
+                .Select(l => l.Substring(l.IndexOf(": ") + 2)).Chunk(4).Select(c => string.Join(" | ", c)).ToArray();
+
+        static string[] Names(string screen) => Cards(screen).Select(c => c.Split(" | ")[0]).ToArray();
+
+        // data.json customers of salesman 3 (rashid), as the cards show them (amounts "0,0.0")
+        const string AlNoor = "Al Noor Building Materials | Total Outstanding: 12,500.0 | Collection Target: 6,000.0 | Credit Days: 30";
+        const string GulfStar = "Gulf Star Contracting | Total Outstanding: 64,000.0 | Collection Target: 20,000.0 | Credit Days: 45";
+        const string DesertRose = "Desert Rose Trading | Total Outstanding: 3,400.0 | Collection Target: 3,400.0 | Credit Days: 0";
+
+        [Fact]
+        public void My_Customer_lists_all_cards_sorts_them_by_credit_days_and_filters_an_area_and_My_Daily_Customer_views_todays()
+        {
+            using var phone = new Phone();
+            phone.Start();
+            phone.LogIn("rashid", "rashid123");
+            phone.Run("tap hamburgerButton");
+            var all = phone.Run("tap My Customer");
+            phone.Run("tap btnFilter");
+            var sorted = phone.Run("answer Sort By Credit Days");
+            phone.Run("tap btnFilter");
+            phone.Run("answer Filter By Area");
+            var deira = phone.Run("pick areaAutoComplete Deira");
+            phone.Run("tap hamburgerButton");
+            var daily = phone.Run("tap My Daily Customer");
+            var details = phone.Run("tap View#1");
+
+            Assert.Equal(new[] { AlNoor, GulfStar, DesertRose }, Cards(all));
+            Assert.Equal(new[] { "Desert Rose Trading", "Al Noor Building Materials", "Gulf Star Contracting" }, Names(sorted));   // 0, 30, 45 days
+            Assert.Equal(new[] { GulfStar }, Cards(deira));   // the only customer in Deira
+            Assert.Equal(new[] { AlNoor, DesertRose }, Cards(daily));   // IsPlannedToday "True"
+            // Al Noor's details: credit limit 50000.00, available 37500.00, average sales 8200.00
+            Assert.StartsWith("== CustomerDetails ", details);
+            foreach (var line in new[] { "lblCustomer: Al Noor Building Materials", "CreditLimit: 50,000.00", "CreditDays: 30", "OutStanding: 12,500.00",
+                "AvailBalnce: 37,500.00", "AvgSales: 8,200.00", "CollectionTrgt: 6,000.00" })
+                Assert.Contains("Label " + line + "\n", details);
+        }
+
+        [Fact]
+        public void Add_customer_asks_for_an_empty_field_creates_a_new_area_and_the_saved_customer_reaches_the_server()
+        {
+            using var phone = new Phone();
+            phone.Start();
+            phone.LogIn("rashid", "rashid123");
+            phone.Run("tap hamburgerButton");
+            phone.Run("tap My Customer");
+            phone.Run("tap addCust");
+            var noName = phone.Run("tap Save Customer");
+            phone.Run("answer Ok");
+            phone.Run("type txtname Marina Tiles Trading");
+            phone.Run("type contactPerson Yusuf");
+            var noEmail = phone.Run("tap Save Customer");
+            phone.Run("answer Ok");
+            foreach (var field in new[] { "email yusuf@marinatiles.ae", "mobileNo 0501112233", "telephone 042223344", "fax 042223345" })
+                phone.Run("type " + field);
+            phone.Run("pick region Sharjah");
+            phone.Run("tap plus.png");
+            var areaMade = phone.Run("answer Al Majaz");
+            phone.Run("answer Ok");
+            phone.Run("pick area Al Majaz");
+            var noDay = phone.Run("tap Save Customer");
+            phone.Run("answer Ok");
+            phone.Run("pick plannedFrom Sunday 1");
+            var saved = phone.Run("tap Save Customer");
+
+            Assert.Contains("[alert] Alert: Please enter customer name", noName);
+            Assert.Contains("[alert] Alert: Please enter email", noEmail);
+            Assert.Contains("[alert] New Area: Successfully created new area", areaMade);
+            Assert.Contains("[alert] Alert: Select atleast one week day from the list for the route plan", noDay);
+            Assert.StartsWith("== Dashboard ", saved);
+            Assert.Contains("[alert] New Customer: Successfully created new customer,Please synchronize the data from menu", saved);
+            // data.json: Sharjah is region 2; the new area is the next after areas 11 to 13; Sunday 1 is weekday 2, none for "And" is "0"
+            var area = phone.Data.Rows("areas", r => ServerData.Text(r, "Name") == "Al Majaz").Single();
+            Assert.Equal(("2", "14"), (ServerData.Text(area, "RegionId"), ServerData.Text(area, "MasterId")));
+            var customer = phone.Data.Rows("customers", r => ServerData.Text(r, "CustomerName") == "Marina Tiles Trading").Single();
+            Assert.Equal(new[] { "3", "Yusuf", "yusuf@marinatiles.ae", "0501112233", "042223344", "042223345", "2", "14", "Sunday 1", "2", "0" },
+                new[] { "SalesManId", "ContactPerson", "Email", "MobileNo", "TelePhone", "Fax", "EmirateID", "AreaID", "ddlWeekDay",
+                    "ddlWeekDayValue", "ddlWeekDay1Value" }.Select(c => ServerData.Text(customer, c)));
+        }
+    }
+}
