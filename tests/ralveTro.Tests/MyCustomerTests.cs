@@ -42,9 +42,10 @@ namespace ralveTro.Tests
             Assert.Equal(new[] { AlNoor, DesertRose }, Cards(daily));   // IsPlannedToday "True"
             // Al Noor's details: credit limit 50000.00, available 37500.00, average sales 8200.00
             Assert.StartsWith("== CustomerDetails ", details);
+            var shown = details.Split('\n').Select(l => l.Trim()).ToArray();
             foreach (var line in new[] { "lblCustomer: Al Noor Building Materials", "CreditLimit: 50,000.00", "CreditDays: 30", "OutStanding: 12,500.00",
                 "AvailBalnce: 37,500.00", "AvgSales: 8,200.00", "CollectionTrgt: 6,000.00" })
-                Assert.Contains("Label " + line + "\n", details);
+                Assert.Contains("Label " + line, shown);
         }
 
         [Fact]

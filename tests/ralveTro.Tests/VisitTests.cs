@@ -1,0 +1,135 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Text.Json.Nodes;
+using ralveTro.Modal;
+using ralveTro.Server;
+using Xunit;
+
+namespace ralveTro.Tests
+{
+    public class VisitTests
+    {
+        // My Customer's cards (data.json): 1 Al Noor Building Materials, 2 Gulf Star Contracting, 3 Desert Rose Trading.
+        static Phone OpenCustomer(int card)
+        {
+            var phone = new Phone();
+            phone.Start();
+            phone.Run("gps 25.2 55.3");
+            phone.LogIn("rashid", "rashid123");
+            phone.Run("tap hamburgerButton");
+            phone.Run("tap My Customer");
+            phone.Run("tap View#" + card);
+            return phone;
+        }
+
+        static string StartSession(Phone phone, string purpose)
+        {
+            phone.Run("tap " + purpose);
+            phone.Run("tap Start Session");
+            return phone.Run("answer Yes");
+        }
+
+        [Fact]
+        public void Start_Session_asks_for_a_purpose_then_opens_the_visit_with_its_type_position_and_a_new_visit_id()
+        {
+            using var phone = OpenCustomer(2);
+            var none = phone.Run("tap Start Session");
+            phone.Run("answer Ok");
+
+            var page = StartSession(phone, "phone");
+
+            Assert.Contains("[alert] Alert: Please select purpose of visit", none);
+            Assert.StartsWith("== DataForm ", page);
+            Assert.Contains("Button: [Add Items]", page);   // an order over phone may take items
+            using var db = phone.Database();
+            var visit = db.Table<SalesVisitHeaderData>().Single(v => v.CustomerId == "5002");
+            // Order Over Phone is visit type 2; the position is "longitude,latitude"; data.json's visit id of Gulf Star is ...9C02
+            Assert.Equal(("1", "2", "55.3,25.2"), (visit.IsOpenSession, visit.VisitType, visit.PositionCoordinates));
+            Assert.True(Guid.TryParse(visit.VisitId, out _));
+            Assert.NotEqual("3F2B6C1A-8D4E-4B7A-9C21-5E6F7A8B9C02", visit.VisitId.ToUpperInvariant());
+        }
+
+        [Fact]
+        public void The_info_link_lists_the_cash_customers_invoices_or_says_there_are_none()
+        {
+            using var phone = new Phone();
+            // Gulf Star (5002) gets the cash customers' message, but data.json's cashoutstanding has no row of its own
+            var customers = phone.Data.Get("customers").AsArray();
+            customers.Single(c => (string)c["CustomerId"] == "5002")["Message"] = "Some of your cash/credit customers have outstanding invoices.";
+            phone.Data.Set("customers", customers);
+            phone.Start();
+            phone.LogIn("rashid", "rashid123");
+            phone.Run("tap hamburgerButton");
+            phone.Run("tap My Customer");
+            phone.Run("tap View#3");
+
+            var invoices = phone.Run("tap infolink");
+            phone.Run("back");
+            phone.Run("back");
+            phone.Run("tap View#2");
+            var none = phone.Run("tap infolink");
+
+            // data.json cashoutstanding: Desert Rose's invoice SI-2026-0088 of 12 days ago
+            Assert.StartsWith("== CashOutstandingView \"Outstanding List - Cash Customers\"", invoices);
+            Assert.Contains("SfDataGrid dataGrid: Customer Name | Voucher No | Invoice Date | Balance | Elapsed Days | Credit Days | LPO No", invoices);
+            Assert.Contains($"[0] Desert Rose Trading | SI-2026-0088 | {DateTime.Today.AddDays(-12):yyyy-MM-dd} | 3400.00 | 12 | 0 | LPO-5003", invoices);
+            Assert.Contains("[alert] Alert: Currently data not available.Try again!", none);
+        }
+
+        [Fact]
+        public void End_Session_wants_a_collection_feedback_then_ends_the_visit_and_sends_it_to_the_server()
+        {
+            using var phone = OpenCustomer(3);
+            StartSession(phone, "collection");
+            string reminder = DateTime.Today.AddDays(3).ToString("yyyy-MM-dd");
+
+            phone.Run("tap End Session");
+            var none = phone.Run("answer Yes");
+            phone.Run("answer Ok");
+            phone.Run("pick Feedback Check will be ready on");
+            phone.Run("tap Reminder On");
+            phone.Run("answer " + reminder);
+            phone.Run("type Expected 3400");
+            phone.Run("tap PDC");
+            phone.Run("type Remarks Shop closed for renovation");
+            phone.Run("tap End Session");
+            var ended = phone.Run("answer Yes");
+            var after = phone.Run("answer Ok");
+
+            Assert.Contains("[alert] Alert: Collection feedback is mandatory", none);   // Desert Rose's collection target is 3400.00
+            Assert.Contains("[alert] Alert: Successfully ended session", ended);
+            Assert.StartsWith("== Dashboard ", after);
+            // data.json: "Check will be ready on" is feedback ...7082; a collection visit is type 1; PDC is cheque type 0
+            var visit = phone.Data.Rows("visits", _ => true).Single();
+            Assert.Equal(new[] { "5003", "3", "1", "B2C3D4E5-F607-4819-8A2B-3C4D5E6F7082", reminder, "3400", "0", "false", "Shop closed for renovation", "55.3,25.2" },
+                new[] { "CustomerId", "SalesmanId", "VisitType", "FeedbackId", "PaymentReminderOn", "ExpectedValue", "ChequeType", "IsPOSExists",
+                    "POSRemarks", "PositionCoordinates" }.Select(c => ServerData.Text(visit, c)));
+            Assert.NotEqual("3F2B6C1A-8D4E-4B7A-9C21-5E6F7A8B9C03", ServerData.Text(visit, "VisitId").ToUpperInvariant());
+        }
+
+        [Fact]
+        public void A_POS_picture_from_the_camera_is_saved_and_the_server_holds_its_bytes()
+        {
+            using var phone = OpenCustomer(2);
+            StartSession(phone, "collection");
+            var picture = Path.Combine(Environment.GetEnvironmentVariable("HOME"), "pos.jpg");
+            var bytes = new byte[] { 0xFF, 0xD8, 0xFF, 0xE0 }.Concat(Enumerable.Range(0, 500).Select(i => (byte)(i * 7))).ToArray();
+            File.WriteAllBytes(picture, bytes);
+
+            phone.Run("tap POS Exists");
+            phone.Run("camera " + picture);
+            var preview = phone.Run("tap Take Picture");
+            var saved = phone.Run("tap Save");
+            var back = phone.Run("answer Ok");
+
+            Assert.StartsWith("== ViewPicture ", preview);
+            Assert.Contains("[alert] Image Upload: Image saved successfully", saved);
+            Assert.StartsWith("== DataForm ", back);
+            // the picture is named <time>_<customer id>.jpg: Gulf Star is 5002
+            var upload = phone.Data.Rows("files", r => ServerData.Text(r, "Path").StartsWith("Uploads/")).Single();
+            Assert.EndsWith("_5002.jpg", ServerData.Text(upload, "Path"));
+            Assert.Equal(bytes, Convert.FromBase64String(ServerData.Text(upload, "Base64")));
+        }
+    }
+}
