@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Text.Json.Nodes;
 using ralveTro.Modal;
 using ralveTro.Server;
 using Xunit;
