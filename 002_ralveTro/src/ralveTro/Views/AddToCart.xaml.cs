@@ -279,6 +279,7 @@ namespace ralveTro.Views
         {
             try
             {
+                SearchedItems.ToList().ForEach(s => Items.Where(w => w.Id == s.Id).ToList().ForEach(f => f.Quantity = s.Quantity));
                 var selectedIndex = autoComplete.SelectedIndex;
                 if (selectedIndex >= 0)
                 {

@@ -222,6 +222,8 @@ namespace ralveTro.Views
                         {
                             dbCon.CreateTable<AreaTable>();
                             List<AreaTable> results = dbCon.Table<AreaTable>().ToList();
+                            if (GeneralUrls.LogCType == "6")
+                                results = dbCon.Table<RpAreaTable>().ToList().Select(rpArea => new AreaTable { MasterId = rpArea.MasterId, Name = rpArea.Name }).ToList();
                             areaAutoComplete.DataSource = results;
                             stkAreaSearch.IsVisible = true;
                         }
