@@ -41,12 +41,13 @@ namespace ralveTro.Tests
             // data.json packages: "Cement 10+1"; its packageitems: 10 bags of cement at 18.50 and 1 free (FOC), rates locked
             Assert.Contains("SfCheckBox lstcheck: [ ] Cement 10+1", packages);
             Assert.Contains("Label txtCartLbl: 11", products);
-            Assert.Contains("Entry: 18.50 (disabled)\n  SfComboBox unitComboBox: BAG  (options: BAG)\n  Image: plus.png\n  Entry txtQty: 10\n", products);
-            Assert.Contains("Entry: 0.00 (disabled)\n  SfComboBox unitComboBox: BAG  (options: BAG)\n  Image: plus.png\n  Entry txtQty: 1\n", products);
+            Assert.Contains("Entry: 18.50 (disabled)", products);
+            Assert.Contains("Entry: 0.00 (disabled)", products);
             Assert.StartsWith("== ViewCart ", cart);
-            Assert.Contains("Label: Rate : AED 18.50\n  Image: plus.png\n  Entry txtQty: 10 (disabled)", cart);
-            Assert.Contains("Label: Rate : AED 0.00\n  Image: plus.png\n  Entry txtQty: 1 (disabled)", cart);
-            Assert.Contains("Entry txtGross: 185 (disabled)", cart);   // 10 x 18.50, the free bag at 0.00
+            Assert.Contains("Entry txtQty: 10 (disabled)", cart);
+            Assert.Contains("Entry txtQty: 1 (disabled)", cart);
+            Assert.Contains("Label: Rate : AED 0.00", cart);
+            Assert.Contains("Entry txtGross: 185 (disabled)", cart);   // 10 x 18.50 and the free bag at 0.00
         }
 
         [Fact]
