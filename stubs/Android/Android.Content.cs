@@ -1,4 +1,4 @@
-// Stand-in for Xamarin.Android's Android.Content.Context and Android.Content.PM (PackageManager, PackageInfo,
+// Stand-in for Xamarin.Android's Android.Content.Context, Intent and Android.Content.PM (PackageManager, PackageInfo,
 // ApplicationInfo, Permission, ConfigChanges, PackageInfoFlags). The installed app is the assembly of the
 // activity: it embeds the app's AndroidManifest.xml (LogicalName "AndroidManifest.xml"), which gives the package
 // name and version. Storage and permission grants live under the home folder, so a fresh HOME is a fresh phone.
@@ -38,6 +38,32 @@ namespace Android.Content
             var dir = Path.Combine(AppPackage.Storage, "Android", "data", PackageName, "files", type ?? "");
             Directory.CreateDirectory(dir);
             return new Java.IO.File(dir);
+        }
+
+        // The phone has one app besides this one: a viewer, which shows the data of an ACTION_VIEW intent.
+        public virtual void StartActivity(Intent intent)
+        {
+            if (intent.Action != Intent.ActionView || intent.Data == null)
+                throw new InvalidOperationException("No activity found to handle " + intent.Action);
+            lock (Xamarin.Forms.Internals.Phone.Opened) Xamarin.Forms.Internals.Phone.Opened.Add(intent.Data.ToString());
+        }
+    }
+
+    public class Intent
+    {
+        public const string ActionView = "android.intent.action.VIEW";
+
+        public Intent(string action) { Action = action; }
+
+        internal string Action { get; }
+        internal Android.Net.Uri Data { get; private set; }
+        internal string Type { get; private set; }
+
+        public Intent SetDataAndType(Android.Net.Uri data, string type)
+        {
+            Data = data;
+            Type = type;
+            return this;
         }
     }
 }

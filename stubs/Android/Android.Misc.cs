@@ -30,6 +30,11 @@ namespace Android.Net
 
         public static Uri Parse(string uriString) => new Uri(uriString ?? throw new ArgumentNullException(nameof(uriString)));
 
+        // file://<absolute path>, as Android writes it.
+        public static Uri FromFile(Java.IO.File file) => new Uri(new System.Uri(file.AbsolutePath).AbsoluteUri);
+
+        public override string ToString() => text;
+
         // The decoded path: what follows scheme and authority, up to '?' or '#'.
         public string Path
         {
@@ -72,6 +77,7 @@ namespace Java.IO
     {
         readonly string path;
         public File(string path) { this.path = path; }
+        public File(File parent, string child) { path = System.IO.Path.Combine(parent.path, child); }
         public string AbsolutePath => System.IO.Path.GetFullPath(path);
     }
 }

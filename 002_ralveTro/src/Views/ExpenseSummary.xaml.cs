@@ -75,6 +75,8 @@ namespace ralveTro.Views
               
 
 
+                for (int i = dataGridExpenseSummary.Columns.Count; i > 0; i--)
+                    dataGridExpenseSummary.Columns.RemoveAt(0);
                 dataGridExpenseSummary.ItemsSource = DynamicCollection;
 
 

@@ -112,8 +112,6 @@ namespace ralveTro.Views
 
         private async void Show_Clicked(object sender, EventArgs e)
         {
-            GeneralUrls.StartDateValue = startDate.Text;
-            GeneralUrls.EndDateValue = endDate.Text;
             GeneralUrls.IsChequeDateFilter = "true";
             getData();
         }
@@ -122,8 +120,8 @@ namespace ralveTro.Views
         {
             string customer = GeneralUrls.CustomerValue.ToString();
             string salesman = GeneralUrls.SalesmanValue.ToString();
-            string stDate = GeneralUrls.StartDateValue;
-            string endDate = GeneralUrls.EndDateValue;
+            string stDate = GeneralUrls.IsChequeDateFilter == "true" ? startDate.Text : GeneralUrls.StartDateValue;
+            string endDate = GeneralUrls.IsChequeDateFilter == "true" ? this.endDate.Text : GeneralUrls.EndDateValue;
             string company = GeneralUrls.CompanyValue.ToString();
             string branch = GeneralUrls.BranchValue.ToString();
             string division = GeneralUrls.DivisionValue.ToString();

@@ -224,8 +224,9 @@ namespace ralveTro.Views
 
 				using (var response = (System.Net.HttpWebResponse)request.GetResponse())
 				{
+					var status = response.StatusCode;
 					response.Close();
-					return (response.StatusCode == System.Net.HttpStatusCode.OK);
+					return (status == System.Net.HttpStatusCode.OK);
 				}
 			}
 			catch (Exception)

@@ -75,7 +75,7 @@ namespace ralveTro.Views
                 
                 if (selectedIndex >= 0)
                 { 
-                    var selectedItem = viewmodal.Items[selectedIndex];
+                    var selectedItem = (SalesVisitHeaderData)autoComplete.SelectedItem;
                     ObservableCollection<SalesVisitHeaderData> salesVisitHeaderDatas = new ObservableCollection<SalesVisitHeaderData>();
                     if (selectedItem.IsOpenSession.Equals("0"))
                     {
@@ -215,6 +215,7 @@ namespace ralveTro.Views
                         viewmodal.Items.Clear();
                         viewmodal.Items = sortedList;
                         ItemsListView.ItemsSource = viewmodal.Items;
+                        autoComplete.DataSource = viewmodal.Items;
 
                         break;
                     case "Filter By Area":
@@ -229,6 +230,7 @@ namespace ralveTro.Views
                     case "Clear All":
                         viewmodal = new CustomerViewModal(custType);
                         ItemsListView.ItemsSource = viewmodal.Items;
+                        autoComplete.DataSource = viewmodal.Items;
                         break;
                 }
             }

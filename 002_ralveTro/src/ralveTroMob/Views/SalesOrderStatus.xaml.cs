@@ -144,6 +144,8 @@ namespace ralveTro.Views
                         lblSoStatus.Text = "Sales Order Status (" + ReportStartDate + " to " + ReportEndDate + ") As on " + Convert.ToDateTime(saleslist[0].LastUpdatedOn ?? DateTime.Now.ToString("yyyy-MM-dd")).ToString("MMM-dd-yyyy");
                         lblSoStatus.IsVisible = true;
                         asOnDate = saleslist[0].LastUpdatedOn ?? DateTime.Now.ToString("MMM-dd-yyyy");
+                        startDateTxt = ReportStartDate;
+                        endDateTxt = ReportEndDate;
                     }
                 }
                 else

@@ -29,10 +29,6 @@ namespace ralveTro.Views
             {
                 Children.Remove(prodCategory);
             }
-            else
-            {
-                Children.Add(prodCategory);
-            }
 
             getData();
         }

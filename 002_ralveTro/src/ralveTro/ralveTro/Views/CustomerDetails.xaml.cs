@@ -151,6 +151,7 @@ namespace ralveTro.Views
                         await DisplayAlert("Alert", "Currently data not available.Try again!", "Ok");
                     }
                 };
+                infolink.GestureRecognizers.Clear();
                 infolink.GestureRecognizers.Add(tapReport);
             }
             catch (Exception e)
