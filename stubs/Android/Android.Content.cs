@@ -40,7 +40,7 @@ namespace Android.Content
             return new Java.IO.File(dir);
         }
 
-        // The phone has one app besides this one: a viewer, which shows the data of an ACTION_VIEW intent.
+        // The phone has one app besides this one: a viewer for every type, which shows the data of an ACTION_VIEW intent.
         public virtual void StartActivity(Intent intent)
         {
             if (intent.Action != Intent.ActionView || intent.Data == null)
@@ -57,12 +57,11 @@ namespace Android.Content
 
         internal string Action { get; }
         internal Android.Net.Uri Data { get; private set; }
-        internal string Type { get; private set; }
 
+        // The type chooses the app that views the data; the phone's viewer takes every type.
         public Intent SetDataAndType(Android.Net.Uri data, string type)
         {
             Data = data;
-            Type = type;
             return this;
         }
     }
