@@ -26,8 +26,9 @@ namespace ralveTro.Server;
 // Also: an extra test of a row against the segments.
 // Sections: the answer is a multi-section string (server-api.md §1.4) of these keys, section k read from
 // table "<Table>.<k>" (the first key must have 8 characters, e.g. mainData).
+// Report: the answer (each section) computed from the rows of Table that the request selects (Reports.cs).
 public record Route(string Op, string Table, string[] Columns, Func<JsonObject, string[], bool> Also = null,
-    string[] Sections = null);
+    string[] Sections = null, Report Report = null);
 
 // An operation that stores a row: the JSON body (POST) and/or the path segments named by Columns (GET),
 // completed by Fill (computed columns; it sees the table's rows). Keys identify a row. The answer is
@@ -45,7 +46,7 @@ public static class ServerHost
     static readonly string[] Margin = { "SalesManId", "CustomerId", "BranchId", "CompanyId", ">Date", "<Date", "DivisionId",
         "CategoryId", "SubCategoryId", "ProductId", "IsInterBranch|1" };
     // Monthly analyses: company / customer / salesman / start / end / branch / warehouse / product / category / subcategory /
-    // division / from day / to day / inter-branch / sales type / payment mode (/ customer status).
+    // division / from day / to day (Item: price list / document type) / inter-branch / sales type / payment mode (/ customer status).
     static readonly string[] Monthly = { "CompanyId", "CustomerId", "SalesManId", ">Date", "<Date", "BranchId", "WarehouseId",
         "ProductId", "CategoryId", "SubCategoryId", "DivisionId", null, null, "IsInterBranch|1", "SalesTypeId", "PayModeId", "CustStatusId" };
     // Sales registers: customer / salesman / start / end / warehouse / branch / company / product / category / subcategory /
@@ -96,20 +97,20 @@ public static class ServerHost
         new("GetProducts", "filterproducts", new[] { "CType", "BranchId", "Category_MasterId", "Category_SubMasterId" }),
         new("GetPreparedBy", "preparedby", new[] { "CType", "DivisionId" }),
         // reports; ageing type 1 = slabs, 2 = months (main section); "as on" = the end date
-        new("GetAgeingDetailsFull", "ageing", new[] { "CustomerId", "AgeingType", "SalesManId", "CType", "ProductId",
+        new("GetAgeingDetailsFull", "receivables", new[] { "CustomerId", "AgeingType", "SalesManId", "CType", "ProductId",
             "BranchId", "WarehouseId", "PayModeId", "DivisionId", null, "<InvoiceDate" },
-            Sections: new[] { "mainData", "monthAgeing", "slabData", "monthColl", "productWise", "dueData" }),
+            Sections: new[] { "mainData", "monthAgeing", "slabData", "monthColl", "productWise", "dueData" }, Report: Reports.Ageing),
         // link type 0 = not fully delivered, 1 = delivered; customer status 1 = blocked, 2 = open
-        new("GetSalesOrderStatusFull", "salesorderstatus", new[] { "CustomerId", "SalesManId", "BranchId", "WarehouseId",
+        new("GetSalesOrderStatusFull", "salesorderlines", new[] { "CustomerId", "SalesManId", "BranchId", "WarehouseId",
             "CompanyId", "ProductId", ">SalesOrderDate", "<SalesOrderDate", "IsInterBranch|1", "CategoryId", "SubCategoryId", "Delivered|",
             "CustStatusId", "DivisionId" },
-            Sections: new[] { "mainData", "summaryData", "statusSummaryData", "salesManSummaryData" }),
+            Sections: new[] { "mainData", "summaryData", "statusSummaryData", "salesManSummaryData" }, Report: Reports.SalesOrderStatus),
         // the dates are those of receipt, or of the cheque when the last segment is "true"
         new("GetChequeReceivedSummary", "chequesreceived", new[] { "CustomerId", "SalesManId", null, null, "CompanyId",
             "BranchId", "DivisionId" },
             (row, p) => p.Length < 8 || InRange(ServerData.Text(row, p[7] == "true" ? "ChequeDate" : "ReceivedDate"), p[2], p[3])),
-        new("GetDispatchEntryDetails", "dispatchentry", new[] { "CompanyId", "SupplierId", "WarehouseId", "BranchId",
-            "CategoryId", "SubCategoryId", ">DispatchDate", "<DispatchDate", "ProductId" }, Sections: TwoSections),
+        new("GetDispatchEntryDetails", "dispatchlines", new[] { "CompanyId", "SupplierId", "WarehouseId", "BranchId",
+            "CategoryId", "SubCategoryId", ">DispatchDate", "<DispatchDate", "ProductId" }, Sections: TwoSections, Report: Reports.DispatchEntry),
         // link type 2 = all, 0 = not fully delivered, 1 = delivered
         new("GetDispatchOrderStatus", "dispatchorderstatus", new[] { "CompanyId", "SupplierId", "BranchId", "WarehouseId",
             "ProductId", ">DispatchDate", "<DispatchDate", "IsInterBranch|1", "CategoryId", "SubCategoryId", "CustomerId", "Delivered|2" }),
@@ -117,10 +118,12 @@ public static class ServerHost
         // the first segment is the logged-in salesman
         new("GetCollectionDetails", "collectiondetails", new[] { "SalesManId", "CustomerId", "Month", "Year", "AssigneeId",
             "CompanyId", "DivisionId", "IsInterBranch|1" }),
-        new("GetAgeingSummary", "collectionforecast", new[] { "CompanyId", "DivisionId", "BranchId", "SalesManId", "CustomerId",
-            "WarehouseId", "PayModeId", ">Date", "<Date", "SalesTypeId", "IsInterBranch|1", null, "BadCase|1" }, Sections: TwoSections),
-        new("GetSalesDetails", "customersalessummary", new[] { "SalesManId", "CustomerId", ">Date", "<Date", "BranchId",
-            "CompanyId", "DivisionId", "CategoryId", "SubCategoryId", "ProductId", "IsInterBranch|1" }),
+        // the receivables as on the end date; based on 1 last, 2 average, 3 actual credit days; bad cases only with 1
+        new("GetAgeingSummary", "receivables", new[] { "CompanyId", "DivisionId", "BranchId", "SalesManId", "CustomerId",
+            "WarehouseId", "PayModeId", null, "<InvoiceDate", "SalesTypeId", "IsInterBranch|1", null, "BadCase|1" }, Sections: TwoSections,
+            Report: Reports.Forecast),
+        new("GetSalesDetails", "saleslines", new[] { "SalesManId", "CustomerId", ">Date", "<Date", "BranchId",
+            "CompanyId", "DivisionId", "CategoryId", "SubCategoryId", "ProductId", "IsInterBranch|1" }, Report: Reports.SalesSummary),
         // type 0 = all, 1 = active, 2 = inactive
         new("GetCustomerBlockedStatusDetails", "customerblockedstatus", new[] { "CompanyId", "DivisionId", "BranchId",
             "SalesManId", "CustomerId", "PayModeId", "BadCase|1", "ActiveStatus" }),
@@ -131,16 +134,17 @@ public static class ServerHost
             "CategoryId", "SubCategoryId", "ProductId", ">Date", "<Date", "IsInterBranch|1" }),
         new("GetExpenseMonthly", "expensemonthly", new[] { "ExpenseId", "CompanyId", "Month", "Year", "DivisionId", "BranchId" }),
         new("GetExpenseSummary", "expensesummary", new[] { "ExpenseId", "CompanyId", ">Date", "<Date", "DivisionId", "BranchId" }),
-        new("GetItemWiseMarginAnalysis", "itemmargin", Margin),
-        new("GetCustomerWiseMarginAnalysis", "customermargin", Margin),
-        new("GetBranchWiseMarginAnalysis", "branchmargin", Margin),
-        new("GetSalesmanWiseMarginAnalysis", "salesmanmargin", Margin),
-        new("GetCategoryWiseMarginAnalysis", "categorymargin", Margin),
-        new("GetItemWiseMonthlyAnalysis", "itemmonthly", Monthly, Sections: TwoSections),
-        new("GetSalesmanWiseMonthlyAnalysis", "salesmanmonthly", Monthly, Sections: TwoSections),
-        new("GetBranchWiseMonthlyAnalysis", "branchmonthly", Monthly, Sections: TwoSections),
-        new("GetCategoryWiseMonthlyAnalysis", "categorymonthly", Monthly, Sections: TwoSections),
-        new("GetCustomerWiseMonthlyAnalysis", "customermonthly", Monthly, Sections: TwoSections),
+        // the margin and monthly analyses of the sales lines
+        new("GetItemWiseMarginAnalysis", "saleslines", Margin),
+        new("GetCustomerWiseMarginAnalysis", "saleslines", Margin, Report: Reports.Margin("CustomerId", "Customer", "SalesManId", "SalesMan", "PaymentMode")),
+        new("GetBranchWiseMarginAnalysis", "saleslines", Margin, Report: Reports.Margin("BranchId", "Branch")),
+        new("GetSalesmanWiseMarginAnalysis", "saleslines", Margin, Report: Reports.Margin("SalesManId", "SalesMan")),
+        new("GetCategoryWiseMarginAnalysis", "saleslines", Margin, Report: Reports.Margin("CategoryId", "Category")),
+        new("GetItemWiseMonthlyAnalysis", "saleslines", Monthly, Sections: TwoSections, Report: Reports.Monthly("ProductId", "Product", false)),
+        new("GetSalesmanWiseMonthlyAnalysis", "saleslines", Monthly, Sections: TwoSections, Report: Reports.Monthly("SalesManId", "SalesMan", true)),
+        new("GetBranchWiseMonthlyAnalysis", "saleslines", Monthly, Sections: TwoSections, Report: Reports.Monthly("BranchId", "Branch", true)),
+        new("GetCategoryWiseMonthlyAnalysis", "saleslines", Monthly, Sections: TwoSections, Report: Reports.Monthly("CategoryId", "Category", true)),
+        new("GetCustomerWiseMonthlyAnalysis", "saleslines", Monthly, Sections: TwoSections, Report: Reports.Monthly("CustomerId", "Customer", true)),
         new("GetTdsMsds", "tdsmsds", new[] { "CType" }),
         // salesman block / unblock
         new("GetFocusCompany", "focuscompanies", new string[0]),
@@ -231,12 +235,13 @@ public static class ServerHost
     static IResult Answer(ServerData data, Route route, string[] p)
     {
         List<JsonObject> Select(string table) =>
-            data.Rows(table, row => Matches(row, route.Columns, p) && (route.Also == null || route.Also(row, p)))
-                .Select(Visible).ToList();
-        if (route.Sections == null) return Wrap(route.Op, Select(route.Table));
+            data.Rows(table, row => Matches(row, route.Columns, p) && (route.Also == null || route.Also(row, p)));
+        var sections = route.Report?.Invoke(data, Select(route.Table), p)
+            ?? (route.Sections ?? new string[] { null }).Select(key => Select(key == null ? route.Table : route.Table + "." + key)).ToArray();
+        if (route.Sections == null) return Wrap(route.Op, sections[0].Select(Visible).ToList());
         // {"mainData":"[…]","summaryData":"[…]"}: each array as it is, inside quotes (server-api.md §1.4)
-        string text = "{" + string.Join(",", route.Sections.Select(key =>
-            "\"" + key + "\":\"" + new JsonArray(Select(route.Table + "." + key).ToArray<JsonNode>()).ToJsonString(Json) + "\"")) + "}";
+        string text = "{" + string.Join(",", route.Sections.Select((key, k) =>
+            "\"" + key + "\":\"" + new JsonArray(sections[k].Select(Visible).ToArray<JsonNode>()).ToJsonString(Json) + "\"")) + "}";
         return Text(new JsonObject { [route.Op + "Result"] = text });
     }
 
