@@ -250,11 +250,11 @@ public static class Reports
         return new[] { lines, summary, status, salesmen };
     };
 
-    // ---- dispatch lines: Dispatch Entry Register (the lines, and per supplier and product the quantity, tons and gross) ----
+    // ---- dispatch lines: Dispatch Entry Register (the lines, and per supplier and product, in their order, the quantity, tons and gross) ----
     public static readonly Report DispatchEntry = (data, lines, p) => new[]
     {
         lines,
-        lines.GroupBy(r => (T(r, "SupplierId"), T(r, "ProductId"))).Select(g => new JsonObject
+        lines.GroupBy(r => (T(r, "Supplier"), T(r, "Product"))).OrderBy(g => g.Key).Select(g => new JsonObject
         {
             ["Supplier"] = T(g.First(), "Supplier"), ["Product"] = T(g.First(), "Product"),
             ["TotalQuantity"] = Money(Sum(g, "Quantity")), ["QtyTon"] = Money(Sum(g, "QtyTon")), ["TotalGross"] = Money(Sum(g, "Gross")),

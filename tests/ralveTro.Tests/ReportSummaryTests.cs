@@ -1,0 +1,88 @@
+using System.Linq;
+using System.Text.RegularExpressions;
+using Xunit;
+
+namespace ralveTro.Tests
+{
+    // Issue 6, job 4: every summary and per-group figure follows a filter that changes its detail rows.
+    // Figures from data.json: the sales lines SI-2026-0101..0105, 0001, 0002 (revenue and cost), the receivables
+    // (balances, dates and credit days), the sales-order lines and the dispatch lines.
+    public class ReportSummaryTests
+    {
+        static readonly string[] All = { };
+        static readonly string[] Sharjah = { "type sfBranch Sh", "pick sfBranch Sharjah" };
+        static readonly string[] GulfStar = { "type sfCustomer Gu", "pick sfCustomer Gulf Star Contracting" };
+        static readonly string[] DesertRose = { "type sfCustomer De", "pick sfCustomer Desert Rose Trading" };
+        static readonly string[] NoSales = { "tap startDate", "answer 2020-01-01", "tap endDate", "answer 2020-01-31" };
+        static readonly string[] Summary = { "tap Summary" };
+
+        // The drawer entry, the filter, what the user taps after Show, and the grid's rows.
+        static readonly (string Report, string[] Filter, string[] Then, string Grid, string[] Rows)[] Cases =
+        {
+            // Gulf Star: 10,600 of steel today and 5,550 of cement on 1 January, all in Dubai (Rashid Khan); the five margin analyses agree
+            ("Branch Wise Margin Analysis", GulfStar, All, "dataGrid",
+                new[] { "Dubai | 8,075.00 | 16,150.00 | 14,340.00 | 1,810.00 | 11.21%", "Total | 8,075.00 | 16,150.00 | 14,340.00 | 1,810.00 | 11.21%" }),
+            ("Sales Man Wise Margin Analysis", GulfStar, All, "dataGrid",
+                new[] { "Rashid Khan | 8,075.00 | 16,150.00 | 14,340.00 | 1,810.00 | 11.21%", "Total | 8,075.00 | 16,150.00 | 14,340.00 | 1,810.00 | 11.21%" }),
+            ("Category Wise Margin Analysis", GulfStar, All, "dataGrid", new[] { "Steel | 10,600.00 | 9,540.00 | 1,060.00 | 10.00%",
+                "Cement | 5,550.00 | 4,800.00 | 750.00 | 13.51%", "Total | 16,150.00 | 14,340.00 | 1,810.00 | 11.21%" }),
+            // Sharjah: Emirates Steel Works, 15,900 + 1,850
+            ("Customer Wise Margin Analysis", Sharjah, All, "dataGrid", new[] { "Emirates Steel Works | Omar Haddad | Credit | 8,875.00 | 17,750.00 | 15,910.00 | 1,840.00 | 10.37%",
+                "Total |  |  | 8,875.00 | 17,750.00 | 15,910.00 | 1,840.00 | 10.37%" }),
+            ("Branch Wise Margin Analysis", NoSales, All, "dataGrid", new[] { "Total |  |  |  |  |" }),
+            // Desert Rose: 3,300 today only, so one month column
+            ("Monthly Branch Wise Margin Analysis", DesertRose, All, "dataGridMonthSummary", new[] { "Total | 3,300.00 | 3,300.00" }),
+            ("Monthly Item Wise Margin Analysis", DesertRose, All, "dataGridMonthSummary", new[] { "Total | 3,300.00 | 3,300.00" }),
+            ("Monthly Category Wise Margin Analysis", NoSales, All, "dataGridMonthSummary", new string[0]),
+            // a row per customer: Al Noor's two lines are one row
+            ("Customer Wise Sales Summary", All, All, "dataGrid", new[] {
+                "Al Noor Building Materials | Rashid Khan | Dubai | 280.00 | 5,460.00 | 109.20 | 5,618.34",
+                "Gulf Star Contracting | Rashid Khan | Dubai | 304.00 | 16,150.00 | 323.00 | 16,618.35",
+                "Desert Rose Trading | Rashid Khan | Dubai | 150.00 | 3,300.00 | 66.00 | 3,395.70",
+                "Emirates Steel Works | Omar Haddad | Sharjah | 106.00 | 17,750.00 | 355.00 | 18,264.75" }),
+            // receivables due (invoice date + average credit days) within 7 days of today, or overdue, in week 1 …; Desert Rose is a bad case
+            ("Customer Collection Forecast", All, new[] { "tap ChequeOnHand/Expected" }, "dataGridExpected",
+                new[] { "Rashid Khan | 63,500.00 | 4,000.00 | 0.00 | 9,000.00", "Omar Haddad | 30,000.00 | 0.00 | 0.00 | 15,000.00" }),
+            ("Customer Collection Forecast", All, new[] { "pick basedon Last Credit Days", "tap badCase", "tap Search Report", "tap ChequeOnHand/Expected" },
+                "dataGridExpected", new[] { "Rashid Khan | 41,900.00 | 25,000.00 | 4,000.00 | 9,000.00", "Omar Haddad | 30,000.00 | 0.00 | 0.00 | 15,000.00" }),
+            // undelivered sales-order lines: Al Noor (open) 3,700, Gulf Star (blocked) 5,300, Emirates (open, Sharjah) 15,900
+            ("Sales Order Status", All, Summary, "gvCustStatus", new[] { "Open | 2 | 19,600.00", "Blocked | 1 | 5,300.00", "Total:  | 3.00 | 24,900.00" }),
+            ("Sales Order Status", Sharjah, Summary, "gvCustStatus", new[] { "Open | 1 | 15,900.00", "Total:  | 1.00 | 15,900.00" }),
+            ("Sales Order Status", GulfStar, new[] { "tap Summary", "tap Salesman Customer Status" }, "gvSalesManWise",
+                new[] { "Rashid Khan | 1 | 0 | 1 | 5,300.00 | 0.00 | 5,300.00", "Total:  | 1.00 | 0.00 | 1.00 | 5,300.00 | 0.00 | 5,300.00" }),
+            // dispatch lines: 800 + 400 bags of cement (40 + 20 tons), 6 tons of rebar
+            ("Dispatch Entry Register", Sharjah, Summary, "dataGrid",
+                new[] { "Arabian Cement Co | Cement OPC 50kg | 400.00 | 20 | 5,680.00", "Gulf Steel Mills | Steel Rebar 12mm | 6.00 | 6 | 13,860.00" }),
+            ("Dispatch Entry Register", NoSales, Summary, "dataGrid", new string[0]),
+            // Gulf Star's invoices 5, 40, 75 and 96 days old
+            ("Ageing Details", GulfStar, new[] { "tap Summary", "tap Salbwise" }, "slab",
+                new[] { "0-30 | 9,000.00", "31-60 | 25,000.00", "61-90 | 20,000.00", "91-120 | 10,000.00" }),
+        };
+
+        // The rows of a grid on the screen, their cells joined by " | ", without colours.
+        static string[] Rows(string screen, string grid) =>
+            screen.Split('\n').Select(l => l.Trim()).SkipWhile(l => !Regex.IsMatch(l, "DataGrid " + grid + ":")).Skip(1)
+                .TakeWhile(l => l.StartsWith("[")).Select(l => Regex.Replace(l.Substring(l.IndexOf(']') + 2), @" \{#\w+ on #\w+\}$", "")).ToArray();
+
+        [Fact]
+        public void Every_summary_and_group_row_follows_the_filter()
+        {
+            using var phone = new Phone();
+            phone.Start();
+            phone.LogIn("admin", "admin123");
+
+            foreach (var (report, filter, then, grid, rows) in Cases)
+            {
+                phone.Run("tap hamburgerButton");
+                phone.Run("tap " + report);
+                foreach (var command in filter) phone.Run(command);
+                var screen = phone.Run("tap Show");
+                foreach (var command in then) screen = phone.Run(command);
+
+                string Case(string[] r) => report + " / " + string.Join(", ", filter) + ":\n" + string.Join("\n", r);
+                Assert.Equal(Case(rows), Case(Rows(screen, grid)));
+                if (then.Contains("tap Summary")) phone.Run("back");
+            }
+        }
+    }
+}
