@@ -60,9 +60,6 @@ public static class Reports
         return row;
     }));
 
-    // Item margin analysis: the lines themselves.
-    public static readonly Report Lines = (data, lines, p) => One(lines);
-
     // Monthly analysis per group: a column per month with sales ("Mon-yyyy" and a letter, which the app drops from
     // the header), then Total; the summary row "Total" sums them. With days (from day 11 / to day 12, 0: all) only
     // the lines on those days of each month count; the Item page sends a price list and a document type there instead.

@@ -24,9 +24,9 @@ namespace ralveTro.Server;
 // A row without the column matches any value. Columns whose name starts with "_" (looked up as "Col" or
 // "_Col") are the server's own: they are matched but never sent, so dynamic-column reports don't show them.
 // Also: an extra test of a row against the segments.
-// Sections: the answer is a multi-section string (server-api.md §1.4) of these keys, section k read from
-// table "<Table>.<k>" (the first key must have 8 characters, e.g. mainData).
-// Report: the answer (each section) computed from the rows of Table that the request selects (Reports.cs).
+// Report: the answer computed from the rows of Table that the request selects (Reports.cs), one list per section.
+// Sections: the answer is a multi-section string (server-api.md §1.4) of these keys, section k the Report's list k
+// (the first key must have 8 characters, e.g. mainData).
 public record Route(string Op, string Table, string[] Columns, Func<JsonObject, string[], bool> Also = null,
     string[] Sections = null, Report Report = null);
 
@@ -234,10 +234,8 @@ public static class ServerHost
 
     static IResult Answer(ServerData data, Route route, string[] p)
     {
-        List<JsonObject> Select(string table) =>
-            data.Rows(table, row => Matches(row, route.Columns, p) && (route.Also == null || route.Also(row, p)));
-        var sections = route.Report?.Invoke(data, Select(route.Table), p)
-            ?? (route.Sections ?? new string[] { null }).Select(key => Select(key == null ? route.Table : route.Table + "." + key)).ToArray();
+        var rows = data.Rows(route.Table, row => Matches(row, route.Columns, p) && (route.Also == null || route.Also(row, p)));
+        var sections = route.Report?.Invoke(data, rows, p) ?? new[] { rows };
         if (route.Sections == null) return Wrap(route.Op, sections[0].Select(Visible).ToList());
         // {"mainData":"[…]","summaryData":"[…]"}: each array as it is, inside quotes (server-api.md §1.4)
         string text = "{" + string.Join(",", route.Sections.Select((key, k) =>
