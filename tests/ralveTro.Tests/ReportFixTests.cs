@@ -61,10 +61,10 @@ namespace ralveTro.Tests
             var file = new Uri(opened).LocalPath;
             Assert.EndsWith("Ageingdocuments.pdf", file);
             var pdf = PdfText(file);
-            // ageing.mainData, slab rows (AgeingType 1): the first customer names the document, one row per invoice
-            // (LPO-5001…5004), Balance = Σ NetAmount = 12,500 + 64,000 + 3,400 + 45,000.
+            // receivables, slab rows (AgeingType 1): the first customer names the document, one row per invoice, Gulf Star's
+            // SI-2026-0066 (LPO-5002) 25,000 in 31-60 with its customer's balance 67,500; Balance = Σ receivables = 124,900.
             Assert.Contains($"Ageing Details As On {Today} -Al Noor Building Materials|", pdf);
-            Assert.Contains("|LPO-5002|9,000.00|25,000.00|20,000.00|10,000.00|", pdf);
+            Assert.Contains("|LPO-5002|0.00|25,000.00|0.00|0.00|0.00|0.00|0.00|0.00|25,000.00|67,500.00|", pdf);
             Assert.All(new[] { "LPO-5001", "LPO-5003", "LPO-5004" }, lpo => Assert.Contains("|" + lpo + "|", pdf));
             Assert.Contains("|Balance|124,900.00|", pdf);
         }
