@@ -1,6 +1,7 @@
 // Stand-in for the company's backend server: the reports that sum rows. Each computes its sections from the detail
-// rows (sales lines, receivables, sales-order lines, dispatch lines) that the request's path segments select, so
-// every per-group row and total equals the sum of its rows and follows every filter.
+// rows (sales lines, receivables, sales-order lines, dispatch lines, sales-register lines, expense vouchers, cheques
+// received, collections) that the request's path segments select, so every per-group row and total equals the sum of
+// its rows and follows every filter.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -30,6 +31,18 @@ public static class Reports
     // "yyyy-MM-dd" as "/Date(ms)/" (noon UTC), as the app reads dates.
     static string JsonDate(string day) => DateTime.TryParse(day, Inv, DateTimeStyles.None, out var d)
         ? "/Date(" + (long)(DateTime.SpecifyKind(d, DateTimeKind.Utc).AddHours(12) - DateTime.UnixEpoch).TotalMilliseconds + ")/" : "";
+
+    static string Percent(double part, double whole) => Money(whole == 0 ? 0 : part * 100 / whole);
+
+    static int Customers(IEnumerable<JsonObject> rows) => rows.Select(r => T(r, "CustomerId")).Distinct().Count();
+
+    // The rows of another table that the request's path segments p select, read with the route's columns.
+    static List<JsonObject> Select(ServerData data, string table, string[] columns, string[] p) =>
+        data.Rows(table, r => ServerHost.Matches(r, columns, p));
+
+    // The rows of the row's salesman (SalesManId; 0: every salesman).
+    static List<JsonObject> Of(IEnumerable<JsonObject> rows, JsonObject row) =>
+        rows.Where(r => T(row, "SalesManId") == "0" || T(r, "SalesManId") == T(row, "SalesManId")).ToList();
 
     static IEnumerable<IGrouping<string, JsonObject>> By(IEnumerable<JsonObject> rows, string column) => rows.GroupBy(r => T(r, column));
 
@@ -97,6 +110,120 @@ public static class Reports
         ["Quantity"] = Sum(g, "Quantity"), ["Gross"] = Sum(g, "Revenue"), ["Discount"] = Sum(g, "DiscAmt"),
         ["NetAmount"] = Math.Round(Sum(g, "Revenue") - Sum(g, "DiscAmt") + Sum(g, "VatValue"), 2),
     }));
+
+    // ---- the sales register's lines and the expense vouchers ----
+
+    // Sales Register Summary, from the sales register's lines (table "salesregister"): a row per invoice summing its lines;
+    // the amount adjusted against the invoice and its status are the invoice's (table "salesinvoices").
+    public static readonly Report RegisterSummary = (data, lines, p) => One(By(lines, "VoucherNo").Select(g =>
+    {
+        var invoice = data.Rows("salesinvoices", r => T(r, "VoucherNo") == g.Key).FirstOrDefault() ?? new JsonObject();
+        var row = new JsonObject();
+        foreach (var c in new[] { "CustomerName", "SalesMan", "Branch", "VoucherNo", "InVoiceDate" }) row[c] = T(g.First(), c);
+        foreach (var c in new[] { "Gross", "DiscAmt", "VatValue", "NetAmount" }) row[c] = Money(Sum(g, c));
+        row["AdjustedAmt"] = T(invoice, "AdjustedAmt") ?? "0.00";
+        row["Status"] = T(invoice, "Status") ?? "Pending";
+        return row;
+    }));
+
+    // Expense Summary, from the expense vouchers (table "expensemonthly", also the Expense Report's rows): per expense the
+    // amount, VAT and total.
+    public static readonly Report ExpenseSummary = (data, vouchers, p) => One(By(vouchers, "ExpenseId").Select(g => new JsonObject
+    {
+        ["Expense"] = T(g.First(), "Expense"), ["Amount"] = Sum(g, "ExpenseAmount"), ["VAT"] = Sum(g, "VAT"),
+        ["Total"] = Math.Round(Sum(g, "ExpenseAmount") + Sum(g, "VAT"), 2),
+    }));
+
+    // ---- the Home dashboard (path: salesman / branch / isByComp / company type / flag) ----
+    // Each row of the table (a salesman's, 0: every salesman's) with the figures of its salesman's sales lines or collections
+    // that the path selects (the route's columns); targets, returns, whole-sale sales and ETO stay the row's.
+
+    static DateTime ThisMonth => DateTime.Today.AddDays(1 - DateTime.Today.Day);
+
+    static List<JsonObject> InMonth(IEnumerable<JsonObject> lines, DateTime month) =>
+        lines.Where(l => Day(l, "Date") >= month && Day(l, "Date") < month.AddMonths(1)).ToList();
+
+    // The customers billed in the month, and those of them billed for the first time.
+    static (int All, int New) Billed(List<JsonObject> lines, DateTime month)
+    {
+        var customers = InMonth(lines, month).Select(l => T(l, "CustomerId")).Distinct().ToList();
+        return (customers.Count, customers.Count(c => !lines.Any(l => T(l, "CustomerId") == c && Day(l, "Date") < month)));
+    }
+
+    // Sales card: sales this year (YTD), this month (MTD) and last month, with the difference (Profit when not below) and its
+    // percent of last month's; the customers billed this year, this month and, of those, for the first time.
+    public static Report SalesCard(string[] columns) => (data, cards, p) =>
+    {
+        var lines = Select(data, "saleslines", columns, p);
+        return One(cards.Select(card =>
+        {
+            var own = Of(lines, card);
+            var year = own.Where(l => Day(l, "Date").Year == ThisMonth.Year).ToList();
+            double mtd = Sum(InMonth(own, ThisMonth), "Revenue"), last = Sum(InMonth(own, ThisMonth.AddMonths(-1)), "Revenue");
+            var (customers, fresh) = Billed(own, ThisMonth);
+            card["TotalYTD"] = Money(Sum(year, "Revenue"));
+            card["TotalMTD"] = Money(mtd);
+            card["TotalRevenueCompaniesYTD"] = Customers(year).ToString(Inv);
+            card["CustomerCount"] = customers.ToString(Inv);
+            card["NewCustomerCount"] = fresh.ToString(Inv);
+            card["Profit"] = mtd >= last ? "True" : "False";
+            card["MTDDiff"] = Money(mtd - last);
+            card["ProfitPercent"] = Percent(mtd - last, last);
+            card["TotalPreviousMTD"] = Money(last);
+            return card;
+        }));
+    };
+
+    // Sales target vs achieved: this month's sales (SalesIncome, less the row's returns TotalSales), with the whole-sale sales
+    // the grand total, each against its target.
+    public static Report SalesTarget(string[] columns) => (data, targets, p) =>
+    {
+        var lines = Select(data, "saleslines", columns, p);
+        return One(targets.Select(t =>
+        {
+            double income = Sum(InMonth(Of(lines, t), ThisMonth), "Revenue"), sales = income - N(t, "SalesReturn"), total = sales + N(t, "WTotalSales");
+            t["SalesIncome"] = Money(income);
+            t["TotalSales"] = Money(sales);
+            t["GTotalSales"] = Money(total);
+            t["SalesPercent"] = Percent(sales, N(t, "Target"));
+            t["GTotalSalesPercent"] = Percent(total, N(t, "TotalTarget"));
+            return t;
+        }));
+    };
+
+    // Collection vs achieved: this month's collections (Achieved; Actual Collected without the post-dated cheques), and the
+    // balance to the target.
+    public static Report CollectionTarget(string[] columns) => (data, targets, p) =>
+    {
+        var collections = Select(data, "collectiondetails", columns, p)
+            .Where(r => N(r, "Month") == ThisMonth.Month && N(r, "Year") == ThisMonth.Year).ToList();
+        return One(targets.Select(t =>
+        {
+            var own = Of(collections, t);
+            double target = N(t, "CollectionTarget"), achieved = Sum(own, "TotalCollection");
+            t["AchievedCollection"] = Money(achieved);
+            t["ActualCollected"] = Money(Sum(own, "ActualCollectedCDC") + Sum(own, "ActualCollectedCash"));
+            t["BalanceTobeCollected"] = Money(Math.Max(0, target - achieved));
+            t["CollectionAchievedPercent"] = Percent(achieved, target);
+            return t;
+        }));
+    };
+
+    // The year's chart, from the sales lines the path selects: per month to this one, its sales, their average a day, and the
+    // customers billed (new: for the first time).
+    public static readonly Report MonthlySales = (data, lines, p) => One(Enumerable.Range(1, ThisMonth.Month)
+        .Select(m => new DateTime(ThisMonth.Year, m, 1)).Select(month =>
+        {
+            double sales = Sum(InMonth(lines, month), "Revenue");
+            var (customers, fresh) = Billed(lines, month);
+            return new JsonObject
+            {
+                ["Month"] = month.ToString("MMM", Inv), ["YearValue"] = month.Year.ToString(Inv), ["MonthId"] = month.Month.ToString(Inv),
+                ["TotalSales"] = Money(sales), ["AvarageSale"] = Money(sales / DateTime.DaysInMonth(month.Year, month.Month)),
+                ["SalesMan"] = lines.Select(l => T(l, "SalesMan")).FirstOrDefault() ?? "", ["TotalCustomers"] = customers.ToString(Inv),
+                ["NewCustomers"] = fresh.ToString(Inv), ["OldCustomers"] = (customers - fresh).ToString(Inv),
+            };
+        }));
 
     // ---- receivables (table "receivables"): ageing and collection forecast ----
 
@@ -211,6 +338,39 @@ public static class Reports
         return new[] { main, summary };
     };
 
+    // Customer Exposure and Customer Blocked Status: per customer of the table (its credit limit and days, status and other
+    // data stay its own), the figures named (the page's columns) from the detail rows that the request's path segments
+    // select (the route's columns): NetBalance and DueAmount (not yet overdue) from the receivables, AvailableLimit and
+    // CrossedAmount (the balance's room within and excess over the credit limit), MaxElapsedDays (the oldest invoice's age
+    // today), PDCInHand (cheques received still PDC), TotalExposure / Exposure (balance and PDC in hand), PendingSO /
+    // PendingSOValue (the undelivered balance of the sales-order lines).
+    public static Report Balances(string[] columns, params string[] figures) => (data, customers, p) =>
+    {
+        var invoices = Select(data, "receivables", columns, p);
+        var cheques = Select(data, "chequesreceived", columns, p).Where(c => T(c, "BankStatus") == "PDC").ToList();
+        var orders = Select(data, "salesorderlines", columns, p);
+        int Age(JsonObject r) => (DateTime.Today - Day(r, "InvoiceDate")).Days;
+        return One(customers.Select(c =>
+        {
+            bool Own(JsonObject r) => T(r, "CustomerId") == T(c, "CustomerId");
+            var own = invoices.Where(Own).ToList();
+            double balance = Sum(own, "Balance"), pdc = Sum(cheques.Where(Own), "ChequeAmount"), limit = N(c, "CreditLimit");
+            foreach (var figure in figures)
+                c[figure] = figure switch
+                {
+                    "NetBalance" => Money(balance),
+                    "DueAmount" => Money(Sum(own.Where(r => Age(r) <= N(r, "CreditDays")), "Balance")),
+                    "AvailableLimit" => Money(Math.Max(0, limit - balance)),
+                    "CrossedAmount" => Money(Math.Max(0, balance - limit)),
+                    "MaxElapsedDays" => own.Select(Age).DefaultIfEmpty(0).Max().ToString(Inv),
+                    "PDCInHand" => Money(pdc),
+                    "TotalExposure" or "Exposure" => Money(balance + pdc),
+                    _ => Money(Sum(orders.Where(Own), "BalanceAmt")),
+                };
+            return c;
+        }));
+    };
+
     // ---- sales-order lines: Sales Order Status ----
 
     // mainData the lines; summaryData per customer (ordered, invoiced, closed without invoice, balance); statusSummaryData
@@ -219,7 +379,6 @@ public static class Reports
     public static readonly Report SalesOrderStatus = (data, lines, p) =>
     {
         bool Blocked(JsonObject r) => T(r, "BlockedStatus") == "Blocked";
-        int Customers(IEnumerable<JsonObject> rows) => rows.Select(r => T(r, "CustomerId")).Distinct().Count();
         var summary = By(lines, "CustomerId").Select(g =>
         {
             var first = g.First();

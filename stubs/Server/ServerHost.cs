@@ -54,6 +54,10 @@ public static class ServerHost
     static readonly string[] Register = { "CustomerId", "SalesManId", ">InVoiceDate", "<InVoiceDate", "WarehouseId", "BranchId", "CompanyId",
         "ProductId", "CategoryId", "SubCategoryId", "DivisionId", "IsInterBranch|1", "OrderType" };
     static readonly string[] TwoSections = { "mainData", "summaryData" };
+    // Customer Exposure: customer / salesman / company / division.
+    static readonly string[] Exposure = { "CustomerId", "SalesManId", "CompanyId", "DivisionId" };
+    // Customer Blocked Status: company / division / branch / salesman / customer / payment mode / bad cases too / type 0 all, 1 active, 2 inactive.
+    static readonly string[] Blocked = { "CompanyId", "DivisionId", "BranchId", "SalesManId", "CustomerId", "PayModeId", "BadCase|1", "ActiveStatus" };
 
     public static readonly Route[] Routes =
     {
@@ -81,10 +85,10 @@ public static class ServerHost
         new("GetSalesManWiseSubCategory", "subcategories", new[] { "SalesManId", "CType" }),
         new("CashOutstanding", "cashoutstanding", new[] { "CustomerId", "CType" }),
         // dashboard
-        new("BindSalesCardDetails", "salescard", Dashboard),
-        new("SalesTargetVsAcheived", "salestarget", Dashboard),
-        new("BindCollectionVsAcheived", "collectiontarget", Dashboard),
-        new("BindMonthlyTotalSalesDetails", "monthlysales", Dashboard),
+        new("BindSalesCardDetails", "salescard", Dashboard, Report: Reports.SalesCard(Dashboard)),
+        new("SalesTargetVsAcheived", "salestarget", Dashboard, Report: Reports.SalesTarget(Dashboard)),
+        new("BindCollectionVsAcheived", "collectiontarget", Dashboard, Report: Reports.CollectionTarget(Dashboard)),
+        new("BindMonthlyTotalSalesDetails", "saleslines", Dashboard, Report: Reports.MonthlySales),
         // report filter lists
         new("GetBranch", "branches", new[] { "CType" }),
         new("GetWarehouse", "warehouses", new[] { "CType", "BranchId" }),
@@ -116,7 +120,8 @@ public static class ServerHost
         // link type 2 = all, 0 = not fully delivered, 1 = delivered
         new("GetDispatchOrderStatus", "dispatchorderstatus", new[] { "CompanyId", "SupplierId", "BranchId", "WarehouseId",
             "ProductId", ">DispatchDate", "<DispatchDate", "IsInterBranch|1", "CategoryId", "SubCategoryId", "CustomerId", "Delivered|2" }),
-        new("GetCustomerExposure", "customerexposure", new[] { "CustomerId", "SalesManId", "CompanyId", "DivisionId" }),
+        new("GetCustomerExposure", "customerexposure", Exposure,
+            Report: Reports.Balances(Exposure, "NetBalance", "PDCInHand", "TotalExposure", "PendingSO")),
         // the first segment is the logged-in salesman
         new("GetCollectionDetails", "collectiondetails", new[] { "SalesManId", "CustomerId", "Month", "Year", "AssigneeId",
             "CompanyId", "DivisionId", "IsInterBranch|1" }),
@@ -126,16 +131,16 @@ public static class ServerHost
             Report: Reports.Forecast),
         new("GetSalesDetails", "saleslines", new[] { "SalesManId", "CustomerId", ">Date", "<Date", "BranchId",
             "CompanyId", "DivisionId", "CategoryId", "SubCategoryId", "ProductId", "IsInterBranch|1" }, Report: Reports.SalesSummary),
-        // type 0 = all, 1 = active, 2 = inactive
-        new("GetCustomerBlockedStatusDetails", "customerblockedstatus", new[] { "CompanyId", "DivisionId", "BranchId",
-            "SalesManId", "CustomerId", "PayModeId", "BadCase|1", "ActiveStatus" }),
+        new("GetCustomerBlockedStatusDetails", "customerblockedstatus", Blocked, Report: Reports.Balances(Blocked,
+            "NetBalance", "AvailableLimit", "MaxElapsedDays", "DueAmount", "CrossedAmount", "PendingSOValue", "PDCInHand", "Exposure")),
         new("GetSalesRegister", "salesregister", Register[..12]),
         new("GetSalesOrderRegister", "salesorderregister", Register),
-        new("GetSalesRegisterSummary", "salesregistersummary", Register[..12]),
+        new("GetSalesRegisterSummary", "salesregister", Register[..12], Report: Reports.RegisterSummary),
         new("GetPurchaseRegisterDetails", "purchaseregister", new[] { "CompanyId", "SupplierId", "WarehouseId", "BranchId",
             "CategoryId", "SubCategoryId", "ProductId", ">Date", "<Date", "IsInterBranch|1" }),
         new("GetExpenseMonthly", "expensemonthly", new[] { "ExpenseId", "CompanyId", "Month", "Year", "DivisionId", "BranchId" }),
-        new("GetExpenseSummary", "expensesummary", new[] { "ExpenseId", "CompanyId", ">Date", "<Date", "DivisionId", "BranchId" }),
+        new("GetExpenseSummary", "expensemonthly", new[] { "ExpenseId", "CompanyId", ">ExpenseDate", "<ExpenseDate", "DivisionId", "BranchId" },
+            Report: Reports.ExpenseSummary),
         // the margin and monthly analyses of the sales lines
         new("GetItemWiseMarginAnalysis", "saleslines", Margin),
         new("GetCustomerWiseMarginAnalysis", "saleslines", Margin, Report: Reports.Margin("CustomerId", "Customer", "SalesManId", "SalesMan", "PaymentMode")),
@@ -245,7 +250,8 @@ public static class ServerHost
         return Text(new JsonObject { [route.Op + "Result"] = text });
     }
 
-    static bool Matches(JsonObject row, string[] columns, string[] p)
+    // Whether a row matches the path segments p read with the columns (see Route).
+    internal static bool Matches(JsonObject row, string[] columns, string[] p)
     {
         for (int i = 0; i < columns.Length && i < p.Length; i++)
         {
