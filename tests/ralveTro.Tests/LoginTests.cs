@@ -38,14 +38,17 @@ namespace ralveTro.Tests
                 Assert.NotEmpty(db.Table<CTypeData>().ToList());
             }
             Assert.Contains("Label lblHeader: Dashboard Based on Trading Company", home);
-            Assert.Contains("Label ytdLbl: YTD 640K AED", home);
-            Assert.Contains("needle 640000", home);
-            Assert.Contains("SfBadgeView customersBdg: (36)", home);
-            Assert.Contains("Image profitImg: profitdown.png", home);
-            Assert.Contains("Label lblProfit: -4.3K AED", home);
+            // data.json, Rashid Khan's saleslines: this year 24,910, this month (outside January) today's 3,700 + 10,600 + 3,300
+            // = 17,600 for three customers, above last month's; his collectiondetails this month 6,000 + 15,000 + 10,000 + 3,400;
+            // the targets are salestarget's and collectiontarget's.
+            Assert.Contains("Label ytdLbl: YTD 24.91K AED", home);
+            Assert.Contains("needle 24910", home);
+            Assert.Contains("Label mtdLbl: MTD 17.6K AED", home);
+            Assert.Contains("SfBadgeView customersBdg: (3)", home);
+            Assert.Contains("Image profitImg: profitup.png", home);
             Assert.Contains("[1] Total: | 60,000.00 | 20,000.00 | 80,000.00", home);
-            Assert.Contains("[1] Total: | 45,000.00 | 30,000.00", home);
-            Assert.Contains("SfChart sfYearChart: Total Sales of Rashid Khan for the Year of 2026", home);
+            Assert.Contains("[1] Total: | 45,000.00 | 34,400.00", home);
+            Assert.Contains("SfChart sfYearChart: Total Sales of Rashid Khan for the Year of " + DateTime.Today.Year, home);
 
             var drawer = phone.Run("tap hamburgerButton");
             if (DateTime.Now.Hour >= 5)
@@ -61,14 +64,15 @@ namespace ralveTro.Tests
             var second = (JsonObject)row.DeepClone();
             second["Salesman"] = "Second Van";
             second["Target"] = "1000.50";
-            second["SalesPercent"] = "10.00";
             phone.Data.Set("salestarget", new JsonArray(row.DeepClone(), second));
             phone.Start();
 
             var home = phone.LogIn("rashid", "rashid123");
 
             Assert.Contains("[1] Second Van | 1,000.50 |", home);
-            Assert.Contains("[2] Total: | 61,000.50 | 40,000.00 | 160,000.00 | 104,000.00 | 30,000.00 | 134,000.00 | 96.67% | 150.00% | 167.50% | 62,000.00", home);
+            // each row Rashid Khan's sales this month (outside January) 17,600 less the row's returns 1,000 = 16,600, with the
+            // whole-sale 15,000 31,600: of 60,000 27.67%, of 1,000.50 1,659.17%, of the total target 80,000 39.50%
+            Assert.Contains("[2] Total: | 61,000.50 | 40,000.00 | 160,000.00 | 33,200.00 | 30,000.00 | 63,200.00 | 1,686.84% | 150.00% | 79.00% | 62,000.00", home);
         }
 
         [Fact]

@@ -5,7 +5,7 @@ namespace ralveTro.Tests
 {
     public class ReportFilterTests
     {
-        // stubs/Server/data.json, customerexposure: the four customers of company 1, all in division 1; Σ NetBalance.
+        // stubs/Server/data.json, customerexposure: the four customers of company 1, all in division 1; Σ their receivables' Balance.
         static readonly string[] ExposureCustomers = { "Al Noor Building Materials", "Gulf Star Contracting", "Desert Rose Trading", "Emirates Steel Works" };
         const string ExposureNetBalance = "124,900.00";
 
