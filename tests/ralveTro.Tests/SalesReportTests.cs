@@ -17,7 +17,7 @@ namespace ralveTro.Tests
         internal static string D(int days, string format = "yyyy-MM-dd") =>
             DateTime.Today.AddDays(days).ToString(format, CultureInfo.InvariantCulture);
 
-        static readonly string Jan1 = new DateTime(DateTime.Today.Year, 1, 1).ToString("yyyy-MM-dd", CultureInfo.InvariantCulture);
+        internal static readonly string Jan1 = new DateTime(DateTime.Today.Year, 1, 1).ToString("yyyy-MM-dd", CultureInfo.InvariantCulture);
 
         // n empty cells before a row's last cells
         internal static string Blanks(int n) => string.Concat(Enumerable.Repeat(" | ", n));
@@ -77,7 +77,8 @@ namespace ralveTro.Tests
             ("Dispatch Order Status Report", None, new[] { "tap Delivered" }, "dataGrid", new[] { Dp0503 }),
         };
 
-        // Each case from the drawer: its filter, Show, then its taps; the grid's rows must be the case's.
+        // Each case from the drawer: its filter, Show, then its taps; the rows of its grids (names separated by spaces)
+        // must be the case's.
         internal static void Check((string Report, string[] Filter, string[] Then, string Grid, string[] Rows)[] cases)
         {
             using var phone = new Phone();
@@ -92,7 +93,7 @@ namespace ralveTro.Tests
                 foreach (var command in then) screen = phone.Run(command);
 
                 string Case(string[] r) => report + " / " + string.Join(", ", filter.Concat(then)) + ":\n" + string.Join("\n", r);
-                Assert.Equal(Case(rows), Case(ReportSummaryTests.Rows(screen, grid)));
+                Assert.Equal(Case(rows), Case(grid.Split(' ').SelectMany(g => ReportSummaryTests.Rows(screen, g)).ToArray()));
             }
         }
 
