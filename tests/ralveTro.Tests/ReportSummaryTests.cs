@@ -60,7 +60,7 @@ namespace ralveTro.Tests
         };
 
         // The rows of a grid on the screen, their cells joined by " | ", without colours.
-        static string[] Rows(string screen, string grid) =>
+        internal static string[] Rows(string screen, string grid) =>
             screen.Split('\n').Select(l => l.Trim()).SkipWhile(l => !Regex.IsMatch(l, "DataGrid " + grid + ":")).Skip(1)
                 .TakeWhile(l => l.StartsWith("[")).Select(l => Regex.Replace(l.Substring(l.IndexOf(']') + 2), @" \{#\w+ on #\w+\}$", "")).ToArray();
 
