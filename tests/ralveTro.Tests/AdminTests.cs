@@ -10,10 +10,7 @@ namespace ralveTro.Tests
         public void Block_Unblock_asks_for_every_field_then_blocks_a_salesman_and_opens_him_again()
         {
             using var phone = new Phone();
-            phone.Start();
-            phone.LogIn("admin", "admin123");
-            phone.Run("tap hamburgerButton");
-            phone.Run("tap Block/Unblock");
+            phone.LogInAndOpen("admin", "admin123", "Block/Unblock");
 
             var empty = phone.Run("tap Save");
             phone.Run("answer Ok");

@@ -48,23 +48,6 @@ namespace ralveTro.Tests
         };
 
         [Fact]
-        public void The_balance_register_and_expense_reports_show_the_rows_and_totals_of_their_detail_rows()
-        {
-            using var phone = new Phone();
-            phone.Start();
-            phone.LogIn("admin", "admin123");
-
-            foreach (var (report, filter, then, grid, rows) in Cases)
-            {
-                phone.Run("tap hamburgerButton");
-                phone.Run("tap " + report);
-                foreach (var command in filter) phone.Run(command);
-                var screen = phone.Run("tap Show");
-                foreach (var command in then) screen = phone.Run(command);
-
-                string Case(string[] r) => report + " / " + string.Join(", ", filter.Length > 0 ? filter : then) + ":\n" + string.Join("\n", r);
-                Assert.Equal(Case(rows), Case(ReportSummaryTests.Rows(screen, grid)));
-            }
-        }
+        public void The_balance_register_and_expense_reports_show_the_rows_and_totals_of_their_detail_rows() => Reports.Check(Cases);
     }
 }

@@ -8,10 +8,7 @@ namespace ralveTro.Tests
         public void The_RP_users_area_filter_lists_the_RP_areas_and_keeps_that_areas_customers()
         {
             using var phone = new Phone();
-            phone.Start();
-            phone.LogIn("imran", "imran123");
-            phone.Run("tap hamburgerButton");
-            phone.Run("tap My Customer");
+            phone.LogInAndOpen("imran", "imran123", "My Customer");
             phone.Run("tap btnFilter");
 
             var areas = phone.Run("answer Filter By Area");
@@ -28,19 +25,7 @@ namespace ralveTro.Tests
         public void Add_to_cart_after_a_search_keeps_its_quantity_and_the_cart_holds_the_quantity_typed()
         {
             using var phone = new Phone();
-            phone.Start();
-            phone.Run("gps 25.2 55.3");
-            phone.LogIn("rashid", "rashid123");
-            phone.Run("tap hamburgerButton");
-            phone.Run("tap My Customer");
-            phone.Run("tap View");   // the first card: Al Noor Building Materials
-            phone.Run("tap sales");
-            phone.Run("tap Start Session");
-            phone.Run("answer Yes");
-            phone.Run("pick Feedback Amount Collected");
-            phone.Run("type Remarks no POS");
-            phone.Run("pick Terms Credit");
-            phone.Run("tap Add Items");
+            phone.StartSalesVisit();   // Al Noor Building Materials
 
             phone.Run("pick autoComplete Tile Adhesive 20kg");
             phone.Run("tap plus.png");

@@ -9,29 +9,11 @@ namespace ralveTro.Tests
 {
     public class CartTests
     {
-        // A sales visit to the first card of My Customer (Al Noor Building Materials), on to its products.
-        static void AddItems(Phone phone)
-        {
-            phone.Start();
-            phone.Run("gps 25.2 55.3");
-            phone.LogIn("rashid", "rashid123");
-            phone.Run("tap hamburgerButton");
-            phone.Run("tap My Customer");
-            phone.Run("tap View");
-            phone.Run("tap sales");
-            phone.Run("tap Start Session");
-            phone.Run("answer Yes");
-            phone.Run("pick Feedback Amount Collected");
-            phone.Run("type Remarks no POS");
-            phone.Run("pick Terms Credit");
-            phone.Run("tap Add Items");
-        }
-
         [Fact]
         public void A_ticked_package_puts_its_paid_and_its_free_rows_in_the_cart()
         {
             using var phone = new Phone();
-            AddItems(phone);
+            phone.StartSalesVisit();   // Al Noor Building Materials
 
             var packages = phone.Run("tap Available Packages");
             phone.Run("tap lstcheck");
@@ -54,7 +36,7 @@ namespace ralveTro.Tests
         public void Order_Now_refuses_a_net_over_the_available_balance_and_sends_the_order_to_the_server()
         {
             using var phone = new Phone();
-            AddItems(phone);
+            phone.StartSalesVisit();   // Al Noor Building Materials
             phone.Run("tap plus.png");
             phone.Run("tap plus.png");
             phone.Run("type txtQty#2 20000");
@@ -96,12 +78,9 @@ namespace ralveTro.Tests
             // a visit for the collection only to the first card of My Customer, ended with its feedback
             string Visit(bool serverDown)
             {
-                phone.Run("tap hamburgerButton");
-                phone.Run("tap My Customer");
+                phone.OpenFromDrawer("My Customer");
                 phone.Run("tap View");
-                phone.Run("tap collection");
-                phone.Run("tap Start Session");
-                phone.Run("answer Yes");
+                phone.StartSession("collection");
                 if (serverDown) phone.StopServer();
                 phone.Run("pick Feedback Amount Collected");
                 phone.Run("type Remarks no POS");
@@ -111,15 +90,13 @@ namespace ralveTro.Tests
 
             var ended = Visit(serverDown: true);   // Al Noor Building Materials
             var customers = phone.Run("answer Ok");
-            phone.Run("tap hamburgerButton");
-            var pending = phone.Run("tap Unsynchronized Orders");
+            var pending = phone.OpenFromDrawer("Unsynchronized Orders");
             phone.Run("answer Ok");
             // the server back at its address, with the sample data afresh: nothing reached it while it was down
             using var server = ServerHost.Start(phone.Server.Urls.First(), Path.Combine(AppContext.BaseDirectory, "data.json"));
             Visit(serverDown: false);   // the first card left: Gulf Star Contracting
             phone.Run("answer Ok");
-            phone.Run("tap hamburgerButton");
-            var none = phone.Run("tap Unsynchronized Orders");
+            var none = phone.OpenFromDrawer("Unsynchronized Orders");
 
             Assert.Contains("[alert] Alert: Successfully ended session", ended);
             Assert.DoesNotContain("Al Noor", customers);
@@ -135,11 +112,7 @@ namespace ralveTro.Tests
         public void A_payment_reminder_asks_for_its_feedback_and_sends_the_saved_one_to_the_server()
         {
             using var phone = new Phone();
-            phone.Start();
-            phone.Run("gps 25.2 55.3");
-            phone.LogIn("rashid", "rashid123");
-            phone.Run("tap hamburgerButton");
-            phone.Run("tap Notifications");
+            phone.LogInAndOpen("rashid", "rashid123", "Notifications", "25.2 55.3");
             phone.Run("tap Update");   // Desert Rose Trading, the reminder due by today
             string reminder = DateTime.Today.AddDays(9).ToString("yyyy-MM-dd");
 

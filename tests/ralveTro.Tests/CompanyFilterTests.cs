@@ -1,4 +1,3 @@
-using System.Linq;
 using Xunit;
 
 namespace ralveTro.Tests
@@ -14,32 +13,21 @@ namespace ralveTro.Tests
         static readonly string[] Tyres = { "TS-2026-0011", "TS-2026-0012" };
         const string TyresNet = "16,695.00";     // 7,980.00 + 8,715.00
 
-        // The Voucher No of each row of the Sales Register's grid, then its Total row.
-        static (string[] Vouchers, string Total) Register(string screen)
-        {
-            var rows = screen.Split('\n').Select(l => l.Trim()).SkipWhile(l => !l.StartsWith("SfDataGrid dataGrid:")).Skip(1)
-                .TakeWhile(l => l.StartsWith("[")).ToList();
-            var total = rows.Single(r => r.Contains("Total:"));
-            return (rows.Where(r => r != total).Select(r => r.Split(" | ")[1]).ToArray(), total);
-        }
-
         [Fact]
         public void The_default_filter_lists_Tradings_rows_and_picking_Tyres_lists_the_Tyres_rows()
         {
             using var phone = new Phone();
-            phone.Start();
-            phone.LogIn("admin", "admin123");
-            phone.Run("tap hamburgerButton");
-            var filter = phone.Run("tap Sales Register");
-            var trading = Register(phone.Run("tap Show"));
+            var filter = phone.LogInAndOpen("admin", "admin123", "Sales Register");
+            // the Voucher No of each row of the grid, then its Total row
+            var trading = Reports.ColumnAndTotal(phone.Run("tap Show"), 1);
             phone.Run("tap filternew.png");
             phone.Run("pick sfCompany Tyres");
-            var tyres = Register(phone.Run("tap Show"));
+            var tyres = Reports.ColumnAndTotal(phone.Run("tap Show"), 1);
 
             Assert.Contains("SfAutoComplete sfCompany: Trading  (options: Trading | Tyres)", filter);
-            Assert.Equal(Trading, trading.Vouchers);
+            Assert.Equal(Trading, trading.Column);
             Assert.Contains("| " + TradingNet + " |", trading.Total);
-            Assert.Equal(Tyres, tyres.Vouchers);
+            Assert.Equal(Tyres, tyres.Column);
             Assert.Contains("| " + TyresNet + " |", tyres.Total);
         }
     }

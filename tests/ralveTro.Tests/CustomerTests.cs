@@ -11,20 +11,8 @@ namespace ralveTro.Tests
         public void Add_to_cart_lists_the_products_and_View_Cart_sums_the_two_added()
         {
             using var phone = new Phone();
-            phone.Start();
-            phone.Run("gps 25.2 55.3");
-            phone.LogIn("rashid", "rashid123");
-            phone.Run("tap hamburgerButton");
-            phone.Run("tap My Customer");
-            phone.Run("tap View");   // the first card: Al Noor Building Materials
-            phone.Run("tap sales");
-            phone.Run("tap Start Session");
-            phone.Run("answer Yes");
-            phone.Run("pick Feedback Amount Collected");
-            phone.Run("type Remarks no POS");
-            phone.Run("pick Terms Credit");
 
-            var products = phone.Run("tap Add Items");
+            var products = phone.StartSalesVisit();   // Al Noor Building Materials
             phone.Run("tap plus.png");
             phone.Run("tap plus.png");
             var added = phone.Run("type txtQty#3 5");
@@ -47,10 +35,7 @@ namespace ralveTro.Tests
         public void The_RP_user_adds_a_customer_in_a_new_area_who_shows_after_Sync_All_and_the_same_name_is_a_duplicate()
         {
             using var phone = new Phone();
-            phone.Start();
-            phone.LogIn("imran", "imran123");
-            phone.Run("tap hamburgerButton");
-            phone.Run("tap My Customer");
+            phone.LogInAndOpen("imran", "imran123", "My Customer");
             FillRpCustomer(phone, "Palm Marine Works");
             phone.Run("tap plus.png");
             phone.Run("answer Khalifa City");
@@ -59,11 +44,9 @@ namespace ralveTro.Tests
 
             var saved = phone.Run("tap Save Customer");
             phone.Run("answer Ok");
-            phone.Run("tap hamburgerButton");
-            phone.Run("tap Synchronize");
+            phone.OpenFromDrawer("Synchronize");
             phone.Run("tap Sync All");
-            phone.Run("tap hamburgerButton");
-            var customers = phone.Run("tap My Customer");
+            var customers = phone.OpenFromDrawer("My Customer");
             FillRpCustomer(phone, "Palm Marine Works");
             phone.Run("pick area Khalifa City");
             var again = phone.Run("tap Save Customer");
@@ -91,11 +74,7 @@ namespace ralveTro.Tests
         public void Notifications_list_the_reminders_due_by_today_and_a_new_date_keeps_one_away_after_Sync_All()
         {
             using var phone = new Phone();
-            phone.Start();
-            phone.Run("gps 25.2 55.3");
-            phone.LogIn("rashid", "rashid123");
-            phone.Run("tap hamburgerButton");
-            var due = phone.Run("tap Notifications");
+            var due = phone.LogInAndOpen("rashid", "rashid123", "Notifications", "25.2 55.3");
             string newDate = DateTime.Today.AddDays(3).ToString("yyyy-MM-dd");
 
             phone.Run("tap Update");
@@ -107,11 +86,9 @@ namespace ralveTro.Tests
             phone.Run("tap btnUpdates");
             var saved = phone.Run("answer Yes");
             var after = phone.Run("answer Ok");
-            phone.Run("tap hamburgerButton");
-            phone.Run("tap Synchronize");
+            phone.OpenFromDrawer("Synchronize");
             phone.Run("tap Sync All");
-            phone.Run("tap hamburgerButton");
-            var synced = phone.Run("tap Notifications");
+            var synced = phone.OpenFromDrawer("Notifications");
 
             // data.json followups: Desert Rose due yesterday, Gulf Star in four days
             Assert.Contains("Label: Desert Rose Trading", due);

@@ -78,6 +78,6 @@ namespace ralveTro.Tests
         };
 
         [Fact]
-        public void Every_margin_and_monthly_analysis_lists_the_rows_of_its_filter_and_their_Total() => Check(Cases);
+        public void Every_margin_and_monthly_analysis_lists_the_rows_of_its_filter_and_their_Total() => Reports.Check(Cases);
     }
 }

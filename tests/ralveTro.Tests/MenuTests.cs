@@ -103,10 +103,7 @@ namespace ralveTro.Tests
         public void Log_Out_in_a_report_pages_drawer_returns_to_the_login_page()
         {
             using var phone = new Phone();
-            phone.Start();
-            phone.LogIn("admin", "admin123");
-            phone.Run("tap hamburgerButton");
-            Assert.StartsWith("== AgeingDetails ", phone.Run("tap Ageing Details"));
+            Assert.StartsWith("== AgeingDetails ", phone.LogInAndOpen("admin", "admin123", "Ageing Details"));
             phone.Run("tap Show");
             phone.Run("tap hamburgerButton");
 

@@ -23,17 +23,13 @@ namespace ralveTro.Tests
         public void My_Customer_lists_all_cards_sorts_them_by_credit_days_and_filters_an_area_and_My_Daily_Customer_views_todays()
         {
             using var phone = new Phone();
-            phone.Start();
-            phone.LogIn("rashid", "rashid123");
-            phone.Run("tap hamburgerButton");
-            var all = phone.Run("tap My Customer");
+            var all = phone.LogInAndOpen("rashid", "rashid123", "My Customer");
             phone.Run("tap btnFilter");
             var sorted = phone.Run("answer Sort By Credit Days");
             phone.Run("tap btnFilter");
             phone.Run("answer Filter By Area");
             var deira = phone.Run("pick areaAutoComplete Deira");
-            phone.Run("tap hamburgerButton");
-            var daily = phone.Run("tap My Daily Customer");
+            var daily = phone.OpenFromDrawer("My Daily Customer");
             var details = phone.Run("tap View#1");
 
             Assert.Equal(new[] { AlNoor, GulfStar, DesertRose }, Cards(all));
@@ -52,10 +48,7 @@ namespace ralveTro.Tests
         public void Add_customer_asks_for_an_empty_field_creates_a_new_area_and_the_saved_customer_reaches_the_server()
         {
             using var phone = new Phone();
-            phone.Start();
-            phone.LogIn("rashid", "rashid123");
-            phone.Run("tap hamburgerButton");
-            phone.Run("tap My Customer");
+            phone.LogInAndOpen("rashid", "rashid123", "My Customer");
             phone.Run("tap addCust");
             var noName = phone.Run("tap Save Customer");
             phone.Run("answer Ok");

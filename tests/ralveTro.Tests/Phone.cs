@@ -43,6 +43,43 @@ namespace ralveTro.Tests
             return Run("tap Login");
         }
 
+        // Switches the phone on, logs the user in (at a "latitude longitude" position, if given) and opens a page
+        // from the drawer: that page.
+        public string LogInAndOpen(string user, string password, string page, string position = null)
+        {
+            Start();
+            if (position != null) Run("gps " + position);
+            LogIn(user, password);
+            return OpenFromDrawer(page);
+        }
+
+        public string OpenFromDrawer(string page)
+        {
+            Run("tap hamburgerButton");
+            return Run("tap " + page);
+        }
+
+        // On a customer's details: the visit for a purpose (sales, collection, phone…) started: the visit's page.
+        public string StartSession(string purpose)
+        {
+            Run("tap " + purpose);
+            Run("tap Start Session");
+            return Run("answer Yes");
+        }
+
+        // The salesman's sales visit to the first card of My Customer (Al Noor Building Materials), on to Add Items:
+        // its products.
+        public string StartSalesVisit()
+        {
+            LogInAndOpen("rashid", "rashid123", "My Customer", "25.2 55.3");
+            Run("tap View");
+            StartSession("sales");
+            Run("pick Feedback Amount Collected");
+            Run("type Remarks no POS");
+            Run("pick Terms Credit");
+            return Run("tap Add Items");
+        }
+
         public void StopServer() => Server.StopAsync().GetAwaiter().GetResult();
 
         public SQLiteConnection Database() => new SQLiteConnection(App.DatabasePath);

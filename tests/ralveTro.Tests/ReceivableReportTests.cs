@@ -76,32 +76,10 @@ namespace ralveTro.Tests
                 "Emirates Steel Works | Omar Haddad | Sharjah | 6.00 | 15,900.00 | 318.00 | 16,361.10" }, All),
         };
 
-        static void Check((string Report, string[] Filter, string[] Then, string Grid, string[] Rows, string[] Shows)[] cases)
-        {
-            using var phone = new Phone();
-            phone.Start();
-            phone.LogIn("admin", "admin123");
-
-            foreach (var (report, filter, then, grid, rows, shows) in cases)
-            {
-                phone.Run("tap hamburgerButton");
-                phone.Run("tap " + report);
-                foreach (var command in filter) phone.Run(command);
-                var screen = phone.Run("tap Show");
-                var seen = screen;
-                foreach (var command in then) seen += screen = phone.Run(command);
-
-                string Case(string[] r) => report + " / " + string.Join(", ", filter.Concat(then)) + ":\n" + string.Join("\n", r);
-                Assert.Equal(Case(rows), Case(ReportSummaryTests.Rows(screen, grid)));
-                Assert.All(shows, line => Assert.Contains(line, seen));
-                if (then.Contains("tap Summary")) phone.Run("back");
-            }
-        }
+        [Fact]
+        public void Ageing_Details_shows_each_invoice_by_slab_and_month_and_its_Summary_by_invoice_and_collection_month() => Reports.Check(Ageing);
 
         [Fact]
-        public void Ageing_Details_shows_each_invoice_by_slab_and_month_and_its_Summary_by_invoice_and_collection_month() => Check(Ageing);
-
-        [Fact]
-        public void PDC_Received_Customer_Collection_Collection_Forecast_and_Sales_Summary_show_the_rows_of_their_filter() => Check(Collections);
+        public void PDC_Received_Customer_Collection_Collection_Forecast_and_Sales_Summary_show_the_rows_of_their_filter() => Reports.Check(Collections);
     }
 }

@@ -1,4 +1,3 @@
-using System.Linq;
 using Xunit;
 
 namespace ralveTro.Tests
@@ -16,45 +15,34 @@ namespace ralveTro.Tests
         static readonly string[] OmarsJanuaryCollections = { "Emirates Steel Works" };
         const string OmarsJanuaryTotal = "6,000.00";
 
-        // The first cell of each row of the report's grid, then the grid's Total row.
-        static (string[] Rows, string Total) Report(string screen)
-        {
-            var rows = screen.Split('\n').Select(l => l.Trim()).SkipWhile(l => !l.StartsWith("SfDataGrid dataGrid:")).Skip(1)
-                .TakeWhile(l => l.StartsWith("[")).Select(l => l.Substring(l.IndexOf("] ") + 2)).ToList();
-            var total = rows.Single(r => r.Contains("Total:"));
-            return (rows.Where(r => r != total).Select(r => r.Split(" | ")[0]).ToArray(), total);
-        }
-
         [Fact]
         public void A_report_filter_opens_on_All_and_its_report_lists_every_row_whatever_an_earlier_report_chose()
         {
             using var phone = new Phone();
-            phone.Start();
-            phone.LogIn("admin", "admin123");
-            phone.Run("tap hamburgerButton");
-            phone.Run("tap Ageing Details");
+            phone.LogInAndOpen("admin", "admin123", "Ageing Details");
             phone.Run("pick sfDivision Norsazo");
             phone.Run("tap Show");
             phone.Run("back");
             phone.Run("tap Customer Collection Report");
             phone.Run("type sfAsignee Om");
             phone.Run("pick sfAsignee Omar Haddad");
-            var omars = Report(phone.Run("tap Show"));
+            // the first cell of each row of the grid, then its Total row
+            var omars = Reports.ColumnAndTotal(phone.Run("tap Show"), 0);
             phone.Run("back");
 
             var exposureFilter = phone.Run("tap Customer Exposure Report");
-            var exposure = Report(phone.Run("tap Show"));
+            var exposure = Reports.ColumnAndTotal(phone.Run("tap Show"), 0);
             phone.Run("back");
             var collectionFilter = phone.Run("tap Customer Collection Report");
-            var collections = Report(phone.Run("tap Show"));
+            var collections = Reports.ColumnAndTotal(phone.Run("tap Show"), 0);
 
-            Assert.Equal(OmarsJanuaryCollections, omars.Rows);
+            Assert.Equal(OmarsJanuaryCollections, omars.Column);
             Assert.Contains("| " + OmarsJanuaryTotal + " |", omars.Total);
             Assert.Contains("SfAutoComplete sfDivision: All ", exposureFilter);
-            Assert.Equal(ExposureCustomers, exposure.Rows);
+            Assert.Equal(ExposureCustomers, exposure.Column);
             Assert.Contains("| " + ExposureNetBalance + " |", exposure.Total);
             Assert.Contains("SfAutoComplete sfAsignee: All ", collectionFilter);
-            Assert.Equal(JanuaryCollections, collections.Rows);
+            Assert.Equal(JanuaryCollections, collections.Column);
             Assert.Contains("| " + JanuaryTotal + " |", collections.Total);
         }
     }

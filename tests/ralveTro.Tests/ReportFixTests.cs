@@ -20,10 +20,7 @@ namespace ralveTro.Tests
         static Phone Manager(string report)
         {
             var phone = new Phone();
-            phone.Start();
-            phone.LogIn("admin", "admin123");
-            phone.Run("tap hamburgerButton");
-            phone.Run("tap " + report);
+            phone.LogInAndOpen("admin", "admin123", report);
             return phone;
         }
 

@@ -1,5 +1,3 @@
-using System.Linq;
-using System.Text.RegularExpressions;
 using Xunit;
 
 namespace ralveTro.Tests
@@ -59,30 +57,7 @@ namespace ralveTro.Tests
                 new[] { "0-30 | 9,000.00", "31-60 | 25,000.00", "61-90 | 20,000.00", "91-120 | 10,000.00" }),
         };
 
-        // The rows of a grid on the screen, their cells joined by " | ", without colours.
-        internal static string[] Rows(string screen, string grid) =>
-            screen.Split('\n').Select(l => l.Trim()).SkipWhile(l => !Regex.IsMatch(l, "DataGrid " + grid + ":")).Skip(1)
-                .TakeWhile(l => l.StartsWith("[")).Select(l => Regex.Replace(l.Substring(l.IndexOf(']') + 2), @" \{#\w+ on #\w+\}$", "")).ToArray();
-
         [Fact]
-        public void Every_summary_and_group_row_follows_the_filter()
-        {
-            using var phone = new Phone();
-            phone.Start();
-            phone.LogIn("admin", "admin123");
-
-            foreach (var (report, filter, then, grid, rows) in Cases)
-            {
-                phone.Run("tap hamburgerButton");
-                phone.Run("tap " + report);
-                foreach (var command in filter) phone.Run(command);
-                var screen = phone.Run("tap Show");
-                foreach (var command in then) screen = phone.Run(command);
-
-                string Case(string[] r) => report + " / " + string.Join(", ", filter) + ":\n" + string.Join("\n", r);
-                Assert.Equal(Case(rows), Case(Rows(screen, grid)));
-                if (then.Contains("tap Summary")) phone.Run("back");
-            }
-        }
+        public void Every_summary_and_group_row_follows_the_filter() => Reports.Check(Cases);
     }
 }

@@ -77,27 +77,7 @@ namespace ralveTro.Tests
             ("Dispatch Order Status Report", None, new[] { "tap Delivered" }, "dataGrid", new[] { Dp0503 }),
         };
 
-        // Each case from the drawer: its filter, Show, then its taps; the rows of its grids (names separated by spaces)
-        // must be the case's.
-        internal static void Check((string Report, string[] Filter, string[] Then, string Grid, string[] Rows)[] cases)
-        {
-            using var phone = new Phone();
-            phone.Start();
-            phone.LogIn("admin", "admin123");
-            foreach (var (report, filter, then, grid, rows) in cases)
-            {
-                phone.Run("tap hamburgerButton");
-                phone.Run("tap " + report);
-                foreach (var command in filter) phone.Run(command);
-                var screen = phone.Run("tap Show");
-                foreach (var command in then) screen = phone.Run(command);
-
-                string Case(string[] r) => report + " / " + string.Join(", ", filter.Concat(then)) + ":\n" + string.Join("\n", r);
-                Assert.Equal(Case(rows), Case(grid.Split(' ').SelectMany(g => ReportSummaryTests.Rows(screen, g)).ToArray()));
-            }
-        }
-
         [Fact]
-        public void Every_register_and_status_report_lists_the_rows_of_its_filter_and_their_Total() => Check(Cases);
+        public void Every_register_and_status_report_lists_the_rows_of_its_filter_and_their_Total() => Reports.Check(Cases);
     }
 }

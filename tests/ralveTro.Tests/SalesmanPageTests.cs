@@ -12,10 +12,7 @@ namespace ralveTro.Tests
         static Phone Salesman(string page)
         {
             var phone = new Phone();
-            phone.Start();
-            phone.LogIn("rashid", "rashid123");
-            phone.Run("tap hamburgerButton");
-            phone.Run("tap " + page);
+            phone.LogInAndOpen("rashid", "rashid123", page);
             return phone;
         }
 

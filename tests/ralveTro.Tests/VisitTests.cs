@@ -13,20 +13,9 @@ namespace ralveTro.Tests
         static Phone OpenCustomer(int card)
         {
             var phone = new Phone();
-            phone.Start();
-            phone.Run("gps 25.2 55.3");
-            phone.LogIn("rashid", "rashid123");
-            phone.Run("tap hamburgerButton");
-            phone.Run("tap My Customer");
+            phone.LogInAndOpen("rashid", "rashid123", "My Customer", "25.2 55.3");
             phone.Run("tap View#" + card);
             return phone;
-        }
-
-        static string StartSession(Phone phone, string purpose)
-        {
-            phone.Run("tap " + purpose);
-            phone.Run("tap Start Session");
-            return phone.Run("answer Yes");
         }
 
         [Fact]
@@ -36,7 +25,7 @@ namespace ralveTro.Tests
             var none = phone.Run("tap Start Session");
             phone.Run("answer Ok");
 
-            var page = StartSession(phone, "phone");
+            var page = phone.StartSession("phone");
 
             Assert.Contains("[alert] Alert: Please select purpose of visit", none);
             Assert.StartsWith("== DataForm ", page);
@@ -57,10 +46,7 @@ namespace ralveTro.Tests
             var customers = phone.Data.Get("customers").AsArray();
             customers.Single(c => (string)c["CustomerId"] == "5002")["Message"] = "Some of your cash/credit customers have outstanding invoices.";
             phone.Data.Set("customers", customers);
-            phone.Start();
-            phone.LogIn("rashid", "rashid123");
-            phone.Run("tap hamburgerButton");
-            phone.Run("tap My Customer");
+            phone.LogInAndOpen("rashid", "rashid123", "My Customer");
             phone.Run("tap View#3");
 
             var invoices = phone.Run("tap infolink");
@@ -80,7 +66,7 @@ namespace ralveTro.Tests
         public void End_Session_wants_a_collection_feedback_then_ends_the_visit_and_sends_it_to_the_server()
         {
             using var phone = OpenCustomer(3);
-            StartSession(phone, "collection");
+            phone.StartSession("collection");
             string reminder = DateTime.Today.AddDays(3).ToString("yyyy-MM-dd");
 
             phone.Run("tap End Session");
@@ -111,7 +97,7 @@ namespace ralveTro.Tests
         public void A_POS_picture_from_the_camera_is_saved_and_the_server_holds_its_bytes()
         {
             using var phone = OpenCustomer(2);
-            StartSession(phone, "collection");
+            phone.StartSession("collection");
             var picture = Path.Combine(Environment.GetEnvironmentVariable("HOME"), "pos.jpg");
             var bytes = new byte[] { 0xFF, 0xD8, 0xFF, 0xE0 }.Concat(Enumerable.Range(0, 500).Select(i => (byte)(i * 7))).ToArray();
             File.WriteAllBytes(picture, bytes);
