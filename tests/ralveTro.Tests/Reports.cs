@@ -20,6 +20,7 @@ namespace ralveTro.Tests
             return (rows.Where(r => r != total).Select(r => r.Split(" | ")[column]).ToArray(), total);
         }
 
+        // Cases with no lines to see on the way.
         internal static void Check((string Report, string[] Filter, string[] Then, string Grid, string[] Rows)[] cases) =>
             Check(cases.Select(c => (c.Report, c.Filter, c.Then, c.Grid, c.Rows, new string[0])).ToArray());
 
