@@ -17,7 +17,7 @@ public static class Reports
 {
     static readonly CultureInfo Inv = CultureInfo.InvariantCulture;
 
-    static string T(JsonObject row, string column) => ServerData.Text(row, column) ?? ServerData.Text(row, "_" + column);
+    static string T(JsonObject row, string column) => ServerHost.Value(row, column);
 
     static double N(JsonObject row, string column) =>
         double.TryParse(T(row, column), NumberStyles.Float, Inv, out double v) ? v : 0;
@@ -26,7 +26,7 @@ public static class Reports
 
     static string Money(double value) => value.ToString("0.00", Inv);
 
-    static DateTime Day(JsonObject row, string column) => DateTime.Parse(T(row, column), Inv);
+    static DateTime Day(JsonObject row, string column) => ServerHost.Day(T(row, column)).Value;
 
     // "yyyy-MM-dd" as "/Date(ms)/" (noon UTC), as the app reads dates.
     static string JsonDate(string day) => DateTime.TryParse(day, Inv, DateTimeStyles.None, out var d)

@@ -274,7 +274,7 @@ public static class ServerHost
     }
 
     // A column's text, as "Col" or as the server's own "_Col".
-    static string Value(JsonObject row, string column) => ServerData.Text(row, column) ?? ServerData.Text(row, "_" + column);
+    internal static string Value(JsonObject row, string column) => ServerData.Text(row, column) ?? ServerData.Text(row, "_" + column);
 
     // A row as sent: without the server's own "_" columns.
     static JsonObject Visible(JsonObject row)
@@ -291,7 +291,7 @@ public static class ServerHost
         return !(Day(from) is DateTime f && day < f) && !(Day(to) is DateTime t && day > t);
     }
 
-    static DateTime? Day(string text)
+    internal static DateTime? Day(string text)
     {
         if (string.IsNullOrEmpty(text)) return null;
         if (text.StartsWith("/Date(") && long.TryParse(text[6..].Split(')', '+', '-')[0], out long ms))
