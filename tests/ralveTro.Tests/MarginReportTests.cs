@@ -1,5 +1,6 @@
 using System;
 using System.Globalization;
+using System.Linq;
 using Xunit;
 using static ralveTro.Tests.SalesReportTests;
 
@@ -79,5 +80,35 @@ namespace ralveTro.Tests
 
         [Fact]
         public void Every_margin_and_monthly_analysis_lists_the_rows_of_its_filter_and_their_Total() => Reports.Check(Cases);
+
+        // Issue 11, part 1: Summary runs the analysis again for the From Day / To Day picked (today's day: today's lines, in
+        // one month column; on the 1st of a month the 1 January lines as well); a new Show from the filter brings the
+        // boxes back to the filter dates' days (1 and today's).
+        [Fact]
+        public void Summary_counts_the_days_picked_and_a_new_Show_resets_them()
+        {
+            string Day(string label, double jan, double now) => DateTime.Today.Day == 1 ? Months(label, jan, now) : label + " | " + N(now) + " | " + N(now);
+            using var phone = new Phone();
+            phone.Start();
+            phone.LogIn("admin", "admin123");
+            foreach (var (report, rows) in new[] {
+                ("Monthly Branch Wise Margin Analysis", new[] { Day("Dubai", 7310, 17600), Day("Sharjah", 1850, 15900), Day("Total", 9160, 33500) }),
+                ("Monthly Category Wise Margin Analysis", new[] { Day("Cement", 7400, 3700), Day("Steel", 0, 26500), Day("Tiles & Adhesives", 1760, 3300),
+                    Day("Total", 9160, 33500) }),
+                ("Monthly Customer Wise Margin Analysis", new[] { Day("Al Noor Building Materials", 1760, 3700), Day("Gulf Star Contracting", 5550, 10600),
+                    Day("Desert Rose Trading", 0, 3300), Day("Emirates Steel Works", 1850, 15900), Day("Total", 9160, 33500) }),
+                ("Monthly Salesman Wise Margin Analysis", new[] { Day("Rashid Khan", 7310, 17600), Day("Omar Haddad", 1850, 15900), Day("Total", 9160, 33500) }) })
+            {
+                phone.OpenFromDrawer(report);
+                phone.Run("tap Show");
+                phone.Run("pick fromDay " + DateTime.Today.Day);
+                phone.Run("pick toDay " + DateTime.Today.Day);
+                var screen = phone.Run("tap Summary");
+                Assert.Equal(rows, Monthly.Split(' ').SelectMany(g => Reports.Rows(screen, g)));
+                phone.Run("tap Filter");
+                screen = phone.Run("tap Show");
+                Assert.Matches(@"fromDay[^:\n]*: 1 ", screen);
+            }
+        }
     }
 }

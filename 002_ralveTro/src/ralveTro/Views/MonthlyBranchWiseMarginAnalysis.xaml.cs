@@ -27,6 +27,7 @@ namespace ralveTro.Views
             BindingContext = vm;
             vm.DisplayInvalidLoginPrompt += () =>
             {
+                FillDays();
                 getReport();
             };
             InitializeComponent();
@@ -50,7 +51,6 @@ namespace ralveTro.Views
                 int SalesPersonID = GeneralUrls.SalesmanValue;
                 string fromDate = GeneralUrls.StartDateValue;
                 string toDate = GeneralUrls.EndDateValue;
-                FillDays();
                 int BranchId = GeneralUrls.BranchValue; int WarehouseId = GeneralUrls.WarehouseValue; int ProductId = GeneralUrls.ProductValue;
                 int CategoryID = GeneralUrls.CategoriesValue; int SubCategoryID = GeneralUrls.SubCategoriesValue; int DivisionID = GeneralUrls.DivisionValue;
                 int FromDay = Convert.ToInt32(fromDay.SelectedItem); int ToDay = Convert.ToInt32(toDay.SelectedItem);

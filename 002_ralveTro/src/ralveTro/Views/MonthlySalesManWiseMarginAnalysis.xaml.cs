@@ -30,6 +30,7 @@ namespace ralveTro.Views
 
             vm.DisplayInvalidLoginPrompt += () =>
             {
+                FillDays();
                 getReport();
             };
             InitializeComponent();
@@ -54,7 +55,6 @@ namespace ralveTro.Views
                 int SalesmanValue = GeneralUrls.SalesmanValue;
                 string startDateValue = GeneralUrls.StartDateValue;
                 string endDateValue = GeneralUrls.EndDateValue;
-                FillDays();
                 int BranchValue = GeneralUrls.BranchValue;
                 int WarehouseValue = GeneralUrls.WarehouseValue;
                 int ProductValue = GeneralUrls.ProductValue;

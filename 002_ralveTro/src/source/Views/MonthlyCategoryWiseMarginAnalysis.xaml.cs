@@ -28,6 +28,7 @@ namespace ralveTro.Views
             BindingContext = vm;
             vm.DisplayInvalidLoginPrompt += () =>
             {
+                FillDays();
                 getReport();
             };
             InitializeComponent();
@@ -52,7 +53,6 @@ namespace ralveTro.Views
                 int SalesmanID = GeneralUrls.SalesmanValue;
                 string StartDate = GeneralUrls.StartDateValue;
                 string EndDate = GeneralUrls.EndDateValue;
-                FillDays();
                 int BranchID = GeneralUrls.BranchValue;
                 int WarehouseID = GeneralUrls.WarehouseValue;
                 int ProductID = GeneralUrls.ProductValue;

@@ -26,7 +26,7 @@ namespace ralveTro.Views
             vm = new AgeingViewModal();
             vm.HideBackDrop = false;
             BindingContext = vm;
-            vm.DisplayInvalidLoginPrompt += () => getReport();
+            vm.DisplayInvalidLoginPrompt += () => { FillDays(); getReport(); };
             InitializeComponent();
             try
             {
@@ -47,7 +47,6 @@ namespace ralveTro.Views
                 int Salesman = GeneralUrls.SalesmanValue;
                 string FromDate = GeneralUrls.StartDateValue;
                 string ToDate = GeneralUrls.EndDateValue;
-                FillDays();
                 int Branch = GeneralUrls.BranchValue;
                 int Warehouse = GeneralUrls.WarehouseValue;
                 int Product = GeneralUrls.ProductValue;
