@@ -13,7 +13,7 @@ namespace ralveTro.Server;
 // tables, each an array of row objects. Column names are matched case-insensitively, as the app's
 // JSON reader does. Changes live in memory only; the file is never written.
 // Dates relative to the day the file is read may be written as {today}, {today-7}, {today+1} (yyyy-MM-dd),
-// or to the first of January of its year as {jan1}, {jan1+14} (rows there stay within the app's default range),
+// or to the first of January of its year as {jan1}, {jan1+14} (rows on {jan1} stay within the app's default range whatever the day),
 // with a .NET format after a colon ({today-7:dd/MM/yyyy}, {today:yyyy}) or ":ms" for milliseconds since
 // 1970 at noon UTC ("/Date({today-7:ms})/"); Load replaces them.
 public class ServerData

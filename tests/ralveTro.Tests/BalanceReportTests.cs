@@ -1,5 +1,6 @@
 using System;
 using System.Globalization;
+using System.Linq;
 using Xunit;
 
 namespace ralveTro.Tests
@@ -39,10 +40,11 @@ namespace ralveTro.Tests
                 Today + " | SI-2026-0104 | Omar Haddad | Sharjah | Emirates Steel Works | 15,900.00 | 318.00 | 779.10 | 16,361.10 | 0.00 | Pending",
                 Jan + "01 | SI-2026-0001 | Omar Haddad | Sharjah | Emirates Steel Works | 1,850.00 | 37.00 | 90.65 | 1,903.65 | 1,903.65 | Adjusted",
                 " |  |  |  | Total | 17,750.00 | 355.00 | 869.75 | 18,264.75 | 1,903.65 |" }),
-            // January, the filter's default month
+            // January, the filter's default month: the two vouchers of 1 January, and in January today's as well
             ("Expense Report", new string[0], new string[0], "dataGrid", new[] {
-                Jan + "15 | EXP-0301 | Fuel | 1,850.00", Jan + "21 | EXP-0302 | Vehicle Maintenance | 3,200.00", " |  | Total: | 5,050.00" }),
-            // 1 January to today: the three vouchers, each with 5% VAT
+                Jan + "01 | EXP-0301 | Fuel | 1,850.00", Jan + "01 | EXP-0302 | Vehicle Maintenance | 3,200.00" }.Concat(DateTime.Today.Month == 1
+                ? new[] { Today + " | EXP-0303 | Warehouse Rent | 12,000.00", " |  | Total: | 17,050.00" } : new[] { " |  | Total: | 5,050.00" }).ToArray()),
+            // 1 January to today: the three vouchers (1 January and today), each with 5% VAT
             ("Expense Summary Report", new string[0], new string[0], "dataGridExpenseSummary", new[] {
                 "Fuel | 1,850.00 | 92.50 | 1,942.50", "Vehicle Maintenance | 3,200.00 | 160.00 | 3,360.00", "Warehouse Rent | 12,000.00 | 600.00 | 12,600.00" }),
         };

@@ -9,6 +9,9 @@ namespace ralveTro.Tests
 {
     public class LoginTests
     {
+        // In January this month's sales and collections take in January's too.
+        static readonly bool January = DateTime.Today.Month == 1;
+
         [Fact]
         public void The_first_login_of_the_day_stores_the_user_downloads_the_masters_and_opens_Home_with_the_dashboard()
         {
@@ -39,15 +42,15 @@ namespace ralveTro.Tests
             }
             Assert.Contains("Label lblHeader: Dashboard Based on Trading Company", home);
             // data.json, Rashid Khan's saleslines: this year 24,910, this month (outside January) today's 3,700 + 10,600 + 3,300
-            // = 17,600 for three customers, above last month's; his collectiondetails this month 6,000 + 15,000 + 10,000 + 3,400;
-            // the targets are salestarget's and collectiontarget's.
+            // = 17,600 for three customers, above last month's; his collectiondetails this month 6,000 + 15,000 + 10,000 + 3,400
+            // (in January + 3,000 + 12,500 + 1,700); the targets are salestarget's and collectiontarget's.
             Assert.Contains("Label ytdLbl: YTD 24.91K AED", home);
             Assert.Contains("needle 24910", home);
-            Assert.Contains("Label mtdLbl: MTD 17.6K AED", home);
+            Assert.Contains("Label mtdLbl: MTD " + (January ? "24.91K" : "17.6K") + " AED", home);
             Assert.Contains("SfBadgeView customersBdg: (3)", home);
             Assert.Contains("Image profitImg: profitup.png", home);
             Assert.Contains("[1] Total: | 60,000.00 | 20,000.00 | 80,000.00", home);
-            Assert.Contains("[1] Total: | 45,000.00 | 34,400.00", home);
+            Assert.Contains("[1] Total: | 45,000.00 | " + (January ? "51,600.00" : "34,400.00"), home);
             Assert.Contains("SfChart sfYearChart: Total Sales of Rashid Khan for the Year of " + DateTime.Today.Year, home);
 
             var drawer = phone.Run("tap hamburgerButton");
@@ -72,7 +75,9 @@ namespace ralveTro.Tests
             Assert.Contains("[1] Second Van | 1,000.50 |", home);
             // each row Rashid Khan's sales this month (outside January) 17,600 less the row's returns 1,000 = 16,600, with the
             // whole-sale 15,000 31,600: of 60,000 27.67%, of 1,000.50 1,659.17%, of the total target 80,000 39.50%
-            Assert.Contains("[2] Total: | 61,000.50 | 40,000.00 | 160,000.00 | 33,200.00 | 30,000.00 | 63,200.00 | 1,686.84% | 150.00% | 79.00% | 62,000.00", home);
+            // (in January 24,910 less 1,000 = 23,910, with the whole-sale 38,910: 39.85%, 2,389.81%, 48.64%)
+            Assert.Contains(January ? "[2] Total: | 61,000.50 | 40,000.00 | 160,000.00 | 47,820.00 | 30,000.00 | 77,820.00 | 2,429.66% | 150.00% | 97.28% | 62,000.00"
+                : "[2] Total: | 61,000.50 | 40,000.00 | 160,000.00 | 33,200.00 | 30,000.00 | 63,200.00 | 1,686.84% | 150.00% | 79.00% | 62,000.00", home);
         }
 
         [Fact]

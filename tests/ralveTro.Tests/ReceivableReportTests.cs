@@ -56,14 +56,20 @@ namespace ralveTro.Tests
                 " |  |  |  |  |  |  | Total | 25,000.00 |  |  |  |" }, All),
             ("PDC Received", new[] { "tap startDate", "answer 2020-01-01", "tap endDate", "answer 2020-01-31" }, new[] { "answer Ok" },
                 "dataGrid", new string[0], new[] { "[alert] PDC Received: No data found <Ok>", "Button Show: [Show] (disabled)" }),
-            // collectiondetails of this month: Gulf Star's collections shared 60/40 between the assignees Rashid and Omar
+            // collectiondetails of this month: Gulf Star's collections shared 60/40 between the assignees Rashid and Omar; in
+            // January, January's rows as well
             ("Customer Collection Report", new[] { "pick month " + Today.ToString("MMMM") }, All, "dataGrid", new[] {
                 "Al Noor Building Materials | Rashid Khan | Dubai | 2,500.00 | 3,000.00 | 500.00 | 6,000.00 | 100",
                 "Gulf Star Contracting | Rashid Khan | Dubai | 9,000.00 | 6,000.00 | 0.00 | 15,000.00 | 60",
                 "Gulf Star Contracting | Rashid Khan | Dubai | 6,000.00 | 4,000.00 | 0.00 | 10,000.00 | 40",
                 "Desert Rose Trading | Rashid Khan | Dubai | 0.00 | 0.00 | 3,400.00 | 3,400.00 | 100",
-                "Emirates Steel Works | Omar Haddad | Sharjah | 0.00 | 12,000.00 | 0.00 | 12,000.00 | 100",
-                "Total: |  |  | 17,500.00 | 25,000.00 | 3,900.00 | 46,400.00 | 100%" }, All),
+                "Emirates Steel Works | Omar Haddad | Sharjah | 0.00 | 12,000.00 | 0.00 | 12,000.00 | 100" }.Concat(Today.Month == 1 ? new[] {
+                "Al Noor Building Materials | Rashid Khan | Dubai | 1,250.00 | 1,500.00 | 250.00 | 3,000.00 | 100",
+                "Gulf Star Contracting | Rashid Khan | Dubai | 7,500.00 | 5,000.00 | 0.00 | 12,500.00 | 100",
+                "Desert Rose Trading | Rashid Khan | Dubai | 0.00 | 0.00 | 1,700.00 | 1,700.00 | 100",
+                "Emirates Steel Works | Omar Haddad | Sharjah | 0.00 | 6,000.00 | 0.00 | 6,000.00 | 100",
+                "Total: |  |  | 26,250.00 | 37,500.00 | 5,850.00 | 69,600.00 | 100%" } : new[] {
+                "Total: |  |  | 17,500.00 | 25,000.00 | 3,900.00 | 46,400.00 | 100%" }).ToArray(), All),
             // as on 30 days ago: the invoices up to then, expected their average credit days after their date, in weeks from the
             // as-on date (Al Noor's 34-day-old one 21 days after: week 3; Gulf Star's 40-day-old one 37, Emirates Steel's 27: week 4)
             ("Customer Collection Forecast", new[] { "tap endDate", "answer " + D(-30) }, All, "dataGrid", new[] {

@@ -1,3 +1,4 @@
+using System.Linq;
 using Xunit;
 
 namespace ralveTro.Tests
@@ -9,11 +10,16 @@ namespace ralveTro.Tests
         const string ExposureNetBalance = "124,900.00";
 
         // collectiondetails of January (the filter's default month) this year: three customers assigned to Rashid Khan
-        // (3,000 + 12,500 + 1,700) and one to Omar Haddad (6,000).
-        static readonly string[] JanuaryCollections = { "Al Noor Building Materials", "Gulf Star Contracting", "Desert Rose Trading", "Emirates Steel Works" };
-        const string JanuaryTotal = "23,200.00";
-        static readonly string[] OmarsJanuaryCollections = { "Emirates Steel Works" };
-        const string OmarsJanuaryTotal = "6,000.00";
+        // (3,000 + 12,500 + 1,700) and one to Omar Haddad (6,000). In January this month's rows come first: 46,400, of
+        // them Omar's Gulf Star 10,000 and Emirates Steel 12,000.
+        static readonly bool January = System.DateTime.Today.Month == 1;
+        static readonly string[] JanuaryCollections = (January ? new[] { "Al Noor Building Materials", "Gulf Star Contracting", "Gulf Star Contracting",
+            "Desert Rose Trading", "Emirates Steel Works" } : new string[0])
+            .Concat(new[] { "Al Noor Building Materials", "Gulf Star Contracting", "Desert Rose Trading", "Emirates Steel Works" }).ToArray();
+        static readonly string JanuaryTotal = January ? "69,600.00" : "23,200.00";
+        static readonly string[] OmarsJanuaryCollections = January
+            ? new[] { "Gulf Star Contracting", "Emirates Steel Works", "Emirates Steel Works" } : new[] { "Emirates Steel Works" };
+        static readonly string OmarsJanuaryTotal = January ? "28,000.00" : "6,000.00";
 
         [Fact]
         public void A_report_filter_opens_on_All_and_its_report_lists_every_row_whatever_an_earlier_report_chose()

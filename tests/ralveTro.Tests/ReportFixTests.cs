@@ -109,8 +109,10 @@ namespace ralveTro.Tests
 
             var screen = phone.Run("tap Show");
 
-            // received today, today-3 and today-1 (2,500 + 15,000 + 10,000), within 1 January to today
-            Assert.Contains("| Total | 27,500.00 |", screen);
+            // received today, today-3 and today-1 (2,500 + 15,000 + 10,000), those of them within 1 January to today
+            bool ThisYear(int days) => DateTime.Today.AddDays(days).Year == DateTime.Today.Year;
+            double total = 2500 + (ThisYear(-3) ? 15000 : 0) + (ThisYear(-1) ? 10000 : 0);
+            Assert.Contains("| Total | " + total.ToString("N2", System.Globalization.CultureInfo.InvariantCulture) + " |", screen);
         }
     }
 }

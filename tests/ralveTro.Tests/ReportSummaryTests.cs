@@ -1,3 +1,4 @@
+using System.Linq;
 using Xunit;
 
 namespace ralveTro.Tests
@@ -13,6 +14,8 @@ namespace ralveTro.Tests
         static readonly string[] DesertRose = { "type sfCustomer De", "pick sfCustomer Desert Rose Trading" };
         static readonly string[] NoSales = { "tap startDate", "answer 2020-01-01", "tap endDate", "answer 2020-01-31" };
         static readonly string[] Summary = { "tap Summary" };
+        // From 9 days ago: the orders and dispatches of the last days, also in early January.
+        static readonly string[] Recent = { "tap startDate", "answer " + SalesReportTests.D(-9) };
 
         // The drawer entry, the filter, what the user taps after Show, and the grid's rows.
         static readonly (string Report, string[] Filter, string[] Then, string Grid, string[] Rows)[] Cases =
@@ -44,12 +47,12 @@ namespace ralveTro.Tests
             ("Customer Collection Forecast", All, new[] { "pick basedon Last Credit Days", "tap badCase", "tap Search Report", "tap ChequeOnHand/Expected" },
                 "dataGridExpected", new[] { "Rashid Khan | 41,900.00 | 25,000.00 | 4,000.00 | 9,000.00", "Omar Haddad | 30,000.00 | 0.00 | 0.00 | 15,000.00" }),
             // undelivered sales-order lines: Al Noor (open) 3,700, Gulf Star (blocked) 5,300, Emirates (open, Sharjah) 15,900
-            ("Sales Order Status", All, Summary, "gvCustStatus", new[] { "Open | 2 | 19,600.00", "Blocked | 1 | 5,300.00", "Total:  | 3.00 | 24,900.00" }),
-            ("Sales Order Status", Sharjah, Summary, "gvCustStatus", new[] { "Open | 1 | 15,900.00", "Total:  | 1.00 | 15,900.00" }),
-            ("Sales Order Status", GulfStar, new[] { "tap Summary", "tap Salesman Customer Status" }, "gvSalesManWise",
+            ("Sales Order Status", Recent, Summary, "gvCustStatus", new[] { "Open | 2 | 19,600.00", "Blocked | 1 | 5,300.00", "Total:  | 3.00 | 24,900.00" }),
+            ("Sales Order Status", Sharjah.Concat(Recent).ToArray(), Summary, "gvCustStatus", new[] { "Open | 1 | 15,900.00", "Total:  | 1.00 | 15,900.00" }),
+            ("Sales Order Status", GulfStar.Concat(Recent).ToArray(), new[] { "tap Summary", "tap Salesman Customer Status" }, "gvSalesManWise",
                 new[] { "Rashid Khan | 1 | 0 | 1 | 5,300.00 | 0.00 | 5,300.00", "Total:  | 1.00 | 0.00 | 1.00 | 5,300.00 | 0.00 | 5,300.00" }),
             // dispatch lines: 800 + 400 bags of cement (40 + 20 tons), 6 tons of rebar
-            ("Dispatch Entry Register", Sharjah, Summary, "dataGrid",
+            ("Dispatch Entry Register", Sharjah.Concat(Recent).ToArray(), Summary, "dataGrid",
                 new[] { "Arabian Cement Co | Cement OPC 50kg | 400.00 | 20 | 5,680.00", "Gulf Steel Mills | Steel Rebar 12mm | 6.00 | 6 | 13,860.00" }),
             ("Dispatch Entry Register", NoSales, Summary, "dataGrid", new string[0]),
             // Gulf Star's invoices 5, 40, 75 and 96 days old

@@ -12,6 +12,8 @@ namespace ralveTro.Tests
     public class SalesReportTests
     {
         static readonly string[] None = { };
+        // From 9 days ago: the orders, purchases and dispatches of the last days, also in early January.
+        static readonly string[] Recent = { "tap startDate", "answer " + D(-9) };
 
         // today + days as the grids show it
         internal static string D(int days, string format = "yyyy-MM-dd") =>
@@ -47,34 +49,34 @@ namespace ralveTro.Tests
                 $"{Jan1} | SI-2026-0002 | Rashid Khan | Dubai | Gulf Star Contracting | Cement OPC 50kg | 300.00 | BAG | 18.50 | 5,550.00 | 111.00 | 271.95 | 5,710.95 |",
                 Blanks(5) + "Total: | 840.00 |  | 5,399.50 | 42,660.00 | 853.20 | 2,090.34 | 43,897.14 |" }),
             // order type 1 (active): SO-2026-0101..0104
-            ("Sales Order Register", None, None, "dataGrid", new[] {
+            ("Sales Order Register", Recent, None, "dataGrid", new[] {
                 $"{D(0)} | SO-2026-0101 | Rashid Khan | Dubai | Al Quoz Warehouse | Al Noor Building Materials | Cement OPC 50kg | 200.00 | BAG | 18.50 | 3,700.00 | 74.00 | 181.30 | 3,807.30",
                 $"{D(-3)} | SO-2026-0102 | Rashid Khan | Dubai | Al Quoz Warehouse | Gulf Star Contracting | Steel Rebar 12mm | 4.00 | TON | 2,650.00 | 10,600.00 | 212.00 | 519.40 | 10,907.40",
                 $"{D(-6)} | SO-2026-0103 | Rashid Khan | Dubai | Al Quoz Warehouse | Desert Rose Trading | Tile Adhesive 20kg | 150.00 | BAG | 22.00 | 3,300.00 | 66.00 | 161.70 | 3,395.70",
                 $"{D(-2)} | SO-2026-0104 | Omar Haddad | Sharjah | Sharjah Warehouse | Emirates Steel Works | Steel Rebar 12mm | 6.00 | TON | 2,650.00 | 15,900.00 | 318.00 | 779.10 | 16,361.10",
                 Blanks(6) + "Total: | 360.00 |  | 5,340.50 | 33,500.00 | 670.00 | 1,641.50 | 34,471.50" }),
             // order type 2 (blocked): SO-2026-0105 only
-            ("Sales Order Register", None, new[] { "tap blocked" }, "dataGrid", new[] {
+            ("Sales Order Register", Recent, new[] { "tap blocked" }, "dataGrid", new[] {
                 $"{D(-9)} | SO-2026-0105 | Rashid Khan | Dubai | Al Quoz Warehouse | Al Noor Building Materials | Tile Adhesive 20kg | 80.00 | BAG | 22.00 | 1,760.00 | 35.20 | 86.24 | 1,811.04",
                 Blanks(6) + "Total: | 80.00 |  | 22.00 | 1,760.00 | 35.20 | 86.24 | 1,811.04" }),
             // Total: Σ ordered qty, gross and net, invoiced qty, gross and net, balance qty, amount and gross
-            ("Sales Order Status", None, None, "dataGrid", new[] { So0101, So0102, So0104,
+            ("Sales Order Status", Recent, None, "dataGrid", new[] { So0101, So0102, So0104,
                 Blanks(9) + "Total:  | 210.00 |  |  | 30,200.00 | 31,710.00 | 2.00 | 5,300.00 | 5,565.00 | 208.00 |  | 24,900.00 | 24,900.00 |" }),
-            ("Sales Order Status", None, new[] { "tap delivered" }, "dataGrid", new[] { So0103,
+            ("Sales Order Status", Recent, new[] { "tap delivered" }, "dataGrid", new[] { So0103,
                 Blanks(9) + "Total:  | 150.00 |  |  | 3,300.00 | 3,465.00 | 150.00 | 3,300.00 | 3,465.00 | 0.00 |  | 0.00 | 0.00 |" }),
             // bills PB-7781 (yesterday) and PB-7782 (today); Total: Σ qty, rate, gross, discount, VAT, net
-            ("Purchase Register Details", None, None, "dataGrid", new[] {
+            ("Purchase Register Details", Recent, None, "dataGrid", new[] {
                 $"{D(-1)} | Arabian Cement Co | Cement OPC 50kg | Dubai | Al Quoz Warehouse | Admin User | PB-7781 | DN-5521 | PO-2026-044 |  |  | {D(-1)} | BAG | 2000.00 | 14.20 | 28,400.00 | 0.00 | 1,420.00 | 29,820.00",
                 $"{D(0)} | Gulf Steel Mills | Steel Rebar 12mm | Sharjah | Sharjah Warehouse | Admin User | PB-7782 | DN-9012 | PO-2026-045 | TR-311 | {D(30)} | {D(0)} | TON | 25.00 | 2,310.00 | 57,750.00 | 500.00 | 2,862.50 | 60,112.50",
                 Blanks(12) + "Total | 2,025.00 | 2,324.20 | 86,150.00 | 500.00 | 4,282.50 | 89,932.50" }),
             // the three dispatch lines, quantities without decimals
-            ("Dispatch Entry Register", None, None, "dataGrid", new[] {
+            ("Dispatch Entry Register", Recent, None, "dataGrid", new[] {
                 $"{D(0)} | Arabian Cement Co | Cement OPC 50kg | Dubai | Al Quoz Warehouse | DXB-44871 | Imran Ali | Direct | BAG | 800 | 14.20 | 11,360.00 | 568.00 | 11,928.00 | Site delivery Al Noor | Admin User",
                 $"{D(-2)} | Gulf Steel Mills | Steel Rebar 12mm | Sharjah | Sharjah Warehouse | SHJ-12093 | Suresh Kumar | Via Warehouse | TON | 6 | 2,310.00 | 13,860.00 | 693.00 | 14,553.00 |  | Admin User",
                 $"{D(-1)} | Arabian Cement Co | Cement OPC 50kg | Sharjah | Sharjah Warehouse | SHJ-30571 | Suresh Kumar | Direct | BAG | 400 | 14.20 | 5,680.00 | 284.00 | 5,964.00 | Site delivery Emirates Steel | Admin User" }),
-            ("Dispatch Order Status Report", None, None, "dataGrid", new[] { Dp0501, Dp0502, Dp0503, Dp0504 }),
-            ("Dispatch Order Status Report", None, new[] { "tap UnDelivered" }, "dataGrid", new[] { Dp0501, Dp0502, Dp0504 }),
-            ("Dispatch Order Status Report", None, new[] { "tap Delivered" }, "dataGrid", new[] { Dp0503 }),
+            ("Dispatch Order Status Report", Recent, None, "dataGrid", new[] { Dp0501, Dp0502, Dp0503, Dp0504 }),
+            ("Dispatch Order Status Report", Recent, new[] { "tap UnDelivered" }, "dataGrid", new[] { Dp0501, Dp0502, Dp0504 }),
+            ("Dispatch Order Status Report", Recent, new[] { "tap Delivered" }, "dataGrid", new[] { Dp0503 }),
         };
 
         [Fact]
