@@ -1,7 +1,7 @@
 // Stand-in for the company's backend server: the reports that sum rows. Each computes its sections from the detail
 // rows (sales lines, receivables, sales-order lines, dispatch lines, sales-register lines, expense vouchers, cheques
-// received, collections) that the request's path segments select, so every per-group row and total equals the sum of
-// its rows and follows every filter.
+// received, collections, payment reminders) that the request's path segments select, so every per-group row and total
+// equals the sum of its rows and follows every filter.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -314,9 +314,11 @@ public static class Reports
 
     // Collection forecast as on the end date (segment 8): each invoice is expected its customer's credit days after its
     // date, the days based on (segment 11) 1 the last, 2 the average or 3 the actual credit days; week 1 is up to 7 days
-    // after the as-on date (and what is overdue), weeks 2 and 3 the next weeks, week 4 the rest. Per customer, and per
-    // salesman in the summary.
-    public static readonly Report Forecast = (data, invoices, p) =>
+    // after the as-on date (and what is overdue), weeks 2 and 3 the next weeks, week 4 the rest, per customer. The summary
+    // (ChequeOnHand/Expected) is per customer with a cheque on hand or an amount expected, from the rows that the request's
+    // path segments select (the route's columns): ChequeOnHand (cheques received up to the as-on date, still PDC), and
+    // ExpectedPDC / ExpectedCDC (the amounts that the payment reminders expect by PDC, cheque type 0, or CDC, type 1).
+    public static Report Forecast(string[] columns) => (data, invoices, p) =>
     {
         var asOn = DateTime.TryParse(p.ElementAtOrDefault(8), Inv, DateTimeStyles.None, out var d) ? d : DateTime.Today;
         string basedOn = p.ElementAtOrDefault(11) switch { "1" => "LastCreditDays", "3" => "ActualCreditDays", _ => "AverageCreditDays" };
@@ -334,7 +336,13 @@ public static class Reports
             row["Outstanding"] = Sum(g, "Balance");
             return Weeks(row, g);
         }).ToList();
-        var summary = By(invoices, "SalesManId").Select(g => Weeks(new JsonObject { ["SalesMan"] = T(g.First(), "SalesMan") }, g)).ToList();
+        var cheques = Select(data, "chequesreceived", columns, p).Where(c => T(c, "BankStatus") == "PDC" && Day(c, "ReceivedDate") <= asOn);
+        double Expected(IEnumerable<JsonObject> g, string type) => Sum(g.Where(r => T(r, "ChequeType") == type), "ExpectedAmount");
+        var summary = By(cheques.Concat(Select(data, "followups", columns, p)), "CustomerId").OrderBy(g => g.Key).Select(g => new JsonObject
+        {
+            ["CustomerName"] = T(g.First(), "CustomerName") ?? T(g.First(), "Customer"), ["SalesMan"] = T(g.First(), "SalesMan"),
+            ["ChequeOnHand"] = Sum(g, "ChequeAmount"), ["ExpectedPDC"] = Expected(g, "0"), ["ExpectedCDC"] = Expected(g, "1"),
+        }).Where(r => N(r, "ChequeOnHand") + N(r, "ExpectedPDC") + N(r, "ExpectedCDC") != 0).ToList();
         return new[] { main, summary };
     };
 

@@ -58,6 +58,10 @@ public static class ServerHost
     static readonly string[] Exposure = { "CustomerId", "SalesManId", "CompanyId", "DivisionId" };
     // Customer Blocked Status: company / division / branch / salesman / customer / payment mode / bad cases too / type 0 all, 1 active, 2 inactive.
     static readonly string[] Blocked = { "CompanyId", "DivisionId", "BranchId", "SalesManId", "CustomerId", "PayModeId", "BadCase|1", "ActiveStatus" };
+    // Collection forecast: company / division / branch / salesman / customer / warehouse / payment mode / start / end / sales type /
+    // inter-branch / based on / bad cases too.
+    static readonly string[] Forecast = { "CompanyId", "DivisionId", "BranchId", "SalesManId", "CustomerId",
+        "WarehouseId", "PayModeId", null, "<InvoiceDate", "SalesTypeId", "IsInterBranch|1", null, "BadCase|1" };
 
     public static readonly Route[] Routes =
     {
@@ -126,9 +130,7 @@ public static class ServerHost
         new("GetCollectionDetails", "collectiondetails", new[] { "SalesManId", "CustomerId", "Month", "Year", "AssigneeId",
             "CompanyId", "DivisionId", "IsInterBranch|1" }),
         // the receivables as on the end date; based on 1 last, 2 average, 3 actual credit days; bad cases only with 1
-        new("GetAgeingSummary", "receivables", new[] { "CompanyId", "DivisionId", "BranchId", "SalesManId", "CustomerId",
-            "WarehouseId", "PayModeId", null, "<InvoiceDate", "SalesTypeId", "IsInterBranch|1", null, "BadCase|1" }, Sections: TwoSections,
-            Report: Reports.Forecast),
+        new("GetAgeingSummary", "receivables", Forecast, Sections: TwoSections, Report: Reports.Forecast(Forecast)),
         new("GetSalesDetails", "saleslines", new[] { "SalesManId", "CustomerId", ">Date", "<Date", "BranchId",
             "CompanyId", "DivisionId", "CategoryId", "SubCategoryId", "ProductId", "IsInterBranch|1" }, Report: Reports.SalesSummary),
         new("GetCustomerBlockedStatusDetails", "customerblockedstatus", Blocked, Report: Reports.Balances(Blocked,
@@ -344,13 +346,18 @@ public static class ServerHost
     }
 
     // A visit whose feedback gives a reminder date (PaymentReminderOn) moves the customer's payment reminder
-    // (GetQuickFollowupCustomersList) to that day.
+    // (GetQuickFollowupCustomersList) to that day, expecting the amount (ExpectedValue) and cheque type it gives.
     static void MoveReminder(JsonObject row, List<JsonObject> rows, ServerData data)
     {
         if (Day(ServerData.Text(row, "PaymentReminderOn")) is not DateTime day) return;
         var followups = data.Rows("followups", _ => true);
         foreach (var followup in followups.Where(f => ServerData.Text(f, "CustomerId") == ServerData.Text(row, "CustomerId")))
+        {
             followup["ReminderOn"] = day.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture);
+            followup["ExpectedAmount"] = ServerData.Text(row, "ExpectedValue");
+            followup["ChequeType"] = ServerData.Text(row, "ChequeType");
+            followup["ChequeTypeName"] = ServerData.Text(row, "ChequeType") switch { "0" => "PDC", "1" => "CDC", _ => "" };
+        }
         data.Set("followups", new JsonArray(followups.ToArray<JsonNode>()));
     }
 

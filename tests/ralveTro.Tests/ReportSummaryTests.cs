@@ -1,10 +1,12 @@
+using System;
 using Xunit;
 
 namespace ralveTro.Tests
 {
     // Issue 6, job 4: every summary and per-group figure follows a filter that changes its detail rows.
     // Figures from data.json: the sales lines SI-2026-0101..0105, 0001, 0002 (revenue and cost), the receivables
-    // (balances, dates and credit days), the sales-order lines and the dispatch lines.
+    // (balances, dates and credit days), the cheques received and payment reminders (followups), the sales-order lines and
+    // the dispatch lines.
     public class ReportSummaryTests
     {
         static readonly string[] All = { };
@@ -38,11 +40,19 @@ namespace ralveTro.Tests
                 "Gulf Star Contracting | Rashid Khan | Dubai | 304.00 | 16,150.00 | 323.00 | 16,618.35",
                 "Desert Rose Trading | Rashid Khan | Dubai | 150.00 | 3,300.00 | 66.00 | 3,395.70",
                 "Emirates Steel Works | Omar Haddad | Sharjah | 106.00 | 17,750.00 | 355.00 | 18,264.75" }),
-            // receivables due (invoice date + average credit days) within 7 days of today, or overdue, in week 1 …; Desert Rose is a bad case
-            ("Customer Collection Forecast", All, new[] { "tap ChequeOnHand/Expected" }, "dataGridExpected",
-                new[] { "Rashid Khan | 63,500.00 | 4,000.00 | 0.00 | 9,000.00", "Omar Haddad | 30,000.00 | 0.00 | 0.00 | 15,000.00" }),
-            ("Customer Collection Forecast", All, new[] { "pick basedon Last Credit Days", "tap badCase", "tap Search Report", "tap ChequeOnHand/Expected" },
-                "dataGridExpected", new[] { "Rashid Khan | 41,900.00 | 25,000.00 | 4,000.00 | 9,000.00", "Omar Haddad | 30,000.00 | 0.00 | 0.00 | 15,000.00" }),
+            // cheques on hand (chequesreceived still PDC, received by the as-on date: Al Noor's RV-2026-0901 today, Emirates Steel's
+            // RV-2026-0903 yesterday; Gulf Star's RV-2026-0902 is deposited) and the amounts the followups expect (Gulf Star's PDC;
+            // Desert Rose's reminder expects nothing, so no row)
+            ("Customer Collection Forecast", All, new[] { "tap ChequeOnHand/Expected" }, "dataGridExpected", new[] {
+                "Al Noor Building Materials | Rashid Khan | 2,500.00 | 0.00 | 0.00", "Gulf Star Contracting | Rashid Khan | 0.00 | 15,000.00 | 0.00",
+                "Emirates Steel Works | Omar Haddad | 10,000.00 | 0.00 | 0.00" }),
+            ("Customer Collection Forecast", new[] { "type sfSalesman Om", "pick sfSalesman Omar Haddad" }, new[] { "tap ChequeOnHand/Expected" },
+                "dataGridExpected", new[] { "Emirates Steel Works | Omar Haddad | 10,000.00 | 0.00 | 0.00" }),
+            ("Customer Collection Forecast", Sharjah, new[] { "tap ChequeOnHand/Expected" }, "dataGridExpected",
+                new[] { "Emirates Steel Works | Omar Haddad | 10,000.00 | 0.00 | 0.00" }),
+            // as on two days ago neither PDC had been received
+            ("Customer Collection Forecast", new[] { "tap endDate", "answer " + DateTime.Today.AddDays(-2).ToString("yyyy-MM-dd") },
+                new[] { "tap ChequeOnHand/Expected" }, "dataGridExpected", new[] { "Gulf Star Contracting | Rashid Khan | 0.00 | 15,000.00 | 0.00" }),
             // undelivered sales-order lines: Al Noor (open) 3,700, Gulf Star (blocked) 5,300, Emirates (open, Sharjah) 15,900
             ("Sales Order Status", All, Summary, "gvCustStatus", new[] { "Open | 2 | 19,600.00", "Blocked | 1 | 5,300.00", "Total:  | 3.00 | 24,900.00" }),
             ("Sales Order Status", Sharjah, Summary, "gvCustStatus", new[] { "Open | 1 | 15,900.00", "Total:  | 1.00 | 15,900.00" }),

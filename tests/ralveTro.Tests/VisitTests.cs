@@ -91,6 +91,10 @@ namespace ralveTro.Tests
                 new[] { "CustomerId", "SalesmanId", "VisitType", "FeedbackId", "PaymentReminderOn", "ExpectedValue", "ChequeType", "IsPOSExists",
                     "POSRemarks", "PositionCoordinates" }.Select(c => ServerData.Text(visit, c)));
             Assert.NotEqual("3F2B6C1A-8D4E-4B7A-9C21-5E6F7A8B9C03", ServerData.Text(visit, "VisitId").ToUpperInvariant());
+            // Desert Rose's payment reminder now falls on the reminder day and expects the 3400 by PDC
+            var followup = phone.Data.Rows("followups", r => ServerData.Text(r, "CustomerId") == "5003").Single();
+            Assert.Equal(new[] { reminder, "3400", "0", "PDC" },
+                new[] { "ReminderOn", "ExpectedAmount", "ChequeType", "ChequeTypeName" }.Select(c => ServerData.Text(followup, c)));
         }
 
         [Fact]
