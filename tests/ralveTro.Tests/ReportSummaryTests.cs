@@ -17,7 +17,7 @@ namespace ralveTro.Tests
         static readonly string[] NoSales = { "tap startDate", "answer 2020-01-01", "tap endDate", "answer 2020-01-31" };
         static readonly string[] Summary = { "tap Summary" };
         // From 9 days ago: the orders and dispatches of the last days, also in early January.
-        static readonly string[] Recent = { "tap startDate", "answer " + SalesReportTests.D(-9) };
+        static readonly string[] Recent = SalesReportTests.Recent;
 
         // The drawer entry, the filter, what the user taps after Show, and the grid's rows.
         static readonly (string Report, string[] Filter, string[] Then, string Grid, string[] Rows)[] Cases =

@@ -13,7 +13,7 @@ namespace ralveTro.Tests
     {
         static readonly string[] None = { };
         // From 9 days ago: the orders, purchases and dispatches of the last days, also in early January.
-        static readonly string[] Recent = { "tap startDate", "answer " + D(-9) };
+        internal static readonly string[] Recent = { "tap startDate", "answer " + D(-9) };
 
         // today + days as the grids show it
         internal static string D(int days, string format = "yyyy-MM-dd") =>
