@@ -194,7 +194,7 @@ namespace ralveTro.Droid
                 var now = DateTime.Now.ToString();
                 now = now.Replace("/", "_");
                 now = now.Replace(":", "_");
-                now.Replace("-", "_");
+                now = now.Replace("-", "_");
                 var filename = now + "_TDS_MSDS_" + Android.Net.Uri.Parse(file.Url).Path.Split('/').Last();
 
                 return System.IO.Path.Combine(ApplicationContext.GetExternalFilesDir(Android.OS.Environment.DirectoryDownloads).AbsolutePath, filename);
