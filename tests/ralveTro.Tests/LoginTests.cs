@@ -1,8 +1,10 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using System.Text.Json.Nodes;
 using ralveTro.Modal;
 using ralveTro.Utils;
+using ralveTro.ViewModal;
 using Xunit;
 
 namespace ralveTro.Tests
@@ -26,7 +28,9 @@ namespace ralveTro.Tests
             using (var db = phone.Database())
             {
                 var user = db.Table<LoginUserData>().Single();
-                Assert.Equal(("rashid", "rashid123", "3"), (user.UserName, user.Password, user.LogSalesManID));
+                // the password kept only as the hash that the offline login checks
+                Assert.NotEqual("rashid123", user.Password);
+                Assert.Equal(("rashid", GetServerDatas.PasswordHash("rashid", "rashid123"), "3"), (user.UserName, user.Password, user.LogSalesManID));
                 Assert.Equal("5", db.Table<MasterTable>().Single().MyWarehouse);
                 Assert.NotEmpty(db.Table<EmiratesTable>().ToList());
                 Assert.NotEmpty(db.Table<AreaTable>().ToList());
@@ -54,8 +58,7 @@ namespace ralveTro.Tests
             Assert.Contains("SfChart sfYearChart: Total Sales of Rashid Khan for the Year of " + DateTime.Today.Year, home);
 
             var drawer = phone.Run("tap hamburgerButton");
-            if (DateTime.Now.Hour >= 5)
-                Assert.Contains("Label greetingLbl: Good ", drawer.Split('\n').Single(l => l.Contains("greetingLbl")) + " RASHID");
+            Assert.Contains("Label greetingLbl: Good ", drawer.Split('\n').Single(l => l.Contains("greetingLbl")) + " RASHID");
             Assert.Contains("Button: [Log Out]", drawer);
         }
 
@@ -78,6 +81,39 @@ namespace ralveTro.Tests
             // (in January 24,910 less 1,000 = 23,910, with the whole-sale 38,910: 39.85%, 2,389.81%, 48.64%)
             Assert.Contains(January ? "[2] Total: | 61,000.50 | 40,000.00 | 160,000.00 | 47,820.00 | 30,000.00 | 77,820.00 | 2,429.66% | 150.00% | 97.28% | 62,000.00"
                 : "[2] Total: | 61,000.50 | 40,000.00 | 160,000.00 | 33,200.00 | 30,000.00 | 63,200.00 | 1,686.84% | 150.00% | 79.00% | 62,000.00", home);
+        }
+
+        [Fact]
+        public void A_password_with_a_space_a_hash_and_a_question_mark_logs_in()
+        {
+            using var phone = new Phone();
+            var rashid = (JsonObject)phone.Data.Get("users")[1].DeepClone();
+            rashid["Password"] = "rashid 1#?";
+            phone.Data.Set("users", new JsonArray(rashid));
+            phone.Start();
+
+            Assert.StartsWith("== SalesHome", phone.LogIn("rashid", "rashid 1#?"));
+        }
+
+        [Fact]
+        public void On_a_phone_set_to_German_the_login_keeps_the_amounts_of_the_payment_reminders()
+        {
+            var culture = CultureInfo.DefaultThreadCurrentCulture;
+            CultureInfo.DefaultThreadCurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                using var phone = new Phone();
+                phone.Start();
+                phone.LogIn("rashid", "rashid123");
+
+                using var db = phone.Database();
+                var reminder = db.Table<GetQuickFollowupCustomers>().Single();   // Desert Rose Trading's, due yesterday
+                Assert.Equal(("Desert Rose Trading", "3400,00", "3400,00"), (reminder.Customer, reminder.TotalOutstanding, reminder.CollectionTarget));
+            }
+            finally
+            {
+                CultureInfo.DefaultThreadCurrentCulture = culture;
+            }
         }
 
         [Fact]

@@ -1,4 +1,12 @@
+using System;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
 using System.Text.Json.Nodes;
+using System.Threading;
+using System.Threading.Tasks;
+using ralveTro.Utils;
 using Xunit;
 
 namespace ralveTro.Tests
@@ -30,6 +38,35 @@ namespace ralveTro.Tests
 
             Assert.Contains("Entry UnameEntry [Username]: rashid", screen);
             Assert.Contains("Entry PasswordEntry [Password]: ****", screen);
+        }
+
+        [Fact]
+        public void While_a_slow_server_has_not_answered_the_version_the_phone_still_answers()
+        {
+            using var phone = new Phone();
+            var slow = new TcpListener(IPAddress.Loopback, 0);
+            slow.Start();
+            GeneralUrls.service_domain = "http://127.0.0.1:" + ((IPEndPoint)slow.LocalEndpoint).Port + "/";
+            try
+            {
+                var start = Task.Run(phone.Start);
+                var accept = slow.AcceptTcpClientAsync();
+                Assert.True(accept.Wait(TimeSpan.FromSeconds(30)), "the app asked no version");
+                using var client = accept.Result;
+                var request = new StreamReader(client.GetStream());
+                while (!string.IsNullOrEmpty(request.ReadLine())) { }   // the version request, unanswered so far
+
+                var answered = new ManualResetEventSlim();
+                Xamarin.Forms.Device.BeginInvokeOnMainThread(answered.Set);
+                Assert.True(answered.Wait(TimeSpan.FromSeconds(5)), "the main thread is blocked");
+
+                client.GetStream().Write(Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Length: 5\r\nConnection: close\r\n\r\n1.0.0"));
+                Assert.StartsWith("== MainPage", start.Result);
+            }
+            finally
+            {
+                slow.Stop();
+            }
         }
 
         [Fact]

@@ -261,7 +261,7 @@ namespace ralveTro.ViewModal
                 {
                     GreetingsLabel = "Good Afternoon " + username;
                 }
-                if (dt.Hour >= 16)
+                if (dt.Hour >= 16 || dt.Hour < 5)
                 {
                     GreetingsLabel = "Good Evening " + username;
                 }
@@ -413,7 +413,7 @@ namespace ralveTro.ViewModal
                     using (var conn = new SQLiteConnection(App.DatabasePath, true))
                     {
                         conn.CreateTable<LoginUserData>(CreateFlags.None);
-                        List<LoginUserData> rows = conn.Query<LoginUserData>("select LogUserId,LogSalesManID,LogBranchId,PreparedById from LoginUserData where UserName=? and Password=?", userName, password);
+                        List<LoginUserData> rows = conn.Query<LoginUserData>("select LogUserId,LogSalesManID,LogBranchId,PreparedById from LoginUserData where UserName=? and Password=?", userName, GetServerDatas.PasswordHash(userName, password));
                         if (rows.Count > 0)
                         {
                             foreach (var item in rows)
@@ -435,6 +435,7 @@ namespace ralveTro.ViewModal
             }
             catch (Exception)
             {
+                await Application.Current.MainPage.DisplayAlert("Alert", "Something went wrong.Please try again", "Ok");
             }
                 
             

@@ -3,6 +3,8 @@ using SQLite;
 using System.IO;
 using System.Net;
 using System.Linq;
+using System.Threading.Tasks;
+using Xamarin.Essentials;
 using Xamarin.Forms;
 using ralveTro.Views;
 using ralveTro.Utils;
@@ -31,7 +33,7 @@ namespace ralveTro
             base.OnAppearing();
             try
             {
-                Version ServerVersionNumber = new Version(getServerVersion());
+                Version ServerVersionNumber = new Version(await Task.Run(() => getServerVersion()));
                 Version CurrentApplicationVersion = new Version(DependencyService.Get<IAppVersionAndBuild>().GetVersionNumber());
                 if (CurrentApplicationVersion.CompareTo(ServerVersionNumber) < 0)
                 {
@@ -46,7 +48,7 @@ namespace ralveTro
                         if (table.Count > 0)
                         {
                             UnameEntry.Text = table[0].UserName;
-                            PasswordEntry.Text = table[0].Password;
+                            PasswordEntry.Text = await SecureStorage.GetAsync("Password");
                         }
                     }
                 }
@@ -93,7 +95,7 @@ namespace ralveTro
                 {
                     if (httpResponse.StatusCode != HttpStatusCode.OK)
                     {
-                        DisplayAlert("Alert", "Something went wrong.Please try again", "Ok");
+                        Device.BeginInvokeOnMainThread(() => DisplayAlert("Alert", "Something went wrong.Please try again", "Ok"));
                     }
                     else
                     {
@@ -106,7 +108,7 @@ namespace ralveTro
             }
             catch (Exception e)
             {
-                DisplayAlert("Alert", "Something went wrong.Please try again", "Ok");
+                Device.BeginInvokeOnMainThread(() => DisplayAlert("Alert", "Something went wrong.Please try again", "Ok"));
             }
             return wResult;
         }

@@ -4,7 +4,9 @@ using ralveTro.Utils;
 using Newtonsoft.Json;
 using SQLite;
 using System;
+using System.Globalization;
 using System.Net.Http;
+using System.Security.Cryptography;
 using System.Text;
 using System.Threading.Tasks;
 using Xamarin.Essentials;
@@ -27,7 +29,7 @@ namespace ralveTro.ViewModal
             try
             {
                 UserDialogs.Instance.ShowLoading("Login...");
-                var responselong = await client.GetStringAsync(GeneralUrls.url + username + "/" + password);
+                var responselong = await client.GetStringAsync(GeneralUrls.url + Uri.EscapeDataString(username) + "/" + Uri.EscapeDataString(password));
                 var rootObj = JsonConvert.DeserializeObject<UserDetails>(responselong);
                 var rootList = JsonConvert.DeserializeObject<System.Collections.Generic.List<LoginUserData>>(rootObj.LoginResult);
                 if (rootList[0].Success.Equals("True"))
@@ -45,7 +47,7 @@ namespace ralveTro.ViewModal
                         userdetails.LogSalesManID = items.LogSalesManID;
                         userdetails.LogCType = items.LogCType;
                         userdetails.UserName = username;
-                        userdetails.Password = password;
+                        userdetails.Password = PasswordHash(username, password);
                         userdetails.PreparedById = items.PreparedById;
                         userdetails.IsMD = items.IsMD;
                         using (SQLiteConnection conn = new SQLiteConnection(App.DatabasePath))
@@ -58,6 +60,7 @@ namespace ralveTro.ViewModal
                             GeneralUrls.LogCType = items.LogCType;
                             GeneralUrls.PreparedById = items.PreparedById;
                             GeneralUrls.IsMDCheck = items.IsMD;
+                            await SecureStorage.SetAsync("Password", password);
                         }
                     }
                 }
@@ -68,6 +71,16 @@ namespace ralveTro.ViewModal
                 UserDialogs.Instance.HideLoading();
             }
             return itemsInserted;
+        }
+
+        // The password as the phone's database keeps it: PBKDF2 salted with the user name (after a fixed prefix, as
+        // the salt takes at least 8 bytes), so the offline login can check it and the plain password is not stored.
+        public static string PasswordHash(string username, string password)
+        {
+            using (var pbkdf2 = new Rfc2898DeriveBytes(password ?? "", Encoding.UTF8.GetBytes("ralveTro:" + username), 10000))
+            {
+                return Convert.ToBase64String(pbkdf2.GetBytes(32));
+            }
         }
 
 
@@ -465,10 +478,10 @@ namespace ralveTro.ViewModal
                         reminderOn.Branch = items.Branch;
                         reminderOn.CType = items.CType;
                         reminderOn.CreditDays = items.CreditDays;
-                        reminderOn.CreditLimit = float.Parse(items.CreditLimit).ToString("0.00");
-                        reminderOn.TotalOutstanding = float.Parse(items.TotalOutstanding).ToString("0.00");
-                        reminderOn.AvblBalance = float.Parse(items.AvblBalance).ToString("0.00");
-                        reminderOn.CollectionTarget = float.Parse(items.CollectionTarget).ToString("0.00");
+                        reminderOn.CreditLimit = double.Parse(items.CreditLimit, CultureInfo.InvariantCulture).ToString("0.00");
+                        reminderOn.TotalOutstanding = double.Parse(items.TotalOutstanding, CultureInfo.InvariantCulture).ToString("0.00");
+                        reminderOn.AvblBalance = double.Parse(items.AvblBalance, CultureInfo.InvariantCulture).ToString("0.00");
+                        reminderOn.CollectionTarget = double.Parse(items.CollectionTarget, CultureInfo.InvariantCulture).ToString("0.00");
                         reminderOn.IsVisited = items.IsVisited;
                         reminderOn.SalesManID = items.SalesManID;
                         reminderOn.SalesMan = items.SalesMan;
@@ -489,7 +502,7 @@ namespace ralveTro.ViewModal
                         reminderOn.ReminderOn = items.ReminderOn;
                         reminderOn.ChequeType = items.ChequeType;
                         reminderOn.ChequeTypeName = items.ChequeTypeName;
-                        reminderOn.ExpectedAmount = float.Parse(items.ExpectedAmount).ToString("0.00");
+                        reminderOn.ExpectedAmount = double.Parse(items.ExpectedAmount, CultureInfo.InvariantCulture).ToString("0.00");
                         reminderOn.BadCaseStatus = items.BadCaseStatus;
                         reminderOn.RecordType = items.RecordType;
                         reminderOn.UpdatedStatus = 0;
@@ -848,15 +861,15 @@ namespace ralveTro.ViewModal
                         ageingItem.InvoiceDate = items.InvoiceDate;
                         ageingItem.VoucherNo = items.VoucherNo;
                         ageingItem.LPONo = items.LPONo;
-                        ageingItem.ZeroToThirty = Convert.ToDouble(items.ZeroToThirty ?? "0.00").ToString("N");
-                        ageingItem.ThirtyOneToSixty = Convert.ToDouble(items.ThirtyOneToSixty ?? "0.00").ToString("N");
-                        ageingItem.SixtyOneToNinty = Convert.ToDouble(items.SixtyOneToNinty ?? "0.00").ToString("N");
-                        ageingItem.NintyOneToOneTwenty = Convert.ToDouble(items.NintyOneToOneTwenty ?? "0.00").ToString("N");
-                        ageingItem.OneTwentyOneToOneFifty = Convert.ToDouble(items.OneTwentyOneToOneFifty ?? "0.00").ToString("N");
-                        ageingItem.OneFiftyOneToOneEighty = Convert.ToDouble(items.OneFiftyOneToOneEighty ?? "0.00").ToString("N");
-                        ageingItem.OneEightyOneToThreeSixtyFive = Convert.ToDouble(items.OneEightyOneToThreeSixtyFive ?? "0.00").ToString("N");
-                        ageingItem.GreaterThanThreeSixty = Convert.ToDouble(items.GreaterThanThreeSixty ?? "0.00").ToString("N");
-                        ageingItem.NetAmount = Convert.ToDouble(items.NetAmount ?? "0.00").ToString("N");
+                        ageingItem.ZeroToThirty = Convert.ToDouble(items.ZeroToThirty ?? "0.00", CultureInfo.InvariantCulture).ToString("N");
+                        ageingItem.ThirtyOneToSixty = Convert.ToDouble(items.ThirtyOneToSixty ?? "0.00", CultureInfo.InvariantCulture).ToString("N");
+                        ageingItem.SixtyOneToNinty = Convert.ToDouble(items.SixtyOneToNinty ?? "0.00", CultureInfo.InvariantCulture).ToString("N");
+                        ageingItem.NintyOneToOneTwenty = Convert.ToDouble(items.NintyOneToOneTwenty ?? "0.00", CultureInfo.InvariantCulture).ToString("N");
+                        ageingItem.OneTwentyOneToOneFifty = Convert.ToDouble(items.OneTwentyOneToOneFifty ?? "0.00", CultureInfo.InvariantCulture).ToString("N");
+                        ageingItem.OneFiftyOneToOneEighty = Convert.ToDouble(items.OneFiftyOneToOneEighty ?? "0.00", CultureInfo.InvariantCulture).ToString("N");
+                        ageingItem.OneEightyOneToThreeSixtyFive = Convert.ToDouble(items.OneEightyOneToThreeSixtyFive ?? "0.00", CultureInfo.InvariantCulture).ToString("N");
+                        ageingItem.GreaterThanThreeSixty = Convert.ToDouble(items.GreaterThanThreeSixty ?? "0.00", CultureInfo.InvariantCulture).ToString("N");
+                        ageingItem.NetAmount = Convert.ToDouble(items.NetAmount ?? "0.00", CultureInfo.InvariantCulture).ToString("N");
                         ageingItem.CompanyType = items.CompanyType;
                         ageingItem.CumulativeSum = items.CumulativeSum;
                         ageingItem.OnAccount = items.OnAccount;
@@ -881,7 +894,7 @@ namespace ralveTro.ViewModal
                     foreach (MonthlyAgeingTable items in rootListMonthAgeing)
                     {
                         monthlyItem.RptPeriod = items.RptPeriod;
-                        monthlyItem.NetBalance = Convert.ToDouble(items.NetBalance ?? "0.00").ToString("N");
+                        monthlyItem.NetBalance = Convert.ToDouble(items.NetBalance ?? "0.00", CultureInfo.InvariantCulture).ToString("N");
                         monthlyItem.Column1 = items.Column1;
                         monthlyItem.Column2 = items.Column2;
                         using (SQLiteConnection conn = new SQLiteConnection(App.DatabasePath))
@@ -900,7 +913,7 @@ namespace ralveTro.ViewModal
                     foreach (SlabAgeingTable items in rootListSlabData)
                     {
                         slabItem.RptPeriod = items.RptPeriod;
-                        slabItem.NetBalance = Convert.ToDouble(items.NetBalance ?? "0.00").ToString("N");
+                        slabItem.NetBalance = Convert.ToDouble(items.NetBalance ?? "0.00", CultureInfo.InvariantCulture).ToString("N");
                         using (SQLiteConnection conn = new SQLiteConnection(App.DatabasePath))
                         {
                             conn.CreateTable<SlabAgeingTable>();
@@ -917,7 +930,7 @@ namespace ralveTro.ViewModal
                     foreach (MonthlyCollectionAgeingTable items in rootListCollData)
                     {
                         collectionItem.DueMonth = items.DueMonth;
-                        collectionItem.DueAmount = Convert.ToDouble(items.DueAmount ?? "0.00").ToString("N");
+                        collectionItem.DueAmount = Convert.ToDouble(items.DueAmount ?? "0.00", CultureInfo.InvariantCulture).ToString("N");
                         using (SQLiteConnection conn = new SQLiteConnection(App.DatabasePath))
                         {
                             conn.CreateTable<MonthlyCollectionAgeingTable>();
@@ -934,7 +947,7 @@ namespace ralveTro.ViewModal
                     foreach (ProductAgeingTable items in rootListProductData)
                     {
                         productItem.ProductCategory = items.ProductCategory;
-                        productItem.Balance = Convert.ToDouble(items.Balance ?? "0.00").ToString("N");
+                        productItem.Balance = Convert.ToDouble(items.Balance ?? "0.00", CultureInfo.InvariantCulture).ToString("N");
                         using (SQLiteConnection conn = new SQLiteConnection(App.DatabasePath))
                         {
                             conn.CreateTable<ProductAgeingTable>();
@@ -985,7 +998,7 @@ namespace ralveTro.ViewModal
             CustomerStatusTable customerstatus = new CustomerStatusTable();
             SalesmanWiseCustomerStatusTable salesmanwise = new SalesmanWiseCustomerStatusTable();
             SalesOrderStatusSummaryTable salesorderstatussummery = new SalesOrderStatusSummaryTable();
-            float qty = 0, gross = 0, net = 0, soqty = 0, sogross = 0, sonet = 0, balqty = 0, balamt = 0, balgross = 0;
+            double qty = 0, gross = 0, net = 0, soqty = 0, sogross = 0, sonet = 0, balqty = 0, balamt = 0, balgross = 0;
             try
             {
                 var responselong = await client.GetStringAsync(GeneralUrls.get_sales_order_status_url + CustomerID + "/" + SalesManID + "/" + BranchID + "/" +
@@ -1019,27 +1032,27 @@ namespace ralveTro.ViewModal
                     salesorderstatus.ProductName = items.ProductName;
                     salesorderstatus.SOUnit = items.SOUnit;
                     salesorderstatus.SOTransQty = items.SOTransQty;
-                    salesorderstatus.SORate = float.Parse(items.SORate).ToString("N");
-                    salesorderstatus.SOGross = float.Parse(items.SOGross).ToString("N");
+                    salesorderstatus.SORate = double.Parse(items.SORate, CultureInfo.InvariantCulture).ToString("N");
+                    salesorderstatus.SOGross = double.Parse(items.SOGross, CultureInfo.InvariantCulture).ToString("N");
                     salesorderstatus.INVVoucherNo = items.INVVoucherNo;
                     salesorderstatus.INVDate = items.INVDate;
                     salesorderstatus.INVUnit = items.INVUnit;
                     salesorderstatus.INVQty = items.INVQty;
                     salesorderstatus.INVRate = items.INVRate;
-                    salesorderstatus.INVGross = float.Parse(items.INVGross).ToString("N");
+                    salesorderstatus.INVGross = double.Parse(items.INVGross, CultureInfo.InvariantCulture).ToString("N");
                     salesorderstatus.BalanceQty = items.BalanceQty;
                     salesorderstatus.BalanceUnit = items.BalanceUnit;
-                    salesorderstatus.BalanceAmt = float.Parse(items.BalanceAmt).ToString("N");
+                    salesorderstatus.BalanceAmt = double.Parse(items.BalanceAmt, CultureInfo.InvariantCulture).ToString("N");
                     salesorderstatus.IsPartial = items.IsPartial;
                     salesorderstatus.Linked = items.Linked;
                     salesorderstatus.Status = items.Status;
                     salesorderstatus.GetStatus = items.GetStatus;
                     salesorderstatus.IsInterBranch = items.IsInterBranch;
                     salesorderstatus.LastUpdatedOn = items.LastUpdatedOn;
-                    salesorderstatus.SONetAmount = float.Parse(items.SONetAmount).ToString("N");
-                    salesorderstatus.INVNetAmount = float.Parse(items.INVNetAmount).ToString("N");
+                    salesorderstatus.SONetAmount = double.Parse(items.SONetAmount, CultureInfo.InvariantCulture).ToString("N");
+                    salesorderstatus.INVNetAmount = double.Parse(items.INVNetAmount, CultureInfo.InvariantCulture).ToString("N");
                     salesorderstatus.LPONo = items.LPONo;
-                    salesorderstatus.BalanceGross = float.Parse(items.BalanceGross).ToString("N");
+                    salesorderstatus.BalanceGross = double.Parse(items.BalanceGross, CultureInfo.InvariantCulture).ToString("N");
                     salesorderstatus.BalanceNet = items.BalanceNet;
                     salesorderstatus.BlockedStatus = items.BlockedStatus;
                     salesorderstatus.BlockedReason = items.BlockedReason;
@@ -1048,15 +1061,15 @@ namespace ralveTro.ViewModal
                         conn.CreateTable<SalesOrderStatusTable>();
                         itemsInserted = conn.Insert(salesorderstatus);
                     }
-                    qty = qty + float.Parse(items.SOTransQty);
-                    gross = gross + float.Parse(items.SOGross);
-                    net = net + float.Parse(items.SONetAmount);
-                    soqty = soqty + float.Parse(items.INVQty);
-                    sogross = sogross + float.Parse(items.INVGross);
-                    sonet = sonet + float.Parse(items.INVNetAmount);
-                    balqty = balqty + float.Parse(items.BalanceQty);
-                    balamt = balamt + float.Parse(items.BalanceAmt);
-                    balgross = balgross + float.Parse(items.BalanceGross);
+                    qty = qty + double.Parse(items.SOTransQty, CultureInfo.InvariantCulture);
+                    gross = gross + double.Parse(items.SOGross, CultureInfo.InvariantCulture);
+                    net = net + double.Parse(items.SONetAmount, CultureInfo.InvariantCulture);
+                    soqty = soqty + double.Parse(items.INVQty, CultureInfo.InvariantCulture);
+                    sogross = sogross + double.Parse(items.INVGross, CultureInfo.InvariantCulture);
+                    sonet = sonet + double.Parse(items.INVNetAmount, CultureInfo.InvariantCulture);
+                    balqty = balqty + double.Parse(items.BalanceQty, CultureInfo.InvariantCulture);
+                    balamt = balamt + double.Parse(items.BalanceAmt, CultureInfo.InvariantCulture);
+                    balgross = balgross + double.Parse(items.BalanceGross, CultureInfo.InvariantCulture);
                 }
                 salesorderstatus.SOVoucherNo = "";
                 salesorderstatus.SalesOrderDate = "";
@@ -1097,7 +1110,7 @@ namespace ralveTro.ViewModal
                     itemsInserted = conn.Insert(salesorderstatus);
                 }
                 //For Status Summary
-                float totalcount = 0, totalsovalue = 0;
+                double totalcount = 0, totalsovalue = 0;
                 System.Collections.Generic.List<CustomerStatusTable> statussummaryList = JsonConvert.DeserializeObject<System.Collections.Generic.List<CustomerStatusTable>>(statussummary);
                 using (SQLiteConnection conn = new SQLiteConnection(App.DatabasePath))
                 {
@@ -1108,14 +1121,14 @@ namespace ralveTro.ViewModal
                 {
                     customerstatus.BlockedStatus = items.BlockedStatus;
                     customerstatus.Count = items.Count;
-                    customerstatus.SOValue = float.Parse(items.SOValue).ToString("N");
+                    customerstatus.SOValue = double.Parse(items.SOValue, CultureInfo.InvariantCulture).ToString("N");
                     using (SQLiteConnection conn = new SQLiteConnection(App.DatabasePath))
                     {
                         conn.CreateTable<CustomerStatusTable>();
                         itemsInserted = itemsInserted + conn.Insert(customerstatus);
                     }
-                    totalcount = totalcount + float.Parse(items.Count);
-                    totalsovalue = totalsovalue + float.Parse(items.SOValue);
+                    totalcount = totalcount + double.Parse(items.Count, CultureInfo.InvariantCulture);
+                    totalsovalue = totalsovalue + double.Parse(items.SOValue, CultureInfo.InvariantCulture);
                 }
                 customerstatus.BlockedStatus = "Total: ";
                 customerstatus.Count = totalcount.ToString("N");
@@ -1126,7 +1139,7 @@ namespace ralveTro.ViewModal
                     itemsInserted = itemsInserted + conn.Insert(customerstatus);
                 }
                 //For Salesman Summary
-                float blocked = 0, open = 0, total = 0, blockedsovalue = 0, opensovalue = 0, totalpendingsovalue = 0;
+                double blocked = 0, open = 0, total = 0, blockedsovalue = 0, opensovalue = 0, totalpendingsovalue = 0;
                 System.Collections.Generic.List<SalesmanWiseCustomerStatusTable> salesmansummaryList = JsonConvert.DeserializeObject<System.Collections.Generic.List<SalesmanWiseCustomerStatusTable>>(salesmansummary);
                 using (SQLiteConnection conn = new SQLiteConnection(App.DatabasePath))
                 {
@@ -1139,20 +1152,20 @@ namespace ralveTro.ViewModal
                     salesmanwise.Blocked = items.Blocked;
                     salesmanwise.Open = items.Open;
                     salesmanwise.Total = items.Total;
-                    salesmanwise.BlockedSO = float.Parse(items.BlockedSO).ToString("N");
-                    salesmanwise.OpenSO = float.Parse(items.OpenSO).ToString("N");
-                    salesmanwise.TotalPendingSO = float.Parse(items.TotalPendingSO).ToString("N");
+                    salesmanwise.BlockedSO = double.Parse(items.BlockedSO, CultureInfo.InvariantCulture).ToString("N");
+                    salesmanwise.OpenSO = double.Parse(items.OpenSO, CultureInfo.InvariantCulture).ToString("N");
+                    salesmanwise.TotalPendingSO = double.Parse(items.TotalPendingSO, CultureInfo.InvariantCulture).ToString("N");
                     using (SQLiteConnection conn = new SQLiteConnection(App.DatabasePath))
                     {
                         conn.CreateTable<SalesmanWiseCustomerStatusTable>();
                         itemsInserted = itemsInserted + conn.Insert(salesmanwise);
                     }
-                    blocked = blocked + float.Parse(items.Blocked);
-                    open = open + float.Parse(items.Open);
-                    total = total + float.Parse(items.Total);
-                    blockedsovalue = blockedsovalue + float.Parse(items.BlockedSO);
-                    opensovalue = opensovalue + float.Parse(items.OpenSO);
-                    totalpendingsovalue = totalpendingsovalue + float.Parse(items.TotalPendingSO);
+                    blocked = blocked + double.Parse(items.Blocked, CultureInfo.InvariantCulture);
+                    open = open + double.Parse(items.Open, CultureInfo.InvariantCulture);
+                    total = total + double.Parse(items.Total, CultureInfo.InvariantCulture);
+                    blockedsovalue = blockedsovalue + double.Parse(items.BlockedSO, CultureInfo.InvariantCulture);
+                    opensovalue = opensovalue + double.Parse(items.OpenSO, CultureInfo.InvariantCulture);
+                    totalpendingsovalue = totalpendingsovalue + double.Parse(items.TotalPendingSO, CultureInfo.InvariantCulture);
                 }
                 salesmanwise.SalesMan = "Total: ";
                 salesmanwise.Blocked = blocked.ToString("N");
@@ -1167,7 +1180,7 @@ namespace ralveTro.ViewModal
                     itemsInserted = itemsInserted + conn.Insert(salesmanwise);
                 }
                 //For Summary Details
-                float ordamt = 0, invamt = 0, cloamt = 0, balamount = 0;
+                double ordamt = 0, invamt = 0, cloamt = 0, balamount = 0;
                 System.Collections.Generic.List<SalesOrderStatusSummaryTable> summaryList = JsonConvert.DeserializeObject<System.Collections.Generic.List<SalesOrderStatusSummaryTable>>(summary);
                 using (SQLiteConnection conn = new SQLiteConnection(App.DatabasePath))
                 {
@@ -1179,19 +1192,19 @@ namespace ralveTro.ViewModal
                     salesorderstatussummery.CustomerId = items.CustomerId;
                     salesorderstatussummery.CustomerName = items.CustomerName;
                     salesorderstatussummery.SalesMan = items.SalesMan;
-                    salesorderstatussummery.OrderedAmount = float.Parse(items.OrderedAmount).ToString("N");
-                    salesorderstatussummery.InvoicedAmount = float.Parse(items.InvoicedAmount).ToString("N");
-                    salesorderstatussummery.ClosedAmount = float.Parse(items.ClosedAmount).ToString("N");
-                    salesorderstatussummery.BalanceAmount = float.Parse(items.BalanceAmount).ToString("N");
+                    salesorderstatussummery.OrderedAmount = double.Parse(items.OrderedAmount, CultureInfo.InvariantCulture).ToString("N");
+                    salesorderstatussummery.InvoicedAmount = double.Parse(items.InvoicedAmount, CultureInfo.InvariantCulture).ToString("N");
+                    salesorderstatussummery.ClosedAmount = double.Parse(items.ClosedAmount, CultureInfo.InvariantCulture).ToString("N");
+                    salesorderstatussummery.BalanceAmount = double.Parse(items.BalanceAmount, CultureInfo.InvariantCulture).ToString("N");
                     using (SQLiteConnection conn = new SQLiteConnection(App.DatabasePath))
                     {
                         conn.CreateTable<SalesOrderStatusSummaryTable>();
                         itemsInserted = itemsInserted + conn.Insert(salesorderstatussummery);
                     }
-                    ordamt = ordamt + float.Parse(items.OrderedAmount);
-                    invamt = invamt + float.Parse(items.InvoicedAmount);
-                    cloamt = cloamt + float.Parse(items.ClosedAmount);
-                    balamount = balamount + float.Parse(items.BalanceAmount);
+                    ordamt = ordamt + double.Parse(items.OrderedAmount, CultureInfo.InvariantCulture);
+                    invamt = invamt + double.Parse(items.InvoicedAmount, CultureInfo.InvariantCulture);
+                    cloamt = cloamt + double.Parse(items.ClosedAmount, CultureInfo.InvariantCulture);
+                    balamount = balamount + double.Parse(items.BalanceAmount, CultureInfo.InvariantCulture);
                 }
                 salesorderstatussummery.CustomerId = "";
                 salesorderstatussummery.CustomerName = "Total: ";
@@ -1274,7 +1287,6 @@ namespace ralveTro.ViewModal
                                 }
                                 if (itemDetails.isSuccess.Contains("true"))
                                 {
-                                    conn.Execute("Update SalesVisitHeaderData set SyncStatus=0 where Id=?", items.Id);
                                     string isBlocked = "false";
                                     if (!items.Message.Equals(""))
                                     {
@@ -1321,6 +1333,11 @@ namespace ralveTro.ViewModal
                                             }
                                         }
                                     }
+                                    // synced once its orders are all sent; else the next upload sends it again with those left
+                                    if (conn.Query<SODetails>("select * from SODetails where SOId=? and status=0", items.Id).Count == 0)
+                                    {
+                                        conn.Execute("Update SalesVisitHeaderData set SyncStatus=0 where Id=?", items.Id);
+                                    }
                                 }
                             }
                         }
@@ -1358,7 +1375,7 @@ namespace ralveTro.ViewModal
                     pdcList.SalesMan = items.SalesMan;
                     pdcList.ReceivedDate = GetDataList.JsonEpochDateToDateTime(items.ReceivedDate, "yyyy-MM-dd");
                     pdcList.VoucherNo = items.VoucherNo;
-                    pdcList.ChequeAmount = float.Parse(items.ChequeAmount).ToString("N");
+                    pdcList.ChequeAmount = double.Parse(items.ChequeAmount, CultureInfo.InvariantCulture).ToString("N");
                     pdcList.ChequeNo = items.ChequeNo;
                     pdcList.MaturityDate = GetDataList.JsonEpochDateToDateTime(items.MaturityDate, "yyyy-MM-dd");
                     pdcList.BankNameYH = items.BankNameYH;
@@ -1429,11 +1446,11 @@ namespace ralveTro.ViewModal
                     mainDispatchData.DriverName = items.DriverName;
                     mainDispatchData.DeliveryType = items.DeliveryType;
                     mainDispatchData.Unit = items.Unit;
-                    mainDispatchData.Quantity = Convert.ToDouble(items.Quantity ?? "0").ToString("N0");
-                    mainDispatchData.Rate = Convert.ToDouble(items.Rate ?? "0.00").ToString("N");
-                    mainDispatchData.Gross = Convert.ToDouble(items.Gross ?? "0.00").ToString("N");
-                    mainDispatchData.VATAmount = Convert.ToDouble(items.VATAmount ?? "0.00").ToString("N");
-                    mainDispatchData.NetAmount = Convert.ToDouble(items.NetAmount ?? "0.00").ToString("N");
+                    mainDispatchData.Quantity = Convert.ToDouble(items.Quantity ?? "0", CultureInfo.InvariantCulture).ToString("N0");
+                    mainDispatchData.Rate = Convert.ToDouble(items.Rate ?? "0.00", CultureInfo.InvariantCulture).ToString("N");
+                    mainDispatchData.Gross = Convert.ToDouble(items.Gross ?? "0.00", CultureInfo.InvariantCulture).ToString("N");
+                    mainDispatchData.VATAmount = Convert.ToDouble(items.VATAmount ?? "0.00", CultureInfo.InvariantCulture).ToString("N");
+                    mainDispatchData.NetAmount = Convert.ToDouble(items.NetAmount ?? "0.00", CultureInfo.InvariantCulture).ToString("N");
                     mainDispatchData.Narration = items.Narration;
                     mainDispatchData.PreparedBy = items.PreparedBy;
                     using (SQLiteConnection conn = new SQLiteConnection(App.DatabasePath))
@@ -1453,9 +1470,9 @@ namespace ralveTro.ViewModal
                 {
                     summaryDispatchDatas.Supplier = items.Supplier;
                     summaryDispatchDatas.Product = items.Product;
-                    summaryDispatchDatas.TotalQuantity = Convert.ToDouble(items.TotalQuantity ?? "0.00").ToString("N");
-                    summaryDispatchDatas.QtyTon = Convert.ToDouble(items.QtyTon ?? "0").ToString("N0");
-                    summaryDispatchDatas.TotalGross = Convert.ToDouble(items.TotalGross ?? "0.00").ToString("N");
+                    summaryDispatchDatas.TotalQuantity = Convert.ToDouble(items.TotalQuantity ?? "0.00", CultureInfo.InvariantCulture).ToString("N");
+                    summaryDispatchDatas.QtyTon = Convert.ToDouble(items.QtyTon ?? "0", CultureInfo.InvariantCulture).ToString("N0");
+                    summaryDispatchDatas.TotalGross = Convert.ToDouble(items.TotalGross ?? "0.00", CultureInfo.InvariantCulture).ToString("N");
                     using (SQLiteConnection conn = new SQLiteConnection(App.DatabasePath))
                     {
                         conn.CreateTable<DispatchEntrySummaryTable>();
