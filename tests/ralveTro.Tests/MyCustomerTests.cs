@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Linq;
 using ralveTro.Server;
 using Xunit;
@@ -42,6 +43,45 @@ namespace ralveTro.Tests
             foreach (var line in new[] { "lblCustomer: Al Noor Building Materials", "CreditLimit: 50,000.00", "CreditDays: 30", "OutStanding: 12,500.00",
                 "AvailBalnce: 37,500.00", "AvgSales: 8,200.00", "CollectionTrgt: 6,000.00" })
                 Assert.Contains("Label " + line, shown);
+        }
+
+        [Fact]
+        public void A_customer_row_the_app_cannot_read_brings_Something_went_wrong_to_the_list_and_to_the_details()
+        {
+            using var phone = new Phone();
+            // Al Noor's average sales is no number (its details cannot read it), Desert Rose's visit state is null (the list cannot)
+            var customers = phone.Data.Get("customers").AsArray();
+            customers.Single(c => (string)c["CustomerId"] == "5001")["AverageSales"] = "";
+            customers.Single(c => (string)c["CustomerId"] == "5003")["IsVisitClosed"] = null;
+            phone.Data.Set("customers", customers);
+            var list = phone.LogInAndOpen("rashid", "rashid123", "My Customer");
+            phone.Run("answer Ok");
+            var details = phone.Run("tap View#1");
+
+            Assert.Contains("[alert] Alert: Something went wrong.Please try again", list);
+            Assert.Contains("[alert] Alert: Something went wrong.Please try again", details);
+        }
+
+        [Fact]
+        public void In_a_comma_decimal_locale_the_cards_and_the_details_show_the_servers_amounts()
+        {
+            var culture = CultureInfo.DefaultThreadCurrentCulture;
+            CultureInfo.DefaultThreadCurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                using var phone = new Phone();
+                var all = phone.LogInAndOpen("rashid", "rashid123", "My Customer");
+                var details = phone.Run("tap View#1");
+
+                Assert.Equal("Al Noor Building Materials | Total Outstanding: 12.500,0 | Collection Target: 6.000,0 | Credit Days: 30", Cards(all)[0]);
+                var shown = details.Split('\n').Select(l => l.Trim()).ToArray();
+                foreach (var (label, amount) in new[] { ("CreditLimit", 50000.0), ("OutStanding", 12500.0), ("AvailBalnce", 37500.0), ("AvgSales", 8200.0), ("CollectionTrgt", 6000.0) })
+                    Assert.Contains($"Label {label}: {amount.ToString("N", new CultureInfo("de-DE"))}", shown);
+            }
+            finally
+            {
+                CultureInfo.DefaultThreadCurrentCulture = culture;
+            }
         }
 
         [Fact]

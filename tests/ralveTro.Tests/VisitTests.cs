@@ -63,6 +63,39 @@ namespace ralveTro.Tests
         }
 
         [Fact]
+        public void A_block_keeps_sales_away_the_salesmans_from_the_customer_shown_again_and_a_cash_customers_from_Add_Items()
+        {
+            using var phone = new Phone();
+            // salesman 3 (rashid) is blocked; Desert Rose (5003) blocks the sales of all for its outstanding invoices
+            var status = phone.Data.Get("salesmanstatus").AsArray();
+            status.Single(s => (string)s["SalesManId"] == "3")["StatusId"] = "2";
+            phone.Data.Set("salesmanstatus", status);
+            var customers = phone.Data.Get("customers").AsArray();
+            customers.Single(c => (string)c["CustomerId"] == "5003")["Message"] = "Some of your cash/credit customers have outstanding invoices.";
+            customers.Single(c => (string)c["CustomerId"] == "5003")["BlockSales"] = "true";
+            phone.Data.Set("customers", customers);
+            phone.LogInAndOpen("rashid", "rashid123", "My Customer", "25.2 55.3");
+            phone.Run("tap View#1");
+            phone.OpenFromDrawer("Ageing Details");
+            var again = phone.Run("back");
+            status = phone.Data.Get("salesmanstatus").AsArray();
+            status.Single(s => (string)s["SalesManId"] == "3")["StatusId"] = "1";
+            phone.Data.Set("salesmanstatus", status);
+            phone.Run("back");
+            var unblocked = phone.Run("tap View#1");
+            var visit = phone.StartSession("sales");
+
+            Assert.StartsWith("== CustomerDetails ", again);
+            Assert.Contains("Sales (disabled)", again);
+            Assert.Contains("Order Over Phone (disabled)", again);
+            // unblocked, he may sell to Al Noor again; Desert Rose still keeps Add Items away
+            Assert.Contains("SfRadioButton sales: ( ) Sales\n", unblocked.Replace("\r", ""));
+            Assert.StartsWith("== DataForm ", visit);
+            Assert.DoesNotContain("[Add Items]", visit);
+            Assert.Contains("[End Session]", visit);
+        }
+
+        [Fact]
         public void End_Session_wants_a_collection_feedback_then_ends_the_visit_and_sends_it_to_the_server()
         {
             using var phone = OpenCustomer(3);

@@ -118,7 +118,6 @@ namespace ralveTro.Views
                     CustomerData = conn.Query<SalesVisitHeaderData>("Select Id,VisitType from SalesVisitHeaderData where Id=" + SalesId.ToString() + "").ToList();
                     if (Convert.ToInt32(CustomerData[0].VisitType) == 0 || Convert.ToInt32(CustomerData[0].VisitType) == 2)
                     {
-                        btnAddItems.IsVisible = true;
                         btnEndSession.IsVisible = true;
                         brdTerms.IsVisible = true;
                         siteNamestk.IsVisible = true;
@@ -380,6 +379,7 @@ namespace ralveTro.Views
                 }
                 catch (Exception ex)
                 {
+                    await DisplayAlert("Alert", "Something went wrong.Please try again", "Ok");
                 }
             }
         }

@@ -5,6 +5,7 @@ using Newtonsoft.Json;
 using Plugin.Geolocator;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Text;
 using System.Net.Http;
 using Xamarin.Forms;
@@ -157,7 +158,7 @@ namespace ralveTro.Views
                         conn.CreateTable<GetQuickFollowupCustomers>();
                         reminders = conn.Query<GetQuickFollowupCustomers>("Select * from GetQuickFollowupCustomers where Id=?", reminderId);
                     }
-                    if (Convert.ToDouble(reminders[0].CollectionTarget) > 0)
+                    if (Convert.ToDouble(reminders[0].CollectionTarget, CultureInfo.InvariantCulture) > 0)
                     {
                         if (collectionFeedback.SelectedItem == null || collectionFeedback.SelectedItem.Equals(""))
                         {
@@ -224,6 +225,7 @@ namespace ralveTro.Views
                             try
                             {
                                 position = await locator.GetPositionAsync(TimeSpan.FromSeconds(20), null, true);
+                                postn = position.Longitude.ToString() + "," + position.Latitude.ToString();
                             }
                             catch (Exception ex)
                             {
@@ -301,6 +303,7 @@ namespace ralveTro.Views
                 catch (Exception e)
                 {
                     UserDialogs.Instance.HideLoading();
+                    await DisplayAlert("Alert", "Something went wrong.Please try again", "Ok");
                 }
             }
         }

@@ -22,7 +22,7 @@ namespace ralveTro.ViewModal
         protected override void OnAttachedTo(BindableObject bindable)
         {
             listView = bindable as SfListView;
-            listView.ItemGenerator = new ItemGenerator(listView);
+            listView.ItemGenerator = new ItemGeneratorExt(listView);
             base.OnAttachedTo(bindable);
         }
 

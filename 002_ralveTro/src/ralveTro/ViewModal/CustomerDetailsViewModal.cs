@@ -2,7 +2,9 @@ using ralveTro.Modal;
 using System;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
+using System.Globalization;
 using System.Runtime.CompilerServices;
+using Xamarin.Forms;
 
 namespace ralveTro.ViewModal
 {
@@ -31,14 +33,14 @@ namespace ralveTro.ViewModal
                                 VisitId = item.VisitId,
                                 CustomerId = item.CustomerId,
                                 Id = item.Id,
-                                CreditLimit = Convert.ToDouble(item.CreditLimit??"0.00").ToString("0.00"),
-                                AvblBalance = Convert.ToDouble(item.AvblBalance ?? "0.00").ToString("0.00"),
-                                TotalOutstanding = Convert.ToDouble(item.TotalOutstanding ?? "0.00").ToString("0.00"),
-                                CollectionTarget = Convert.ToDouble(item.CollectionTarget ?? "0.00").ToString("0.00"),
+                                CreditLimit = Convert.ToDouble(item.CreditLimit??"0.00", CultureInfo.InvariantCulture).ToString("0.00"),
+                                AvblBalance = Convert.ToDouble(item.AvblBalance ?? "0.00", CultureInfo.InvariantCulture).ToString("0.00"),
+                                TotalOutstanding = Convert.ToDouble(item.TotalOutstanding ?? "0.00", CultureInfo.InvariantCulture).ToString("0.00"),
+                                CollectionTarget = Convert.ToDouble(item.CollectionTarget ?? "0.00", CultureInfo.InvariantCulture).ToString("0.00"),
                                 CreditDays = item.CreditDays,
                                 IsPlannedToday = "True",
                                 IsOpenSession = item.IsOpenSession,
-                                AverageSales= Convert.ToDouble(item.AverageSales ?? "0.00").ToString("0.00"),
+                                AverageSales= Convert.ToDouble(item.AverageSales ?? "0.00", CultureInfo.InvariantCulture).ToString("0.00"),
                                 VisitType = item.VisitType,
                                 Message= item.Message,
                             });
@@ -51,14 +53,14 @@ namespace ralveTro.ViewModal
                                 VisitId = item.VisitId,
                                 CustomerId = item.CustomerId,
                                 Id = item.Id,
-                                CreditLimit = Convert.ToDouble(item.CreditLimit ?? "0.00").ToString("0.00"),
-                                AvblBalance = Convert.ToDouble(item.AvblBalance ?? "0.00").ToString("0.00"),
-                                TotalOutstanding = Convert.ToDouble(item.TotalOutstanding ?? "0.00").ToString("0.00"),
-                                CollectionTarget = Convert.ToDouble(item.CollectionTarget ?? "0.00").ToString("0.00"),
+                                CreditLimit = Convert.ToDouble(item.CreditLimit ?? "0.00", CultureInfo.InvariantCulture).ToString("0.00"),
+                                AvblBalance = Convert.ToDouble(item.AvblBalance ?? "0.00", CultureInfo.InvariantCulture).ToString("0.00"),
+                                TotalOutstanding = Convert.ToDouble(item.TotalOutstanding ?? "0.00", CultureInfo.InvariantCulture).ToString("0.00"),
+                                CollectionTarget = Convert.ToDouble(item.CollectionTarget ?? "0.00", CultureInfo.InvariantCulture).ToString("0.00"),
                                 CreditDays = item.CreditDays,
                                 IsPlannedToday = "False",
                                 IsOpenSession = item.IsOpenSession,
-                                AverageSales= Convert.ToDouble(item.AverageSales ?? "0.00").ToString("0.00"),
+                                AverageSales= Convert.ToDouble(item.AverageSales ?? "0.00", CultureInfo.InvariantCulture).ToString("0.00"),
                                 VisitType = item.VisitType,
                                 Message = item.Message,
                             });
@@ -70,6 +72,7 @@ namespace ralveTro.ViewModal
             }
             catch (Exception)
             {
+                Application.Current.MainPage.DisplayAlert("Alert", "Something went wrong.Please try again", "Ok");
             }
         }
 

@@ -5,6 +5,7 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
+using System.Globalization;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using Xamarin.Forms;
@@ -37,8 +38,8 @@ namespace ralveTro.ViewModal
                                     Customer = item.Customer,
                                     CustomerId = item.CustomerId,
                                     Id = item.Id,
-                                    TotalOutstanding = Convert.ToDouble(item.TotalOutstanding ?? "0.00").ToString("0,0.0"),
-                                    CollectionTarget = Convert.ToDouble(item.CollectionTarget ?? "0.00").ToString("0,0.0"),
+                                    TotalOutstanding = Convert.ToDouble(item.TotalOutstanding ?? "0.00", CultureInfo.InvariantCulture).ToString("0,0.0"),
+                                    CollectionTarget = Convert.ToDouble(item.CollectionTarget ?? "0.00", CultureInfo.InvariantCulture).ToString("0,0.0"),
                                     CreditDays = item.CreditDays,
                                     IsPlannedToday = "#D5842C",
                                     IsOpenSession = item.IsOpenSession
@@ -50,8 +51,8 @@ namespace ralveTro.ViewModal
                                     Customer = item.Customer,
                                     CustomerId = item.CustomerId,
                                     Id = item.Id,
-                                    TotalOutstanding = Convert.ToDouble(item.TotalOutstanding ?? "0.00").ToString("0,0.0"),
-                                    CollectionTarget = Convert.ToDouble(item.CollectionTarget ?? "0.00").ToString("0,0.0"),
+                                    TotalOutstanding = Convert.ToDouble(item.TotalOutstanding ?? "0.00", CultureInfo.InvariantCulture).ToString("0,0.0"),
+                                    CollectionTarget = Convert.ToDouble(item.CollectionTarget ?? "0.00", CultureInfo.InvariantCulture).ToString("0,0.0"),
                                     CreditDays = item.CreditDays,
                                     IsPlannedToday = "#3c3c3b",
                                     IsOpenSession = item.IsOpenSession
@@ -66,9 +67,9 @@ namespace ralveTro.ViewModal
                                 Customer = item.Customer,
                                 CustomerId = item.CustomerId,
                                 Id = item.Id,
-                                TotalOutstanding = Convert.ToDouble(item.TotalOutstanding ?? "0.00").ToString("0,0.0"),
+                                TotalOutstanding = Convert.ToDouble(item.TotalOutstanding ?? "0.00", CultureInfo.InvariantCulture).ToString("0,0.0"),
                                
-                                CollectionTarget = Convert.ToDouble(item.CollectionTarget ?? "0.00").ToString("0,0.0"),
+                                CollectionTarget = Convert.ToDouble(item.CollectionTarget ?? "0.00", CultureInfo.InvariantCulture).ToString("0,0.0"),
                                 CreditDays = item.CreditDays,
                                 IsPlannedToday = "#c00d0d",
                                 IsOpenSession = item.IsOpenSession
@@ -81,6 +82,7 @@ namespace ralveTro.ViewModal
             }
             catch (Exception)
             {
+                Application.Current.MainPage.DisplayAlert("Alert", "Something went wrong.Please try again", "Ok");
             }
 
 

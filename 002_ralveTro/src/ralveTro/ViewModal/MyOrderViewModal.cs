@@ -1,6 +1,7 @@
 using ralveTro.Modal;
 using System;
 using System.Collections.ObjectModel;
+using Xamarin.Forms;
 
 namespace ralveTro.ViewModal
 {
@@ -18,6 +19,7 @@ namespace ralveTro.ViewModal
             }
             catch (Exception)
             {
+                Application.Current.MainPage.DisplayAlert("Alert", "Something went wrong.Please try again", "Ok");
             }
         }
 

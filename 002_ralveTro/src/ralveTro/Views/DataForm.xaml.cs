@@ -87,6 +87,7 @@ namespace ralveTro.Views
             }
             catch (Exception)
             {
+                await DisplayAlert("Alert", "Something went wrong.Please try again", "Ok");
             }
         }
     }

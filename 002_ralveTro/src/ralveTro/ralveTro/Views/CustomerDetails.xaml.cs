@@ -44,6 +44,7 @@ namespace ralveTro.Views
         {
           try
             {
+                GeneralUrls.SalesManaBlockStatus = "";
                 using (SQLiteConnection conn = new SQLiteConnection(App.DatabasePath, true))
                 {
                     conn.CreateTable<CTypeData>();
@@ -103,17 +104,17 @@ namespace ralveTro.Views
                 {
                     blkImg.IsVisible = false;
                     stkMsg.IsVisible = false;
-                    sales.IsEnabled = true;
-                    phone.IsEnabled = true;
+                    sales.IsEnabled = GeneralUrls.SalesManaBlockStatus != "2";
+                    phone.IsEnabled = GeneralUrls.SalesManaBlockStatus != "2";
                 }
                 lblMessage.Text = custDetailsViewModal.Items[0].Message;
                 lblCustomer.Text = custDetailsViewModal.Items[0].Customer;
-                CreditLimit.Text = float.Parse(custDetailsViewModal.Items[0].CreditLimit == null ? "0.00" : custDetailsViewModal.Items[0].CreditLimit).ToString("N");
+                CreditLimit.Text = double.Parse(custDetailsViewModal.Items[0].CreditLimit == null ? "0.00" : custDetailsViewModal.Items[0].CreditLimit).ToString("N");
                 CreditDays.Text = custDetailsViewModal.Items[0].CreditDays;
-                OutStanding.Text = float.Parse(custDetailsViewModal.Items[0].TotalOutstanding == null ? "0.00" : custDetailsViewModal.Items[0].TotalOutstanding).ToString("N");
-                AvailBalnce.Text = float.Parse(custDetailsViewModal.Items[0].AvblBalance == null ? "0.00" : custDetailsViewModal.Items[0].AvblBalance).ToString("N");
-                AvgSales.Text = float.Parse(custDetailsViewModal.Items[0].AverageSales == null ? "0.00" : custDetailsViewModal.Items[0].AverageSales).ToString("N");
-                CollectionTrgt.Text = float.Parse(custDetailsViewModal.Items[0].CollectionTarget == null ? "0.00" : custDetailsViewModal.Items[0].CollectionTarget).ToString("N");
+                OutStanding.Text = double.Parse(custDetailsViewModal.Items[0].TotalOutstanding == null ? "0.00" : custDetailsViewModal.Items[0].TotalOutstanding).ToString("N");
+                AvailBalnce.Text = double.Parse(custDetailsViewModal.Items[0].AvblBalance == null ? "0.00" : custDetailsViewModal.Items[0].AvblBalance).ToString("N");
+                AvgSales.Text = double.Parse(custDetailsViewModal.Items[0].AverageSales == null ? "0.00" : custDetailsViewModal.Items[0].AverageSales).ToString("N");
+                CollectionTrgt.Text = double.Parse(custDetailsViewModal.Items[0].CollectionTarget == null ? "0.00" : custDetailsViewModal.Items[0].CollectionTarget).ToString("N");
                 GeneralUrls.CollectionTarget= custDetailsViewModal.Items[0].CollectionTarget;
                 if (Convert.ToInt32(custDetailsViewModal.Items[0].IsOpenSession) == 0)
                 {
