@@ -41,5 +41,21 @@ namespace ralveTro.Tests
             // 5 x 22.00 (Tile Adhesive's rate) = 110.00
             Assert.Contains("Entry txtGross: 110 (disabled)", cart);
         }
+
+        [Fact]
+        public void A_cleared_rate_goes_back_to_the_original_rate()
+        {
+            using var phone = new Phone();
+            phone.StartSalesVisit();   // Al Noor Building Materials
+
+            var cleared = phone.Run("type Entry#3");   // the third row's rate: Tile Adhesive 20kg at 22.00 (data.json products)
+            var back = phone.Run("answer Ok");
+            phone.Run("tap plus.png#3");
+            var cart = phone.Run("tap Continue Checkout");
+
+            Assert.Contains("[alert] Alert: Can't apply rate less than original rate (AED:22.00)", cleared);
+            Assert.Contains("Entry: 22.00", back);
+            Assert.Contains("Entry txtGross: 22 (disabled)", cart);   // 1 x 22.00
+        }
     }
 }

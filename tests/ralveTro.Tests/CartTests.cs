@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text.Json.Nodes;
@@ -139,6 +140,34 @@ namespace ralveTro.Tests
             Assert.Equal(("5003", "B2C3D4E5-F607-4819-8A2B-3C4D5E6F7083", "Owner back next week", reminder, "3400.00", "55.3,25.2"),
                 (ServerData.Text(visit, "CustomerId"), ServerData.Text(visit, "FeedbackId"), ServerData.Text(visit, "PaymentRemarks"),
                  ServerData.Text(visit, "PaymentReminderOn"), ServerData.Text(visit, "CollectionTarget"), ServerData.Text(visit, "PositionCoordinates")));
+        }
+
+        [Fact]
+        public void In_a_comma_decimal_locale_the_cart_sums_the_server_rates_and_a_rate_below_the_original_goes_back()
+        {
+            var culture = CultureInfo.DefaultThreadCurrentCulture;
+            CultureInfo.DefaultThreadCurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                using var phone = new Phone();
+                phone.StartSalesVisit();   // Al Noor Building Materials
+                var below = phone.Run("type Entry#1 17.00");   // cement's rate, 18.50 in data.json products
+                phone.Run("answer Ok");
+                phone.Run("tap plus.png");
+                phone.Run("tap plus.png");
+
+                var cart = phone.Run("tap Continue Checkout");
+
+                // 2 x 18.50 = 37.00, VAT 5 % 1.85, net 38.85, shown in de-DE
+                Assert.Contains("[alert] Alert: Can't apply rate less than original rate (AED:18.50)", below);
+                Assert.Contains("Entry txtGross: 37 (disabled)", cart);
+                Assert.Contains("Entry txtVat: 1,85 (disabled)", cart);
+                Assert.Contains("Entry txtNet: 38,85 (disabled)", cart);
+            }
+            finally
+            {
+                CultureInfo.DefaultThreadCurrentCulture = culture;
+            }
         }
     }
 }

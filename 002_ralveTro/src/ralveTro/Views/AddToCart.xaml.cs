@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Text;
 using System.Collections.ObjectModel;
@@ -65,7 +66,7 @@ namespace ralveTro.Views
                             Name = data.Name,
                             Rate = data.Rate,
                             IsRateEditable = data.IsRateEditable,
-                            OriginalRate = data.Rate,
+                            OriginalRate = data.OriginalRate,
                             Image = data.Image,
                             Quantity = data.Quantity ?? "0",
                             Colors = data.Colors,
@@ -575,7 +576,7 @@ namespace ralveTro.Views
             Label originalRate = (Label)(sa).Children[4]; 
             Label Id = (Label)((StackLayout)((StackLayout)((Layout<View>)sa).Parent).Children[3]).Children[0];
             var val = originalRate.Text;
-            if (float.Parse(nostas.Text)< float.Parse(originalRate.Text))
+            if (!double.TryParse(nostas.Text, NumberStyles.Float, CultureInfo.InvariantCulture, out double rate) || rate < double.Parse(originalRate.Text, CultureInfo.InvariantCulture))
             {
                 DisplayAlert("Alert", "Can't apply rate less than original rate (AED:" + originalRate.Text + ")", "Ok");
                 nostas.Text = originalRate.Text;

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.Globalization;
 using System.Linq;
 using Plugin.Media;
 using Plugin.Media.Abstractions;
@@ -69,8 +70,8 @@ namespace ralveTro.Views
                     {
                       conn.CreateTable<PackagesList>();
                       var discPer = conn.Query<PackagesList>("select DiscountPercentage from PackagesList where BoolVal=1").ToList();
-                      float sumFilter = filter.Sum(item => (Convert.ToInt32(item.Quantity) * float.Parse(item.Rate)));
-                      float sumBonus = bonus.Sum(item => (Convert.ToInt32(item.Quantity) * float.Parse(item.Rate)));
+                      double sumFilter = filter.Sum(item => (Convert.ToInt32(item.Quantity) * double.Parse(item.Rate, CultureInfo.InvariantCulture)));
+                      double sumBonus = bonus.Sum(item => (Convert.ToInt32(item.Quantity) * double.Parse(item.Rate, CultureInfo.InvariantCulture)));
 
                       double dicountPer = discPer[0].DiscountPercentage;
                       double discountPayout = sumFilter * dicountPer / 100;
@@ -102,15 +103,15 @@ namespace ralveTro.Views
 
                       foreach (var items in bonus)
                       {
-                        double discountRate = discountPayout / sumBonus * (Convert.ToInt32(items.Quantity) * float.Parse(items.Rate)) / Convert.ToInt32(items.Quantity);
-                        double newRate = float.Parse(items.Rate) - discountRate;
+                        double discountRate = discountPayout / sumBonus * (Convert.ToInt32(items.Quantity) * double.Parse(items.Rate, CultureInfo.InvariantCulture)) / Convert.ToInt32(items.Quantity);
+                        double newRate = double.Parse(items.Rate, CultureInfo.InvariantCulture) - discountRate;
 
                         Items.Add(new NorsazoProductLists()
                         {
                           MasterId = items.MasterId,
                           AvailableStock = items.AvailableStock,
                           Name = items.Name,
-                          Rate = Math.Round(newRate, 2).ToString(),
+                          Rate = Math.Round(newRate, 2).ToString(CultureInfo.InvariantCulture),
                           Image = items.Image,
                           Quantity = items.Quantity,
                           Colors = items.Colors,
@@ -213,17 +214,17 @@ namespace ralveTro.Views
                       {
                         conn.CreateTable<PackagesList>();
                         var discPer = conn.Query<PackagesList>("select DiscountPercentage from PackagesList where BoolVal=1").ToList();
-                        float sumFilter = filter.Sum(item => (Convert.ToInt32(item.Quantity) * float.Parse(item.Rate)));
-                        float sumBonus = bonus.Sum(item => (Convert.ToInt32(item.Quantity) * float.Parse(item.Rate)));
+                        double sumFilter = filter.Sum(item => (Convert.ToInt32(item.Quantity) * double.Parse(item.Rate, CultureInfo.InvariantCulture)));
+                        double sumBonus = bonus.Sum(item => (Convert.ToInt32(item.Quantity) * double.Parse(item.Rate, CultureInfo.InvariantCulture)));
 
                         double dicountPer = discPer[0].DiscountPercentage;
                         double discountPayout = sumFilter * dicountPer / 100;
 
                         foreach (var items in bonus)
                         {
-                          double discountRate = discountPayout / sumBonus * (Convert.ToInt32(lblItemQty.Text) * float.Parse(items.Rate)) / Convert.ToInt32(lblItemQty.Text);
-                          double newRate = float.Parse(items.Rate) - discountRate;
-                          Items.Where(w => w.Id == items.Id).ToList().ForEach(f => { f.Rate = Math.Round(newRate, 2).ToString(); });
+                          double discountRate = discountPayout / sumBonus * (Convert.ToInt32(lblItemQty.Text) * double.Parse(items.Rate, CultureInfo.InvariantCulture)) / Convert.ToInt32(lblItemQty.Text);
+                          double newRate = double.Parse(items.Rate, CultureInfo.InvariantCulture) - discountRate;
+                          Items.Where(w => w.Id == items.Id).ToList().ForEach(f => { f.Rate = Math.Round(newRate, 2).ToString(CultureInfo.InvariantCulture); });
                           Items.Where(w => w.Id == items.Id).ToList().ForEach(f => { f.Discount = Math.Round(discountRate, 2).ToString(); });
                         }
                       }
@@ -275,17 +276,17 @@ namespace ralveTro.Views
                         {
                           conn.CreateTable<PackagesList>();
                           var discPer = conn.Query<PackagesList>("select DiscountPercentage from PackagesList where BoolVal=1").ToList();
-                          float sumFilter = filter.Sum(item => (Convert.ToInt32(item.Quantity) * float.Parse(item.Rate)));
-                          float sumBonus = bonus.Sum(item => (Convert.ToInt32(item.Quantity) * float.Parse(item.Rate)));
+                          double sumFilter = filter.Sum(item => (Convert.ToInt32(item.Quantity) * double.Parse(item.Rate, CultureInfo.InvariantCulture)));
+                          double sumBonus = bonus.Sum(item => (Convert.ToInt32(item.Quantity) * double.Parse(item.Rate, CultureInfo.InvariantCulture)));
 
                           double dicountPer = discPer[0].DiscountPercentage;
                           double discountPayout = sumFilter * dicountPer / 100;
 
                           foreach (var items in bonus)
                           {
-                            double discountRate = discountPayout / sumBonus * (Convert.ToInt32(lblItemQty.Text) * float.Parse(items.Rate)) / Convert.ToInt32(lblItemQty.Text);
-                            double newRate = float.Parse(items.Rate) - discountRate;
-                            Items.Where(w => w.Id == items.Id).ToList().ForEach(f => { f.Rate = Math.Round(newRate, 2).ToString(); });
+                            double discountRate = discountPayout / sumBonus * (Convert.ToInt32(lblItemQty.Text) * double.Parse(items.Rate, CultureInfo.InvariantCulture)) / Convert.ToInt32(lblItemQty.Text);
+                            double newRate = double.Parse(items.Rate, CultureInfo.InvariantCulture) - discountRate;
+                            Items.Where(w => w.Id == items.Id).ToList().ForEach(f => { f.Rate = Math.Round(newRate, 2).ToString(CultureInfo.InvariantCulture); });
                             Items.Where(w => w.Id == items.Id).ToList().ForEach(f => { f.Discount = Math.Round(discountRate, 2).ToString(); });
                           }
                         }
@@ -293,7 +294,7 @@ namespace ralveTro.Views
                     } 
                 }
                 
-                if (!IsItemQty.Equals("1"))
+                if (!IsItemQty.Equals("1") && !IsItemQty.Equals("0"))
                  {
                     if (Convert.ToInt32(lblTypeId.Text) == 2)
                     {
@@ -323,17 +324,17 @@ namespace ralveTro.Views
                         {
                           conn.CreateTable<PackagesList>();
                           var discPer = conn.Query<PackagesList>("select DiscountPercentage from PackagesList where BoolVal=1").ToList();
-                          float sumFilter = filter.Sum(item => (Convert.ToInt32(item.Quantity) * float.Parse(item.Rate)));
-                          float sumBonus = bonus.Sum(item => (Convert.ToInt32(item.Quantity) * float.Parse(item.Rate)));
+                          double sumFilter = filter.Sum(item => (Convert.ToInt32(item.Quantity) * double.Parse(item.Rate, CultureInfo.InvariantCulture)));
+                          double sumBonus = bonus.Sum(item => (Convert.ToInt32(item.Quantity) * double.Parse(item.Rate, CultureInfo.InvariantCulture)));
 
                           double dicountPer = discPer[0].DiscountPercentage;
                           double discountPayout = sumFilter * dicountPer / 100;
 
                           foreach (var items in bonus)
                           {
-                            double discountRate = discountPayout / sumBonus * (Convert.ToInt32(lblItemQty.Text) * float.Parse(items.Rate)) / Convert.ToInt32(lblItemQty.Text);
-                            double newRate = float.Parse(items.Rate) - discountRate;
-                            Items.Where(w => w.Id == items.Id).ToList().ForEach(f => { f.Rate = Math.Round(newRate, 2).ToString(); });
+                            double discountRate = discountPayout / sumBonus * (Convert.ToInt32(lblItemQty.Text) * double.Parse(items.Rate, CultureInfo.InvariantCulture)) / Convert.ToInt32(lblItemQty.Text);
+                            double newRate = double.Parse(items.Rate, CultureInfo.InvariantCulture) - discountRate;
+                            Items.Where(w => w.Id == items.Id).ToList().ForEach(f => { f.Rate = Math.Round(newRate, 2).ToString(CultureInfo.InvariantCulture); });
                             Items.Where(w => w.Id == items.Id).ToList().ForEach(f => { f.Discount = Math.Round(discountRate, 2).ToString(); });
                           }
                         }
@@ -356,7 +357,7 @@ namespace ralveTro.Views
                 {
                     if(!string.IsNullOrWhiteSpace(items.Quantity.ToString()) && Convert.ToInt32(items.Quantity) != 0)
                     {
-                    grossValue = grossValue + (Convert.ToDouble(items.Rate) * Convert.ToInt32(items.Quantity));
+                    grossValue = grossValue + (Convert.ToDouble(items.Rate, CultureInfo.InvariantCulture) * Convert.ToInt32(items.Quantity));
                   }
                 }
 
@@ -376,15 +377,15 @@ namespace ralveTro.Views
                     {
                       conn.CreateTable<PackagesList>();
                       var discPer = conn.Query<PackagesList>("select DiscountPercentage from PackagesList where BoolVal=1").ToList();
-                      float sumFilter = filter.Sum(item => (Convert.ToInt32(item.Quantity) * float.Parse(item.Rate)));
-                      float sumBonus = bonus.Sum(item => (Convert.ToInt32(item.Quantity) * float.Parse(item.Rate)));
+                      double sumFilter = filter.Sum(item => (Convert.ToInt32(item.Quantity) * double.Parse(item.Rate, CultureInfo.InvariantCulture)));
+                      double sumBonus = bonus.Sum(item => (Convert.ToInt32(item.Quantity) * double.Parse(item.Rate, CultureInfo.InvariantCulture)));
 
                       double dicountPer = discPer[0].DiscountPercentage;
                       double discountPayout = sumFilter * dicountPer / 100;
 
                       foreach (var items in bonus)
                       {
-                        double discountRate = discountPayout / sumBonus * (Convert.ToInt32(items.Quantity) * float.Parse(items.Rate)) / Convert.ToInt32(items.Quantity);
+                        double discountRate = discountPayout / sumBonus * (Convert.ToInt32(items.Quantity) * double.Parse(items.Rate, CultureInfo.InvariantCulture)) / Convert.ToInt32(items.Quantity);
 
                         disVal = disVal + (discountRate* Convert.ToInt32(items.Quantity));
                       }
@@ -750,7 +751,7 @@ namespace ralveTro.Views
                 }
                 catch(Exception ex)
                 {
-                
+                    await DisplayAlert("Alert", "Something went wrong.Please try again", "Ok");
                 }
             }
         }
@@ -766,7 +767,7 @@ namespace ralveTro.Views
             Syncfusion.XForms.ComboBox.SfComboBox reasonComboBox = (Syncfusion.XForms.ComboBox.SfComboBox)sender;
             SubCategoryReason res = (SubCategoryReason)reasonComboBox.SelectedItem;
             
-            reason.Where(x => x.Id == res.Id && x.CatId==res.CatId).ToList().ForEach(s => { s.IsSelected = true; });
+            reason.Where(x => x.CatId==res.CatId).ToList().ForEach(s => { s.IsSelected = s.Id == res.Id; });
 
             var lblId = (Label)((Grid)reasonComboBox.Parent).Children[0];
             SubCategoryLists.Where(x => x.Id == Convert.ToInt32(lblId.Text)).ToList().ForEach(s => { s.IsChanged = true; });
