@@ -239,7 +239,9 @@ public static class ServerHost
     // The data a running app serves; changes are seen by the next request.
     public static ServerData Data(WebApplication app) => app.Services.GetRequiredService<ServerData>();
 
-    static string[] Segments(HttpRequest req) => ((req.RouteValues["args"] as string) ?? "").Split('/');
+    // The path's segments as sent: Kestrel unescapes the path but for "%2F", an escaped '/' within a segment.
+    static string[] Segments(HttpRequest req) =>
+        ((req.RouteValues["args"] as string) ?? "").Split('/').Select(s => s.Replace("%2F", "/", StringComparison.OrdinalIgnoreCase)).ToArray();
 
     static IResult Answer(ServerData data, Route route, string[] p)
     {

@@ -60,6 +60,56 @@ namespace ralveTro.Tests
             Assert.Equal(("4", "33", "Khalifa City"), (ServerData.Text(kept, "SalesManId"), ServerData.Text(kept, "AreaID"), ServerData.Text(kept, "Area")));
         }
 
+        [Fact]
+        public void Both_add_customer_forms_say_so_when_the_server_is_down_and_an_RP_area_keeps_a_slash_in_its_name()
+        {
+            // with the server down: a new area, then the customer saved; what each shows
+            static (string Area, string Customer) Down(Phone phone)
+            {
+                phone.StopServer();
+                phone.Run("tap plus.png");
+                var area = phone.Run("answer Karama");
+                phone.Run("answer Ok");
+                return (area, phone.Run("tap Save Customer"));
+            }
+
+            string picked, rpArea;
+            (string Area, string Customer) rpDown, down;
+            using (var phone = new Phone())
+            {
+                phone.LogInAndOpen("imran", "imran123", "My Customer");
+                FillRpCustomer(phone, "Palm Marine Works");
+                phone.Run("tap plus.png");
+                phone.Run("answer Marina / Phase 2");
+                phone.Run("answer Ok");
+                picked = phone.Run("pick area Marina / Phase 2");
+                rpArea = string.Join(",", phone.Data.Rows("rpareas", r => ServerData.Text(r, "MasterId") == "33")
+                    .Select(r => ServerData.Text(r, "Name") + "|" + ServerData.Text(r, "RegionId")));
+                rpDown = Down(phone);
+            }
+            using (var phone = new Phone())
+            {
+                phone.LogInAndOpen("rashid", "rashid123", "My Customer");
+                phone.Run("tap addCust");
+                foreach (var field in new[] { "txtname Palm Works", "contactPerson Omar", "email omar@palm.ae", "mobileNo 0501234567",
+                    "telephone 042345678", "fax 042345679" })
+                    phone.Run("type " + field);
+                phone.Run("pick region Dubai");
+                phone.Run("pick area Deira");
+                phone.Run("pick plannedFrom Monday 1");
+                down = Down(phone);
+            }
+
+            // data.json rpregions: Abu Dhabi is 22; the new area the next after rpareas 31 and 32
+            Assert.Contains("SfAutoComplete area [Select Area]: Marina / Phase 2", picked);
+            Assert.Equal("Marina / Phase 2|22", rpArea);
+            foreach (var screen in new[] { rpDown.Area, rpDown.Customer, down.Area, down.Customer })
+            {
+                Assert.Contains("[alert] Alert: Something went wrong.Please try again", screen);
+                Assert.DoesNotContain("(loading", screen);
+            }
+        }
+
         static void FillRpCustomer(Phone phone, string name)
         {
             phone.Run("tap addCust");

@@ -67,6 +67,10 @@ namespace ralveTro.Tests
             Assert.Contains($"(opened: {GeneralUrls.service_domain}Files/9002tds.pdf)", screen);
             Assert.DoesNotContain("[alert]", screen);
             Assert.DoesNotContain("Image: ", phone.Run("pick autoComplete Tile Adhesive 20kg").Split("ListView itemListView")[1]);
+            // with the server down the file is not called missing
+            phone.Run("pick autoComplete Steel Rebar 12mm");
+            phone.StopServer();
+            Assert.Contains("[alert] Alert: Something went wrong.Please try again", phone.Run("tap tds.png"));
         }
     }
 }

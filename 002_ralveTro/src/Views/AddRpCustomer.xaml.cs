@@ -80,21 +80,29 @@ namespace ralveTro.Views
                 if (res.Ok && !string.IsNullOrWhiteSpace(res.Text))
                 {
                     UserDialogs.Instance.ShowLoading("Syncing Data...");
-                    string responseData = await client.GetStringAsync(GeneralUrls.create_rparea_url + "/" + res.Text + "/" + reg + "/" + GeneralUrls.LogUserId + "/" + GeneralUrls.LogCType);
-                    var areas = JsonConvert.DeserializeObject<CreateRpAreaOutput>(responseData).CreateRpAreaResult;
-                    var newAreas = JsonConvert.DeserializeObject<List<CreateArea>>(areas);
-                    if (newAreas[0].Result.Equals("Success"))
+                    try
                     {
-                        await DisplayAlert("New Area", "Successfully created new area", "Ok");
-                        await _datas.GetRpArea();
-                        getRpArea();
-                        area.SelectedItem = null;
+                        string responseData = await client.GetStringAsync(GeneralUrls.create_rparea_url + "/" + Uri.EscapeDataString(res.Text) + "/" + reg + "/" + GeneralUrls.LogUserId + "/" + GeneralUrls.LogCType);
+                        var areas = JsonConvert.DeserializeObject<CreateRpAreaOutput>(responseData).CreateRpAreaResult;
+                        var newAreas = JsonConvert.DeserializeObject<List<CreateArea>>(areas);
+                        if (newAreas[0].Result.Equals("Success"))
+                        {
+                            await DisplayAlert("New Area", "Successfully created new area", "Ok");
+                            await _datas.GetRpArea();
+                            getRpArea();
+                            area.SelectedItem = null;
+                        }
+                        else
+                        {
+                            await DisplayAlert("New Area", "Duplicate area: An area with this same name already exists in Focus", "Ok");
+                        }
+                        UserDialogs.Instance.HideLoading();
                     }
-                    else
+                    catch (Exception)
                     {
-                        await DisplayAlert("New Area", "Duplicate area: An area with this same name already exists in Focus", "Ok");
+                        UserDialogs.Instance.HideLoading();
+                        await DisplayAlert("Alert", "Something went wrong.Please try again", "Ok");
                     }
-                    UserDialogs.Instance.HideLoading();
                 }
                 else
                 {
@@ -119,7 +127,7 @@ namespace ralveTro.Views
             Navigation.PopModalAsync();
         }
 
-        void BtnAddCustomer_Clicked(object sender, EventArgs e)
+        async void BtnAddCustomer_Clicked(object sender, EventArgs e)
         {
             string vm = "";
             if (txtcname.Text == null || txtcname.Text.Equals(""))
@@ -195,25 +203,32 @@ namespace ralveTro.Views
 
                 RpCreateCustomer rpdata = new RpCreateCustomer() { SalesManId = GeneralUrls.LogSalesManId, CustomerName = custName, SAL_Name1YH = salesName1, SAL_Number1YH = salesNumber1, SAL_Email1YH = salesEmail1, SAL_Name2YH = salesName2 == null ? "" : salesName2, SAL_Number2YH = salesNumber2 == null ? "" : salesNumber2, SAL_Email2YH = salesEmail2 == null ? "" : salesEmail2, COL_Name1YH = collectionName1, COL_Number1YH = collectionNumber1, COL_Email1YH = collectionEmail1, COL_Name2YH = collectionName2 == null ? "" : collectionName2, COL_Number2YH = collectionNumber2 == null ? "" : collectionNumber2, COL_Email2YH = collectionEmail2 == null ? "" : collectionEmail2, EmirateID = emirate, AreaID = areavalue, ddlWeekDay = weekday1, ddlWeekDayValue = weekday1Value, ddlWeekDay1 = weekday2, ddlWeekDay1Value = vm, Ctype = GeneralUrls.LogCType };
                 string ckjs = JsonConvert.SerializeObject(rpdata);
-                HttpResponseMessage response = client.PostAsync(GeneralUrls.create_rpcustomer_url, new StringContent(ckjs, Encoding.UTF8, "application/json")).Result;
-                if (response.IsSuccessStatusCode)
+                try
                 {
-                    string responseData = response.Content.ReadAsStringAsync().Result.ToString();
-                    var cust = JsonConvert.DeserializeObject<CreateRpCustomerOutput>(responseData).CreateRpCustomerResult;
-                    var newCust = JsonConvert.DeserializeObject<List<CreateArea>>(cust);
-                    if (newCust[0].Result.Equals("Success"))
+                    HttpResponseMessage response = await client.PostAsync(GeneralUrls.create_rpcustomer_url, new StringContent(ckjs, Encoding.UTF8, "application/json"));
+                    if (response.IsSuccessStatusCode)
                     {
-                        DisplayAlert("New Customer", "Successfully created new customer,Please synchronize the data from menu", "Ok");
-                        Navigation.PopModalAsync();
+                        string responseData = (await response.Content.ReadAsStringAsync()).ToString();
+                        var cust = JsonConvert.DeserializeObject<CreateRpCustomerOutput>(responseData).CreateRpCustomerResult;
+                        var newCust = JsonConvert.DeserializeObject<List<CreateArea>>(cust);
+                        if (newCust[0].Result.Equals("Success"))
+                        {
+                            DisplayAlert("New Customer", "Successfully created new customer,Please synchronize the data from menu", "Ok");
+                            Navigation.PopModalAsync();
+                        }
+                        else if (newCust[0].Result.Equals("Duplicate"))
+                        {
+                            DisplayAlert("New Customer", "Duplicate customer name, A customer with same name already exists in Focus", "Ok");
+                        }
+                        else
+                        {
+                            DisplayAlert("New Customer", "Error occured while creating new customer", "Ok");
+                        }
                     }
-                    else if (newCust[0].Result.Equals("Duplicate"))
-                    {
-                        DisplayAlert("New Customer", "Duplicate customer name, A customer with same name already exists in Focus", "Ok");
-                    }
-                    else
-                    {
-                        DisplayAlert("New Customer", "Error occured while creating new customer", "Ok");
-                    }
+                }
+                catch (Exception)
+                {
+                    await DisplayAlert("Alert", "Something went wrong.Please try again", "Ok");
                 }
             }
         }

@@ -203,17 +203,24 @@ namespace ralveTro.Views
 
 		public async void DownloadFile(string FileName)
 		{
-			if (IsValidUrl(FileName))
+			try
 			{
-				Device.OpenUri(new Uri(FileName));
+				if (await IsValidUrl(FileName))
+				{
+					Device.OpenUri(new Uri(FileName));
+				}
+				else
+				{
+					await DisplayAlert("File Status", "File not exists", "Ok");
+				}
 			}
-			else
+			catch (Exception)
 			{
-				await DisplayAlert("File Status", "File not exists", "Ok");
+				await DisplayAlert("Alert", "Something went wrong.Please try again", "Ok");
 			}
 		}
 
-		public bool IsValidUrl(string url)
+		public async Task<bool> IsValidUrl(string url)
 		{
 			try
 			{
@@ -222,14 +229,14 @@ namespace ralveTro.Views
 				request.Timeout = 5000; // Timeout set to 5 seconds
 				request.Method = "HEAD"; // Get only the header information -- no need to download any content
 
-				using (var response = (System.Net.HttpWebResponse)request.GetResponse())
+				using (var response = (System.Net.HttpWebResponse)await request.GetResponseAsync())
 				{
 					var status = response.StatusCode;
 					response.Close();
 					return (status == System.Net.HttpStatusCode.OK);
 				}
 			}
-			catch (Exception)
+			catch (System.Net.WebException ex) when (ex.Response != null)
 			{
 				return false;
 			}

@@ -84,25 +84,33 @@ namespace ralveTro.Views
                 {
                     Acr.UserDialogs.UserDialogs.Instance.ShowLoading("Syncing Data...");
 
-                    var content = await client.GetStringAsync(GeneralUrls.create_area_url + "/" + Uri.EscapeDataString(result.Text) + "/" + reg);
-                    var foodItems = JsonConvert.DeserializeObject<CreateAreaOutput>(content);
-                    var nnn = foodItems.CreateAreaResult;
-                    var l = JsonConvert.DeserializeObject<List<CreateArea>>(nnn);
-
-                    if (l[0].Result.Equals("Success"))
+                    try
                     {
-                        await DisplayAlert("New Area", "Successfully created new area", "Ok");
+                        var content = await client.GetStringAsync(GeneralUrls.create_area_url + "/" + Uri.EscapeDataString(result.Text) + "/" + reg);
+                        var foodItems = JsonConvert.DeserializeObject<CreateAreaOutput>(content);
+                        var nnn = foodItems.CreateAreaResult;
+                        var l = JsonConvert.DeserializeObject<List<CreateArea>>(nnn);
 
-                        await _datas.GetArea();
-                        getArea();
-                        area.SelectedItem = null;
+                        if (l[0].Result.Equals("Success"))
+                        {
+                            await DisplayAlert("New Area", "Successfully created new area", "Ok");
+
+                            await _datas.GetArea();
+                            getArea();
+                            area.SelectedItem = null;
+                        }
+                        else
+                        {
+                            await DisplayAlert("New Area", "Duplicate area: An area with this same name already exists in Focus", "Ok");
+                        }
+
+                        Acr.UserDialogs.UserDialogs.Instance.HideLoading();
                     }
-                    else
+                    catch (Exception)
                     {
-                        await DisplayAlert("New Area", "Duplicate area: An area with this same name already exists in Focus", "Ok");
+                        Acr.UserDialogs.UserDialogs.Instance.HideLoading();
+                        await DisplayAlert("Alert", "Something went wrong.Please try again", "Ok");
                     }
-
-                    Acr.UserDialogs.UserDialogs.Instance.HideLoading();
                 }
                 else
                 {
@@ -127,7 +135,7 @@ namespace ralveTro.Views
             Navigation.PopModalAsync();
         }
 
-        private void BtnAddCustomer_Clicked(object sender, EventArgs e)
+        private async void BtnAddCustomer_Clicked(object sender, EventArgs e)
         {
             string days1 = "", days2, days1Id, days2Id = "";
 
@@ -226,25 +234,32 @@ namespace ralveTro.Views
             });
 
             var content = new StringContent(json, Encoding.UTF8, "application/json");
-            var statuscode = client.PostAsync(GeneralUrls.create_customer_url, content).Result;
-            if (statuscode.IsSuccessStatusCode)
+            try
             {
-                var cusrecord = JsonConvert.DeserializeObject<CreateCustomerOutput>(statuscode.Content.ReadAsStringAsync().Result.ToString());
-                var record = JsonConvert.DeserializeObject<List<CreateArea>>(cusrecord.CreateCustomerResult);
+                var statuscode = await client.PostAsync(GeneralUrls.create_customer_url, content);
+                if (statuscode.IsSuccessStatusCode)
+                {
+                    var cusrecord = JsonConvert.DeserializeObject<CreateCustomerOutput>((await statuscode.Content.ReadAsStringAsync()).ToString());
+                    var record = JsonConvert.DeserializeObject<List<CreateArea>>(cusrecord.CreateCustomerResult);
 
-                if (record[0].Result.Equals("Success"))
-                {
-                    DisplayAlert("New Customer", "Successfully created new customer,Please synchronize the data from menu", "Ok");
-                    Navigation.PopModalAsync();
+                    if (record[0].Result.Equals("Success"))
+                    {
+                        DisplayAlert("New Customer", "Successfully created new customer,Please synchronize the data from menu", "Ok");
+                        Navigation.PopModalAsync();
+                    }
+                    else if (record[0].Result.Equals("Duplicate"))
+                    {
+                        DisplayAlert("New Customer", "Duplicate customer name, A customer with same name already exists in Focus", "Ok");
+                    }
+                    else
+                    {
+                        DisplayAlert("New Customer", "Error occured while creating new customer", "Ok");
+                    }
                 }
-                else if (record[0].Result.Equals("Duplicate"))
-                {
-                    DisplayAlert("New Customer", "Duplicate customer name, A customer with same name already exists in Focus", "Ok");
-                }
-                else
-                {
-                    DisplayAlert("New Customer", "Error occured while creating new customer", "Ok");
-                }
+            }
+            catch (Exception)
+            {
+                await DisplayAlert("Alert", "Something went wrong.Please try again", "Ok");
             }
         }
 
