@@ -1,6 +1,7 @@
 using System;
 using System.Globalization;
 using System.Linq;
+using System.Text.RegularExpressions;
 using Xunit;
 
 namespace ralveTro.Tests
@@ -51,5 +52,24 @@ namespace ralveTro.Tests
 
         [Fact]
         public void The_balance_register_and_expense_reports_show_the_rows_and_totals_of_their_detail_rows() => Reports.Check(Cases);
+
+        // A phone set to German (decimal comma) reads the server's dot-decimal amounts at their value and shows them its way
+        // (the reports of the app's own grid text; Expense Summary's grid formats its numbers itself).
+        [Fact]
+        public void On_a_German_phone_the_reports_show_the_same_amounts_in_German_format()
+        {
+            var culture = CultureInfo.DefaultThreadCurrentCulture;
+            var german = new CultureInfo("de-DE");
+            string German(string row) => Regex.Replace(row, @"\d[\d,]*\.\d\d", m => decimal.Parse(m.Value, NumberStyles.Number, CultureInfo.InvariantCulture).ToString("N", german));
+            CultureInfo.DefaultThreadCurrentCulture = german;
+            try
+            {
+                Reports.Check(Cases.Where(c => c.Grid == "dataGrid").Select(c => (c.Report, c.Filter, c.Then, c.Grid, c.Rows.Select(German).ToArray())).ToArray());
+            }
+            finally
+            {
+                CultureInfo.DefaultThreadCurrentCulture = culture;
+            }
+        }
     }
 }

@@ -54,8 +54,11 @@ namespace ralveTro.Tests
                 $"Gulf Star Contracting | {D(-3)} | {D(-1)} | {D(-1)} | 45 | Rashid Khan | Dubai | RV-2026-0902 | 15,000.00 | 118830 | ADCB | Deposited |",
                 $"Emirates Steel Works | {D(-1)} | {D(40)} | {D(40)} | 60 | Omar Haddad | Sharjah | RV-2026-0903 | 10,000.00 | 771204 | Mashreq | PDC |",
                 " |  |  |  |  |  |  | Total | 25,000.00 |  |  |  |" }, All),
-            ("PDC Received", new[] { "tap startDate", "answer 2020-01-01", "tap endDate", "answer 2020-01-31" }, new[] { "answer Ok" },
-                "dataGrid", new string[0], new[] { "[alert] PDC Received: No data found <Ok>", "Button Show: [Show] (disabled)" }),
+            // none received then; Show searches again, by the cheque dates picked (Gulf Star's cheque of yesterday)
+            ("PDC Received", new[] { "tap startDate", "answer 2020-01-01", "tap endDate", "answer 2020-01-31" },
+                new[] { "answer Ok", "tap startDatestk", "answer " + D(-1), "tap endDatestk", "answer " + D(-1), "tap Show" }, "dataGrid", new[] {
+                $"Gulf Star Contracting | {D(-3)} | {D(-1)} | {D(-1)} | 45 | Rashid Khan | Dubai | RV-2026-0902 | 15,000.00 | 118830 | ADCB | Deposited |",
+                " |  |  |  |  |  |  | Total | 15,000.00 |  |  |  |" }, new[] { "[alert] PDC Received: No data found <Ok>" }),
             // collectiondetails of this month: Gulf Star's collections shared 60/40 between the assignees Rashid and Omar; in
             // January, January's rows as well
             ("Customer Collection Report", new[] { "pick month " + Today.ToString("MMMM") }, All, "dataGrid", new[] {

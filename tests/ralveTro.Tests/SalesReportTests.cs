@@ -1,6 +1,8 @@
 using System;
 using System.Globalization;
 using System.Linq;
+using System.Text.Json.Nodes;
+using ralveTro.Server;
 using Xunit;
 
 namespace ralveTro.Tests
@@ -81,5 +83,73 @@ namespace ralveTro.Tests
 
         [Fact]
         public void Every_register_and_status_report_lists_the_rows_of_its_filter_and_their_Total() => Reports.Check(Cases);
+
+        // The server gone when the user taps Show: the register says the load failed.
+        [Fact]
+        public void A_register_says_so_when_its_server_is_gone()
+        {
+            using var phone = new Phone();
+            phone.Start();
+            phone.LogIn("admin", "admin123");
+            phone.StopServer();
+
+            foreach (var report in new[] { "Purchase Register Details", "Sales Order Register", "Expense Report" })
+            {
+                phone.OpenFromDrawer(report);
+                Assert.Contains("[alert] Alert: Something went wrong.Please try again", phone.Run("tap Show"));
+                phone.Run("answer Ok");
+            }
+        }
+
+        // One line of each report at 1,234,567.89 in place of its amount: the row and the Total keep the cents.
+        [Fact]
+        public void Amounts_in_the_millions_show_their_cents_in_the_rows_and_the_Total()
+        {
+            using var phone = new Phone();
+            void Million(string table, string key, string value, string column)
+            {
+                var rows = phone.Data.Get(table).AsArray();
+                rows.OfType<JsonObject>().First(r => ServerData.Text(r, key) == value)[column] = "1234567.89";
+                phone.Data.Set(table, rows);
+            }
+            Million("salesregister", "VoucherNo", "SI-2026-0101", "NetAmount");
+            Million("salesorderregister", "VoucherNo", "SO-2026-0101", "NetAmount");
+            Million("receivables", "VoucherNo", "SI-2026-0061", "Balance");
+            Million("expensemonthly", "VoucherNo", "EXP-0301", "ExpenseAmount");
+            Million("collectiondetails", "Customer", "Al Noor Building Materials", "TotalCollection");
+            phone.Start();
+            phone.LogIn("admin", "admin123");
+            // the report's rows, the line's amount among them, and its Total row
+            (string[] Rows, string Total) Show(string report, params string[] filter)
+            {
+                phone.OpenFromDrawer(report);
+                foreach (var command in filter) phone.Run(command);
+                var rows = Reports.Rows(phone.Run("tap Show"), "dataGrid");
+                return (rows, rows.Single(r => r.Contains("Total:")));
+            }
+            bool January = DateTime.Today.Month == 1;
+
+            var sales = Show("Sales Register");
+            var orders = Show("Sales Order Register", Recent);
+            var exposure = Show("Customer Exposure Report");
+            var expense = Show("Expense Report");
+            var collection = Show("Customer Collection Report", "pick month " + DateTime.Today.ToString("MMMM"));
+
+            // Σ net 43,897.14 − 3,807.30 + 1,234,567.89
+            Assert.Contains(sales.Rows, r => r.Contains("SI-2026-0101") && r.EndsWith("| 1,234,567.89 |"));
+            Assert.EndsWith("| 1,274,657.73 |", sales.Total);
+            // Σ net 34,471.50 − 3,807.30 + 1,234,567.89
+            Assert.Contains(orders.Rows, r => r.Contains("SO-2026-0101") && r.EndsWith("| 1,234,567.89"));
+            Assert.EndsWith("| 1,265,232.09", orders.Total);
+            // Al Noor's balance 1,234,567.89 + 4,000; Σ balance 124,900 − 8,500 + 1,234,567.89, exposure 12,500 more
+            Assert.Contains(exposure.Rows, r => r.StartsWith("Al Noor") && r.Contains("| 1,238,567.89 | 2,500.00 | 1,241,067.89 |"));
+            Assert.Contains("| 1,350,967.89 | 12,500.00 | 1,363,467.89 |", exposure.Total);
+            // 1,234,567.89 + 3,200 (+ 12,000 in January)
+            Assert.Contains(expense.Rows, r => r.EndsWith("| EXP-0301 | Fuel | 1,234,567.89"));
+            Assert.EndsWith(January ? "| 1,249,767.89" : "| 1,237,767.89", expense.Total);
+            // Σ 46,400 (69,600 in January) − 6,000 + 1,234,567.89
+            Assert.Contains(collection.Rows, r => r.StartsWith("Al Noor") && r.Contains("| 1,234,567.89 |"));
+            Assert.Contains(January ? "| 1,298,167.89 |" : "| 1,274,967.89 |", collection.Total);
+        }
     }
 }

@@ -63,6 +63,7 @@ namespace ralveTro.Views
             {
 
                 UserDialogs.Instance.HideLoading();
+                await DisplayAlert("Alert", "Something went wrong.Please try again", "Ok");
             }
         }
         #endregion
@@ -116,6 +117,7 @@ namespace ralveTro.Views
                 {
 
                     UserDialogs.Instance.HideLoading();
+                    await DisplayAlert("Alert", "Something went wrong.Please try again", "Ok");
                 }
 
             }
@@ -188,6 +190,7 @@ namespace ralveTro.Views
                 catch (Exception ex)
                 {
                     UserDialogs.Instance.HideLoading();
+                    await DisplayAlert("Alert", "Something went wrong.Please try again", "Ok");
                 }
             }
             else
@@ -248,6 +251,7 @@ namespace ralveTro.Views
                     else
                     {
                         UserDialogs.Instance.HideLoading();
+                        await DisplayAlert("Alert", "Something went wrong.Please try again", "Ok");
                     }
                 }
                 else
@@ -259,6 +263,7 @@ namespace ralveTro.Views
             catch (Exception ex)
             {
                 UserDialogs.Instance.HideLoading();
+                await DisplayAlert("Alert", "Something went wrong.Please try again", "Ok");
             }
 
         }

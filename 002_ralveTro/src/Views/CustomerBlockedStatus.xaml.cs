@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Net.Http;
 using Acr.UserDialogs;
 using Newtonsoft.Json;
@@ -81,16 +82,16 @@ namespace ralveTro.Views
 
                 var ibc = GeneralUrls.IncldBadCase;
 
-                float creditlimittot = 0;
-                float netblcetot = 0;
-                float avbllmt = 0;
-                float exposurelmt = 0;
-                float crosdamt = 0;
-                float dueamt = 0;
-                float pndngso = 0;
-                float avgsale = 0;
-                float pdchand = 0;
-                float exposurevalue = 0;
+                double creditlimittot = 0;
+                double netblcetot = 0;
+                double avbllmt = 0;
+                double exposurelmt = 0;
+                double crosdamt = 0;
+                double dueamt = 0;
+                double pndngso = 0;
+                double avgsale = 0;
+                double pdchand = 0;
+                double exposurevalue = 0;
 
                 dataList = new List<GetCustomerBlockedStatusDetails>();
 
@@ -111,36 +112,36 @@ namespace ralveTro.Views
                             CustomerName = item.CustomerName,
                             CreditDays = item.CreditDays,
                             ActualCreditDays = item.ActualCreditDays,
-                            CreditLimit = float.Parse(item.CreditLimit).ToString("N"),
-                            NetBalance = float.Parse(item.NetBalance).ToString("N"),
-                            AvailableLimit = float.Parse(item.AvailableLimit).ToString("N"),
-                            MaxElapsedDays = float.Parse(item.MaxElapsedDays).ToString("N"),
+                            CreditLimit = double.Parse(item.CreditLimit, CultureInfo.InvariantCulture).ToString("N"),
+                            NetBalance = double.Parse(item.NetBalance, CultureInfo.InvariantCulture).ToString("N"),
+                            AvailableLimit = double.Parse(item.AvailableLimit, CultureInfo.InvariantCulture).ToString("N"),
+                            MaxElapsedDays = float.Parse(item.MaxElapsedDays, CultureInfo.InvariantCulture).ToString("N"),
                             Status = item.Status,
                             BlockedReason = item.BlockedReason,
                             CompanyType = item.CompanyType,
                             Branch = item.Branch,
-                            ExposureLimit = float.Parse(item.ExposureLimit).ToString("N"),
-                            DueAmount = float.Parse(item.DueAmount).ToString("N"),
-                            CrossedAmount = float.Parse(item.CrossedAmount).ToString("N"),
-                            PendingSOValue = float.Parse(item.PendingSOValue).ToString("N"),
+                            ExposureLimit = double.Parse(item.ExposureLimit, CultureInfo.InvariantCulture).ToString("N"),
+                            DueAmount = double.Parse(item.DueAmount, CultureInfo.InvariantCulture).ToString("N"),
+                            CrossedAmount = double.Parse(item.CrossedAmount, CultureInfo.InvariantCulture).ToString("N"),
+                            PendingSOValue = double.Parse(item.PendingSOValue, CultureInfo.InvariantCulture).ToString("N"),
                             LastBilling = item.LastBilling,
-                            AvgSale = float.Parse(item.AvgSale).ToString("N"),
+                            AvgSale = double.Parse(item.AvgSale, CultureInfo.InvariantCulture).ToString("N"),
                             LastBilledMonth = item.LastBilledMonth,
                             CustomerStatus = item.CustomerStatus,
-                            PDCInHand = float.Parse(item.PDCInHand).ToString("N"),
-                            Exposure = float.Parse(item.Exposure).ToString("N"),
+                            PDCInHand = double.Parse(item.PDCInHand, CultureInfo.InvariantCulture).ToString("N"),
+                            Exposure = double.Parse(item.Exposure, CultureInfo.InvariantCulture).ToString("N"),
                         });
 
-                    creditlimittot = creditlimittot + float.Parse(item.CreditLimit);
-                    netblcetot = netblcetot + float.Parse(item.NetBalance);
-                    avbllmt = avbllmt + float.Parse(item.AvailableLimit);
-                    exposurelmt = exposurelmt + float.Parse(item.ExposureLimit);
-                    crosdamt = crosdamt + float.Parse(item.CrossedAmount);
-                    dueamt = dueamt + float.Parse(item.DueAmount);
-                    pndngso = pndngso + float.Parse(item.PendingSOValue);
-                    avgsale = avgsale + float.Parse(item.AvgSale);
-                    pdchand = pdchand + float.Parse(item.PDCInHand);
-                    exposurevalue = exposurevalue + float.Parse(item.Exposure);
+                    creditlimittot = creditlimittot + double.Parse(item.CreditLimit, CultureInfo.InvariantCulture);
+                    netblcetot = netblcetot + double.Parse(item.NetBalance, CultureInfo.InvariantCulture);
+                    avbllmt = avbllmt + double.Parse(item.AvailableLimit, CultureInfo.InvariantCulture);
+                    exposurelmt = exposurelmt + double.Parse(item.ExposureLimit, CultureInfo.InvariantCulture);
+                    crosdamt = crosdamt + double.Parse(item.CrossedAmount, CultureInfo.InvariantCulture);
+                    dueamt = dueamt + double.Parse(item.DueAmount, CultureInfo.InvariantCulture);
+                    pndngso = pndngso + double.Parse(item.PendingSOValue, CultureInfo.InvariantCulture);
+                    avgsale = avgsale + double.Parse(item.AvgSale, CultureInfo.InvariantCulture);
+                    pdchand = pdchand + double.Parse(item.PDCInHand, CultureInfo.InvariantCulture);
+                    exposurevalue = exposurevalue + double.Parse(item.Exposure, CultureInfo.InvariantCulture);
                 }
 
                 dataList.Add(new GetCustomerBlockedStatusDetails
@@ -172,6 +173,7 @@ namespace ralveTro.Views
                     });
 
                 dataGrid.ItemsSource = dataList;
+                dataGrid.QueryRowStyle -= DataGrid_QueryRowStyle;
                 dataGrid.QueryRowStyle += DataGrid_QueryRowStyle;
 
                 IsBackLayerRevealed = true;
@@ -183,6 +185,8 @@ namespace ralveTro.Views
             {
                 IsBackLayerRevealed = true;
                 UserDialogs.Instance.HideLoading();
+                Show.IsEnabled = true;
+                await DisplayAlert("Alert", "Something went wrong.Please try again", "Ok");
             }
         }
 

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Net.Http;
 using Acr.UserDialogs;
 using ralveTro.Modal;
@@ -44,7 +45,7 @@ namespace ralveTro.Views
         {
             try
             {
-                float amountTot = 0;
+                double amountTot = 0;
                 var salesList = new List<GetExpenseMonthly>();
                 UserDialogs.Instance.ShowLoading("Please wait...");
 
@@ -68,10 +69,10 @@ namespace ralveTro.Views
                         VoucherNo = iem.VoucherNo,
                         ExpenseId = iem.ExpenseId,
                         Expense = iem.Expense,
-                        ExpenseAmount = float.Parse(iem.ExpenseAmount).ToString("N")
+                        ExpenseAmount = double.Parse(iem.ExpenseAmount, CultureInfo.InvariantCulture).ToString("N")
 
                     });
-                    amountTot += float.Parse(iem.ExpenseAmount);
+                    amountTot += double.Parse(iem.ExpenseAmount, CultureInfo.InvariantCulture);
 
                 }
 
@@ -110,6 +111,7 @@ namespace ralveTro.Views
                 
                 IsBackLayerRevealed = true;
                 UserDialogs.Instance.HideLoading();
+                await DisplayAlert("Alert", "Something went wrong.Please try again", "Ok");
             }
 
         }

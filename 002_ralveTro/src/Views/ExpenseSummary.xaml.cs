@@ -104,6 +104,7 @@ namespace ralveTro.Views
             {
                 this.IsBackLayerRevealed = true;
                 UserDialogs.Instance.HideLoading();
+                await DisplayAlert("Alert", "Something went wrong.Please try again", "Ok");
             }
         }
         private ObservableCollection<DynamicModel> PopulateData()

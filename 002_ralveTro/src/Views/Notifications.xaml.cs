@@ -48,8 +48,8 @@ namespace ralveTro.Views
                     {
                         Id = item.Id,
                         Customer = item.Customer,
-                        TotalOutstanding = float.Parse(item.TotalOutstanding).ToString("N"),
-                        CollectionTarget = float.Parse(item.CollectionTarget).ToString("N")
+                        TotalOutstanding = double.Parse(item.TotalOutstanding).ToString("N"),
+                        CollectionTarget = double.Parse(item.CollectionTarget).ToString("N")
                     });
                 }
                 NotiListView.ItemsSource = lists;

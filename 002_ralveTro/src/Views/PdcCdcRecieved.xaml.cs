@@ -134,7 +134,7 @@ namespace ralveTro.Views
                 var customerList = conn.Table<GetChequeReceivedSummary>().ToList();
 
                 var datase = new List<GetChequeReceivedSummary>();
-                var total = (float)0.0;
+                var total = (double)0.0;
                 if (customerList.Count > 0)
                 {
                     foreach (var item in customerList)
@@ -144,7 +144,7 @@ namespace ralveTro.Views
                             BankNameYH = item.BankNameYH,
                             BankStatus = item.BankStatus,
                             Branch = item.Branch,
-                            ChequeAmount = float.Parse(item.ChequeAmount ?? "0").ToString("N"),
+                            ChequeAmount = double.Parse(item.ChequeAmount ?? "0").ToString("N"),
                             ChequeDate = item.ChequeDate,
                             ChequeNo = item.ChequeNo,
                             CompanyType = item.CompanyType,
@@ -159,7 +159,7 @@ namespace ralveTro.Views
                             VoucherNoOrg = item.VoucherNoOrg,
 
                         });
-                        total += float.Parse((item.ChequeAmount == null) ? "0" : item.ChequeAmount);
+                        total += double.Parse((item.ChequeAmount == null) ? "0" : item.ChequeAmount);
                     }
                     datase.Add(new GetChequeReceivedSummary
                     {
@@ -187,7 +187,7 @@ namespace ralveTro.Views
                 {
                     dataGrid.ItemsSource = null;
                     await DisplayAlert("PDC Received", "No data found", "Ok");
-                    Show.IsEnabled = false;
+                    Show.IsEnabled = true;
                 }
                 IsBackLayerRevealed = true;
             }

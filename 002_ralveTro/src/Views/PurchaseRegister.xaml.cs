@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Net.Http;
 using ralveTro.Utils;
 using ralveTro.ViewModal;
@@ -42,7 +43,7 @@ namespace ralveTro.Views
             try
             {
 
-                float qty = 0, rate = 0, gross = 0, discount = 0, vat = 0, net = 0;
+                double qty = 0, rate = 0, gross = 0, discount = 0, vat = 0, net = 0;
                 List<GetPurchaseRegisterDetails> purchaseList = new List<GetPurchaseRegisterDetails>();
                 UserDialogs.Instance.ShowLoading("Please wait...");
 
@@ -63,13 +64,13 @@ namespace ralveTro.Views
                 var getPreviousSalesRegResponseResult = JsonConvert.DeserializeObject<GetPurchaseRegisterDetailsOutPut>(getPreviousSalesRegResponse);
                 var getPreviousSalesRegResponseResultList = JsonConvert.DeserializeObject<List<GetPurchaseRegisterDetails>>(getPreviousSalesRegResponseResult.GetPurchaseRegisterDetailsResult);
                 foreach (var report in getPreviousSalesRegResponseResultList) {
-                    purchaseList.Add(new GetPurchaseRegisterDetails() { Date = report.Date, Supplier = report.Supplier, Product = report.Product, Branch = report.Branch, Warehouse = report.Warehouse, PreparedBy = report.PreparedBy, BillNo = report.BillNo, SupplierDNNo = report.SupplierDNNo, LPONo = report.LPONo, LCTRNo = report.LCTRNo, TRExpiryDate = report.TRExpiryDate, DateOfBooking = report.DateOfBooking, Unit = report.Unit, Quantity = report.Quantity, Rate = float.Parse(report.Rate).ToString("N"),Gross = float.Parse(report.Gross).ToString("N"),Discount = float.Parse(report.Discount).ToString("N"),VAT = float.Parse(report.VAT).ToString("N"),Net = float.Parse(report.Net).ToString("N")});
-                    qty = qty + (float.Parse(report.Quantity));
-                    rate = rate + (float.Parse(report.Rate));
-                    gross = gross + (float.Parse(report.Gross));
-                    discount = discount + (float.Parse(report.Discount));
-                    vat = vat + (float.Parse(report.VAT));
-                    net = net + (float.Parse(report.Net));
+                    purchaseList.Add(new GetPurchaseRegisterDetails() { Date = report.Date, Supplier = report.Supplier, Product = report.Product, Branch = report.Branch, Warehouse = report.Warehouse, PreparedBy = report.PreparedBy, BillNo = report.BillNo, SupplierDNNo = report.SupplierDNNo, LPONo = report.LPONo, LCTRNo = report.LCTRNo, TRExpiryDate = report.TRExpiryDate, DateOfBooking = report.DateOfBooking, Unit = report.Unit, Quantity = report.Quantity, Rate = double.Parse(report.Rate, CultureInfo.InvariantCulture).ToString("N"),Gross = double.Parse(report.Gross, CultureInfo.InvariantCulture).ToString("N"),Discount = double.Parse(report.Discount, CultureInfo.InvariantCulture).ToString("N"),VAT = double.Parse(report.VAT, CultureInfo.InvariantCulture).ToString("N"),Net = double.Parse(report.Net, CultureInfo.InvariantCulture).ToString("N")});
+                    qty = qty + (double.Parse(report.Quantity, CultureInfo.InvariantCulture));
+                    rate = rate + (double.Parse(report.Rate, CultureInfo.InvariantCulture));
+                    gross = gross + (double.Parse(report.Gross, CultureInfo.InvariantCulture));
+                    discount = discount + (double.Parse(report.Discount, CultureInfo.InvariantCulture));
+                    vat = vat + (double.Parse(report.VAT, CultureInfo.InvariantCulture));
+                    net = net + (double.Parse(report.Net, CultureInfo.InvariantCulture));
                 }
                 if (purchaseList.Count > 0) {
                     purchaseList.Add(new GetPurchaseRegisterDetails() { Date = "", Supplier = "", Product = "", Branch = "", Warehouse = "", PreparedBy = "", BillNo = "", SupplierDNNo = "", LPONo = "", LCTRNo = "", TRExpiryDate = "", DateOfBooking = "", Unit = "Total", Quantity = qty.ToString("N"), Rate = rate.ToString("N"), Gross = gross.ToString("N"), Discount = discount.ToString("N"), VAT = vat.ToString("N"), Net = net.ToString("N") });
@@ -84,6 +85,7 @@ namespace ralveTro.Views
             {
                 IsBackLayerRevealed = true;
                 UserDialogs.Instance.HideLoading();
+                await DisplayAlert("Alert", "Something went wrong.Please try again", "Ok");
             }
         }
 

@@ -67,7 +67,7 @@ namespace ralveTro.Views
                     }
                     catch (Exception)
                     {
-
+                        Device.BeginInvokeOnMainThread(() => DisplayAlert("Alert", "Something went wrong.Please try again", "Ok"));
                     }
 
                     if (GlobalSettings.successFulCode == (int)HttpStatusCode.NotFound)

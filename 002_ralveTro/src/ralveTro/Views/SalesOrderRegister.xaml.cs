@@ -6,6 +6,7 @@ using ralveTro.ViewModal.ReportFilterViewModals;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Net.Http;
 using Syncfusion.XForms.Buttons;
 using Syncfusion.SfDataGrid.XForms;
@@ -18,12 +19,12 @@ namespace ralveTro.Views
     public partial class SalesOrderRegister : Syncfusion.XForms.Backdrop.SfBackdropPage
     {
         HttpClient client = new HttpClient();
-        private float qtyTotal=0;
-        private float rateTotal=0;
-        private float grossTotal=0;
-        private float discTotal=0;
-        private float vatTotal=0;
-        private float netTotal=0;
+        private double qtyTotal=0;
+        private double rateTotal=0;
+        private double grossTotal=0;
+        private double discTotal=0;
+        private double vatTotal=0;
+        private double netTotal=0;
         AgeingViewModal vm;
         public SalesOrderRegister()
         {
@@ -62,7 +63,6 @@ namespace ralveTro.Views
         {
             try
             {
-                netTotal = vatTotal = discTotal = grossTotal = rateTotal = qtyTotal = 0;
                 List<SalesReport> salesItem = new List<SalesReport>();
                 salesItem.Clear();
                 UserDialogs.Instance.ShowLoading("Please wait...");
@@ -97,6 +97,7 @@ namespace ralveTro.Views
                 var result = await client.GetStringAsync(urlvalue);
                 var value = JsonConvert.DeserializeObject<GetSalesOrderRegister>(result);
                 List<SalesReport> salesList = JsonConvert.DeserializeObject<List<SalesReport>>(value.GetSalesOrderRegisterResult);
+                netTotal = vatTotal = discTotal = grossTotal = rateTotal = qtyTotal = 0;
                 foreach (SalesReport s in salesList)
                 {
                     salesItem.Add(new SalesReport
@@ -110,18 +111,18 @@ namespace ralveTro.Views
                         ProductName = s.ProductName,
                         Quantity = s.Quantity,
                         Unit = s.Unit,
-                        Rate = float.Parse(s.Rate).ToString("N"),
-                        Gross = float.Parse(s.Gross).ToString("N"),
-                        DiscAmt = float.Parse(s.DiscAmt).ToString("N"),
-                        VatValue = float.Parse(s.VatValue).ToString("N"),
-                        NetAmount = float.Parse(s.NetAmount).ToString("N"),
+                        Rate = double.Parse(s.Rate, CultureInfo.InvariantCulture).ToString("N"),
+                        Gross = double.Parse(s.Gross, CultureInfo.InvariantCulture).ToString("N"),
+                        DiscAmt = double.Parse(s.DiscAmt, CultureInfo.InvariantCulture).ToString("N"),
+                        VatValue = double.Parse(s.VatValue, CultureInfo.InvariantCulture).ToString("N"),
+                        NetAmount = double.Parse(s.NetAmount, CultureInfo.InvariantCulture).ToString("N"),
                     });
-                    qtyTotal = qtyTotal + float.Parse(s.Quantity);
-                    rateTotal=rateTotal + float.Parse(s.Rate);
-                    grossTotal=grossTotal + float.Parse(s.Gross);
-                    discTotal=discTotal + float.Parse(s.DiscAmt);
-                    vatTotal=vatTotal + float.Parse(s.VatValue);
-                    netTotal=netTotal + float.Parse(s.NetAmount);
+                    qtyTotal = qtyTotal + double.Parse(s.Quantity, CultureInfo.InvariantCulture);
+                    rateTotal=rateTotal + double.Parse(s.Rate, CultureInfo.InvariantCulture);
+                    grossTotal=grossTotal + double.Parse(s.Gross, CultureInfo.InvariantCulture);
+                    discTotal=discTotal + double.Parse(s.DiscAmt, CultureInfo.InvariantCulture);
+                    vatTotal=vatTotal + double.Parse(s.VatValue, CultureInfo.InvariantCulture);
+                    netTotal=netTotal + double.Parse(s.NetAmount, CultureInfo.InvariantCulture);
                 }
                 
                 if (salesItem.Count>0)
@@ -174,6 +175,7 @@ namespace ralveTro.Views
             {
                 this.IsBackLayerRevealed = true;
                 UserDialogs.Instance.HideLoading();
+                await DisplayAlert("Alert", "Something went wrong.Please try again", "Ok");
             }
         }
         void Show_Clicked(System.Object sender, System.EventArgs e)

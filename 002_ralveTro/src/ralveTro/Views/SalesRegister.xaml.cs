@@ -5,6 +5,7 @@ using ralveTro.ViewModal.ReportFilterViewModals;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Net.Http;
 using Acr.UserDialogs;
 using Xamarin.Forms;
@@ -18,12 +19,12 @@ namespace ralveTro.Views
 	public partial class SalesRegister : SfBackdropPage
 	{
         HttpClient client = new HttpClient();
-        private float qtyTotal;
-        private float rateTotal;
-        private float grossTotal;
-        private float discTotal;
-        private float vatTotal;
-        private float netTotal;
+        private double qtyTotal;
+        private double rateTotal;
+        private double grossTotal;
+        private double discTotal;
+        private double vatTotal;
+        private double netTotal;
         private AgeingViewModal vm; // this id the viewmodel instance that i am going to use
 
         public SalesRegister ()
@@ -87,19 +88,19 @@ namespace ralveTro.Views
                         ProductName = item.ProductName,
                         Quantity = item.Quantity,
                         Unit = item.Unit,
-                        Rate = float.Parse(item.Rate).ToString("N"),
-                        Gross = float.Parse(item.Gross).ToString("N"),
-                        DiscAmt = float.Parse(item.DiscAmt).ToString("N"),
-                        VatValue = float.Parse(item.VatValue).ToString("N"),
-                        NetAmount = float.Parse(item.NetAmount).ToString("N"),
+                        Rate = double.Parse(item.Rate, CultureInfo.InvariantCulture).ToString("N"),
+                        Gross = double.Parse(item.Gross, CultureInfo.InvariantCulture).ToString("N"),
+                        DiscAmt = double.Parse(item.DiscAmt, CultureInfo.InvariantCulture).ToString("N"),
+                        VatValue = double.Parse(item.VatValue, CultureInfo.InvariantCulture).ToString("N"),
+                        NetAmount = double.Parse(item.NetAmount, CultureInfo.InvariantCulture).ToString("N"),
                         RemarksYH = item.RemarksYH
                    });
-                    qtyTotal += float.Parse(item.Quantity);
-                    rateTotal += float.Parse(item.Rate);
-                    grossTotal += float.Parse(item.Gross);
-                    discTotal += float.Parse(item.DiscAmt);
-                    vatTotal += float.Parse(item.VatValue);
-                    netTotal += float.Parse(item.NetAmount);
+                    qtyTotal += double.Parse(item.Quantity, CultureInfo.InvariantCulture);
+                    rateTotal += double.Parse(item.Rate, CultureInfo.InvariantCulture);
+                    grossTotal += double.Parse(item.Gross, CultureInfo.InvariantCulture);
+                    discTotal += double.Parse(item.DiscAmt, CultureInfo.InvariantCulture);
+                    vatTotal += double.Parse(item.VatValue, CultureInfo.InvariantCulture);
+                    netTotal += double.Parse(item.NetAmount, CultureInfo.InvariantCulture);
                 }
 
                 if (salesItem.Count > 0)
@@ -150,6 +151,7 @@ namespace ralveTro.Views
             {
                 IsBackLayerRevealed = true;
                 UserDialogs.Instance.HideLoading();
+                await DisplayAlert("Alert", "Something went wrong.Please try again", "Ok");
             }
         }
 

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using ralveTro.ViewModal;
 using Syncfusion.SfNavigationDrawer.XForms;
@@ -79,11 +80,11 @@ namespace ralveTro.Views
                     ObservableCollection<SalesVisitHeaderData> salesVisitHeaderDatas = new ObservableCollection<SalesVisitHeaderData>();
                     if (selectedItem.IsOpenSession.Equals("0"))
                     {
-                        salesVisitHeaderDatas.Add(new SalesVisitHeaderData { Customer = selectedItem.Customer, CustomerId = selectedItem.CustomerId, Id = selectedItem.Id, TotalOutstanding = Convert.ToDouble(selectedItem.TotalOutstanding ?? "0.00").ToString("0.00"), CollectionTarget = Convert.ToDouble(selectedItem.CollectionTarget ?? "0.00").ToString("0.00"), CreditDays = selectedItem.CreditDays, IsPlannedToday = "#3c3c3b", IsOpenSession = selectedItem.IsOpenSession });
+                        salesVisitHeaderDatas.Add(new SalesVisitHeaderData { Customer = selectedItem.Customer, CustomerId = selectedItem.CustomerId, Id = selectedItem.Id, TotalOutstanding = Convert.ToDouble(selectedItem.TotalOutstanding ?? "0.00", CultureInfo.InvariantCulture).ToString("0.00"), CollectionTarget = Convert.ToDouble(selectedItem.CollectionTarget ?? "0.00", CultureInfo.InvariantCulture).ToString("0.00"), CreditDays = selectedItem.CreditDays, IsPlannedToday = "#3c3c3b", IsOpenSession = selectedItem.IsOpenSession });
                     }
                     else
                     {
-                        salesVisitHeaderDatas.Add(new SalesVisitHeaderData { Customer = selectedItem.Customer, CustomerId = selectedItem.CustomerId, Id = selectedItem.Id, TotalOutstanding = Convert.ToDouble(selectedItem.TotalOutstanding ?? "0.00").ToString("0.00"), CollectionTarget = Convert.ToDouble(selectedItem.CollectionTarget ?? "0.00").ToString("0.00"), CreditDays = selectedItem.CreditDays, IsPlannedToday = "#c00d0d", IsOpenSession = selectedItem.IsOpenSession });
+                        salesVisitHeaderDatas.Add(new SalesVisitHeaderData { Customer = selectedItem.Customer, CustomerId = selectedItem.CustomerId, Id = selectedItem.Id, TotalOutstanding = Convert.ToDouble(selectedItem.TotalOutstanding ?? "0.00", CultureInfo.InvariantCulture).ToString("0.00"), CollectionTarget = Convert.ToDouble(selectedItem.CollectionTarget ?? "0.00", CultureInfo.InvariantCulture).ToString("0.00"), CreditDays = selectedItem.CreditDays, IsPlannedToday = "#c00d0d", IsOpenSession = selectedItem.IsOpenSession });
                     
                     }
                     viewmodal.Items = salesVisitHeaderDatas;
@@ -260,16 +261,16 @@ namespace ralveTro.Views
   
                                     if (salesItems.IsVisitClosed.Equals("true") || salesItems.IsVisitClosed.Equals("1"))
                                     {
-                                        viewmodal.Items.Add(new SalesVisitHeaderData { Customer = salesItems.Customer, CustomerId = salesItems.CustomerId, Id = salesItems.Id, TotalOutstanding = Convert.ToDouble(salesItems.TotalOutstanding ?? "0.00").ToString("0,0.0"), CollectionTarget = Convert.ToDouble(salesItems.CollectionTarget ?? "0.00").ToString("0,0.0"), CreditDays = salesItems.CreditDays, IsPlannedToday = "#D5842C", IsOpenSession = salesItems.IsOpenSession });
+                                        viewmodal.Items.Add(new SalesVisitHeaderData { Customer = salesItems.Customer, CustomerId = salesItems.CustomerId, Id = salesItems.Id, TotalOutstanding = Convert.ToDouble(salesItems.TotalOutstanding ?? "0.00", CultureInfo.InvariantCulture).ToString("0,0.0"), CollectionTarget = Convert.ToDouble(salesItems.CollectionTarget ?? "0.00", CultureInfo.InvariantCulture).ToString("0,0.0"), CreditDays = salesItems.CreditDays, IsPlannedToday = "#D5842C", IsOpenSession = salesItems.IsOpenSession });
                                     }
                                     else
                                     {
-                                        viewmodal.Items.Add(new SalesVisitHeaderData { Customer = salesItems.Customer, CustomerId = salesItems.CustomerId, Id = salesItems.Id, TotalOutstanding = Convert.ToDouble(salesItems.TotalOutstanding ?? "0.00").ToString("0,0.0"), CollectionTarget = Convert.ToDouble(salesItems.CollectionTarget ?? "0.00").ToString("0,0.0"), CreditDays = salesItems.CreditDays, IsPlannedToday = "#3c3c3b", IsOpenSession = salesItems.IsOpenSession });
+                                        viewmodal.Items.Add(new SalesVisitHeaderData { Customer = salesItems.Customer, CustomerId = salesItems.CustomerId, Id = salesItems.Id, TotalOutstanding = Convert.ToDouble(salesItems.TotalOutstanding ?? "0.00", CultureInfo.InvariantCulture).ToString("0,0.0"), CollectionTarget = Convert.ToDouble(salesItems.CollectionTarget ?? "0.00", CultureInfo.InvariantCulture).ToString("0,0.0"), CreditDays = salesItems.CreditDays, IsPlannedToday = "#3c3c3b", IsOpenSession = salesItems.IsOpenSession });
                                     }
                                 }
                                 else
                                 {
-                                    viewmodal.Items.Add(new SalesVisitHeaderData { Customer = salesItems.Customer, CustomerId = salesItems.CustomerId, Id = salesItems.Id, TotalOutstanding = Convert.ToDouble(salesItems.TotalOutstanding ?? "0.00").ToString("0,0.0"), CollectionTarget = Convert.ToDouble(salesItems.CollectionTarget ?? "0.00").ToString("0,0.0"), CreditDays = salesItems.CreditDays, IsPlannedToday = "#c00d0d", IsOpenSession = salesItems.IsOpenSession });
+                                    viewmodal.Items.Add(new SalesVisitHeaderData { Customer = salesItems.Customer, CustomerId = salesItems.CustomerId, Id = salesItems.Id, TotalOutstanding = Convert.ToDouble(salesItems.TotalOutstanding ?? "0.00", CultureInfo.InvariantCulture).ToString("0,0.0"), CollectionTarget = Convert.ToDouble(salesItems.CollectionTarget ?? "0.00", CultureInfo.InvariantCulture).ToString("0,0.0"), CreditDays = salesItems.CreditDays, IsPlannedToday = "#c00d0d", IsOpenSession = salesItems.IsOpenSession });
                                 }
                             }
                             ItemsListView.ItemsSource = viewmodal.Items;

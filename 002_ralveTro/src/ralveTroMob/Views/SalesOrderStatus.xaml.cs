@@ -136,6 +136,7 @@ namespace ralveTro.Views
                     {
                         conn1.CreateTable<SalesOrderStatusTable>();
                         saleslist = conn1.Table<SalesOrderStatusTable>().ToList();
+                        dataGrid.QueryRowStyle -= DataGrid_QueryRowStyle;
                         dataGrid.QueryRowStyle += DataGrid_QueryRowStyle;
                         dataGrid.ItemsSource = saleslist;
                         lblLoading.IsVisible = false;
@@ -158,6 +159,10 @@ namespace ralveTro.Views
             catch (Exception)
             {
                 this.IsBackLayerRevealed = true;
+                lblLoading.IsVisible = false;
+                Summary.IsEnabled = true;
+                statusType.IsEnabled = true;
+                await DisplayAlert("Alert", "Something went wrong.Please try again", "Ok");
             }
         }
 

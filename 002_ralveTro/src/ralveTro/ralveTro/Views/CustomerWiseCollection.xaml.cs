@@ -6,6 +6,7 @@ using ralveTro.ViewModal.ReportFilterViewModals;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Net.Http;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
@@ -55,10 +56,10 @@ namespace ralveTro.Views
         {
             try
             {
-                float pdctot = 0;
-                float cdctot = 0;
-                float cashtot = 0;
-                float tot = 0;
+                double pdctot = 0;
+                double cdctot = 0;
+                double cashtot = 0;
+                double tot = 0;
 
                 dataList = new List<GetCollectionDetails>();
 
@@ -75,10 +76,10 @@ namespace ralveTro.Views
                         Branch = con.Branch,
                         CustomerId = con.CustomerId,
                         Customer = con.Customer,
-                        ActualCollectedCDC = float.Parse(con.ActualCollectedCDC).ToString("N"),
-                        ActualCollectedPDC = float.Parse(con.ActualCollectedPDC).ToString("N"),
-                        ActualCollectedCash = float.Parse(con.ActualCollectedCash).ToString("N"),
-                        TotalCollection = float.Parse(con.TotalCollection).ToString("N"),
+                        ActualCollectedCDC = double.Parse(con.ActualCollectedCDC, CultureInfo.InvariantCulture).ToString("N"),
+                        ActualCollectedPDC = double.Parse(con.ActualCollectedPDC, CultureInfo.InvariantCulture).ToString("N"),
+                        ActualCollectedCash = double.Parse(con.ActualCollectedCash, CultureInfo.InvariantCulture).ToString("N"),
+                        TotalCollection = double.Parse(con.TotalCollection, CultureInfo.InvariantCulture).ToString("N"),
                         CompanyType = con.CompanyType,
                         AssigneeId = con.AssigneeId,
                         Month = con.Month,
@@ -88,10 +89,10 @@ namespace ralveTro.Views
                         SharePercentage = con.SharePercentage
                     });
 
-                    pdctot = pdctot + float.Parse(con.ActualCollectedPDC);
-                    cdctot = cdctot + float.Parse(con.ActualCollectedCDC);
-                    cashtot = cashtot + float.Parse(con.ActualCollectedCash);
-                    tot = tot + float.Parse(con.TotalCollection);
+                    pdctot = pdctot + double.Parse(con.ActualCollectedPDC, CultureInfo.InvariantCulture);
+                    cdctot = cdctot + double.Parse(con.ActualCollectedCDC, CultureInfo.InvariantCulture);
+                    cashtot = cashtot + double.Parse(con.ActualCollectedCash, CultureInfo.InvariantCulture);
+                    tot = tot + double.Parse(con.TotalCollection, CultureInfo.InvariantCulture);
                 }
 
                 dataList.Add(new GetCollectionDetails { SalesManId = "", Salesman = "", Branch = "", CustomerId = "", Customer = "Total:", ActualCollectedCDC = cdctot.ToString("N"), ActualCollectedPDC = pdctot.ToString("N"), ActualCollectedCash = cashtot.ToString("N"), TotalCollection = tot.ToString("N"), CompanyType = "", AssigneeId = "", Month = "", Year = "", DivisionId = "", IsIncludeInterBranch = "", SharePercentage = "100%" });
@@ -106,6 +107,7 @@ namespace ralveTro.Views
             catch (Exception e)
             {
                 UserDialogs.Instance.HideLoading();
+                await DisplayAlert("Alert", "Something went wrong.Please try again", "Ok");
             }
         }
         #endregion

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Net.Http;
 using Acr.UserDialogs;
 using ralveTro.Modal;
@@ -62,10 +63,10 @@ namespace ralveTro.Views
                 int sm = Utils.GeneralUrls.SalesmanValue;
                 int com = Utils.GeneralUrls.CompanyValue;
                 int div = Utils.GeneralUrls.DivisionValue;
-                float netblnc = 0;
-                float pdchand = 0;
-                float totexpr = 0;
-                float pendso = 0;
+                double netblnc = 0;
+                double pdchand = 0;
+                double totexpr = 0;
+                double pendso = 0;
                 dataList = new List<GetCustomerExposure>();
                 UserDialogs.Instance.ShowLoading("Loading Data...");
 
@@ -82,20 +83,20 @@ namespace ralveTro.Views
                                         SalesMan = item.SalesMan,
                                         Assignee = item.Assignee,
                                         CreditDays = item.CreditDays,
-                                        CreditLimit = float.Parse(item.CreditLimit).ToString("N"),
-                                        ExposureLimit = float.Parse(item.ExposureLimit).ToString("N"),
-                                        NetBalance = float.Parse(item.NetBalance).ToString("N"),
-                                        PDCInHand = float.Parse(item.PDCInHand).ToString("N"),
-                                        TotalExposure = float.Parse(item.TotalExposure).ToString("N"),
+                                        CreditLimit = double.Parse(item.CreditLimit, CultureInfo.InvariantCulture).ToString("N"),
+                                        ExposureLimit = double.Parse(item.ExposureLimit, CultureInfo.InvariantCulture).ToString("N"),
+                                        NetBalance = double.Parse(item.NetBalance, CultureInfo.InvariantCulture).ToString("N"),
+                                        PDCInHand = double.Parse(item.PDCInHand, CultureInfo.InvariantCulture).ToString("N"),
+                                        TotalExposure = double.Parse(item.TotalExposure, CultureInfo.InvariantCulture).ToString("N"),
                                         CompanyType = item.CompanyType,
                                         CreditStatus = item.CreditStatus,
-                                        PendingSO = float.Parse(item.PendingSO).ToString("N")
+                                        PendingSO = double.Parse(item.PendingSO, CultureInfo.InvariantCulture).ToString("N")
                                     });
 
-                    netblnc = netblnc + float.Parse(item.NetBalance);
-                    pdchand = pdchand + float.Parse(item.PDCInHand);
-                    totexpr = totexpr + float.Parse(item.TotalExposure);
-                    pendso = pendso + float.Parse(item.PendingSO);
+                    netblnc = netblnc + double.Parse(item.NetBalance, CultureInfo.InvariantCulture);
+                    pdchand = pdchand + double.Parse(item.PDCInHand, CultureInfo.InvariantCulture);
+                    totexpr = totexpr + double.Parse(item.TotalExposure, CultureInfo.InvariantCulture);
+                    pendso = pendso + double.Parse(item.PendingSO, CultureInfo.InvariantCulture);
                 }
 
                 dataList.Add(new GetCustomerExposure
@@ -124,6 +125,7 @@ namespace ralveTro.Views
             {
                 this.IsBackLayerRevealed = true;
                 UserDialogs.Instance.HideLoading();
+                await DisplayAlert("Alert", "Something went wrong.Please try again", "Ok");
             }
         }
     }

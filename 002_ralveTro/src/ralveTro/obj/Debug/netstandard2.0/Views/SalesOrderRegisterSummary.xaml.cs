@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Net.Http;
 using Acr.UserDialogs;
 using Xamarin.Forms;
@@ -48,7 +49,7 @@ namespace ralveTro.Views
         {
             try
             {
-                float gross = 0, discount = 0, vat = 0, netamnt = 0, adjusted = 0;
+                double gross = 0, discount = 0, vat = 0, netamnt = 0, adjusted = 0;
                 List<GetSalesRegisterSummary> salesItem = new List<GetSalesRegisterSummary>();
                 salesItem.Clear();
                 UserDialogs.Instance.ShowLoading("Please wait...");
@@ -84,18 +85,18 @@ namespace ralveTro.Views
                         Branch = order.Branch,
                         VoucherNo = order.VoucherNo,
                         InVoiceDate = JsonEpochDateToDateTime.JsonDateToDateTime(order.InVoiceDate, "yyyy-MM-dd"),
-                        Gross = float.Parse(order.Gross).ToString("N"),
-                        DiscAmt = float.Parse(order.DiscAmt).ToString("N"),
-                        VatValue = float.Parse(order.VatValue).ToString("N"),
-                        NetAmount = float.Parse(order.NetAmount).ToString("N"),
-                        AdjustedAmt = float.Parse(order.AdjustedAmt).ToString("N"),
+                        Gross = double.Parse(order.Gross, CultureInfo.InvariantCulture).ToString("N"),
+                        DiscAmt = double.Parse(order.DiscAmt, CultureInfo.InvariantCulture).ToString("N"),
+                        VatValue = double.Parse(order.VatValue, CultureInfo.InvariantCulture).ToString("N"),
+                        NetAmount = double.Parse(order.NetAmount, CultureInfo.InvariantCulture).ToString("N"),
+                        AdjustedAmt = double.Parse(order.AdjustedAmt, CultureInfo.InvariantCulture).ToString("N"),
                         Status = order.Status,
                     });
-                    gross = gross + float.Parse(order.Gross);
-                    discount = discount + float.Parse(order.DiscAmt);
-                    vat = vat + float.Parse(order.VatValue);
-                    netamnt = netamnt + float.Parse(order.NetAmount);
-                    adjusted = adjusted + float.Parse(order.AdjustedAmt);
+                    gross = gross + double.Parse(order.Gross, CultureInfo.InvariantCulture);
+                    discount = discount + double.Parse(order.DiscAmt, CultureInfo.InvariantCulture);
+                    vat = vat + double.Parse(order.VatValue, CultureInfo.InvariantCulture);
+                    netamnt = netamnt + double.Parse(order.NetAmount, CultureInfo.InvariantCulture);
+                    adjusted = adjusted + double.Parse(order.AdjustedAmt, CultureInfo.InvariantCulture);
                 }
 
                 if (salesItem.Count > 0)
@@ -141,6 +142,7 @@ namespace ralveTro.Views
             {
                 IsBackLayerRevealed = true;
                 UserDialogs.Instance.HideLoading();
+                await DisplayAlert("Alert", "Something went wrong.Please try again", "Ok");
             }
         }
 

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Net.Http;
 using Acr.UserDialogs;
 using ralveTro.Modal;
@@ -107,9 +108,9 @@ namespace ralveTro.Views
                         CementCategory = referenceTable.CementCategory,
                         DPTransQty = referenceTable.DPTransQty,
                         DPUnit = referenceTable.DPUnit,
-                        DPRate = float.Parse(referenceTable.DPRate ?? "0.00").ToString("N"),
-                        DPGross = float.Parse(referenceTable.DPGross ?? "0.00").ToString("N"),
-                        DPNetAmount = float.Parse(referenceTable.DPNetAmount ?? "0.00").ToString("N"),
+                        DPRate = double.Parse(referenceTable.DPRate ?? "0.00", CultureInfo.InvariantCulture).ToString("N"),
+                        DPGross = double.Parse(referenceTable.DPGross ?? "0.00", CultureInfo.InvariantCulture).ToString("N"),
+                        DPNetAmount = double.Parse(referenceTable.DPNetAmount ?? "0.00", CultureInfo.InvariantCulture).ToString("N"),
                         SalesOrderDate = JsonEpochDateToDateTime.JsonDateToDateTime(referenceTable.SalesOrderDate, "yyyy-MM-dd"),
                         SOVoucherNo = referenceTable.SOVoucherNo,
                         LPONo = referenceTable.LPONo,
@@ -121,9 +122,9 @@ namespace ralveTro.Views
                         SOProductName = referenceTable.SOProductName,
                         SOTransQty = referenceTable.SOTransQty,
                         SOUnit = referenceTable.SOUnit,
-                        SORate = float.Parse(referenceTable.SORate ?? "0.00").ToString("N"),
-                        SOGross = float.Parse(referenceTable.SOGross ?? "0.00").ToString("N"),
-                        SONetAmount = float.Parse(referenceTable.SONetAmount ?? "0.00").ToString("N"),
+                        SORate = double.Parse(referenceTable.SORate ?? "0.00", CultureInfo.InvariantCulture).ToString("N"),
+                        SOGross = double.Parse(referenceTable.SOGross ?? "0.00", CultureInfo.InvariantCulture).ToString("N"),
+                        SONetAmount = double.Parse(referenceTable.SONetAmount ?? "0.00", CultureInfo.InvariantCulture).ToString("N"),
                         INVDate = referenceTable.INVDate,
                         INVVoucherNo = referenceTable.INVVoucherNo,
                         INVQty = referenceTable.INVQty,
@@ -137,6 +138,7 @@ namespace ralveTro.Views
                         Remarks = referenceTable.Remarks
                     });
                 }
+                dataGrid.QueryRowStyle -= DataGrid_QueryRowStyle;
                 dataGrid.QueryRowStyle += DataGrid_QueryRowStyle;
 
                 dataGrid.ItemsSource = mainDispatchData;
@@ -148,6 +150,7 @@ namespace ralveTro.Views
             {
                 IsBackLayerRevealed = true;
                 UserDialogs.Instance.HideLoading();
+                await DisplayAlert("Alert", "Something went wrong.Please try again", "Ok");
             }
         }
 
