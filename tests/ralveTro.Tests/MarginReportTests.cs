@@ -1,6 +1,7 @@
 using System;
 using System.Globalization;
 using System.Linq;
+using System.Text.RegularExpressions;
 using Xunit;
 using static ralveTro.Tests.SalesReportTests;
 
@@ -108,6 +109,79 @@ namespace ralveTro.Tests
                 phone.Run("tap Filter");
                 screen = phone.Run("tap Show");
                 Assert.Matches(@"fromDay[^:\n]*: 1 ", screen);
+            }
+        }
+
+        // The server gone when the manager taps Show: the analysis says that something went wrong.
+        [Fact]
+        public void A_margin_analysis_that_cannot_reach_the_server_says_so()
+        {
+            using var phone = new Phone();
+            phone.Start();
+            phone.LogIn("admin", "admin123");
+            phone.StopServer();
+            foreach (var report in new[] { "Customer Wise Margin Analysis", "Sales Man Wise Margin Analysis", "Category Wise Margin Analysis",
+                "Branch Wise Margin Analysis" })
+            {
+                phone.OpenFromDrawer(report);
+                Assert.Contains("[alert] Alert: Something went wrong.Please try again", phone.Run("tap Show"));
+                phone.Run("answer Ok");
+            }
+        }
+
+        // A phone set to German (comma decimals) reads the server's dot decimals as they are, and shows the amounts in German.
+        [Fact]
+        public void A_comma_decimal_phone_shows_the_margin_analyses_amounts()
+        {
+            var culture = CultureInfo.DefaultThreadCurrentCulture;
+            CultureInfo.DefaultThreadCurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                string German(string row) => Regex.Replace(row, @"\d[\d,]*\.\d+", m => double.Parse(m.Value, CultureInfo.InvariantCulture).ToString("N"));
+                Reports.Check(Cases.Where(c => c.Grid == "dataGrid").GroupBy(c => c.Report).Select(g => g.First())
+                    .Select(c => (c.Report, c.Filter, c.Then, c.Grid, c.Rows.Select(German).ToArray())).ToArray());
+            }
+            finally
+            {
+                CultureInfo.DefaultThreadCurrentCulture = culture;
+            }
+        }
+
+        // No revenue in any line: the Total's margin % is 0.00%, as a row's with no sales.
+        [Fact]
+        public void With_no_revenue_the_Total_margin_percent_is_zero()
+        {
+            using var phone = new Phone();
+            var lines = phone.Data.Get("saleslines").AsArray();
+            foreach (var line in lines) line["Revenue"] = "0.00";
+            phone.Data.Set("saleslines", lines);
+            phone.Start();
+            phone.LogIn("admin", "admin123");
+            foreach (var report in new[] { "Customer Wise Margin Analysis", "Sales Man Wise Margin Analysis", "Category Wise Margin Analysis",
+                "Branch Wise Margin Analysis", "Item Wise Margin Analysis" })
+            {
+                phone.OpenFromDrawer(report);
+                Assert.EndsWith("| 0.00%", Reports.Rows(phone.Run("tap Show"), "dataGrid").Last().TrimEnd(' ', '|'));
+            }
+        }
+
+        // A filter without lines after one with lines: both monthly grids empty, the old summary gone.
+        [Fact]
+        public void A_monthly_analysis_of_a_filter_without_lines_shows_no_rows()
+        {
+            using var phone = new Phone();
+            phone.Start();
+            phone.LogIn("admin", "admin123");
+            foreach (var report in new[] { "Monthly Item Wise Margin Analysis", "Monthly Category Wise Margin Analysis", "Monthly Branch Wise Margin Analysis",
+                "Monthly Customer Wise Margin Analysis", "Monthly Salesman Wise Margin Analysis" })
+            {
+                phone.OpenFromDrawer(report);
+                phone.Run("tap Show");
+                phone.Run("tap Filter");
+                phone.Run("pick sfDivision Norsazo");
+                var screen = phone.Run("tap Show");
+                Assert.DoesNotContain("[alert]", screen);
+                Assert.Empty(Monthly.Split(' ').SelectMany(g => Reports.Rows(screen, g)));
             }
         }
     }

@@ -4,6 +4,7 @@ using ralveTro.ViewModal;
 using ralveTro.ViewModal.ReportFilterViewModals;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Net.Http;
 using Acr.UserDialogs;
 using Newtonsoft.Json;
@@ -41,10 +42,10 @@ namespace ralveTro.Views
         {
             try
             {
-                float totsales = 0;
-                float cost = 0;
-                float margin = 0;
-                float marginperc = 0;
+                double totsales = 0;
+                double cost = 0;
+                double margin = 0;
+                double marginperc = 0;
                 List<GetCategoryWiseMarginAnalysis> purchaseList = new List<GetCategoryWiseMarginAnalysis>();
                 UserDialogs.Instance.ShowLoading("Please wait...");
                 var salesman = GeneralUrls.SalesmanValue;
@@ -68,10 +69,10 @@ namespace ralveTro.Views
                     {
                         CategoryId= item.CategoryId,
                         Category =item.Category,
-                        TotalSales =float.Parse(item.TotalSales).ToString("N"),
-                        Cost=float.Parse(item.Cost).ToString("N"),
-                        Margin=float.Parse(item.Margin).ToString("N"),
-                        MarginPercent=float.Parse(item.MarginPercent).ToString("N") + "%",
+                        TotalSales =double.Parse(item.TotalSales ?? "0", CultureInfo.InvariantCulture).ToString("N"),
+                        Cost=double.Parse(item.Cost ?? "0", CultureInfo.InvariantCulture).ToString("N"),
+                        Margin=double.Parse(item.Margin ?? "0", CultureInfo.InvariantCulture).ToString("N"),
+                        MarginPercent=double.Parse(item.MarginPercent ?? "0", CultureInfo.InvariantCulture).ToString("N") + "%",
                         CompanyType = item.CompanyType,
                         CustomerId= item.CustomerId,
                         SalesManId= item.SalesManId,
@@ -83,10 +84,10 @@ namespace ralveTro.Views
                         ProductId=item.ProductId,
                         IsIncludeInterBranch=item.IsIncludeInterBranch
                     });
-                    totsales = totsales + float.Parse(item.TotalSales ?? "0.00");
-                    cost = cost + float.Parse(item.Cost ?? "0.00");
-                    margin = margin + float.Parse(item.Margin ?? "0.00");
-                    marginperc = (margin / totsales)*100;
+                    totsales = totsales + double.Parse(item.TotalSales ?? "0.00", CultureInfo.InvariantCulture);
+                    cost = cost + double.Parse(item.Cost ?? "0.00", CultureInfo.InvariantCulture);
+                    margin = margin + double.Parse(item.Margin ?? "0.00", CultureInfo.InvariantCulture);
+                    marginperc = totsales == 0 ? 0 : (margin / totsales)*100;
                 }
                 if (purchaseList.Count > 0)
                 {
@@ -142,6 +143,7 @@ namespace ralveTro.Views
             {
                 this.IsBackLayerRevealed = true;
                 UserDialogs.Instance.HideLoading();
+                await DisplayAlert("Alert", "Something went wrong.Please try again", "Ok");
             }
 
 

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Net.Http;
 using ralveTro.Modal;
@@ -41,11 +42,11 @@ namespace ralveTro.Views
         {
             try
             {
-                float avg = 0;
-                float totsales = 0;
-                float cost = 0;
-                float margin = 0;
-                float marginperc = 0;
+                double avg = 0;
+                double totsales = 0;
+                double cost = 0;
+                double margin = 0;
+                double marginperc = 0;
                 List<GetCustomerWiseMarginAnalysis> purchaseList = new List<GetCustomerWiseMarginAnalysis>();
                 Acr.UserDialogs.UserDialogs.Instance.ShowLoading("Please wait...");
 
@@ -77,11 +78,11 @@ namespace ralveTro.Views
                         PaymentMode = data.PaymentMode,
                         SalesManId = data.SalesManId,
                         SalesMan = data.SalesMan,
-                        Average = float.Parse(data.Average == null ? "0.00" : data.Average).ToString("N"),
-                        TotalSales = float.Parse(data.TotalSales == null ? "0.00" : data.TotalSales).ToString("N"),
-                        Cost = float.Parse(data.Cost == null ? "0.00" : data.Cost).ToString("N"),
-                        Margin = float.Parse(data.Margin == null ? "0.00" : data.Margin).ToString("N"),
-                        MarginPercent = float.Parse(data.MarginPercent == null ? "0.00" : data.MarginPercent).ToString("N") + "%",
+                        Average = double.Parse(data.Average == null ? "0.00" : data.Average, CultureInfo.InvariantCulture).ToString("N"),
+                        TotalSales = double.Parse(data.TotalSales == null ? "0.00" : data.TotalSales, CultureInfo.InvariantCulture).ToString("N"),
+                        Cost = double.Parse(data.Cost == null ? "0.00" : data.Cost, CultureInfo.InvariantCulture).ToString("N"),
+                        Margin = double.Parse(data.Margin == null ? "0.00" : data.Margin, CultureInfo.InvariantCulture).ToString("N"),
+                        MarginPercent = double.Parse(data.MarginPercent == null ? "0.00" : data.MarginPercent, CultureInfo.InvariantCulture).ToString("N") + "%",
                         CompanyType = data.CompanyType,
                         BranchId = data.BranchId,
                         SalesManId1 = data.SalesManId1,
@@ -93,11 +94,11 @@ namespace ralveTro.Views
                         ProductId = data.ProductId,
                         IsIncludeInterBranch = data.IsIncludeInterBranch
                     });
-                    avg = avg + float.Parse(data.Average == null ? "0.00" : data.Average);
-                    totsales = totsales + float.Parse(data.TotalSales == null ? "0.00" : data.TotalSales);
-                    cost = cost + float.Parse(data.Cost == null ? "0.00" : data.Cost);
-                    margin = margin + float.Parse(data.Margin == null ? "0.00" : data.Margin);
-                    marginperc = (margin / totsales) * 100;
+                    avg = avg + double.Parse(data.Average == null ? "0.00" : data.Average, CultureInfo.InvariantCulture);
+                    totsales = totsales + double.Parse(data.TotalSales == null ? "0.00" : data.TotalSales, CultureInfo.InvariantCulture);
+                    cost = cost + double.Parse(data.Cost == null ? "0.00" : data.Cost, CultureInfo.InvariantCulture);
+                    margin = margin + double.Parse(data.Margin == null ? "0.00" : data.Margin, CultureInfo.InvariantCulture);
+                    marginperc = totsales == 0 ? 0 : (margin / totsales) * 100;
                 }
                 if (purchaseList.Count > 0)
                 {
@@ -159,6 +160,7 @@ namespace ralveTro.Views
             {
                 IsBackLayerRevealed = true;
                 Acr.UserDialogs.UserDialogs.Instance.HideLoading();
+                await DisplayAlert("Alert", "Something went wrong.Please try again", "Ok");
             }
 
         }

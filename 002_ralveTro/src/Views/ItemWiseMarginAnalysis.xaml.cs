@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Net.Http;
 using Acr.UserDialogs;
 using ralveTro.Modal;
@@ -43,13 +44,13 @@ namespace ralveTro.Views
             try
             {
                 float qty = 0;
-                float sprice = 0;
-                float reven = 0;
-                float lstprchsprice = 0;
-                float costgoods = 0;
-                float profi = 0;
-                float grossprofi = 0;
-                float profimrgn = 0;
+                double sprice = 0;
+                double reven = 0;
+                double lstprchsprice = 0;
+                double costgoods = 0;
+                double profi = 0;
+                double grossprofi = 0;
+                double profimrgn = 0;
                 List<GetItemWiseMarginAnalysis> purchaseList = new List<GetItemWiseMarginAnalysis>();
                 UserDialogs.Instance.ShowLoading("Please wait...");
                 int SalesManValue = GeneralUrls.SalesmanValue;
@@ -84,26 +85,26 @@ namespace ralveTro.Views
                         SalesMan = item.SalesMan,
                         LPONo = item.LPONo,
                         TransUnit = item.TransUnit,
-                        Quantity = Convert.ToDouble(item.Quantity ?? "0").ToString("N0"),
+                        Quantity = Convert.ToDouble(item.Quantity ?? "0", CultureInfo.InvariantCulture).ToString("N0"),
                         QuantityBase = item.QuantityBase,
-                        SellingPrice = float.Parse(item.SellingPrice ?? "0.00").ToString("N"),
-                        Revenue = float.Parse(item.Revenue ?? "0.00").ToString("N"),
-                        AvgCost = float.Parse(item.AvgCost ?? "0.00").ToString("N"),
-                        CostofGoods = float.Parse(item.CostofGoods ?? "0.00").ToString("N"),
-                        Profit = float.Parse(item.Profit ?? "0.00").ToString("N"),
-                        GrossProfit = float.Parse(item.GrossProfit ?? "0.00").ToString("N"),
-                        ProfitMarginPercent = float.Parse(item.ProfitMarginPercent ?? "0.00").ToString("N")+"%",
+                        SellingPrice = double.Parse(item.SellingPrice ?? "0.00", CultureInfo.InvariantCulture).ToString("N"),
+                        Revenue = double.Parse(item.Revenue ?? "0.00", CultureInfo.InvariantCulture).ToString("N"),
+                        AvgCost = double.Parse(item.AvgCost ?? "0.00", CultureInfo.InvariantCulture).ToString("N"),
+                        CostofGoods = double.Parse(item.CostofGoods ?? "0.00", CultureInfo.InvariantCulture).ToString("N"),
+                        Profit = double.Parse(item.Profit ?? "0.00", CultureInfo.InvariantCulture).ToString("N"),
+                        GrossProfit = double.Parse(item.GrossProfit ?? "0.00", CultureInfo.InvariantCulture).ToString("N"),
+                        ProfitMarginPercent = double.Parse(item.ProfitMarginPercent ?? "0.00", CultureInfo.InvariantCulture).ToString("N")+"%",
                         CompanyType= item.CompanyType,
                         Region= item.Region,
                     });
-                    qty += (float)Convert.ToDouble(item.Quantity??"0");
-                    sprice += float.Parse(item.SellingPrice ?? "0.00");
-                    reven += float.Parse(item.Revenue ?? "0.00");
-                    lstprchsprice += float.Parse(item.AvgCost ?? "0.00");
-                    costgoods += float.Parse(item.CostofGoods ?? "0.00");
-                    profi += float.Parse(item.Profit ?? "0.00");
-                    grossprofi += float.Parse(item.GrossProfit ?? "0.00");
-                    profimrgn = (grossprofi / reven) * 100;
+                    qty += (float)Convert.ToDouble(item.Quantity??"0", CultureInfo.InvariantCulture);
+                    sprice += double.Parse(item.SellingPrice ?? "0.00", CultureInfo.InvariantCulture);
+                    reven += double.Parse(item.Revenue ?? "0.00", CultureInfo.InvariantCulture);
+                    lstprchsprice += double.Parse(item.AvgCost ?? "0.00", CultureInfo.InvariantCulture);
+                    costgoods += double.Parse(item.CostofGoods ?? "0.00", CultureInfo.InvariantCulture);
+                    profi += double.Parse(item.Profit ?? "0.00", CultureInfo.InvariantCulture);
+                    grossprofi += double.Parse(item.GrossProfit ?? "0.00", CultureInfo.InvariantCulture);
+                    profimrgn = reven == 0 ? 0 : (grossprofi / reven) * 100;
                 }
                 if(purchaseList.Count>0)
                     purchaseList.Add(new GetItemWiseMarginAnalysis { InvoiceDateInt="", InvoiceDate = "", VoucherNo = "", Customer = "", Category = "", SubCategory = "", ProductId = "", Product = "Total", ProductGroup = "", Branch = "", SalesMan = "", LPONo = "", TransUnit = "", Quantity = qty.ToString(), QuantityBase = "", SellingPrice = sprice.ToString("N"), Revenue =reven.ToString("N"), AvgCost=lstprchsprice.ToString("N"), CostofGoods= costgoods.ToString("N"), Profit= profi.ToString("N"), GrossProfit= grossprofi.ToString("N"), ProfitMarginPercent= profimrgn.ToString("N")+"%",CompanyType="",Region=""});
@@ -117,6 +118,7 @@ namespace ralveTro.Views
             {
                 IsBackLayerRevealed = true;
                 UserDialogs.Instance.HideLoading();
+                await DisplayAlert("Alert", "Something went wrong.Please try again", "Ok");
             }
         }
         void hamburgerButton_Clicked(object sender, EventArgs e)

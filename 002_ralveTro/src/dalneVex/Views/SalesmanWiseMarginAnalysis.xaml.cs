@@ -3,6 +3,7 @@ using ralveTro.ViewModal;
 using ralveTro.ViewModal.ReportFilterViewModals;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Net.Http;
 using Xamarin.Forms;
 using ralveTro.Modal;
@@ -39,11 +40,11 @@ namespace ralveTro.Views
         {
             try
             {
-                float avg = 0;
-                float totsales = 0;
-                float cost = 0;
-                float margin = 0;
-                float marginperc = 0;
+                double avg = 0;
+                double totsales = 0;
+                double cost = 0;
+                double margin = 0;
+                double marginperc = 0;
 
                 List<GetSalesmanWiseMarginAnalysis> purchaseList = new List<GetSalesmanWiseMarginAnalysis>();
 
@@ -78,11 +79,11 @@ namespace ralveTro.Views
                             SalesManId = aRecord.SalesManId,
                             SalesMan = aRecord.SalesMan,
                            
-                            Average = float.Parse(aRecord.Average).ToString("N"),
-                            TotalSales = float.Parse(aRecord.TotalSales).ToString("N"),
-                            Cost = float.Parse(aRecord.Cost).ToString("N"),
-                            Margin = float.Parse(aRecord.Margin).ToString("N"),
-                            MarginPercent = float.Parse(aRecord.MarginPercent).ToString("N") + "%",
+                            Average = double.Parse(aRecord.Average ?? "0", CultureInfo.InvariantCulture).ToString("N"),
+                            TotalSales = double.Parse(aRecord.TotalSales ?? "0", CultureInfo.InvariantCulture).ToString("N"),
+                            Cost = double.Parse(aRecord.Cost ?? "0", CultureInfo.InvariantCulture).ToString("N"),
+                            Margin = double.Parse(aRecord.Margin ?? "0", CultureInfo.InvariantCulture).ToString("N"),
+                            MarginPercent = double.Parse(aRecord.MarginPercent ?? "0", CultureInfo.InvariantCulture).ToString("N") + "%",
                           
                             CompanyType = aRecord.CompanyType,
                             CustomerId = aRecord.CustomerId,
@@ -102,11 +103,11 @@ namespace ralveTro.Views
 
                         });
 
-                        avg += float.Parse(aRecord.Average == null ? "0.00" : aRecord.Average);
-                        totsales += float.Parse(aRecord.TotalSales == null ? "0.00" : aRecord.TotalSales);
-                        cost += float.Parse(aRecord.Cost == null ? "0.00" : aRecord.Cost);
-                        margin += float.Parse(aRecord.Margin == null ? "0.00" : aRecord.Margin);
-                        marginperc = margin / totsales * 100;                        
+                        avg += double.Parse(aRecord.Average == null ? "0.00" : aRecord.Average, CultureInfo.InvariantCulture);
+                        totsales += double.Parse(aRecord.TotalSales == null ? "0.00" : aRecord.TotalSales, CultureInfo.InvariantCulture);
+                        cost += double.Parse(aRecord.Cost == null ? "0.00" : aRecord.Cost, CultureInfo.InvariantCulture);
+                        margin += double.Parse(aRecord.Margin == null ? "0.00" : aRecord.Margin, CultureInfo.InvariantCulture);
+                        marginperc = totsales == 0 ? 0 : margin / totsales * 100;                        
                 }
 
                 if (purchaseList.Count > 0)
@@ -178,6 +179,7 @@ namespace ralveTro.Views
             {
                 this.IsBackLayerRevealed = true;
                 UserDialogs.Instance.HideLoading();
+                await DisplayAlert("Alert", "Something went wrong.Please try again", "Ok");
             }
         }
 

@@ -16,6 +16,7 @@ namespace ralveTro.Views
     using ralveTro.ViewModal;
     using ralveTro.ViewModal.ReportFilterViewModals;
     using System.Net.Http;
+    using System.Globalization;
 
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class BranchWiseMarginAnalysis : Syncfusion.XForms.Backdrop.SfBackdropPage
@@ -46,11 +47,11 @@ namespace ralveTro.Views
         {
             try
             {
-                float avg = 0.0F;
-                float totsales = 0.0F;
-                float cost = 0.0F;
-                float margin = 0.0F;
-                float marginperc = 0.0F;
+                double avg = 0.0;
+                double totsales = 0.0;
+                double cost = 0.0;
+                double margin = 0.0;
+                double marginperc = 0.0;
 
                 List<GetBranchWiseMarginAnalysis> purchaseList = new List<GetBranchWiseMarginAnalysis>();
 
@@ -80,11 +81,11 @@ namespace ralveTro.Views
                         {
                             BranchId = item.BranchId,
                             Branch = item.Branch,
-                            Average = float.Parse(item.Average).ToString("N"),
-                            TotalSales = float.Parse(item.TotalSales).ToString("N"),
-                            Cost = float.Parse(item.Cost).ToString("N"),
-                            Margin = float.Parse(item.Margin).ToString("N"),
-                            MarginPercent = float.Parse(item.MarginPercent).ToString("N") + "%",
+                            Average = double.Parse(item.Average ?? "0", CultureInfo.InvariantCulture).ToString("N"),
+                            TotalSales = double.Parse(item.TotalSales ?? "0", CultureInfo.InvariantCulture).ToString("N"),
+                            Cost = double.Parse(item.Cost ?? "0", CultureInfo.InvariantCulture).ToString("N"),
+                            Margin = double.Parse(item.Margin ?? "0", CultureInfo.InvariantCulture).ToString("N"),
+                            MarginPercent = double.Parse(item.MarginPercent ?? "0", CultureInfo.InvariantCulture).ToString("N") + "%",
                             CompanyType = item.CompanyType,
                             CustomerId = item.CustomerId,
                             SalesManId = item.SalesManId,
@@ -97,11 +98,11 @@ namespace ralveTro.Views
                             IsIncludeInterBranch = item.IsIncludeInterBranch
                         });
 
-                        avg = avg + float.Parse(item.Average ?? "0.00");
-                        totsales = totsales + float.Parse(item.TotalSales ?? "0.00");
-                        cost = cost + float.Parse(item.Cost ?? "0.00");
-                        margin = margin + float.Parse(item.Margin ?? "0.00");
-                        marginperc = (margin / totsales) * 100;
+                        avg = avg + double.Parse(item.Average ?? "0.00", CultureInfo.InvariantCulture);
+                        totsales = totsales + double.Parse(item.TotalSales ?? "0.00", CultureInfo.InvariantCulture);
+                        cost = cost + double.Parse(item.Cost ?? "0.00", CultureInfo.InvariantCulture);
+                        margin = margin + double.Parse(item.Margin ?? "0.00", CultureInfo.InvariantCulture);
+                        marginperc = totsales == 0 ? 0 : (margin / totsales) * 100;
                 }
 
                 if (purchaseList.Count > 0)
@@ -122,6 +123,7 @@ namespace ralveTro.Views
             {
                 this.IsBackLayerRevealed = true;
                 UserDialogs.Instance.HideLoading();
+                await DisplayAlert("Alert", "Something went wrong.Please try again", "Ok");
             }
         }
 

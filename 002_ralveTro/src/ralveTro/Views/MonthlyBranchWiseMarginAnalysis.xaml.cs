@@ -83,7 +83,7 @@ namespace ralveTro.Views
 
                 dataGridMonth.ItemsSource = DynamicCollection;
 
-                foreach (var item in DynamicJsonCollection[0])
+                foreach (var item in DynamicJsonCollection.Count > 0 ? DynamicJsonCollection[0] : new Dictionary<string, object>())
                 {
                     if (item.Key.Equals("Branch"))
                     {
@@ -115,7 +115,7 @@ namespace ralveTro.Views
 
                 dataGridMonthSummary.ItemsSource = DynamicCollection;
 
-                foreach (var item in DynamicJsonCollection[0])
+                foreach (var item in DynamicJsonCollection.Count > 0 ? DynamicJsonCollection[0] : new Dictionary<string, object>())
                 {
                     if (item.Key.Equals("Branch"))
                     {
@@ -139,6 +139,7 @@ namespace ralveTro.Views
             {
                 IsBackLayerRevealed = true;
                 Acr.UserDialogs.UserDialogs.Instance.HideLoading();
+                await DisplayAlert("Alert", "Something went wrong.Please try again", "Ok");
             }
         }
 

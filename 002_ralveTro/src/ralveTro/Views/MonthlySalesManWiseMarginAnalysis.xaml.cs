@@ -97,7 +97,7 @@ namespace ralveTro.Views
                     }
                 }
                 dataGridMonth.ItemsSource = DynamicCollection;
-                foreach (KeyValuePair<string, object> category in DynamicJsonCollection[0])
+                foreach (KeyValuePair<string, object> category in DynamicJsonCollection.Count > 0 ? DynamicJsonCollection[0] : new Dictionary<string, object>())
                 {
                     if (category.Key.Equals("SalesMan"))
                     {
@@ -139,7 +139,7 @@ namespace ralveTro.Views
                     }
                 }
                 dataGridMonthSummary.ItemsSource = DynamicCollection;
-                foreach (KeyValuePair<string, object> category in DynamicJsonCollection[0])
+                foreach (KeyValuePair<string, object> category in DynamicJsonCollection.Count > 0 ? DynamicJsonCollection[0] : new Dictionary<string, object>())
                 {
                     if (category.Key.Equals("SalesMan"))
                     {
@@ -172,6 +172,7 @@ namespace ralveTro.Views
             {
                 IsBackLayerRevealed = true;
                 UserDialogs.Instance.HideLoading();
+                await DisplayAlert("Alert", "Something went wrong.Please try again", "Ok");
             };
             IsBackLayerRevealed = true;
             UserDialogs.Instance.HideLoading();

@@ -92,7 +92,7 @@ namespace ralveTro.Views
 
                 dataGridMonth.ItemsSource = DynamicCollection;
 
-                foreach (KeyValuePair<string, object> entry in DynamicJsonCollection[0])
+                foreach (KeyValuePair<string, object> entry in DynamicJsonCollection.Count > 0 ? DynamicJsonCollection[0] : new Dictionary<string, object>())
                 {
                     if (entry.Key.Equals("Category"))
                     {
@@ -137,7 +137,7 @@ namespace ralveTro.Views
 
                 dataGridMonthSummary.ItemsSource = DynamicCollection;
 
-                foreach (KeyValuePair<string, object> entry in DynamicJsonCollection[0])
+                foreach (KeyValuePair<string, object> entry in DynamicJsonCollection.Count > 0 ? DynamicJsonCollection[0] : new Dictionary<string, object>())
                 {
                     if (entry.Key.Equals("Category"))
                     {
@@ -169,6 +169,7 @@ namespace ralveTro.Views
             {
                 IsBackLayerRevealed = true;
                 UserDialogs.Instance.HideLoading();
+                await DisplayAlert("Alert", "Something went wrong.Please try again", "Ok");
 
             }
             IsBackLayerRevealed = true;

@@ -101,7 +101,7 @@ namespace ralveTro.Views
                 }
                 this.dataGridMonth.ItemsSource = DynamicCollection;
 
-                foreach (var dicElement in DynamicJsonCollection[0])
+                foreach (var dicElement in DynamicJsonCollection.Count > 0 ? DynamicJsonCollection[0] : new Dictionary<string, object>())
                 {
                     if (dicElement.Key.Equals("Product"))
                     {
@@ -141,7 +141,7 @@ namespace ralveTro.Views
                 }
                 this.dataGridMonthSummary.ItemsSource = DynamicCollection;
 
-                foreach (var dicElement in DynamicJsonCollection[0])
+                foreach (var dicElement in DynamicJsonCollection.Count > 0 ? DynamicJsonCollection[0] : new Dictionary<string, object>())
                 {
                     if (dicElement.Key.Equals("Product"))
                     {
@@ -174,6 +174,7 @@ namespace ralveTro.Views
             {
                 this.IsBackLayerRevealed = true;
                 UserDialogs.Instance.HideLoading();
+                await DisplayAlert("Alert", "Something went wrong.Please try again", "Ok");
             }
         }
         private void hamburgerButton_Clicked(object sender, EventArgs e)

@@ -87,7 +87,7 @@ namespace ralveTro.Views
                 }
                 dataGridMonth.ItemsSource = DynamicCollection;
 
-                foreach (var item in DynamicJsonCollection[0])
+                foreach (var item in DynamicJsonCollection.Count > 0 ? DynamicJsonCollection[0] : new Dictionary<string, object>())
                 {
                     if (!(item.Key.Equals("SalesMan") || item.Key.Equals("BlockedStatus") || item.Key.Equals("BlockedReason")))
                     {
@@ -124,7 +124,7 @@ namespace ralveTro.Views
                 }
                 dataGridMonthSummary.ItemsSource = DynamicCollection;
 
-                foreach (var item in DynamicJsonCollection[0])
+                foreach (var item in DynamicJsonCollection.Count > 0 ? DynamicJsonCollection[0] : new Dictionary<string, object>())
                 {
                     if (!(item.Key.Equals("SalesMan") || item.Key.Equals("BlockedStatus") || item.Key.Equals("BlockedReason")))
                     {
@@ -150,6 +150,7 @@ namespace ralveTro.Views
             {
                 IsBackLayerRevealed = true;
                 UserDialogs.Instance.HideLoading();
+                await DisplayAlert("Alert", "Something went wrong.Please try again", "Ok");
             }
             IsBackLayerRevealed = true;
             UserDialogs.Instance.HideLoading();
