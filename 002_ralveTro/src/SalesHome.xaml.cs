@@ -93,7 +93,7 @@ namespace ralveTro.Views
                         {
                             mtdpercentage = Math.Round(mtdpercentage, 2);
                             mtdLbl.Text = "Customer %"; 
-                            if (mtdpercentage > 50)
+                            if (mtdpercentage >= 50 && mtdpercentage <= 100)
                             {
                                 mtdpercentage = Math.Round(mtdpercentage, 2);
                                 mtdHeader.Text = mtdpercentage + " % \n" + "("+ AgentMasterDetails.CURMTHOUTLET + "/" + (masterAMTarget.YBillsOutlets / 12) + ")";
@@ -109,7 +109,7 @@ namespace ralveTro.Views
                             {
                                 mtdpercentage = Math.Round(mtdpercentage, 2);
                                 mtdHeader.Text = mtdpercentage + " % \n" + "(" + AgentMasterDetails.CURMTHOUTLET + "/" + (masterAMTarget.YBillsOutlets / 12) + ")";
-                                mtdPointer.Value = (800000 + (mtdpercentage * 8000));
+                                mtdPointer.Value = 860000;
                             }
                         }
                     }
@@ -124,11 +124,11 @@ namespace ralveTro.Views
                     double etopercentage;
                     if (AgentMasterDetails.PRG6 > 0 && masterAMTarget.YETO > 0)
                     {
-                        if (Double.TryParse(((Convert.ToDouble(AgentMasterDetails.PRG6) / Convert.ToDouble(masterAMTarget.YETO) / 12) * 100).ToString(), out etopercentage))
+                        if (Double.TryParse(((Convert.ToDouble(AgentMasterDetails.PRG6) / (Convert.ToDouble(masterAMTarget.YETO) / 12)) * 100).ToString(), out etopercentage))
                         {
                             etopercentage = Math.Round(etopercentage, 2);
                             etoLbl.Text = "ETO %";
-                            if (etopercentage > 50)
+                            if (etopercentage >= 50 && etopercentage <= 100)
                             {
                                 etopercentage = Math.Round(etopercentage, 2);
                                 etoHeader.Text = etopercentage + " % \n" + "(" + AgentMasterDetails.PRG6 + "/" + (masterAMTarget.YETO / 12) + ")";
@@ -144,7 +144,7 @@ namespace ralveTro.Views
                             {
                                 etopercentage = Math.Round(etopercentage, 2);
                                 etoHeader.Text = etopercentage + " % \n" + "(" + AgentMasterDetails.PRG6 + "/" + (masterAMTarget.YETO / 12) + ")";
-                                etoPointer.Value = (800000 + (etopercentage * 8000));
+                                etoPointer.Value = 860000;
                             }
                         }
                       

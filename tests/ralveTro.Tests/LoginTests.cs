@@ -75,9 +75,10 @@ namespace ralveTro.Tests
             Assert.Contains("[1] Second Van | 1,000.50 |", home);
             // each row Rashid Khan's sales this month (outside January) 17,600 less the row's returns 1,000 = 16,600, with the
             // whole-sale 15,000 31,600: of 60,000 27.67%, of 1,000.50 1,659.17%, of the total target 80,000 39.50%
-            // (in January 24,910 less 1,000 = 23,910, with the whole-sale 38,910: 39.85%, 2,389.81%, 48.64%)
-            Assert.Contains(January ? "[2] Total: | 61,000.50 | 40,000.00 | 160,000.00 | 47,820.00 | 30,000.00 | 77,820.00 | 2,429.66% | 150.00% | 97.28% | 62,000.00"
-                : "[2] Total: | 61,000.50 | 40,000.00 | 160,000.00 | 33,200.00 | 30,000.00 | 63,200.00 | 1,686.84% | 150.00% | 79.00% | 62,000.00", home);
+            // (in January 24,910 less 1,000 = 23,910, with the whole-sale 38,910: 39.85%, 2,389.81%, 48.64%); the Total's
+            // percentages are its own sums' achievement: 33,200 of 61,000.50, 30,000 of 40,000, 63,200 of 160,000
+            Assert.Contains(January ? "[2] Total: | 61,000.50 | 40,000.00 | 160,000.00 | 47,820.00 | 30,000.00 | 77,820.00 | 78.39% | 75.00% | 48.64% | 62,000.00"
+                : "[2] Total: | 61,000.50 | 40,000.00 | 160,000.00 | 33,200.00 | 30,000.00 | 63,200.00 | 54.43% | 75.00% | 39.50% | 62,000.00", home);
         }
 
         [Fact]
@@ -121,6 +122,37 @@ namespace ralveTro.Tests
 
             using var db = phone.Database();
             Assert.Equal(7, db.Table<MenuItems>().Count());
+        }
+
+        [Fact]
+        public void On_a_German_phone_Home_reads_the_servers_amounts_and_the_collection_Total_is_the_overall_achievement()
+        {
+            var culture = System.Globalization.CultureInfo.DefaultThreadCurrentCulture;
+            System.Globalization.CultureInfo.DefaultThreadCurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            try
+            {
+                using var phone = new Phone();
+                var row = (JsonObject)phone.Data.Get("collectiontarget")[0];
+                var second = (JsonObject)row.DeepClone();
+                second["Salesman"] = "Second Van";
+                second["CollectionTarget"] = "1000.50";
+                phone.Data.Set("collectiontarget", new JsonArray(row.DeepClone(), second));
+                phone.Start();
+
+                var home = phone.LogIn("rashid", "rashid123");
+
+                string N(double amount) => amount.ToString("N", new System.Globalization.CultureInfo("de-DE"));
+                Assert.Contains("Label ytdLbl: YTD 24.91K AED", home);
+                Assert.Contains($"[0] Rashid Khan | {N(60000)} | {N(20000)} | {N(80000)} |", home);
+                // each row Rashid Khan's collections this month (outside January) 34,400, of them by current cheque and cash 16,900
+                // (in January 51,600 and 25,350): the Total achieves 68,800 of 46,000.50 (103,200 in January)
+                Assert.Contains(January ? $"[2] Total: | {N(46000.50)} | {N(103200)} | {N(50700)} | {N(0)} | {N(103200 * 100 / 46000.50)}%"
+                    : $"[2] Total: | {N(46000.50)} | {N(68800)} | {N(33800)} | {N(10600)} | {N(68800 * 100 / 46000.50)}%", home);
+            }
+            finally
+            {
+                System.Globalization.CultureInfo.DefaultThreadCurrentCulture = culture;
+            }
         }
     }
 }

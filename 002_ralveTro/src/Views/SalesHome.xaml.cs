@@ -45,16 +45,16 @@ namespace ralveTro.Views
             }
             catch(Exception ex) {  }
         }
-        float TargetTotal;
-        float WTargetTotal;
-        float TotalTargetTotal;
-        float TotalSalesTotal;
-        float WTotalSalesTotal;
-        float GTotalSalesTotal;
-        float SalesPercentTotal;
-        float WSalesPercentTotal;
-        float GTotalSalesPercentTotal;
-        float ETOTotal;
+        double TargetTotal;
+        double WTargetTotal;
+        double TotalTargetTotal;
+        double TotalSalesTotal;
+        double WTotalSalesTotal;
+        double GTotalSalesTotal;
+        double SalesPercentTotal;
+        double WSalesPercentTotal;
+        double GTotalSalesPercentTotal;
+        double ETOTotal;
 
         private DateTime CurrentMonthStartDate()
         {
@@ -178,17 +178,17 @@ namespace ralveTro.Views
                 BindSalesCardDetailsOutPut outputcd = JsonConvert.DeserializeObject<BindSalesCardDetailsOutPut>(values);
                 List<BindSalesCardDetails> TargetDetails = JsonConvert.DeserializeObject<List<BindSalesCardDetails>>(outputcd.BindSalesCardDetailsResult);
 
-                ytdPointer.Value = Convert.ToDouble(TargetDetails[0].TotalYTD);
-                ytdHeader.Text = this.ToKMB(Convert.ToDecimal(TargetDetails[0].TotalYTD));
-                ytdLbl.Text = "YTD " + this.ToKMB(Convert.ToDecimal(TargetDetails[0].TotalYTD)) + " AED";
+                ytdPointer.Value = Convert.ToDouble(TargetDetails[0].TotalYTD, CultureInfo.InvariantCulture);
+                ytdHeader.Text = this.ToKMB(Convert.ToDecimal(TargetDetails[0].TotalYTD, CultureInfo.InvariantCulture));
+                ytdLbl.Text = "YTD " + this.ToKMB(Convert.ToDecimal(TargetDetails[0].TotalYTD, CultureInfo.InvariantCulture)) + " AED";
 
-                mtdPointer.Value = Convert.ToDouble(TargetDetails[0].TotalMTD);
-                mtdHeader.Text = this.ToKMB(Convert.ToDecimal(TargetDetails[0].TotalMTD));
-                mtdLbl.Text = "MTD " + this.ToKMB(Convert.ToDecimal(TargetDetails[0].TotalMTD)) + " AED";
+                mtdPointer.Value = Convert.ToDouble(TargetDetails[0].TotalMTD, CultureInfo.InvariantCulture);
+                mtdHeader.Text = this.ToKMB(Convert.ToDecimal(TargetDetails[0].TotalMTD, CultureInfo.InvariantCulture));
+                mtdLbl.Text = "MTD " + this.ToKMB(Convert.ToDecimal(TargetDetails[0].TotalMTD, CultureInfo.InvariantCulture)) + " AED";
 
-                etoPointer.Value = Convert.ToDouble(TargetDetails[0].ETOAmount);
-                etoHeader.Text = this.ToKMB(Convert.ToDecimal(TargetDetails[0].ETOAmount));
-                etoLbl.Text = "ETO " + this.ToKMB(Convert.ToDecimal(TargetDetails[0].ETOAmount)) + " AED";
+                etoPointer.Value = Convert.ToDouble(TargetDetails[0].ETOAmount, CultureInfo.InvariantCulture);
+                etoHeader.Text = this.ToKMB(Convert.ToDecimal(TargetDetails[0].ETOAmount, CultureInfo.InvariantCulture));
+                etoLbl.Text = "ETO " + this.ToKMB(Convert.ToDecimal(TargetDetails[0].ETOAmount, CultureInfo.InvariantCulture)) + " AED";
 
                 customerBdg.BadgeText = TargetDetails[0].TotalRevenueCompaniesYTD;
                 customersBdg.BadgeText = TargetDetails[0].CustomerCount;
@@ -205,8 +205,8 @@ namespace ralveTro.Views
                     lblProfit.TextColor = System.Drawing.Color.Red;
                 }
 
-                lblProfit.Text = this.ToKMB(Convert.ToDecimal(TargetDetails[0].MTDDiff)) +  " AED ";
-                lblDescription.Text = float.Parse(TargetDetails[0].ProfitPercent).ToString("0.00") + "% Sales Compared to Last Month. Last Month Sales " + this.ToKMB(Convert.ToDecimal(TargetDetails[0].TotalPreviousMTD)) + " AED";
+                lblProfit.Text = this.ToKMB(Convert.ToDecimal(TargetDetails[0].MTDDiff, CultureInfo.InvariantCulture)) +  " AED ";
+                lblDescription.Text = float.Parse(TargetDetails[0].ProfitPercent, CultureInfo.InvariantCulture).ToString("0.00") + "% Sales Compared to Last Month. Last Month Sales " + this.ToKMB(Convert.ToDecimal(TargetDetails[0].TotalPreviousMTD, CultureInfo.InvariantCulture)) + " AED";
 
                 //sales vs target details
 
@@ -224,28 +224,28 @@ namespace ralveTro.Views
                     griddata.Add(new SalesTargetVsAcheived()
                     {
                         Salesman = item.Salesman,
-                        Target = float.Parse(item.Target).ToString("N"),
-                        WTarget = float.Parse(item.WTarget).ToString("N"),
-                        TotalTarget = float.Parse(item.TotalTarget).ToString("N"),
-                        TotalSales = float.Parse(item.TotalSales).ToString("N"),
-                        WTotalSales = float.Parse(item.WTotalSales).ToString("N"),
-                        GTotalSales = float.Parse(item.GTotalSales).ToString("N"),
-                        SalesPercent = float.Parse(item.SalesPercent).ToString("N") + "%",
-                        WSalesPercent = float.Parse(item.WSalesPercent).ToString("N") + "%",
-                        GTotalSalesPercent = float.Parse(item.GTotalSalesPercent).ToString("N") + "%",
-                        ETO = float.Parse(item.ETO).ToString("N"),
+                        Target = double.Parse(item.Target, CultureInfo.InvariantCulture).ToString("N"),
+                        WTarget = double.Parse(item.WTarget, CultureInfo.InvariantCulture).ToString("N"),
+                        TotalTarget = double.Parse(item.TotalTarget, CultureInfo.InvariantCulture).ToString("N"),
+                        TotalSales = double.Parse(item.TotalSales, CultureInfo.InvariantCulture).ToString("N"),
+                        WTotalSales = double.Parse(item.WTotalSales, CultureInfo.InvariantCulture).ToString("N"),
+                        GTotalSales = double.Parse(item.GTotalSales, CultureInfo.InvariantCulture).ToString("N"),
+                        SalesPercent = float.Parse(item.SalesPercent, CultureInfo.InvariantCulture).ToString("N") + "%",
+                        WSalesPercent = float.Parse(item.WSalesPercent, CultureInfo.InvariantCulture).ToString("N") + "%",
+                        GTotalSalesPercent = float.Parse(item.GTotalSalesPercent, CultureInfo.InvariantCulture).ToString("N") + "%",
+                        ETO = double.Parse(item.ETO, CultureInfo.InvariantCulture).ToString("N"),
                     });
 
-                    TargetTotal = TargetTotal + float.Parse(item.Target);
-                    WTargetTotal = WTargetTotal + float.Parse(item.WTarget);
-                    TotalTargetTotal = TotalTargetTotal + float.Parse(item.TotalTarget);
-                    TotalSalesTotal = TotalSalesTotal + float.Parse(item.TotalSales);
-                    WTotalSalesTotal = WTotalSalesTotal + float.Parse(item.WTotalSales);
-                    GTotalSalesTotal = GTotalSalesTotal + float.Parse(item.GTotalSales);
-                    SalesPercentTotal = SalesPercentTotal + float.Parse(item.SalesPercent);
-                    WSalesPercentTotal = WSalesPercentTotal + float.Parse(item.WSalesPercent);
-                    GTotalSalesPercentTotal = GTotalSalesPercentTotal + float.Parse(item.GTotalSalesPercent);
-                    ETOTotal = ETOTotal + float.Parse(item.ETO);
+                    TargetTotal = TargetTotal + double.Parse(item.Target, CultureInfo.InvariantCulture);
+                    WTargetTotal = WTargetTotal + double.Parse(item.WTarget, CultureInfo.InvariantCulture);
+                    TotalTargetTotal = TotalTargetTotal + double.Parse(item.TotalTarget, CultureInfo.InvariantCulture);
+                    TotalSalesTotal = TotalSalesTotal + double.Parse(item.TotalSales, CultureInfo.InvariantCulture);
+                    WTotalSalesTotal = WTotalSalesTotal + double.Parse(item.WTotalSales, CultureInfo.InvariantCulture);
+                    GTotalSalesTotal = GTotalSalesTotal + double.Parse(item.GTotalSales, CultureInfo.InvariantCulture);
+                    SalesPercentTotal = TargetTotal == 0 ? 0 : TotalSalesTotal * 100 / TargetTotal;
+                    WSalesPercentTotal = WTargetTotal == 0 ? 0 : WTotalSalesTotal * 100 / WTargetTotal;
+                    GTotalSalesPercentTotal = TotalTargetTotal == 0 ? 0 : GTotalSalesTotal * 100 / TotalTargetTotal;
+                    ETOTotal = ETOTotal + double.Parse(item.ETO, CultureInfo.InvariantCulture);
                 }
 
                 griddata.Add(new SalesTargetVsAcheived()
@@ -284,18 +284,18 @@ namespace ralveTro.Views
                     collectiongriddata.Add(new BindCollectionVsAcheived()
                     {
                         Salesman = item.Salesman,
-                        CollectionTarget = float.Parse(item.CollectionTarget).ToString("N"),
-                        AchievedCollection = float.Parse(item.AchievedCollection).ToString("N"),
-                        ActualCollected = float.Parse(item.ActualCollected).ToString("N"),
-                        BalanceTobeCollected = float.Parse(item.BalanceTobeCollected).ToString("N"),
-                        CollectionAchievedPercent = float.Parse(item.CollectionAchievedPercent).ToString("N") + "%",
+                        CollectionTarget = double.Parse(item.CollectionTarget, CultureInfo.InvariantCulture).ToString("N"),
+                        AchievedCollection = double.Parse(item.AchievedCollection, CultureInfo.InvariantCulture).ToString("N"),
+                        ActualCollected = double.Parse(item.ActualCollected, CultureInfo.InvariantCulture).ToString("N"),
+                        BalanceTobeCollected = double.Parse(item.BalanceTobeCollected, CultureInfo.InvariantCulture).ToString("N"),
+                        CollectionAchievedPercent = float.Parse(item.CollectionAchievedPercent, CultureInfo.InvariantCulture).ToString("N") + "%",
                     });
 
-                    TargetTotal = TargetTotal + float.Parse(item.CollectionTarget);
-                    WTargetTotal = WTargetTotal + float.Parse(item.AchievedCollection);
-                    TotalTargetTotal = TotalTargetTotal + float.Parse(item.ActualCollected);
-                    TotalSalesTotal = TotalSalesTotal + float.Parse(item.BalanceTobeCollected);
-                    WTotalSalesTotal = WTotalSalesTotal + float.Parse(item.CollectionAchievedPercent);
+                    TargetTotal = TargetTotal + double.Parse(item.CollectionTarget, CultureInfo.InvariantCulture);
+                    WTargetTotal = WTargetTotal + double.Parse(item.AchievedCollection, CultureInfo.InvariantCulture);
+                    TotalTargetTotal = TotalTargetTotal + double.Parse(item.ActualCollected, CultureInfo.InvariantCulture);
+                    TotalSalesTotal = TotalSalesTotal + double.Parse(item.BalanceTobeCollected, CultureInfo.InvariantCulture);
+                    WTotalSalesTotal = TargetTotal == 0 ? 0 : WTargetTotal * 100 / TargetTotal;
                 }
 
                 collectiongriddata.Add(new BindCollectionVsAcheived()
@@ -328,6 +328,7 @@ namespace ralveTro.Views
             catch (Exception)
             {
                 UserDialogs.Instance.HideLoading();
+                await DisplayAlert("Alert", "Something went wrong.Please try again", "Ok");
             }
 
 
