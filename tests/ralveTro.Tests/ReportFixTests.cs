@@ -63,6 +63,8 @@ namespace ralveTro.Tests
             Assert.Contains($"Ageing Details As On {Today} -Al Noor Building Materials|", pdf);
             Assert.Contains("|LPO-5002|0.00|25,000.00|0.00|0.00|0.00|0.00|0.00|0.00|25,000.00|67,500.00|", pdf);
             Assert.All(new[] { "LPO-5001", "LPO-5003", "LPO-5004" }, lpo => Assert.Contains("|" + lpo + "|", pdf));
+            // the grid's Total row: the receivables by slab (31,400 up to 30 days, 33,500, 50,000, 10,000) and in all
+            Assert.Contains("|Total|31,400.00|33,500.00|50,000.00|10,000.00|0.00|0.00|0.00|0.00|124,900.00|", pdf);
             Assert.Contains("|Balance|124,900.00|", pdf);
         }
 

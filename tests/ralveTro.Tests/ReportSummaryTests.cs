@@ -70,5 +70,11 @@ namespace ralveTro.Tests
 
         [Fact]
         public void Every_summary_and_group_row_follows_the_filter() => Reports.Check(Cases);
+
+        // Ageing Details as on a day before every invoice: no rows, and the Summary's tabs still show their totals.
+        [Fact]
+        public void The_Ageing_Summary_of_no_receivables_shows_its_totals() => Reports.Check(new[] {
+            ("Ageing Details", new[] { "tap endDate", "answer 2020-01-31" }, Summary, "monthly", new string[0],
+                new[] { "Label mntlyageingTBalance: 0\n", "Label mntlyageingNetBalance: 0.00" }) });
     }
 }

@@ -753,6 +753,7 @@ namespace ralveTro.Views
                     catch (Exception ex)
                     {
                         UserDialogs.Instance.HideLoading();
+                        await Application.Current.MainPage.DisplayAlert("Alert", "Something went wrong.Please try again", "Ok");
                     }
                 }
 
@@ -926,6 +927,7 @@ namespace ralveTro.Views
                     catch (Exception ex)
                     {
                         UserDialogs.Instance.HideLoading();
+                        await Application.Current.MainPage.DisplayAlert("Alert", "Something went wrong.Please try again", "Ok");
                     }
                 }
 

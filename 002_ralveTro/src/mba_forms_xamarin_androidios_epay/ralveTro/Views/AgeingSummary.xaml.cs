@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Globalization;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using SQLite;
@@ -53,7 +54,7 @@ namespace ralveTro.Views
                     // Fetch Records
                     mainresulset = conn.Table<AgeingDetailsTable>().ToList();
                     totalbalance = mainresulset.Sum(x => Convert.ToDouble(Convert.ToDouble(x.NetAmount ?? "0.00").ToString("N")));
-                    netbalance = totalbalance + Convert.ToDouble(mainresulset[0].OnAccount) - Convert.ToDouble(mainresulset[0].UnAdjusted);
+                    netbalance = totalbalance + Convert.ToDouble(mainresulset.FirstOrDefault()?.OnAccount, CultureInfo.InvariantCulture) - Convert.ToDouble(mainresulset.FirstOrDefault()?.UnAdjusted, CultureInfo.InvariantCulture);
 
                     //Table Creation
                     conn.CreateTable<MonthlyAgeingTable>();
@@ -62,8 +63,8 @@ namespace ralveTro.Views
                     resulteset2 = conn.Table<MonthlyAgeingTable>().ToList();
                     monthly.ItemsSource = resulteset2;
                     mntlyageingTBalance.Text = totalbalance.ToString();
-                    mntlyageingOnAccount.Text = string.Format("{0:N}", (mainresulset[0].OnAccount));
-                    mntlyageingUnAdjusted.Text = string.Format("{0:N}", (mainresulset[0].UnAdjusted));
+                    mntlyageingOnAccount.Text = string.Format("{0:N}", (mainresulset.FirstOrDefault()?.OnAccount));
+                    mntlyageingUnAdjusted.Text = string.Format("{0:N}", (mainresulset.FirstOrDefault()?.UnAdjusted));
                     mntlyageingNetBalance.Text = string.Format("{0:N}", (netbalance.ToString("N")));
 
 
@@ -74,8 +75,8 @@ namespace ralveTro.Views
                     resulteset = conn.Table<SlabAgeingTable>().ToList();
                     slab.ItemsSource = resulteset;
                     slabageingTBalance.Text = totalbalance.ToString();
-                    slabageingOnAccount.Text = string.Format("{0:N}", (mainresulset[0].OnAccount));
-                    slabageingUnAdjusted.Text = string.Format("{0:N}", (mainresulset[0].UnAdjusted));
+                    slabageingOnAccount.Text = string.Format("{0:N}", (mainresulset.FirstOrDefault()?.OnAccount));
+                    slabageingUnAdjusted.Text = string.Format("{0:N}", (mainresulset.FirstOrDefault()?.UnAdjusted));
                     slabageingNetBalance.Text = string.Format("{0:N}", (netbalance.ToString("N")));
 
                     //Table Creation
@@ -98,6 +99,7 @@ namespace ralveTro.Views
             }
             catch (Exception)
             {
+                DisplayAlert("Alert", "Something went wrong.Please try again", "Ok");
             }
         }
         #endregion

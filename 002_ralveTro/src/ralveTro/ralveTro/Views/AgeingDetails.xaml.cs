@@ -17,6 +17,7 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using System.Net.Http;
 using System.Reflection;
+using System.Globalization;
 
 namespace ralveTro.Views
 {
@@ -159,14 +160,14 @@ namespace ralveTro.Views
                 cellstyle2.LineAlignment = PdfVerticalAlignment.Middle;
                 cellstyle2.Alignment = PdfTextAlignment.Left;
 
-                var cummSum = 0f;
-                for (int i = 0; i < dataList.Count - 1; i++)
+                var cummSum = 0d;
+                for (int i = 0; i < dataList.Count; i++)
                 {
                     PdfGridRow row4 = grid.Rows.Add();
                     row4.Style.TextBrush = PdfBrushes.SeaGreen;
                     row4.Cells[0].Value = dataList[i].InvoiceDate;
                     row4.Cells[0].StringFormat = cellstyle;
-                    row4.Cells[1].Value = dataList[i].VoucherNo.Remove(0, 4);
+                    row4.Cells[1].Value = i != dataList.Count - 1 ? dataList[i].VoucherNo.Remove(0, 4) : dataList[i].VoucherNo;
                     row4.Cells[1].StringFormat = cellstyle;
                     row4.Cells[2].Value = dataList[i].LPONo;
                     row4.Cells[2].StringFormat = cellstyle2;
@@ -202,11 +203,11 @@ namespace ralveTro.Views
                         {
                             row4.Style.BackgroundBrush = PdfBrushes.White;
                         }
-                        row4.Cells[12].Value = float.Parse(dataList[i].CumulativeSum ?? "0.00").ToString("N");
+                        row4.Cells[12].Value = double.Parse(dataList[i].CumulativeSum ?? "0.00", CultureInfo.InvariantCulture).ToString("N");
                         row4.Cells[12].StringFormat = cellstyle;
 
                         row4.Style.Font = new PdfStandardFont(PdfFontFamily.Helvetica, 7, PdfFontStyle.Regular);
-                        cummSum += float.Parse(dataList[i].NetAmount);
+                        cummSum += double.Parse(dataList[i].NetAmount);
                     }
                     else
                     {
@@ -233,7 +234,7 @@ namespace ralveTro.Views
                 cell2.ColumnSpan = 11;
                 cell2.Value = "On Account";
                 cell2.StringFormat = cellstyle1;
-                row6.Cells[11].Value = Convert.ToDouble(dataList[0].OnAccount).ToString("N");
+                row6.Cells[11].Value = Convert.ToDouble(dataList[0].OnAccount, CultureInfo.InvariantCulture).ToString("N");
                 row6.Cells[11].StringFormat = cellstyle1;
 
                 PdfGridRow row7 = grid.Rows.Add();
@@ -242,9 +243,9 @@ namespace ralveTro.Views
                 cell3.ColumnSpan = 11;
                 cell3.Value = "UnAdjusted";
                 cell3.StringFormat = cellstyle1;
-                row7.Cells[11].Value = Convert.ToDouble(dataList[0].UnAdjusted).ToString("N");
+                row7.Cells[11].Value = Convert.ToDouble(dataList[0].UnAdjusted, CultureInfo.InvariantCulture).ToString("N");
                 row7.Cells[11].StringFormat = cellstyle1;
-                double netbalance = (cummSum + (Convert.ToDouble(dataList[0].OnAccount ?? "0.00")) - (Convert.ToDouble(dataList[0].UnAdjusted ?? "0.00")));
+                double netbalance = (cummSum + (Convert.ToDouble(dataList[0].OnAccount ?? "0.00", CultureInfo.InvariantCulture)) - (Convert.ToDouble(dataList[0].UnAdjusted ?? "0.00", CultureInfo.InvariantCulture)));
                 PdfGridRow row8 = grid.Rows.Add();
                 row8.Style.TextBrush = PdfBrushes.SaddleBrown;
                 PdfGridCell cell4 = row8.Cells[0];
@@ -260,7 +261,7 @@ namespace ralveTro.Views
                 cell5.ColumnSpan = 11;
                 cell5.Value = "PDC In Hand";
                 cell5.StringFormat = cellstyle1;
-                row9.Cells[11].Value = Convert.ToDouble(dataList[0].PDCInHand ?? "0.00").ToString("N");
+                row9.Cells[11].Value = Convert.ToDouble(dataList[0].PDCInHand ?? "0.00", CultureInfo.InvariantCulture).ToString("N");
                 row9.Cells[11].StringFormat = cellstyle1;
 
                 PdfGridRow row10 = grid.Rows.Add();
@@ -269,7 +270,7 @@ namespace ralveTro.Views
                 cell6.ColumnSpan = 11;
                 cell6.Value = "Present Exposure";
                 cell6.StringFormat = cellstyle1;
-                row10.Cells[11].Value = (Convert.ToDouble(dataList[0].PDCInHand ?? "0.00") + netbalance).ToString("N");
+                row10.Cells[11].Value = (Convert.ToDouble(dataList[0].PDCInHand ?? "0.00", CultureInfo.InvariantCulture) + netbalance).ToString("N");
                 row10.Cells[11].StringFormat = cellstyle1;
 
                 PdfGridRow row11 = grid.Rows.Add();
@@ -278,7 +279,7 @@ namespace ralveTro.Views
                 cell7.ColumnSpan = 11;
                 cell7.Value = "Over Due Amount";
                 cell7.StringFormat = cellstyle1;
-                row11.Cells[11].Value = Convert.ToDouble(dueDataList[0].OverDueAmount ?? "0.00").ToString("N");
+                row11.Cells[11].Value = Convert.ToDouble(dueDataList[0].OverDueAmount ?? "0.00", CultureInfo.InvariantCulture).ToString("N");
                 row11.Cells[11].StringFormat = cellstyle1;
                 row11.Cells[11].Style.BackgroundBrush = PdfBrushes.Gold;
 
@@ -288,7 +289,7 @@ namespace ralveTro.Views
                 cell8.ColumnSpan = 11;
                 cell8.Value = "Due Amount";
                 cell8.StringFormat = cellstyle1;
-                row12.Cells[11].Value = Convert.ToDouble(dueDataList[0].DueAmount ?? "0.00").ToString("N");
+                row12.Cells[11].Value = Convert.ToDouble(dueDataList[0].DueAmount ?? "0.00", CultureInfo.InvariantCulture).ToString("N");
                 row12.Cells[11].StringFormat = cellstyle1;
                 row12.Cells[11].Style.BackgroundBrush = PdfBrushes.LightGoldenrodYellow;
 
@@ -298,7 +299,7 @@ namespace ralveTro.Views
                 cell9.ColumnSpan = 11;
                 cell9.Value = "Total Due Amount";
                 cell9.StringFormat = cellstyle1;
-                row13.Cells[11].Value = Convert.ToDouble(dueDataList[0].CollectionTarget ?? "0.00").ToString("N");
+                row13.Cells[11].Value = Convert.ToDouble(dueDataList[0].CollectionTarget ?? "0.00", CultureInfo.InvariantCulture).ToString("N");
                 row13.Cells[11].StringFormat = cellstyle1;
 
                 PdfGrid grid2 = new PdfGrid();
@@ -317,21 +318,21 @@ namespace ralveTro.Views
                 row16.Style.TextBrush = PdfBrushes.IndianRed;
                 row16.Cells[0].Value = "Total CDC Amount";
                 row16.Cells[0].StringFormat = cellstyle2;
-                row16.Cells[1].Value = Convert.ToDouble(dueDataList[0].CDCAmt ?? "0.00").ToString("N");
+                row16.Cells[1].Value = Convert.ToDouble(dueDataList[0].CDCAmt ?? "0.00", CultureInfo.InvariantCulture).ToString("N");
                 row16.Cells[1].StringFormat = cellstyle2;
 
                 PdfGridRow row17 = grid2.Rows.Add();
                 row17.Style.TextBrush = PdfBrushes.IndianRed;
                 row17.Cells[0].Value = "Total PDC Amount";
                 row17.Cells[0].StringFormat = cellstyle2;
-                row17.Cells[1].Value = Convert.ToDouble(dueDataList[0].PDCAmt ?? "0.00").ToString("N");
+                row17.Cells[1].Value = Convert.ToDouble(dueDataList[0].PDCAmt ?? "0.00", CultureInfo.InvariantCulture).ToString("N");
                 row17.Cells[1].StringFormat = cellstyle2;
 
                 PdfGridRow row18 = grid2.Rows.Add();
                 row18.Style.TextBrush = PdfBrushes.IndianRed;
                 row18.Cells[0].Value = "Total Due Amount";
                 row18.Cells[0].StringFormat = cellstyle2;
-                row18.Cells[1].Value = Convert.ToDouble(dueDataList[0].CollectionTarget ?? "0.00").ToString("N");
+                row18.Cells[1].Value = Convert.ToDouble(dueDataList[0].CollectionTarget ?? "0.00", CultureInfo.InvariantCulture).ToString("N");
                 row18.Cells[1].StringFormat = cellstyle2;
                 row18.Style.Font = new PdfStandardFont(PdfFontFamily.Helvetica, 8, PdfFontStyle.Bold);
 
@@ -354,11 +355,11 @@ namespace ralveTro.Views
                 }
 
                 slabDataList.Add(new SlabAgeingTable() { RptPeriod = "Balance", NetBalance = cummSum.ToString("N") });
-                slabDataList.Add(new SlabAgeingTable() { RptPeriod = "On Account", NetBalance = Convert.ToDouble(dataList[0].OnAccount).ToString("N") });
-                slabDataList.Add(new SlabAgeingTable() { RptPeriod = "UnAdjusted", NetBalance = Convert.ToDouble(dataList[0].UnAdjusted).ToString("N") });
+                slabDataList.Add(new SlabAgeingTable() { RptPeriod = "On Account", NetBalance = Convert.ToDouble(dataList[0].OnAccount, CultureInfo.InvariantCulture).ToString("N") });
+                slabDataList.Add(new SlabAgeingTable() { RptPeriod = "UnAdjusted", NetBalance = Convert.ToDouble(dataList[0].UnAdjusted, CultureInfo.InvariantCulture).ToString("N") });
                 slabDataList.Add(new SlabAgeingTable() { RptPeriod = "Net Balance", NetBalance = netbalance.ToString("N") });
-                slabDataList.Add(new SlabAgeingTable() { RptPeriod = "PDC In Hand", NetBalance = Convert.ToDouble(dataList[0].PDCInHand).ToString("N") });
-                slabDataList.Add(new SlabAgeingTable() { RptPeriod = "Present Exposure", NetBalance = (Convert.ToDouble(dataList[0].PDCInHand ?? "0.00") + netbalance).ToString("N") });
+                slabDataList.Add(new SlabAgeingTable() { RptPeriod = "PDC In Hand", NetBalance = Convert.ToDouble(dataList[0].PDCInHand, CultureInfo.InvariantCulture).ToString("N") });
+                slabDataList.Add(new SlabAgeingTable() { RptPeriod = "Present Exposure", NetBalance = (Convert.ToDouble(dataList[0].PDCInHand ?? "0.00", CultureInfo.InvariantCulture) + netbalance).ToString("N") });
 
 
                 PdfGrid slabPdfGrid = new PdfGrid();
@@ -401,11 +402,11 @@ namespace ralveTro.Views
                 }
 
                 monthDataList.Add(new MonthlyAgeingTable() { RptPeriod = "Balance", NetBalance = cummSum.ToString("N") });
-                monthDataList.Add(new MonthlyAgeingTable() { RptPeriod = "On Account", NetBalance = dataList[0].OnAccount });
-                monthDataList.Add(new MonthlyAgeingTable() { RptPeriod = "UnAdjusted", NetBalance = dataList[0].UnAdjusted });
+                monthDataList.Add(new MonthlyAgeingTable() { RptPeriod = "On Account", NetBalance = Convert.ToDouble(dataList[0].OnAccount, CultureInfo.InvariantCulture).ToString("N") });
+                monthDataList.Add(new MonthlyAgeingTable() { RptPeriod = "UnAdjusted", NetBalance = Convert.ToDouble(dataList[0].UnAdjusted, CultureInfo.InvariantCulture).ToString("N") });
                 monthDataList.Add(new MonthlyAgeingTable() { RptPeriod = "Net Balance", NetBalance = netbalance.ToString("N") });
-                monthDataList.Add(new MonthlyAgeingTable() { RptPeriod = "PDC In Hand", NetBalance = Convert.ToDouble(dataList[0].PDCInHand).ToString("N") });
-                monthDataList.Add(new MonthlyAgeingTable() { RptPeriod = "Present Exposure", NetBalance = (Convert.ToDouble(dataList[0].PDCInHand ?? "0.00") + netbalance).ToString("N") });
+                monthDataList.Add(new MonthlyAgeingTable() { RptPeriod = "PDC In Hand", NetBalance = Convert.ToDouble(dataList[0].PDCInHand, CultureInfo.InvariantCulture).ToString("N") });
+                monthDataList.Add(new MonthlyAgeingTable() { RptPeriod = "Present Exposure", NetBalance = (Convert.ToDouble(dataList[0].PDCInHand ?? "0.00", CultureInfo.InvariantCulture) + netbalance).ToString("N") });
 
 
                 PdfGrid monthPdfGrid = new PdfGrid();
@@ -494,7 +495,7 @@ namespace ralveTro.Views
 
                 // Save the document in the local location
                 string ldateTime = (dataList[0].CustomerName + DateTime.Now.ToString()).Replace("/", "_").Replace(":", "_");
-                ldateTime.Replace("-", "_");
+                ldateTime = ldateTime.Replace("-", "_");
                 string documentName = ldateTime + "Ageingdocuments.pdf";
                 //Save and launch the pdf
                 await DependencyService.Get<Utils.ISavePdf>().SaveAndView(documentName, "application/pdf", stream);

@@ -112,7 +112,7 @@ namespace ralveTro.Views
                         {
                             if (GeneralUrls.MenuCType.Contains("2"))
                             {
-                                sfDivision.SelectedItem = divisions[0];
+                                sfDivision.SelectedItem = divisions[2];
                                 layDivision.IsEnabled = false;
                                 GeneralUrls.DivisionValue = 2;
                             }
@@ -273,7 +273,7 @@ namespace ralveTro.Views
                 {
                     if (GeneralUrls.MenuCType.Contains("2"))
                     {
-                        sfDivision.SelectedItem = divisions[0];
+                        sfDivision.SelectedItem = divisions[2];
                         layDivision.IsEnabled = false;
                         GeneralUrls.DivisionValue = 2;
                     }
