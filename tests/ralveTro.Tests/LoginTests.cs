@@ -163,8 +163,8 @@ namespace ralveTro.Tests
         [Fact]
         public void On_a_German_phone_Home_reads_the_servers_amounts_and_the_collection_Total_is_the_overall_achievement()
         {
-            var culture = System.Globalization.CultureInfo.DefaultThreadCurrentCulture;
-            System.Globalization.CultureInfo.DefaultThreadCurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            var culture = CultureInfo.DefaultThreadCurrentCulture;
+            CultureInfo.DefaultThreadCurrentCulture = new CultureInfo("de-DE");
             try
             {
                 using var phone = new Phone();
@@ -177,7 +177,7 @@ namespace ralveTro.Tests
 
                 var home = phone.LogIn("rashid", "rashid123");
 
-                string N(double amount) => amount.ToString("N", new System.Globalization.CultureInfo("de-DE"));
+                string N(double amount) => amount.ToString("N", new CultureInfo("de-DE"));
                 Assert.Contains("Label ytdLbl: YTD 24.91K AED", home);
                 Assert.Contains($"[0] Rashid Khan | {N(60000)} | {N(20000)} | {N(80000)} |", home);
                 // each row Rashid Khan's collections this month (outside January) 34,400, of them by current cheque and cash 16,900
@@ -187,7 +187,7 @@ namespace ralveTro.Tests
             }
             finally
             {
-                System.Globalization.CultureInfo.DefaultThreadCurrentCulture = culture;
+                CultureInfo.DefaultThreadCurrentCulture = culture;
             }
         }
     }

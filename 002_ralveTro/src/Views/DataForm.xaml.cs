@@ -118,6 +118,7 @@ namespace ralveTro.Views
                     CustomerData = conn.Query<SalesVisitHeaderData>("Select Id,VisitType from SalesVisitHeaderData where Id=" + SalesId.ToString() + "").ToList();
                     if (Convert.ToInt32(CustomerData[0].VisitType) == 0 || Convert.ToInt32(CustomerData[0].VisitType) == 2)
                     {
+                        hideSales();
                         btnEndSession.IsVisible = true;
                         brdTerms.IsVisible = true;
                         siteNamestk.IsVisible = true;
