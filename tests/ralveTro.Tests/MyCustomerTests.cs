@@ -1,5 +1,6 @@
 using System.Globalization;
 using System.Linq;
+using ralveTro.Modal;
 using ralveTro.Server;
 using Xunit;
 
@@ -70,13 +71,17 @@ namespace ralveTro.Tests
             try
             {
                 using var phone = new Phone();
-                var all = phone.LogInAndOpen("rashid", "rashid123", "My Customer");
+                var all = phone.LogInAndOpen("rashid", "rashid123", "My Customer", "25.2 55.3");
                 var details = phone.Run("tap View#1");
+                phone.StartSession("sales");
 
                 Assert.Equal("Al Noor Building Materials | Total Outstanding: 12.500,0 | Collection Target: 6.000,0 | Credit Days: 30", Cards(all)[0]);
                 var shown = details.Split('\n').Select(l => l.Trim()).ToArray();
                 foreach (var (label, amount) in new[] { ("CreditLimit", 50000.0), ("OutStanding", 12500.0), ("AvailBalnce", 37500.0), ("AvgSales", 8200.0), ("CollectionTrgt", 6000.0) })
                     Assert.Contains($"Label {label}: {amount.ToString("N", new CultureInfo("de-DE"))}", shown);
+                // the visit's position as the server reads it, "longitude,latitude" with decimal points
+                using var db = phone.Database();
+                Assert.Equal("55.3,25.2", db.Table<SalesVisitHeaderData>().Single(v => v.CustomerId == "5001" && v.IsOpenSession == "1").PositionCoordinates);
             }
             finally
             {

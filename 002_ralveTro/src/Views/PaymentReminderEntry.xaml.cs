@@ -225,7 +225,7 @@ namespace ralveTro.Views
                             try
                             {
                                 position = await locator.GetPositionAsync(TimeSpan.FromSeconds(20), null, true);
-                                postn = position.Longitude.ToString() + "," + position.Latitude.ToString();
+                                postn = position.Longitude.ToString(CultureInfo.InvariantCulture) + "," + position.Latitude.ToString(CultureInfo.InvariantCulture);
                             }
                             catch (Exception ex)
                             {
@@ -234,7 +234,7 @@ namespace ralveTro.Views
                     }
                     else
                     {
-                        postn = position.Longitude.ToString() + "," + position.Latitude.ToString();
+                        postn = position.Longitude.ToString(CultureInfo.InvariantCulture) + "," + position.Latitude.ToString(CultureInfo.InvariantCulture);
                     }
                     var visitId = Guid.NewGuid();
                     var version = new Version(DependencyService.Get<IAppVersionAndBuild>().GetVersionNumber());

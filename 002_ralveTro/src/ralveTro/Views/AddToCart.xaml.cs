@@ -576,7 +576,7 @@ namespace ralveTro.Views
             Label originalRate = (Label)(sa).Children[4]; 
             Label Id = (Label)((StackLayout)((StackLayout)((Layout<View>)sa).Parent).Children[3]).Children[0];
             var val = originalRate.Text;
-            if (!double.TryParse(nostas.Text, NumberStyles.Float, CultureInfo.InvariantCulture, out double rate) || rate < double.Parse(originalRate.Text, CultureInfo.InvariantCulture))
+            if (!double.TryParse(nostas.Text, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out double rate) || rate < double.Parse(originalRate.Text, CultureInfo.InvariantCulture))
             {
                 DisplayAlert("Alert", "Can't apply rate less than original rate (AED:" + originalRate.Text + ")", "Ok");
                 nostas.Text = originalRate.Text;

@@ -3,6 +3,7 @@ using ralveTro.ViewModal;
 using ralveTro.Utils;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Net.Http;
 using Newtonsoft.Json;
 using SQLite;
@@ -214,7 +215,7 @@ namespace ralveTro.Views
                 
                 if (position != null)
                 {
-                    postn = position.Longitude+","+ position.Latitude;
+                    postn = position.Longitude.ToString(CultureInfo.InvariantCulture) + "," + position.Latitude.ToString(CultureInfo.InvariantCulture);
                 }
                 else
                 {
@@ -233,7 +234,7 @@ namespace ralveTro.Views
                             position = await locator.GetPositionAsync(TimeSpan.FromSeconds(10), null, true);
                             if (position != null)
                             {
-                                postn = position.Longitude + "," + position.Latitude;
+                                postn = position.Longitude.ToString(CultureInfo.InvariantCulture) + "," + position.Latitude.ToString(CultureInfo.InvariantCulture);
                             }
                         }
                         catch(Exception e)

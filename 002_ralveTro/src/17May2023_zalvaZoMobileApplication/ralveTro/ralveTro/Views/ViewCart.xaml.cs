@@ -122,7 +122,7 @@ namespace ralveTro.Views
                           BaseUnit = items.BaseUnit,
                           PackageItemId = items.PackageItemId,
                           SubCategoryOrder = items.SubCategoryOrder,
-                          Discount = Math.Round(discountRate, 2).ToString(),
+                          Discount = Math.Round(discountRate, 2).ToString(CultureInfo.InvariantCulture),
                           SubCategoryId = Convert.ToInt32(items.SubCategoryId)
                         });
                       }
@@ -225,7 +225,7 @@ namespace ralveTro.Views
                           double discountRate = discountPayout / sumBonus * (Convert.ToInt32(lblItemQty.Text) * double.Parse(items.Rate, CultureInfo.InvariantCulture)) / Convert.ToInt32(lblItemQty.Text);
                           double newRate = double.Parse(items.Rate, CultureInfo.InvariantCulture) - discountRate;
                           Items.Where(w => w.Id == items.Id).ToList().ForEach(f => { f.Rate = Math.Round(newRate, 2).ToString(CultureInfo.InvariantCulture); });
-                          Items.Where(w => w.Id == items.Id).ToList().ForEach(f => { f.Discount = Math.Round(discountRate, 2).ToString(); });
+                          Items.Where(w => w.Id == items.Id).ToList().ForEach(f => { f.Discount = Math.Round(discountRate, 2).ToString(CultureInfo.InvariantCulture); });
                         }
                       }
                     }
@@ -287,7 +287,7 @@ namespace ralveTro.Views
                             double discountRate = discountPayout / sumBonus * (Convert.ToInt32(lblItemQty.Text) * double.Parse(items.Rate, CultureInfo.InvariantCulture)) / Convert.ToInt32(lblItemQty.Text);
                             double newRate = double.Parse(items.Rate, CultureInfo.InvariantCulture) - discountRate;
                             Items.Where(w => w.Id == items.Id).ToList().ForEach(f => { f.Rate = Math.Round(newRate, 2).ToString(CultureInfo.InvariantCulture); });
-                            Items.Where(w => w.Id == items.Id).ToList().ForEach(f => { f.Discount = Math.Round(discountRate, 2).ToString(); });
+                            Items.Where(w => w.Id == items.Id).ToList().ForEach(f => { f.Discount = Math.Round(discountRate, 2).ToString(CultureInfo.InvariantCulture); });
                           }
                         }
                     }
@@ -335,7 +335,7 @@ namespace ralveTro.Views
                             double discountRate = discountPayout / sumBonus * (Convert.ToInt32(lblItemQty.Text) * double.Parse(items.Rate, CultureInfo.InvariantCulture)) / Convert.ToInt32(lblItemQty.Text);
                             double newRate = double.Parse(items.Rate, CultureInfo.InvariantCulture) - discountRate;
                             Items.Where(w => w.Id == items.Id).ToList().ForEach(f => { f.Rate = Math.Round(newRate, 2).ToString(CultureInfo.InvariantCulture); });
-                            Items.Where(w => w.Id == items.Id).ToList().ForEach(f => { f.Discount = Math.Round(discountRate, 2).ToString(); });
+                            Items.Where(w => w.Id == items.Id).ToList().ForEach(f => { f.Discount = Math.Round(discountRate, 2).ToString(CultureInfo.InvariantCulture); });
                           }
                         }
                      }
