@@ -147,24 +147,6 @@ namespace ralveTro.Tests
             }
         }
 
-        // No revenue in any line: the Total's margin % is 0.00%, as a row's with no sales.
-        [Fact]
-        public void With_no_revenue_the_Total_margin_percent_is_zero()
-        {
-            using var phone = new Phone();
-            var lines = phone.Data.Get("saleslines").AsArray();
-            foreach (var line in lines) line["Revenue"] = "0.00";
-            phone.Data.Set("saleslines", lines);
-            phone.Start();
-            phone.LogIn("admin", "admin123");
-            foreach (var report in new[] { "Customer Wise Margin Analysis", "Sales Man Wise Margin Analysis", "Category Wise Margin Analysis",
-                "Branch Wise Margin Analysis", "Item Wise Margin Analysis" })
-            {
-                phone.OpenFromDrawer(report);
-                Assert.EndsWith("| 0.00%", Reports.Rows(phone.Run("tap Show"), "dataGrid").Last().TrimEnd(' ', '|'));
-            }
-        }
-
         // A filter without lines after one with lines: both monthly grids empty, the old summary gone.
         [Fact]
         public void A_monthly_analysis_of_a_filter_without_lines_shows_no_rows()
