@@ -58,18 +58,9 @@ namespace ralveTro.Tests
         [Fact]
         public void On_a_German_phone_the_reports_show_the_same_amounts_in_German_format()
         {
-            var culture = CultureInfo.DefaultThreadCurrentCulture;
             var german = new CultureInfo("de-DE");
             string German(string row) => Regex.Replace(row, @"\d[\d,]*\.\d\d", m => decimal.Parse(m.Value, NumberStyles.Number, CultureInfo.InvariantCulture).ToString("N", german));
-            CultureInfo.DefaultThreadCurrentCulture = german;
-            try
-            {
-                Reports.Check(Cases.Where(c => c.Grid == "dataGrid").Select(c => (c.Report, c.Filter, c.Then, c.Grid, c.Rows.Select(German).ToArray())).ToArray());
-            }
-            finally
-            {
-                CultureInfo.DefaultThreadCurrentCulture = culture;
-            }
+            Phone.InGerman(() => Reports.Check(Cases.Where(c => c.Grid == "dataGrid").Select(c => (c.Report, c.Filter, c.Then, c.Grid, c.Rows.Select(German).ToArray())).ToArray()));
         }
     }
 }

@@ -1,5 +1,4 @@
 using System;
-using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text.Json.Nodes;
@@ -145,9 +144,7 @@ namespace ralveTro.Tests
         [Fact]
         public void In_a_comma_decimal_locale_the_cart_sums_the_server_rates_and_a_rate_below_the_original_goes_back()
         {
-            var culture = CultureInfo.DefaultThreadCurrentCulture;
-            CultureInfo.DefaultThreadCurrentCulture = new CultureInfo("de-DE");
-            try
+            Phone.InGerman(() =>
             {
                 using var phone = new Phone();
                 phone.StartSalesVisit();   // Al Noor Building Materials
@@ -163,11 +160,7 @@ namespace ralveTro.Tests
                 Assert.Contains("Entry txtGross: 37 (disabled)", cart);
                 Assert.Contains("Entry txtVat: 1,85 (disabled)", cart);
                 Assert.Contains("Entry txtNet: 38,85 (disabled)", cart);
-            }
-            finally
-            {
-                CultureInfo.DefaultThreadCurrentCulture = culture;
-            }
+            });
         }
     }
 }

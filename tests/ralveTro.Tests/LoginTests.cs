@@ -99,9 +99,7 @@ namespace ralveTro.Tests
         [Fact]
         public void On_a_phone_set_to_German_the_login_keeps_the_amounts_of_the_payment_reminders()
         {
-            var culture = CultureInfo.DefaultThreadCurrentCulture;
-            CultureInfo.DefaultThreadCurrentCulture = new CultureInfo("de-DE");
-            try
+            Phone.InGerman(() =>
             {
                 using var phone = new Phone();
                 phone.Start();
@@ -110,11 +108,7 @@ namespace ralveTro.Tests
                 using var db = phone.Database();
                 var reminder = db.Table<GetQuickFollowupCustomers>().Single();   // Desert Rose Trading's, due yesterday
                 Assert.Equal(("Desert Rose Trading", "3400,00", "3400,00"), (reminder.Customer, reminder.TotalOutstanding, reminder.CollectionTarget));
-            }
-            finally
-            {
-                CultureInfo.DefaultThreadCurrentCulture = culture;
-            }
+            });
         }
 
         [Fact]
@@ -163,9 +157,7 @@ namespace ralveTro.Tests
         [Fact]
         public void On_a_German_phone_Home_reads_the_servers_amounts_and_the_collection_Total_is_the_overall_achievement()
         {
-            var culture = CultureInfo.DefaultThreadCurrentCulture;
-            CultureInfo.DefaultThreadCurrentCulture = new CultureInfo("de-DE");
-            try
+            Phone.InGerman(() =>
             {
                 using var phone = new Phone();
                 var row = (JsonObject)phone.Data.Get("collectiontarget")[0];
@@ -184,11 +176,7 @@ namespace ralveTro.Tests
                 // (in January 51,600 and 25,350): the Total achieves 68,800 of 46,000.50 (103,200 in January)
                 Assert.Contains(January ? $"[2] Total: | {N(46000.50)} | {N(103200)} | {N(50700)} | {N(0)} | {N(103200 * 100 / 46000.50)}%"
                     : $"[2] Total: | {N(46000.50)} | {N(68800)} | {N(33800)} | {N(10600)} | {N(68800 * 100 / 46000.50)}%", home);
-            }
-            finally
-            {
-                CultureInfo.DefaultThreadCurrentCulture = culture;
-            }
+            });
         }
     }
 }

@@ -133,18 +133,12 @@ namespace ralveTro.Tests
         [Fact]
         public void A_comma_decimal_phone_shows_the_margin_analyses_amounts()
         {
-            var culture = CultureInfo.DefaultThreadCurrentCulture;
-            CultureInfo.DefaultThreadCurrentCulture = new CultureInfo("de-DE");
-            try
+            Phone.InGerman(() =>
             {
                 string German(string row) => Regex.Replace(row, @"\d[\d,]*\.\d+", m => double.Parse(m.Value, CultureInfo.InvariantCulture).ToString("N"));
                 Reports.Check(Cases.Where(c => c.Grid == "dataGrid").GroupBy(c => c.Report).Select(g => g.First())
                     .Select(c => (c.Report, c.Filter, c.Then, c.Grid, c.Rows.Select(German).ToArray())).ToArray());
-            }
-            finally
-            {
-                CultureInfo.DefaultThreadCurrentCulture = culture;
-            }
+            });
         }
 
         // A filter without lines after one with lines: both monthly grids empty, the old summary gone.

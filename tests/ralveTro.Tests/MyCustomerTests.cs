@@ -66,9 +66,7 @@ namespace ralveTro.Tests
         [Fact]
         public void In_a_comma_decimal_locale_the_cards_and_the_details_show_the_servers_amounts()
         {
-            var culture = CultureInfo.DefaultThreadCurrentCulture;
-            CultureInfo.DefaultThreadCurrentCulture = new CultureInfo("de-DE");
-            try
+            Phone.InGerman(() =>
             {
                 using var phone = new Phone();
                 var all = phone.LogInAndOpen("rashid", "rashid123", "My Customer", "25.2 55.3");
@@ -82,11 +80,7 @@ namespace ralveTro.Tests
                 // the visit's position as the server reads it, "longitude,latitude" with decimal points
                 using var db = phone.Database();
                 Assert.Equal("55.3,25.2", db.Table<SalesVisitHeaderData>().Single(v => v.CustomerId == "5001" && v.IsOpenSession == "1").PositionCoordinates);
-            }
-            finally
-            {
-                CultureInfo.DefaultThreadCurrentCulture = culture;
-            }
+            });
         }
 
         [Fact]

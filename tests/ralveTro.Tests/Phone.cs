@@ -1,5 +1,6 @@
 // A fresh phone (its own HOME, so its own database) against the server stand-in on a free loopback port.
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using Microsoft.AspNetCore.Builder;
@@ -78,6 +79,15 @@ namespace ralveTro.Tests
             Run("type Remarks no POS");
             Run("pick Terms Credit");
             return Run("tap Add Items");
+        }
+
+        // Runs a case on phones set to German (decimal comma); the culture is put back after.
+        public static void InGerman(Action run)
+        {
+            var culture = CultureInfo.DefaultThreadCurrentCulture;
+            CultureInfo.DefaultThreadCurrentCulture = new CultureInfo("de-DE");
+            try { run(); }
+            finally { CultureInfo.DefaultThreadCurrentCulture = culture; }
         }
 
         public void StopServer() => Server.StopAsync().GetAwaiter().GetResult();
