@@ -7,8 +7,8 @@ using Xamarin.Forms;
 
 namespace ralveTro.Views
 {
-    // The controls that DataForm.2.xaml.cs's hand-written InitializeComponent builds (a XAML would declare them),
-    // and its two template loaders, which hand out the menu templates of the myNxtKinUAT piece.
+    // The controls that DataForm.Layout.cs' hand-written InitializeComponent builds (a XAML would declare them),
+    // and its two template loaders, which hand out the menu templates of DataForm.MenuTemplates.cs.
     public partial class DataForm
     {
         SfNavigationDrawer navigationDrawer; Grid mainContentView; SfButton hamburgerButton; StackLayout custDetails; ListView listView;

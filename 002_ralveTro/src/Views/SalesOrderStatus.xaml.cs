@@ -1,221 +1,192 @@
-using Acr.UserDialogs;
-using ralveTro.Common;
-using ralveTro.ModelClass;
-using ralveTro.Utils;
-using Plugin.Geolocator;
-using Syncfusion.SfDataGrid.XForms;
-using Syncfusion.XForms.Buttons;
 using System;
 using System.Collections.Generic;
-using System.Net;
-using System.Net.Http;
-using System.Threading.Tasks;
+using System.Linq;
+using ralveTro.Modal;
+using ralveTro.ViewModal;
+using Syncfusion.SfDataGrid.XForms;
+using Syncfusion.XForms.Backdrop;
+using SQLite;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
+using static ralveTro.Utils.GeneralUrls;
 
 namespace ralveTro.Views
 {
     [XamlCompilation(XamlCompilationOptions.Compile)]
-    public partial class SalesOrderStatus : Syncfusion.XForms.Backdrop.SfBackdropPage
+    public partial class SalesOrderStatus : SfBackdropPage
     {
+        GetServerDatas _data = new GetServerDatas();
+
+        private string startDateTxt, endDateTxt, asOnDate;
 
         public SalesOrderStatus()
         {
+            vm = new ViewModal.ReportFilterViewModals.AgeingViewModal
+            {
+                HideBackDrop = false
+            };
+            this.BindingContext = vm;
+
+            vm.DisplayInvalidLoginPrompt += () => getReport();
+
             InitializeComponent();
-        }
-
-        protected override void OnAppearing()
-        {
-            base.OnAppearing();
-            CheckClientMasters();
-        }
-
-        public async void CheckClientMasters()
-        {
             try
             {
-                await Task.Run(() =>
-                {
-                    List<SOReportModel> soReportList = new List<SOReportModel>();
-
-                    bool printAll = GlobalSettings.PrintAll;
-                    bool printHis = GlobalSettings.PrintHis;
-
-                    Device.BeginInvokeOnMainThread(() =>
-                    {
-                        dataGrid.SortColumnDescriptions.Clear();
-                        dataGrid.ClearFilters();
-                        UserDialogs.Instance.ShowLoading("Loading...");
-                    });
-
-                    string userEmpID = string.Empty, AccessActionID = string.Empty;
-
-                    userEmpID = GlobalSettings.EmpID;
-                    AccessActionID = GlobalSettings.AccessActionID;
-                    try
-                    {
-                        string json = new BaseDataService().GetRestData("SalesOrderStatus", "true", printAll, printHis, DateTime.Now, DateTime.Now, "ALL", "", "", "", "", "", "", userEmpID, AccessActionID);
-
-                        soReportList = JSONParser.SalesOrderStatus(json);
-                        if (GlobalSettings.successFulCode != (int)HttpStatusCode.NotFound)
-                            CrossSettings.Current.AddOrUpdateValue("ReportData", json);
-                    }
-                    catch (HttpRequestException)
-                    {
-                        if (listView.SelectedItem != null)
-                            GlobalSettings.successFulCode = GlobalOperations.CallCode;
-                    }
-                    catch (Exception)
-                    {
-                        Device.BeginInvokeOnMainThread(() => DisplayAlert("Alert", "Something went wrong.Please try again", "Ok"));
-                    }
-
-                    if (GlobalSettings.successFulCode == (int)HttpStatusCode.NotFound)
-                    {
-                        Device.BeginInvokeOnMainThread(() =>
-                        {
-                            dataGrid.ItemsSource = new List<SOReportModel>();
-                        });
-                        if (soReportList.Count > 0)
-                            CrossSettings.Current.AddOrUpdateValue("ReportData", "");
-                    }
-                    else if (GlobalSettings.successFulCode == 0)
-                    {
-                        Device.BeginInvokeOnMainThread(() =>
-                        {
-                            dataGrid.ItemsSource = soReportList;
-                            if (!Summary.IsEnabled)
-                                Summary.IsEnabled = true;
-                        });
-                    }
-                    else
-                        Device.BeginInvokeOnMainThread(() =>
-                        {
-                            lblLoading.Text = "Technical Issue";
-                            dataGrid.ItemsSource = new List<SOReportModel>();
-                            dataGrid.RefreshRows();
-                            Summary.IsEnabled = false;
-                        });
-
-                    Device.BeginInvokeOnMainThread(() =>
-                    {
-                        UserDialogs.Instance.HideLoading();
-                    });
-                });
+                greetingLbl.Text = ViewModal.GreetingsViewModal.setLabel();
             }
-            catch (Exception)
-            {
-                Device.BeginInvokeOnMainThread(() =>
-                {
-                   UserDialogs.Instance.HideLoading();
-                });
-
-            }
+            catch (Exception) { }
         }
 
-        private void hamburgerButton_Clicked(object sender, EventArgs e)
+        void hamburgerButton_Clicked(System.Object sender, System.EventArgs e)
         {
-            if (!navigationDrawer.IsOpen)
-                navigationDrawer.ToggleDrawer();
+            navigationDrawer.ToggleDrawer();
         }
 
         private void Filter_Clicked(object sender, EventArgs e)
         {
-            if (IsBackLayerRevealed == false)
-                FilterType = "SOReport";
-            IsBackLayerRevealed = !IsBackLayerRevealed;
-        }
-        private async void Summary_Clicked(object sender, EventArgs e)
-        {
-            await Navigation.PushAsync(new ReportSummary());
+            this.IsBackLayerRevealed = false;
         }
 
-        #region Dashboard
-
-        void Undelivered_StateChanged(object sender, StateChangedEventArgs e)
+        private void Logout_Clicked(object sender, EventArgs e)
         {
-            if (e.IsChecked == true)
+            Application.Current.MainPage = new MainPage();
+        }
+
+        private void Summary_Clicked(object sender, EventArgs e)
+        {
+            Navigation.PushAsync(new SalesOrderStatusReport(startDateTxt, endDateTxt, asOnDate));
+        }
+
+        private void getReport()
+        {
+            undelivered.IsChecked = false;
+            undelivered.IsChecked = true;
+        }
+
+        private void Show_Clicked(object sender, EventArgs e)
+        {
+            undelivered.IsChecked = false;
+            undelivered.IsChecked = true;
+        }
+
+        private void Undelivered_StateChanged(object sender, Syncfusion.XForms.Buttons.StateChangedEventArgs e)
+        {
+            if (e.IsChecked != null)
             {
-                SOStatus = "UNDELIVERED";
-            }
-
-                CheckClientMasters();
-        }
-
-
-        void Delivered_StateChanged(object sender, StateChangedEventArgs e)
-        {
-            if (e.IsChecked == true)
-            {
-                SOStatus = "DELIVERED";
-            }
-
-                CheckClientMasters();
-        }
-
-        async void Logout_Clicked(System.Object sender, System.EventArgs e)
-        {
-            var CheckRes = await DisplayAlert("Log Out!", "Are you sure you want to Log Out?", "Yes", "No");
-            if (CheckRes)
-            {
-                // Logout
-                Task task = Task.Run(async () =>
+                if (e.IsChecked.Value)
                 {
-                    if (CrossConnectivity.IsSupported)
+                    getSalesOrderRegister("0");
+                }
+            }
+        }
+
+        private void Delivered_StateChanged(object sender, Syncfusion.XForms.Buttons.StateChangedEventArgs e)
+        {
+            if (e.IsChecked != null)
+            {
+                if (e.IsChecked.Value)
+                {
+                    getSalesOrderRegister("1");
+                }
+            }
+        }
+
+        private async void getSalesOrderRegister(string linkType)
+        {
+            try
+            {
+                List<SalesOrderStatusTable> saleslist = new List<SalesOrderStatusTable>();
+                saleslist.Clear();
+                dataGrid.ItemsSource = saleslist;
+                lblLoading.IsVisible = true;
+                lblSoStatus.IsVisible = false;
+                Summary.IsEnabled = false;
+                statusType.IsEnabled = false;
+
+                var customer = CustomerValue;
+                var salesPerson = SalesmanValue;
+                var ReportStartDate = StartDateValue;
+                var ReportEndDate = EndDateValue;
+                var Warehouse = WarehouseValue;
+                var Branch = BranchValue;
+                var Company = CompanyValue;
+                var productGroup = ProductValue;
+                var categories = CategoriesValue;
+                var subCategories = SubCategoriesValue;
+                var division = DivisionValue;
+                var isInterBranch = IsInterBranch;
+                var custStatus = Utils.GeneralUrls.CustStatus;
+                if (await _data.GetSalesOrderStatusData(
+                     customer.ToString(),
+                     salesPerson.ToString(),
+                     Branch.ToString(),
+                     Warehouse.ToString(),
+                     Company.ToString(),
+                     productGroup.ToString(),
+                     ReportStartDate,
+                     ReportEndDate,
+                     isInterBranch.ToString(),
+                     categories.ToString(),
+                     subCategories.ToString(),
+                     linkType,
+                     custStatus.ToString(),
+                     division.ToString()) > 0)
+                {
+                    using (var conn1 = new SQLiteConnection(App.DatabasePath, true))
                     {
-                        var location = await GetLocation();
-                        GlobalSettings.Latitude = location.Item1;
-                        GlobalSettings.Longitude = location.Item2;
+                        conn1.CreateTable<SalesOrderStatusTable>();
+                        saleslist = conn1.Table<SalesOrderStatusTable>().ToList();
+                        dataGrid.QueryRowStyle -= DataGrid_QueryRowStyle;
+                        dataGrid.QueryRowStyle += DataGrid_QueryRowStyle;
+                        dataGrid.ItemsSource = saleslist;
+                        lblLoading.IsVisible = false;
+                        Summary.IsEnabled = true;
+                        statusType.IsEnabled = true;
+                        lblSoStatus.Text = "Sales Order Status (" + ReportStartDate + " to " + ReportEndDate + ") As on " + Convert.ToDateTime(saleslist[0].LastUpdatedOn ?? DateTime.Now.ToString("yyyy-MM-dd")).ToString("MMM-dd-yyyy");
+                        lblSoStatus.IsVisible = true;
+                        asOnDate = saleslist[0].LastUpdatedOn ?? DateTime.Now.ToString("MMM-dd-yyyy");
+                        startDateTxt = ReportStartDate;
+                        endDateTxt = ReportEndDate;
                     }
-                });
-
-                bool refresh = await new BaseDataService().RestData("Log", "true", Convert.ToInt32(GlobalSettings.EmpID), Convert.ToInt32(GlobalSettings.UserID),
-                    GlobalSettings.Staff_sManID, "LOGOUT", Convert.ToInt32(HttpStatusCode.OK), GlobalSettings.LogType, GlobalSettings.RegisterAppID,
-                    GlobalSettings.Latitude, GlobalSettings.Longitude, GlobalSettings.Location, GlobalSettings.LogDateTime,
-                    Convert.ToInt32(LogOutStatus.Manual), GlobalSettings.RefID, GlobalSettings.RefString, Convert.ToInt32(GlobalSettings.LogID));
-
-                string macAddress = CrossDeviceInfo.Current.Id;
-
-                await new BaseDataService().UpdateMachineStatus(Convert.ToInt32(GlobalSettings.DeviceID), Convert.ToInt32(GlobalSettings.Staff_sManID), macAddress, DateTime.Now, DateTime.Now, (int)LogOutStatus.Manual, GlobalSettings.RegisterAppID);
-                if (!GlobalSettings.RememberLogIn)
-                {
-                    CrossSettings.Current.AddOrUpdateValue<string>("UserEmailID", string.Empty);
-                    CrossSettings.Current.AddOrUpdateValue<string>("Password", string.Empty);
                 }
-                CrossSettings.Current.AddOrUpdateValue<int>("GreenIndicatorValue", 0);
-                CrossSettings.Current.AddOrUpdateValue<int>("LogIn", 0);
-                if (GlobalSettings.TscConnected)
+                else
                 {
-                    CrossSettings.Current.AddOrUpdateValue<string>("SelectedTscDevice", GlobalSettings.SelectedTscDevice);
-                    CrossSettings.Current.AddOrUpdateValue<string>("TscConnection", "Connected");
-                    CrossSettings.Current.AddOrUpdateValue<bool>("RememberLogIn", GlobalSettings.RememberLogIn);
-                    CrossSettings.Current.AddOrUpdateValue<string>("BluetoothStatus", "On");
+                    lblLoading.IsVisible = false;
+                    await DisplayAlert("Sales Order Status", "No data found", "Ok");
                 }
-                await Task.Run(() => new BaseDataService().UpdateDBTable(Convert.ToInt32(HttpStatusCode.OK), (int)Master.LOGS, GlobalSettings.DBInvoiceLocalID));
-                GlobalSettings.MenuPage = false;
-                navigationDrawer.IsOpen = false;
-                GlobalSettings.EmpID = string.Empty; GlobalSettings.UserID = string.Empty; GlobalSettings.Staff_sManID = string.Empty; GlobalSettings.LoginName = string.Empty; GlobalSettings.EmployeeName = string.Empty; GlobalSettings.EmailID = string.Empty; GlobalSettings.PhoneNo = string.Empty; GlobalSettings.Address = string.Empty; GlobalSettings.SelectedMenuItem = "Sales Order Status";
-
-                GlobalSettings.ReportFilterList1 = "";
-                GlobalSettings.ReportFilterList2 = "";
-                GlobalSettings.ReportFilterList3 = "";
-
-                GlobalSettings.FromDate = DateTime.Now;
-                GlobalSettings.ToDate = DateTime.Now;
-                GlobalSettings.LoginOut = false;
-                GlobalSettings.MenuPage = false;
-                GlobalSettings.LoginDataResult = false;
-                GlobalSettings.DownloadData = true;
-                CrossSettings.Current.AddOrUpdateValue<string>("Constring", "");
-                CrossSettings.Current.AddOrUpdateValue<string>("EmpID", string.Empty);
-                CrossSettings.Current.AddOrUpdateValue<string>("UserID", string.Empty);
-                CrossSettings.Current.AddOrUpdateValue<string>("LoginName", string.Empty);
-                CrossSettings.Current.AddOrUpdateValue<string>("EmployeeName", string.Empty);
-                CrossSettings.Current.AddOrUpdateValue<string>("EmailID", string.Empty);
-                CrossSettings.Current.AddOrUpdateValue<string>("SetServerDate", DateTime.Now.ToString("MMM-dd-yyyy hh:mm:ss.fff tt"));
-                await Navigation.PushAsync(new LogInPage());
+                this.IsBackLayerRevealed = true;
+            }
+            catch (Exception)
+            {
+                this.IsBackLayerRevealed = true;
+                lblLoading.IsVisible = false;
+                Summary.IsEnabled = true;
+                statusType.IsEnabled = true;
+                await DisplayAlert("Alert", "Something went wrong.Please try again", "Ok");
             }
         }
-        #endregion
+
+        private void DataGrid_QueryRowStyle(object sender, QueryRowStyleEventArgs e)
+        {
+            SalesOrderStatusTable rowData = (SalesOrderStatusTable)e.RowData;
+            if (rowData.Status.Equals("Not Delivered"))
+            {
+                e.Style.ForegroundColor = Color.FromHex("#04598c");
+                e.Style.BackgroundColor = Color.FromHex("#FFC0CB");
+            }
+            if (rowData.Status.Equals("Partially Delivered"))
+            {
+                e.Style.ForegroundColor = Color.FromHex("#04598c");
+                e.Style.BackgroundColor = Color.FromHex("#FAFAD2");
+            }
+            if (rowData.Status.Equals("Fully Delivered"))
+            {
+                e.Style.ForegroundColor = Color.FromHex("#04598c");
+                e.Style.BackgroundColor = Color.FromHex("#D5F5E3");
+            }
+            e.Handled = true;
+        }
+
+        ViewModal.ReportFilterViewModals.AgeingViewModal vm;
     }
 }
