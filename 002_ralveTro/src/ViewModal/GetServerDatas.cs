@@ -267,7 +267,7 @@ namespace ralveTro.ViewModal
 
         public async Task<int> CTypeDataFunction()
         {
-            CTypeData area = new CTypeData();
+            CTypeData ctype = new CTypeData();
             int itemsInserted = 0;
             try
             {
@@ -281,8 +281,8 @@ namespace ralveTro.ViewModal
                     conn.DeleteAll<CTypeData>();
                     foreach (CTypeData items in rootList)
                     {
-                        area.CType = items.CType;
-                        itemsInserted = conn.Insert(area);
+                        ctype.CType = items.CType;
+                        itemsInserted = conn.Insert(ctype);
                     }
                 }
                 UserDialogs.Instance.HideLoading();
@@ -384,7 +384,7 @@ namespace ralveTro.ViewModal
 
         public async Task<int> GetCustomersForTrading(string BranchId, string SalesmanId)
         {
-            AgeingCustomer salesVisitHeaderData = new AgeingCustomer();
+            AgeingCustomer ageingCustomer = new AgeingCustomer();
             int itemsInserted = 0;
             var version = new Version(DependencyService.Get<IAppVersionAndBuild>().GetVersionNumber());
             try
@@ -395,14 +395,14 @@ namespace ralveTro.ViewModal
                     conn.CreateTable<AgeingCustomer>();
                     conn.DeleteAll<AgeingCustomer>();
                 }
-                salesVisitHeaderData.MasterId = 0;
-                salesVisitHeaderData.Name = "No Name";
-                salesVisitHeaderData.LastUpdated = DateTime.Now.ToString("yyyy-MM-dd");
-                salesVisitHeaderData.AppVersion = version.ToString();
+                ageingCustomer.MasterId = 0;
+                ageingCustomer.Name = "No Name";
+                ageingCustomer.LastUpdated = DateTime.Now.ToString("yyyy-MM-dd");
+                ageingCustomer.AppVersion = version.ToString();
                 using (SQLiteConnection conn = new SQLiteConnection(App.DatabasePath))
                 {
                     conn.CreateTable<AgeingCustomer>();
-                    itemsInserted = conn.Insert(salesVisitHeaderData);
+                    itemsInserted = conn.Insert(ageingCustomer);
                 }
                 UserDialogs.Instance.HideLoading();
             }
@@ -457,7 +457,7 @@ namespace ralveTro.ViewModal
 
         public async Task<bool> GetPaymentReminder(string logSalesManId)
         {
-            GetQuickFollowupCustomers reminderOn = new GetQuickFollowupCustomers();
+            GetQuickFollowupCustomers followupCustomer = new GetQuickFollowupCustomers();
             try
             {
                 UserDialogs.Instance.ShowLoading("Syncing Data...");
@@ -473,43 +473,43 @@ namespace ralveTro.ViewModal
                 {
                     foreach (GetQuickFollowupCustomers items in rootList)
                     {
-                        reminderOn.CustomerId = items.CustomerId;
-                        reminderOn.Customer = items.Customer;
-                        reminderOn.Branch = items.Branch;
-                        reminderOn.CType = items.CType;
-                        reminderOn.CreditDays = items.CreditDays;
-                        reminderOn.CreditLimit = double.Parse(items.CreditLimit, CultureInfo.InvariantCulture).ToString("0.00");
-                        reminderOn.TotalOutstanding = double.Parse(items.TotalOutstanding, CultureInfo.InvariantCulture).ToString("0.00");
-                        reminderOn.AvblBalance = double.Parse(items.AvblBalance, CultureInfo.InvariantCulture).ToString("0.00");
-                        reminderOn.CollectionTarget = double.Parse(items.CollectionTarget, CultureInfo.InvariantCulture).ToString("0.00");
-                        reminderOn.IsVisited = items.IsVisited;
-                        reminderOn.SalesManID = items.SalesManID;
-                        reminderOn.SalesMan = items.SalesMan;
-                        reminderOn.AssigneeId = items.AssigneeId;
-                        reminderOn.Assignee = items.Assignee;
-                        reminderOn.VisitId = items.VisitId;
-                        reminderOn.IsVisitClosed = items.IsVisitClosed;
-                        reminderOn.Company = items.Company;
-                        reminderOn.ActivityDate = items.ActivityDate;
-                        reminderOn.ParentVisitId = items.ParentVisitId;
-                        reminderOn.IsOpenSession = items.IsOpenSession;
-                        reminderOn.Status = items.Status;
-                        reminderOn.FollowUpBy = items.FollowUpBy;
-                        reminderOn.FollowUpByName = items.FollowUpByName;
-                        reminderOn.Remarks = items.Remarks;
-                        reminderOn.FeedbackId = items.FeedbackId;
-                        reminderOn.FeedbackName = items.FeedbackName;
-                        reminderOn.ReminderOn = items.ReminderOn;
-                        reminderOn.ChequeType = items.ChequeType;
-                        reminderOn.ChequeTypeName = items.ChequeTypeName;
-                        reminderOn.ExpectedAmount = double.Parse(items.ExpectedAmount, CultureInfo.InvariantCulture).ToString("0.00");
-                        reminderOn.BadCaseStatus = items.BadCaseStatus;
-                        reminderOn.RecordType = items.RecordType;
-                        reminderOn.UpdatedStatus = 0;
+                        followupCustomer.CustomerId = items.CustomerId;
+                        followupCustomer.Customer = items.Customer;
+                        followupCustomer.Branch = items.Branch;
+                        followupCustomer.CType = items.CType;
+                        followupCustomer.CreditDays = items.CreditDays;
+                        followupCustomer.CreditLimit = double.Parse(items.CreditLimit, CultureInfo.InvariantCulture).ToString("0.00");
+                        followupCustomer.TotalOutstanding = double.Parse(items.TotalOutstanding, CultureInfo.InvariantCulture).ToString("0.00");
+                        followupCustomer.AvblBalance = double.Parse(items.AvblBalance, CultureInfo.InvariantCulture).ToString("0.00");
+                        followupCustomer.CollectionTarget = double.Parse(items.CollectionTarget, CultureInfo.InvariantCulture).ToString("0.00");
+                        followupCustomer.IsVisited = items.IsVisited;
+                        followupCustomer.SalesManID = items.SalesManID;
+                        followupCustomer.SalesMan = items.SalesMan;
+                        followupCustomer.AssigneeId = items.AssigneeId;
+                        followupCustomer.Assignee = items.Assignee;
+                        followupCustomer.VisitId = items.VisitId;
+                        followupCustomer.IsVisitClosed = items.IsVisitClosed;
+                        followupCustomer.Company = items.Company;
+                        followupCustomer.ActivityDate = items.ActivityDate;
+                        followupCustomer.ParentVisitId = items.ParentVisitId;
+                        followupCustomer.IsOpenSession = items.IsOpenSession;
+                        followupCustomer.Status = items.Status;
+                        followupCustomer.FollowUpBy = items.FollowUpBy;
+                        followupCustomer.FollowUpByName = items.FollowUpByName;
+                        followupCustomer.Remarks = items.Remarks;
+                        followupCustomer.FeedbackId = items.FeedbackId;
+                        followupCustomer.FeedbackName = items.FeedbackName;
+                        followupCustomer.ReminderOn = items.ReminderOn;
+                        followupCustomer.ChequeType = items.ChequeType;
+                        followupCustomer.ChequeTypeName = items.ChequeTypeName;
+                        followupCustomer.ExpectedAmount = double.Parse(items.ExpectedAmount, CultureInfo.InvariantCulture).ToString("0.00");
+                        followupCustomer.BadCaseStatus = items.BadCaseStatus;
+                        followupCustomer.RecordType = items.RecordType;
+                        followupCustomer.UpdatedStatus = 0;
                         using (SQLiteConnection conn = new SQLiteConnection(App.DatabasePath))
                         {
                             conn.CreateTable<GetQuickFollowupCustomers>();
-                            conn.Insert(reminderOn);
+                            conn.Insert(followupCustomer);
                         }
                     }
                 }
@@ -525,7 +525,7 @@ namespace ralveTro.ViewModal
 
         public async Task<bool> ActivePlanExistsVM(string logSalesManId)
         {
-            ActivePlanExists pkgList = new ActivePlanExists();
+            ActivePlanExists planExists = new ActivePlanExists();
             try
             {
                 UserDialogs.Instance.ShowLoading("Syncing Data...");
@@ -538,9 +538,9 @@ namespace ralveTro.ViewModal
                     conn.DeleteAll<ActivePlanExists>();
                     foreach (ActivePlanExists items in rootList)
                     {
-                        pkgList.IsExists = items.IsExists;
-                        pkgList.PlanId = items.PlanId;
-                        conn.Insert(pkgList);
+                        planExists.IsExists = items.IsExists;
+                        planExists.PlanId = items.PlanId;
+                        conn.Insert(planExists);
                     }
                 }
                 UserDialogs.Instance.HideLoading();
@@ -554,7 +554,7 @@ namespace ralveTro.ViewModal
 
         public async Task<bool> MasterTableVM(string logSalesManId)
         {
-            MasterTable pkgList = new MasterTable();
+            MasterTable master = new MasterTable();
             try
             {
                 var responselong = await client.GetStringAsync(GeneralUrls.get_masters_url + logSalesManId + "/" + GeneralUrls.LogCType);
@@ -566,9 +566,9 @@ namespace ralveTro.ViewModal
                     conn.DeleteAll<MasterTable>();
                     foreach (MasterTable items in rootList)
                     {
-                        pkgList.MyWarehouse = items.MyWarehouse;
-                        pkgList.PlaceOfSupply = items.PlaceOfSupply;
-                        conn.Insert(pkgList);
+                        master.MyWarehouse = items.MyWarehouse;
+                        master.PlaceOfSupply = items.PlaceOfSupply;
+                        conn.Insert(master);
                     }
                 }
             }
@@ -613,7 +613,7 @@ namespace ralveTro.ViewModal
 
         public async Task<bool> GetMyMenus()
         {
-            MenuItems fdkList = new MenuItems();
+            MenuItems menuItem = new MenuItems();
             try
             {
                 UserDialogs.Instance.ShowLoading("Syncing Data...");
@@ -627,12 +627,12 @@ namespace ralveTro.ViewModal
                 }
                 foreach (MenuItems items in rootList)
                 {
-                    fdkList.MenuName = items.MenuName;
-                    fdkList.URL = items.URL;
+                    menuItem.MenuName = items.MenuName;
+                    menuItem.URL = items.URL;
                     using (SQLiteConnection conn = new SQLiteConnection(App.DatabasePath))
                     {
                         conn.CreateTable<MenuItems>();
-                        conn.Insert(fdkList);
+                        conn.Insert(menuItem);
                     }
                 }
                 UserDialogs.Instance.HideLoading();
@@ -646,7 +646,7 @@ namespace ralveTro.ViewModal
 
         public async Task<int> CashOutstandingVM(string CustomerID)
         {
-            CashOutstanding fdkList = new CashOutstanding();
+            CashOutstanding outstanding = new CashOutstanding();
             int itemsInserted = 0;
             try
             {
@@ -660,16 +660,16 @@ namespace ralveTro.ViewModal
                     conn.DeleteAll<CashOutstanding>();
                     foreach (CashOutstanding items in rootList)
                     {
-                        fdkList.MasterId = items.MasterId;
-                        fdkList.CustomerName = items.CustomerName;
-                        fdkList.VoucherNo = items.VoucherNo;
-                        fdkList.InvoiceDate = GetDataList.JsonEpochDateToDateTime(items.InvoiceDate, "yyyy-MM-dd");
-                        fdkList.Balance = items.Balance;
-                        fdkList.ElapsedDays = items.ElapsedDays;
-                        fdkList.CreditDays = items.CreditDays;
-                        fdkList.LPONo = items.LPONo;
+                        outstanding.MasterId = items.MasterId;
+                        outstanding.CustomerName = items.CustomerName;
+                        outstanding.VoucherNo = items.VoucherNo;
+                        outstanding.InvoiceDate = GetDataList.JsonEpochDateToDateTime(items.InvoiceDate, "yyyy-MM-dd");
+                        outstanding.Balance = items.Balance;
+                        outstanding.ElapsedDays = items.ElapsedDays;
+                        outstanding.CreditDays = items.CreditDays;
+                        outstanding.LPONo = items.LPONo;
                         conn.CreateTable<CashOutstanding>();
-                        itemsInserted = conn.Insert(fdkList);
+                        itemsInserted = conn.Insert(outstanding);
                     }
                 }
                 UserDialogs.Instance.HideLoading();
@@ -715,7 +715,7 @@ namespace ralveTro.ViewModal
 
         public async Task<bool> NorsazoProductList(string warehouseId)
         {
-            NorsazoProductList pkgItem = new NorsazoProductList();
+            NorsazoProductList product = new NorsazoProductList();
             try
             {
                 UserDialogs.Instance.ShowLoading("Syncing Data...");
@@ -729,27 +729,27 @@ namespace ralveTro.ViewModal
                 }
                 foreach (NorsazoProductList items in rootList)
                 {
-                    pkgItem.MasterId = items.MasterId;
-                    pkgItem.Name = items.Name;
-                    pkgItem.BaseUnit = items.BaseUnit;
-                    pkgItem.UnitId = items.UnitId;
-                    pkgItem.Rate = items.Rate;
-                    pkgItem.OriginalRate = items.Rate;
-                    pkgItem.AvailableStock = items.AvailableStock;
-                    pkgItem.Image = $"{GeneralUrls.service_domain}" + "Images/" + items.MasterId + ".jpg";
-                    pkgItem.Quantity = "0";
-                    pkgItem.Colors = "#ffffff";
-                    pkgItem.PackageType = "0";
-                    pkgItem.MinQty = "0";
-                    pkgItem.MaxQty = items.AvailableStock;
-                    pkgItem.PackageItemId = "00000000-0000-0000-0000-000000000000";
-                    pkgItem.SubCategoryId = items.SubCategoryId;
-                    pkgItem.SubCategoryOrder = 0;
-                    pkgItem.IsFiltered = false;
+                    product.MasterId = items.MasterId;
+                    product.Name = items.Name;
+                    product.BaseUnit = items.BaseUnit;
+                    product.UnitId = items.UnitId;
+                    product.Rate = items.Rate;
+                    product.OriginalRate = items.Rate;
+                    product.AvailableStock = items.AvailableStock;
+                    product.Image = $"{GeneralUrls.service_domain}" + "Images/" + items.MasterId + ".jpg";
+                    product.Quantity = "0";
+                    product.Colors = "#ffffff";
+                    product.PackageType = "0";
+                    product.MinQty = "0";
+                    product.MaxQty = items.AvailableStock;
+                    product.PackageItemId = "00000000-0000-0000-0000-000000000000";
+                    product.SubCategoryId = items.SubCategoryId;
+                    product.SubCategoryOrder = 0;
+                    product.IsFiltered = false;
                     using (SQLiteConnection conn = new SQLiteConnection(App.DatabasePath))
                     {
                         conn.CreateTable<NorsazoProductList>();
-                        conn.Insert(pkgItem);
+                        conn.Insert(product);
                     }
                 }
                 UserDialogs.Instance.HideLoading();
@@ -823,19 +823,19 @@ namespace ralveTro.ViewModal
                 var responselong = await client.GetStringAsync(GeneralUrls.get_ageing_url + CustomerId + "/" + ageingType + "/" + LogSalesManId + "/" + ComapnyType
                     + "/" + ProductId + "/" + BranchId + "/" + WarehouseId + "/" + PaymentModeId + "/" + DivisionId + "/" + ReportStartDate + "/" + ReportEndDate);
                 var rootObj = JsonConvert.DeserializeObject<GetAgeingDetailsFull>(responselong);
-                string a2 = rootObj.GetAgeingDetailsFullResult;
-                string a = GetDataList.Before(a2, "monthAgeing").Remove(0, 13);
-                string mainAgeing = a.Remove(a.Length - 3, 3);//For main
-                string a1 = GetDataList.Between(a2, "monthAgeing", "slabData").Remove(0, 3);
-                string monthAgeing = a1.Remove(a1.Length - 3, 3);//For month ageing
-                string a11 = GetDataList.Between(a2, "slabData", "monthColl").Remove(0, 3);
-                string slabData = a11.Remove(a11.Length - 3, 3);//For slab ageing
-                string a111 = GetDataList.Between(a2, "monthColl", "productWise").Remove(0, 3);
-                string monthColl = a111.Remove(a111.Length - 3, 3);//For monthly collection ageing
-                string a1111 = GetDataList.After(a2, "dueData").Remove(0, 3);
-                string dueData = a1111.Remove(a1111.Length - 2, 2);//For due data ageing
-                string a11111 = GetDataList.Between(a2, "productWise", "dueData").Remove(0, 3);
-                string productWise = a11111.Remove(a11111.Length - 3, 3);//For Product wise
+                string fullResult = rootObj.GetAgeingDetailsFullResult;
+                string mainAgeingPart = GetDataList.Before(fullResult, "monthAgeing").Remove(0, 13);
+                string mainAgeing = mainAgeingPart.Remove(mainAgeingPart.Length - 3, 3);//For main
+                string monthAgeingPart = GetDataList.Between(fullResult, "monthAgeing", "slabData").Remove(0, 3);
+                string monthAgeing = monthAgeingPart.Remove(monthAgeingPart.Length - 3, 3);//For month ageing
+                string slabDataPart = GetDataList.Between(fullResult, "slabData", "monthColl").Remove(0, 3);
+                string slabData = slabDataPart.Remove(slabDataPart.Length - 3, 3);//For slab ageing
+                string monthCollPart = GetDataList.Between(fullResult, "monthColl", "productWise").Remove(0, 3);
+                string monthColl = monthCollPart.Remove(monthCollPart.Length - 3, 3);//For monthly collection ageing
+                string dueDataPart = GetDataList.After(fullResult, "dueData").Remove(0, 3);
+                string dueData = dueDataPart.Remove(dueDataPart.Length - 2, 2);//For due data ageing
+                string productWisePart = GetDataList.Between(fullResult, "productWise", "dueData").Remove(0, 3);
+                string productWise = productWisePart.Remove(productWisePart.Length - 3, 3);//For Product wise
                 if (ageingType.Equals("1"))
                 {
                     System.Collections.Generic.List<AgeingDetailsTable> rootListMainAgeing = JsonConvert.DeserializeObject<System.Collections.Generic.List<AgeingDetailsTable>>(mainAgeing);
@@ -998,22 +998,22 @@ namespace ralveTro.ViewModal
             CustomerStatusTable customerstatus = new CustomerStatusTable();
             SalesmanWiseCustomerStatusTable salesmanwise = new SalesmanWiseCustomerStatusTable();
             SalesOrderStatusSummaryTable salesorderstatussummery = new SalesOrderStatusSummaryTable();
-            double qty = 0, gross = 0, net = 0, soqty = 0, sogross = 0, sonet = 0, balqty = 0, balamt = 0, balgross = 0;
+            double qty = 0, gross = 0, net = 0, invqty = 0, invgross = 0, invnet = 0, balqty = 0, balamt = 0, balgross = 0;
             try
             {
                 var responselong = await client.GetStringAsync(GeneralUrls.get_sales_order_status_url + CustomerID + "/" + SalesManID + "/" + BranchID + "/" +
                     WareHouseID + "/" + CompanyType + "/" + ProductID + "/" + ReportStartDate + "/" + ReportEndDate + "/" + IsIncludeInterBranch + "/" + CategoryId
                     + "/" + SubCategoryId + "/" + LinkingType + "/" + CustomerBlockStatus + "/" + DivisionId);
                 var rootObj = JsonConvert.DeserializeObject<GetSalesOrderStatusFullOutPut>(responselong);
-                string a2 = rootObj.GetSalesOrderStatusFullResult;
-                string a = GetDataList.Before(a2, "summaryData").Remove(0, 13);
-                string main = a.Remove(a.Length - 3, 3);//For main
-                string a1 = GetDataList.Between(a2, "statusSummaryData", "salesManSummaryData").Remove(0, 3);
-                string statussummary = a1.Remove(a1.Length - 3, 3);
-                string a11 = GetDataList.Between(a2, "summaryData", "statusSummaryData").Remove(0, 3);
-                string summary = a11.Remove(a11.Length - 3, 3);
-                string a111 = GetDataList.After(a2, "salesManSummaryData").Remove(0, 3);
-                string salesmansummary = a111.Remove(a111.Length - 2, 2);
+                string fullResult = rootObj.GetSalesOrderStatusFullResult;
+                string mainPart = GetDataList.Before(fullResult, "summaryData").Remove(0, 13);
+                string main = mainPart.Remove(mainPart.Length - 3, 3);//For main
+                string statusSummaryPart = GetDataList.Between(fullResult, "statusSummaryData", "salesManSummaryData").Remove(0, 3);
+                string statussummary = statusSummaryPart.Remove(statusSummaryPart.Length - 3, 3);
+                string summaryPart = GetDataList.Between(fullResult, "summaryData", "statusSummaryData").Remove(0, 3);
+                string summary = summaryPart.Remove(summaryPart.Length - 3, 3);
+                string salesmanSummaryPart = GetDataList.After(fullResult, "salesManSummaryData").Remove(0, 3);
+                string salesmansummary = salesmanSummaryPart.Remove(salesmanSummaryPart.Length - 2, 2);
                 System.Collections.Generic.List<SalesOrderStatusTable> mainList = JsonConvert.DeserializeObject<System.Collections.Generic.List<SalesOrderStatusTable>>(main);
                 //For Main Details
                 using (SQLiteConnection conn = new SQLiteConnection(App.DatabasePath))
@@ -1064,9 +1064,9 @@ namespace ralveTro.ViewModal
                     qty = qty + double.Parse(items.SOTransQty, CultureInfo.InvariantCulture);
                     gross = gross + double.Parse(items.SOGross, CultureInfo.InvariantCulture);
                     net = net + double.Parse(items.SONetAmount, CultureInfo.InvariantCulture);
-                    soqty = soqty + double.Parse(items.INVQty, CultureInfo.InvariantCulture);
-                    sogross = sogross + double.Parse(items.INVGross, CultureInfo.InvariantCulture);
-                    sonet = sonet + double.Parse(items.INVNetAmount, CultureInfo.InvariantCulture);
+                    invqty = invqty + double.Parse(items.INVQty, CultureInfo.InvariantCulture);
+                    invgross = invgross + double.Parse(items.INVGross, CultureInfo.InvariantCulture);
+                    invnet = invnet + double.Parse(items.INVNetAmount, CultureInfo.InvariantCulture);
                     balqty = balqty + double.Parse(items.BalanceQty, CultureInfo.InvariantCulture);
                     balamt = balamt + double.Parse(items.BalanceAmt, CultureInfo.InvariantCulture);
                     balgross = balgross + double.Parse(items.BalanceGross, CultureInfo.InvariantCulture);
@@ -1085,9 +1085,9 @@ namespace ralveTro.ViewModal
                 salesorderstatus.INVVoucherNo = "";
                 salesorderstatus.INVDate = "";
                 salesorderstatus.INVUnit = "";
-                salesorderstatus.INVQty = soqty.ToString("N");
+                salesorderstatus.INVQty = invqty.ToString("N");
                 salesorderstatus.INVRate = "";
-                salesorderstatus.INVGross = sogross.ToString("N");
+                salesorderstatus.INVGross = invgross.ToString("N");
                 salesorderstatus.BalanceQty = balqty.ToString("N");
                 salesorderstatus.BalanceUnit = "";
                 salesorderstatus.BalanceAmt = balamt.ToString("N");
@@ -1098,7 +1098,7 @@ namespace ralveTro.ViewModal
                 salesorderstatus.IsInterBranch = "";
                 salesorderstatus.LastUpdatedOn = "";
                 salesorderstatus.SONetAmount = net.ToString("N");
-                salesorderstatus.INVNetAmount = sonet.ToString("N");
+                salesorderstatus.INVNetAmount = invnet.ToString("N");
                 salesorderstatus.LPONo = "";
                 salesorderstatus.BalanceGross = balgross.ToString("N");
                 salesorderstatus.BalanceNet = "";
@@ -1280,10 +1280,10 @@ namespace ralveTro.ViewModal
                                 var rootList = JsonConvert.DeserializeObject<System.Collections.Generic.List<CreateSalesHeaderDetails>>(rootObj.CreateSalesVisitHeaderResult);
                                 CreateSalesHeaderDetails itemDetails = new CreateSalesHeaderDetails();
                                 itemDetails.isSuccess = "false";
-                                foreach (CreateSalesHeaderDetails items1 in rootList)
+                                foreach (CreateSalesHeaderDetails headerDetails in rootList)
                                 {
-                                    itemDetails.isSuccess = items1.isSuccess;
-                                    itemDetails.VisitId = items1.VisitId;
+                                    itemDetails.isSuccess = headerDetails.isSuccess;
+                                    itemDetails.VisitId = headerDetails.VisitId;
                                 }
                                 if (itemDetails.isSuccess.Contains("true"))
                                 {
@@ -1423,11 +1423,11 @@ namespace ralveTro.ViewModal
                 + "/" + supplierValue.ToString() + "/" + warehouseValue.ToString() + "/" + branchId.ToString() + "/"
                 + categoriesValue.ToString() + "/" + subCategoriesValue.ToString() + "/" + StartDateValue + "/" + EndDateValue + "/" + productValue.ToString());
                 var rootObj = JsonConvert.DeserializeObject<GetDispatchEntryDetailsOutPut>(responselong);
-                string a2 = rootObj.GetDispatchEntryDetailsResult;
-                string a = GetDataList.Before(a2, "summaryData").Remove(0, 13);
-                string mainData = a.Remove(a.Length - 3, 3);//For main
-                string a11 = GetDataList.After(a2, "summaryData").Remove(0, 3);
-                string summaryData = a11.Remove(a11.Length - 2, 2);
+                string fullResult = rootObj.GetDispatchEntryDetailsResult;
+                string mainPart = GetDataList.Before(fullResult, "summaryData").Remove(0, 13);
+                string mainData = mainPart.Remove(mainPart.Length - 3, 3);//For main
+                string summaryPart = GetDataList.After(fullResult, "summaryData").Remove(0, 3);
+                string summaryData = summaryPart.Remove(summaryPart.Length - 2, 2);
                 System.Collections.Generic.List<DispatchEntry> rootListMain = JsonConvert.DeserializeObject<System.Collections.Generic.List<DispatchEntry>>(mainData);
                 //For Main Details
                 using (SQLiteConnection conn = new SQLiteConnection(App.DatabasePath))
