@@ -344,8 +344,8 @@ namespace ralveTro.ViewModal
             try
             {
                
-                int loginUserData = await _datas.LoginUserData(userName, password);
-                if (loginUserData > 0)
+                int itemsInserted = await _datas.LoginUserData(userName, password);
+                if (itemsInserted > 0)
                 {
                     using (SQLiteConnection dbconn = new SQLiteConnection(App.DatabasePath, true))
                     {
