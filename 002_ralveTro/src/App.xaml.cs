@@ -54,8 +54,8 @@ namespace ralveTro
                 }
 
 
-                var httpWebRequest = new System.Net.WebClient();
-                    version = new StreamReader(httpWebRequest.OpenRead(url)).ReadToEnd();
+                var webClient = new System.Net.WebClient();
+                    version = new StreamReader(webClient.OpenRead(url)).ReadToEnd();
             }
             catch (Exception) { }
 
