@@ -368,15 +368,15 @@ namespace ralveTro.Views
         void BindMonth()
         {
             string[] monthNames = System.Globalization.CultureInfo.CurrentCulture.DateTimeFormat.MonthNames;
-            List<Modal.PaymentTerms> YearList = new List<Modal.PaymentTerms>();
+            List<Modal.PaymentTerms> MonthList = new List<Modal.PaymentTerms>();
 
             for (int i = 0; i < 12; i++)
             {
-                YearList.Add(new Modal.PaymentTerms { Item = monthNames[i], Value = i + 1 });
+                MonthList.Add(new Modal.PaymentTerms { Item = monthNames[i], Value = i + 1 });
             }
-            month.DataSource = YearList;
-            month.SelectedItem = YearList[0];
-            GeneralUrls.MonthValue = YearList[0].Value.ToString();
+            month.DataSource = MonthList;
+            month.SelectedItem = MonthList[0];
+            GeneralUrls.MonthValue = MonthList[0].Value.ToString();
         }
         void setDefaultCompany()
         {

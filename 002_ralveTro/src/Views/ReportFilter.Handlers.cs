@@ -35,15 +35,15 @@ namespace ralveTro.Views
         {
             try
             {
-                List<GetSubCategories> Cat = new List<GetSubCategories>();
-                Cat.Add(new GetSubCategories()
+                List<GetSubCategories> source = new List<GetSubCategories>();
+                source.Add(new GetSubCategories()
                 {
                     MasterId = 0,
                     Name = "All",
 
                 });
-                sfSubCategories.DataSource = Cat;
-                sfSubCategories.SelectedItem = Cat[0];
+                sfSubCategories.DataSource = source;
+                sfSubCategories.SelectedItem = source[0];
                 GeneralUrls.SubCategoriesValue = 0;
             }
             catch (Exception ex)
@@ -54,15 +54,15 @@ namespace ralveTro.Views
         {
             try
             {
-                List<GetProducts> Cat = new List<GetProducts>();
-                Cat.Add(new GetProducts()
+                List<GetProducts> source = new List<GetProducts>();
+                source.Add(new GetProducts()
                 {
                     MasterId = 0,
                     Name = "All",
 
                 });
-                sfProduct.DataSource = Cat;
-                sfProduct.SelectedItem = Cat[0];
+                sfProduct.DataSource = source;
+                sfProduct.SelectedItem = source[0];
                 GeneralUrls.ProductValue = 0;
             }
             catch (Exception ex)
@@ -73,15 +73,15 @@ namespace ralveTro.Views
         {
             try
             {
-                List<GetPreparedBy> Cat = new List<GetPreparedBy>();
-                Cat.Add(new GetPreparedBy()
+                List<GetPreparedBy> source = new List<GetPreparedBy>();
+                source.Add(new GetPreparedBy()
                 {
                     MasterId = 0,
                     Name = "All",
 
                 });
-                sfPreparedby.DataSource = Cat;
-                sfPreparedby.SelectedItem = Cat[0];
+                sfPreparedby.DataSource = source;
+                sfPreparedby.SelectedItem = source[0];
                 GeneralUrls.PreparedbyValue = 0;
             }
             catch (Exception ex)
@@ -160,9 +160,9 @@ namespace ralveTro.Views
             {
                 if (sfCompany.SelectedIndex >= 0)
                 {
-                    Companies c = (Companies)sfCompany.SelectedItem;
+                    Companies company = (Companies)sfCompany.SelectedItem;
 
-                    if (c.Value == 3 || c.Value == 4)
+                    if (company.Value == 3 || company.Value == 4)
                     {
                         setDefaultDivisons();
                         layDivision.IsEnabled = false;
@@ -209,7 +209,7 @@ namespace ralveTro.Views
 
 
 
-                    GeneralUrls.CompanyValue = c.Value;
+                    GeneralUrls.CompanyValue = company.Value;
                 }
             }
             catch (Exception ex)
@@ -254,8 +254,8 @@ namespace ralveTro.Views
                 if (sfDivision.SelectedIndex >= 0)
                 {
 
-                    Divission d = (Divission)sfDivision.SelectedItem;
-                    if (d.Value == 2)
+                    Divission division = (Divission)sfDivision.SelectedItem;
+                    if (division.Value == 2)
                     {
                         List<GetBranch> BR = new List<GetBranch>();
                         BR.Add(new GetBranch()
@@ -274,7 +274,7 @@ namespace ralveTro.Views
                         layBranch.IsEnabled = true;
                     }
 
-                    GeneralUrls.DivisionValue = d.Value;
+                    GeneralUrls.DivisionValue = division.Value;
                 }
             }
             catch (Exception ex)
@@ -378,9 +378,9 @@ namespace ralveTro.Views
                 }
                 else
                 {
-                    CustStatus stype = (CustStatus)sfCustStatus.SelectedItem;
+                    CustStatus custStatus = (CustStatus)sfCustStatus.SelectedItem;
 
-                    GeneralUrls.CustStatus = stype.Value;
+                    GeneralUrls.CustStatus = custStatus.Value;
                 }
 
 
@@ -730,7 +730,7 @@ namespace ralveTro.Views
             {
                 if (sfCompany.SelectedIndex >= 0)
                 {
-                    Companies c = (Companies)sfCompany.SelectedItem;
+                    Companies company = (Companies)sfCompany.SelectedItem;
                     try
                     {
                         UserDialogs.Instance.ShowLoading("Loading Data...");
@@ -775,12 +775,12 @@ namespace ralveTro.Views
 
                 if (comIndex >= 0 && SalIndex >= 0)
                 {
-                    Companies c = (Companies)sfCompany.SelectedItem;
-                    GetSalesMan s = (GetSalesMan)sfSalesman.SelectedItem;
+                    Companies company = (Companies)sfCompany.SelectedItem;
+                    GetSalesMan salesman = (GetSalesMan)sfSalesman.SelectedItem;
                     try
                     {
                         UserDialogs.Instance.ShowLoading("Loading Data...");
-                        var url = GeneralUrls.get_filter_assignee_url + GeneralUrls.LogCType + "/" + s.SalesManId.ToString();
+                        var url = GeneralUrls.get_filter_assignee_url + GeneralUrls.LogCType + "/" + salesman.SalesManId.ToString();
 
                         var jsonData = await client.GetStringAsync(url);
                         GetAssigneeDataResultOutPut listData = JsonConvert.DeserializeObject<GetAssigneeDataResultOutPut>(jsonData);
@@ -814,7 +814,7 @@ namespace ralveTro.Views
             {
                 if (sfCompany.SelectedIndex >= 0)
                 {
-                    Companies c = (Companies)sfCompany.SelectedItem;
+                    Companies company = (Companies)sfCompany.SelectedItem;
                     try
                     {
                         UserDialogs.Instance.ShowLoading("Loading Data...");
@@ -857,7 +857,7 @@ namespace ralveTro.Views
 
                 if (comIndex >= 0 && brIndex >= 0)
                 {
-                    Companies c = (Companies)sfCompany.SelectedItem;
+                    Companies company = (Companies)sfCompany.SelectedItem;
                     GetBranch br = (GetBranch)sfBranch.SelectedItem;
                     try
                     {
@@ -902,7 +902,7 @@ namespace ralveTro.Views
 
                 if (comIndex >= 0 && divIndex >= 0 && stIndex >= 0)
                 {
-                    Companies c = (Companies)sfCompany.SelectedItem;
+                    Companies company = (Companies)sfCompany.SelectedItem;
                     Divission div = (Divission)sfDivision.SelectedItem;
 
                     SalesType st = (SalesType)sfSalesType.SelectedItem;
@@ -953,14 +953,14 @@ namespace ralveTro.Views
 
                 if (comIndex >= 0 && divIndex >= 0 && brIndex >= 0 && salesIndex >= 0)
                 {
-                    Companies c = (Companies)sfCompany.SelectedItem;
+                    Companies company = (Companies)sfCompany.SelectedItem;
                     Divission div = (Divission)sfDivision.SelectedItem;
                     GetBranch br = (GetBranch)sfBranch.SelectedItem;
-                    GetSalesMan _s = (GetSalesMan)sfSalesman.SelectedItem;
+                    GetSalesMan salesman = (GetSalesMan)sfSalesman.SelectedItem;
                     try
                     {
                         UserDialogs.Instance.ShowLoading("Loading Data...");
-                        var url = GeneralUrls.get_filter_cust_url + div.Value.ToString() + "/" + GeneralUrls.LogCType + "/" + br.MasterID.ToString() + "/" + _s.SalesManId.ToString() + "/" + 0.ToString();
+                        var url = GeneralUrls.get_filter_cust_url + div.Value.ToString() + "/" + GeneralUrls.LogCType + "/" + br.MasterID.ToString() + "/" + salesman.SalesManId.ToString() + "/" + 0.ToString();
 
 
                         var jsonData = await client.GetStringAsync(url);
@@ -995,7 +995,7 @@ namespace ralveTro.Views
             {
                 if (sfCompany.SelectedIndex >= 0)
                 {
-                    Companies c = (Companies)sfCompany.SelectedItem;
+                    Companies company = (Companies)sfCompany.SelectedItem;
                     try
                     {
                         UserDialogs.Instance.ShowLoading("Loading Data...");
@@ -1037,7 +1037,7 @@ namespace ralveTro.Views
 
                 if (comIndex >= 0 && brIndex >= 0)
                 {
-                    Companies c = (Companies)sfCompany.SelectedItem;
+                    Companies company = (Companies)sfCompany.SelectedItem;
                     GetBranch br = (GetBranch)sfBranch.SelectedItem;
                     try
                     {

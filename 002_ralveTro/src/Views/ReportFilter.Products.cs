@@ -22,11 +22,11 @@ namespace ralveTro.Views
             try
             {
                
-                int blCode = sfCompany.SelectedIndex;
+                int cmpCode = sfCompany.SelectedIndex;
                 int brCode = sfBranch.SelectedIndex;
-                if (blCode >= 0 && brCode >= 0 )
+                if (cmpCode >= 0 && brCode >= 0 )
                 {
-                    var blSelect = (Companies)sfCompany.SelectedItem;
+                    var cmpSelect = (Companies)sfCompany.SelectedItem;
                     var brSelect = (GetBranch)sfBranch.SelectedItem;
                     try
                     {
@@ -55,12 +55,12 @@ namespace ralveTro.Views
         {
             try
             {
-                int blCode = sfCompany.SelectedIndex;
+                int cmpCode = sfCompany.SelectedIndex;
                 int brCode = sfBranch.SelectedIndex;
-                int category = sfCategories.SelectedIndex;
-                if (blCode >= 0 && brCode >= 0 &&  category >=0)
+                int catCode = sfCategories.SelectedIndex;
+                if (cmpCode >= 0 && brCode >= 0 &&  catCode >=0)
                 {
-                    var blSelect = (Companies)sfCompany.SelectedItem;
+                    var cmpSelect = (Companies)sfCompany.SelectedItem;
                     var brSelect = (GetBranch)sfBranch.SelectedItem;
                     var category_select = (GetCategories)sfCategories.SelectedItem;
 
@@ -70,9 +70,9 @@ namespace ralveTro.Views
                         string takeResultString = await client.GetStringAsync(GeneralUrls.get_filter_subcategory_url + GeneralUrls.LogCType + "/" + brSelect.MasterID +"/" + category_select.MasterId);
                         var resultOutput = JsonConvert.DeserializeObject<GetSubCategoriesResultOutPut>(takeResultString);
                         string takeResultset = resultOutput.GetSubCategoriesResult;
-                        List<GetSubCategories> getLocations = new List<GetSubCategories>();
-                        getLocations = JsonConvert.DeserializeObject<List<GetSubCategories>>(takeResultset);
-                        sfSubCategories.DataSource = getLocations;
+                        List<GetSubCategories> subCategories = new List<GetSubCategories>();
+                        subCategories = JsonConvert.DeserializeObject<List<GetSubCategories>>(takeResultset);
+                        sfSubCategories.DataSource = subCategories;
                         UserDialogs.Instance.HideLoading();
                     }
                     catch (Exception ex)
@@ -92,26 +92,26 @@ namespace ralveTro.Views
         {
             try
             {
-                int blCode = sfCompany.SelectedIndex;
+                int cmpCode = sfCompany.SelectedIndex;
                 int brCode = sfBranch.SelectedIndex;
-                int cdCode = sfCategories.SelectedIndex;
-                int ldCode = sfSubCategories.SelectedIndex;
-                if (blCode >= 0 && brCode >= 0 && cdCode >= 0 && ldCode >= 0)
+                int catCode = sfCategories.SelectedIndex;
+                int subCatCode = sfSubCategories.SelectedIndex;
+                if (cmpCode >= 0 && brCode >= 0 && catCode >= 0 && subCatCode >= 0)
                 {
-                    var blSelect = (Companies)sfCompany.SelectedItem;
+                    var cmpSelect = (Companies)sfCompany.SelectedItem;
                     var brSelect = (GetBranch)sfBranch.SelectedItem;
-                    var clSelect = (GetCategories)sfCategories.SelectedItem;
-                    var lcSelect = (GetSubCategories)sfSubCategories.SelectedItem;
+                    var catSelect = (GetCategories)sfCategories.SelectedItem;
+                    var subCatSelect = (GetSubCategories)sfSubCategories.SelectedItem;
 
                     try
                     {
                         UserDialogs.Instance.ShowLoading("Loading Data...");
-                        string takeResultString = await client.GetStringAsync(GeneralUrls.get_filter_product_url + GeneralUrls.LogCType + "/" + brSelect.MasterID + "/" + clSelect.MasterId + "/" + lcSelect.MasterId);
+                        string takeResultString = await client.GetStringAsync(GeneralUrls.get_filter_product_url + GeneralUrls.LogCType + "/" + brSelect.MasterID + "/" + catSelect.MasterId + "/" + subCatSelect.MasterId);
                         var resultOutput = JsonConvert.DeserializeObject<GetProductsResultOutPut>(takeResultString);
                         string takeResultset = resultOutput.GetProductsResult;
-                        List<GetProducts> getLocations = new List<GetProducts>();
-                        getLocations = JsonConvert.DeserializeObject<List<GetProducts>>(takeResultset);
-                        sfProduct.DataSource = getLocations;
+                        List<GetProducts> products = new List<GetProducts>();
+                        products = JsonConvert.DeserializeObject<List<GetProducts>>(takeResultset);
+                        sfProduct.DataSource = products;
                         UserDialogs.Instance.HideLoading();
                     }
                     catch (Exception ex)
@@ -130,9 +130,9 @@ namespace ralveTro.Views
         {
             try
             {
-                int blCode = sfCompany.SelectedIndex;
+                int cmpCode = sfCompany.SelectedIndex;
                 int dvCode = sfDivision.SelectedIndex;
-                if (blCode >= 0 && dvCode >= 0 )
+                if (cmpCode >= 0 && dvCode >= 0 )
                 {
                     var cmpSelect = (Companies)sfCompany.SelectedItem;
                     var dvSelect = (Divission)sfDivision.SelectedItem;
