@@ -184,14 +184,14 @@ namespace ralveTro.Views
                 var lblItemQty = (Entry)stackLayout.Children[5];
                 
                 var lblTypeId = (Label)stackLayout.Children[1];
-                var lblMinQty = (Label)stackLayout.Children[3];
-                string IsItemQty = lblItemQty.Text;
+                var lblMaxQty = (Label)stackLayout.Children[3];
+                string itemQty = lblItemQty.Text;
 
                 if (Convert.ToInt32(lblTypeId.Text) == 2)
                 {
-                    if (Convert.ToInt32(IsItemQty) < Convert.ToInt32(lblMinQty.Text))
+                    if (Convert.ToInt32(itemQty) < Convert.ToInt32(lblMaxQty.Text))
                     {
-                        lblItemQty.Text = (Convert.ToInt32(IsItemQty)+1).ToString();
+                        lblItemQty.Text = (Convert.ToInt32(itemQty)+1).ToString();
                     
                         using (SQLiteConnection conn = new SQLiteConnection(App.DatabasePath, true))
                         {
@@ -201,7 +201,7 @@ namespace ralveTro.Views
                     }
                 }else
                     {
-                    lblItemQty.Text = ( Convert.ToInt32(IsItemQty)+1).ToString();
+                    lblItemQty.Text = ( Convert.ToInt32(itemQty)+1).ToString();
                     
                     using (SQLiteConnection conn = new SQLiteConnection(App.DatabasePath, true))
                     {
@@ -249,13 +249,13 @@ namespace ralveTro.Views
              
                 var lblTypeId = (Label)stackLayout.Children[1];
                 var lblMinQty = (Label)stackLayout.Children[2];
-                string IsItemQty = lblItemQty.Text;
+                string itemQty = lblItemQty.Text;
 
-                if (IsItemQty.Equals(""))
+                if (itemQty.Equals(""))
                 {
                     if(Convert.ToInt32(lblTypeId.Text)==2)
                     {
-                        IsItemQty = lblMinQty.Text;
+                        itemQty = lblMinQty.Text;
                         using (SQLiteConnection conn = new SQLiteConnection(App.DatabasePath, true))
                         {
                             conn.CreateTable<NorsazoProductList>();
@@ -263,7 +263,7 @@ namespace ralveTro.Views
                         }
                     }else
                     {
-                    IsItemQty = "0";
+                    itemQty = "0";
                    
                      using (SQLiteConnection conn = new SQLiteConnection(App.DatabasePath, true))
                      {
@@ -294,13 +294,13 @@ namespace ralveTro.Views
                     } 
                 }
                 
-                if (!IsItemQty.Equals("1") && !IsItemQty.Equals("0"))
+                if (!itemQty.Equals("1") && !itemQty.Equals("0"))
                  {
                     if (Convert.ToInt32(lblTypeId.Text) == 2)
                     {
-                        if (Convert.ToInt32(IsItemQty) > Convert.ToInt32(lblMinQty.Text))
+                        if (Convert.ToInt32(itemQty) > Convert.ToInt32(lblMinQty.Text))
                         {
-                            lblItemQty.Text = (Convert.ToInt32(IsItemQty) - 1).ToString();
+                            lblItemQty.Text = (Convert.ToInt32(itemQty) - 1).ToString();
                        
                             using (SQLiteConnection conn = new SQLiteConnection(App.DatabasePath, true))
                             {
@@ -311,7 +311,7 @@ namespace ralveTro.Views
                         }
                     }else
                     {
-                        lblItemQty.Text =  (Convert.ToInt32(IsItemQty) - 1).ToString();
+                        lblItemQty.Text =  (Convert.ToInt32(itemQty) - 1).ToString();
                    
                      using (SQLiteConnection conn = new SQLiteConnection(App.DatabasePath, true))
                      {
@@ -509,7 +509,7 @@ namespace ralveTro.Views
                 }
 
             }
-            FilterSubCat = SubCategoryLists.Where(p => Items.All(p2 => p2.SubCategoryId != p.MasterId));
+            FilterSubCat = SubCategoryLists.Where(subCategory => Items.All(cartItem => cartItem.SubCategoryId != subCategory.MasterId));
             lvSubCategory.ItemsSource = FilterSubCat;
 
             if (FilterSubCat.Count() > 0)
@@ -581,19 +581,19 @@ namespace ralveTro.Views
 
                             if (GeneralUrls.LogCType == "6")
                             {
-                                var result1 = await UserDialogs.Instance.PromptAsync("Please enter sales feedback", "Sales Feedback", "Confirm", "Cancel", "");
+                                var feedbackPrompt = await UserDialogs.Instance.PromptAsync("Please enter sales feedback", "Sales Feedback", "Confirm", "Cancel", "");
 
-                                if (result1.Ok)
+                                if (feedbackPrompt.Ok)
                                 {
-                                    if (!string.IsNullOrEmpty(result1.Text))
+                                    if (!string.IsNullOrEmpty(feedbackPrompt.Text))
                                     {
-                                        strfeedback = result1.Text;
+                                        strfeedback = feedbackPrompt.Text;
                                         setSubCategoryList();
                                         if(FilterSubCat.Count() <= 0)
                                         {
                                         var jsonStr = JsonConvert.SerializeObject(Items.ToArray());
                                         conn.CreateTable<SalesVisitHeaderData>();
-                                        if (conn.Execute("Update SalesVisitHeaderData set IsOpenSession=0,SyncStatus=1,IsVisitClosed=1,SessionEndOn=?,SalesFeedback=? where Id=?", DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"), result1.Text, SalesId) > 0)
+                                        if (conn.Execute("Update SalesVisitHeaderData set IsOpenSession=0,SyncStatus=1,IsVisitClosed=1,SessionEndOn=?,SalesFeedback=? where Id=?", DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"), feedbackPrompt.Text, SalesId) > 0)
                                         {
                                             conn.CreateTable<NorsazoProductList>();
                                             int effectRow = conn.Execute("Update NorsazoProductList set Quantity=0,IsFiltered=false,MinQty=0,SubCategoryOrder=0,Rate=OriginalRate,IsRateEditable=true");
@@ -666,19 +666,19 @@ namespace ralveTro.Views
                     {
                             if (GeneralUrls.LogCType == "6")
                             {
-                                var result1 = await UserDialogs.Instance.PromptAsync("Please enter sales feedback", "Sales Feedback", "Confirm", "Cancel", "");
+                                var feedbackPrompt = await UserDialogs.Instance.PromptAsync("Please enter sales feedback", "Sales Feedback", "Confirm", "Cancel", "");
 
-                                if (result1.Ok)
+                                if (feedbackPrompt.Ok)
                                 {
-                                    if (!string.IsNullOrEmpty(result1.Text))
+                                    if (!string.IsNullOrEmpty(feedbackPrompt.Text))
                                     {
-                                        strfeedback = result1.Text;
+                                        strfeedback = feedbackPrompt.Text;
                                         setSubCategoryList();
                                         if(FilterSubCat.Count() <= 0)
                                         {
                                         var jsonStr = JsonConvert.SerializeObject(Items.ToArray());
                                         conn.CreateTable<SalesVisitHeaderData>();
-                                        if (conn.Execute("Update SalesVisitHeaderData set IsOpenSession=0,SyncStatus=1,IsVisitClosed=1,SessionEndOn=?,SalesFeedback=? where Id=?", DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"), result1.Text, SalesId) > 0)
+                                        if (conn.Execute("Update SalesVisitHeaderData set IsOpenSession=0,SyncStatus=1,IsVisitClosed=1,SessionEndOn=?,SalesFeedback=? where Id=?", DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"), feedbackPrompt.Text, SalesId) > 0)
                                         {
                                             conn.CreateTable<NorsazoProductList>();
                                             int effectRow = conn.Execute("Update NorsazoProductList set Quantity=0,IsFiltered=false,MinQty=0,SubCategoryOrder=0,Rate=OriginalRate,IsRateEditable=true");
@@ -776,13 +776,13 @@ namespace ralveTro.Views
         private async void SaveReason_Clicked(object sender, EventArgs e)
         {
           
-            var resStates = SubCategoryLists.Where(c => c.IsChanged == true).ToList();
+            var changedSubCategories = SubCategoryLists.Where(c => c.IsChanged == true).ToList();
    
-            if (FilterSubCat.Count() == resStates.Count())
+            if (FilterSubCat.Count() == changedSubCategories.Count())
             {
             List<SelectedReasonAndCategory> catReson = new List<SelectedReasonAndCategory>();
              
-                foreach (var items in resStates)
+                foreach (var items in changedSubCategories)
                 {
                     var reasonSelected= reason.Where(x => x.IsSelected == true && x.CatId == items.MasterId).ToList();
                     catReson.Add(new SelectedReasonAndCategory()
@@ -792,11 +792,11 @@ namespace ralveTro.Views
                     });
                 }
 
-               var jsonStr2 = JsonConvert.SerializeObject(catReson.ToArray());
+               var reasonsJson = JsonConvert.SerializeObject(catReson.ToArray());
             
                using (SQLiteConnection conn = new SQLiteConnection(App.DatabasePath, true))
                 {
-               var jsonStr1 = JsonConvert.SerializeObject(Items.ToArray());
+               var itemsJson = JsonConvert.SerializeObject(Items.ToArray());
                 conn.CreateTable<SalesVisitHeaderData>();
                     if (conn.Execute("Update SalesVisitHeaderData set IsOpenSession=0,SyncStatus=1,IsVisitClosed=1,SessionEndOn=?,SalesFeedback=? where Id=?", DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"), strfeedback, SalesId) > 0)
                     {
@@ -811,7 +811,7 @@ namespace ralveTro.Views
                       if (effectRow > 0)
                         {
                       conn.CreateTable<SODetails>();
-                      if (conn.Execute("Update SODetails set SOFullDetails=?,FBDetails=? where SOId=?", jsonStr1, jsonStr2, SalesId) > 0)
+                      if (conn.Execute("Update SODetails set SOFullDetails=?,FBDetails=? where SOId=?", itemsJson, reasonsJson, SalesId) > 0)
                       {
                          await _datas.UploadData();
                          await DisplayAlert("Alert", "Sales order saved successfully", "Ok");
