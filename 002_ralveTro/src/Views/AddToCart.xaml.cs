@@ -53,7 +53,7 @@ namespace ralveTro.Views
                var filteredData =  conn.Query<NorsazoProductList>("select * from NorsazoProductList where IsFiltered=true");
                 if(filteredData.Count > 0)
                 {
-                    var notes = conn.Query<NorsazoProductList>("select sum(Quantity) as Quantity from NorsazoProductList");
+                    var cartTotal = conn.Query<NorsazoProductList>("select sum(Quantity) as Quantity from NorsazoProductList");
                     Items = new ObservableCollection<NorsazoProductList>();
                     foreach (var data in filteredData)
                     {
@@ -80,7 +80,7 @@ namespace ralveTro.Views
 
                         });
                     }
-                    txtCartLbl.Text = notes[0].Quantity.ToString();
+                    txtCartLbl.Text = cartTotal[0].Quantity.ToString();
                     listViewSf.ItemsSource = Items;
                     autoComplete.DataSource = Items;
                 }
@@ -101,11 +101,11 @@ namespace ralveTro.Views
                 using (SQLiteConnection conn = new SQLiteConnection(App.DatabasePath))
                 {
                     conn.CreateTable<NorsazoProductList>();
-                    var notes = conn.Query<NorsazoProductList>("select * from NorsazoProductList where UnitId=0 order by PackageType desc");
-                    var getcart = conn.Query<NorsazoProductList>("select sum(Quantity) as Quantity from NorsazoProductList");
+                    var products = conn.Query<NorsazoProductList>("select * from NorsazoProductList where UnitId=0 order by PackageType desc");
+                    var cartTotal = conn.Query<NorsazoProductList>("select sum(Quantity) as Quantity from NorsazoProductList");
                   
                     Items = new ObservableCollection<NorsazoProductList>();
-                    foreach (var data in notes)
+                    foreach (var data in products)
                     {
                         List<Uom> uom = new List<Uom>();
                         uom = conn.Query<Modal.Uom>("select UnitId,BaseUnit,Rate,Id,MasterId,OriginalRate from NorsazoProductList where MasterId=? and PackageItemId=?", data.MasterId, data.PackageItemId).ToList();
@@ -129,7 +129,7 @@ namespace ralveTro.Views
                             UomIndex = data.UomIndex
                         });
                     }
-                    txtCartLbl.Text = getcart[0].Quantity.ToString();
+                    txtCartLbl.Text = cartTotal[0].Quantity.ToString();
 
                 }
                 listViewSf.ItemsSource = Items;
@@ -144,27 +144,27 @@ namespace ralveTro.Views
         {
             try
             {
-                StackLayout siteLaout = (StackLayout)((Element)((Image)Sender)).Parent;
-                if (((Label)((StackLayout)((StackLayout)((Element)siteLaout).Parent).Children[2]).Children[4]).Text == "0")
+                StackLayout qtyLayout = (StackLayout)((Element)((Image)Sender)).Parent;
+                if (((Label)((StackLayout)((StackLayout)((Element)qtyLayout).Parent).Children[2]).Children[4]).Text == "0")
                 {
                     DisplayAlert("Alert", "Rate should be greater than zero", "Ok");
                 }
                 else
                 {
-                    Label PrdLblId = (siteLaout.Children[0] as Label);
-                    Entry PrdLblQty = (siteLaout.Children[5] as StackLayout).Children[0] as Entry;
-                    Label PrdLbltype = (siteLaout.Children[1] as Label);
-                    Label PrdMinQty = (siteLaout.Children[3] as Label);
+                    Label PrdLblId = (qtyLayout.Children[0] as Label);
+                    Entry PrdLblQty = (qtyLayout.Children[5] as StackLayout).Children[0] as Entry;
+                    Label PrdLbltype = (qtyLayout.Children[1] as Label);
+                    Label PrdMaxQty = (qtyLayout.Children[3] as Label);
                     var qty = PrdLblQty.Text;
                     if (Convert.ToInt32(PrdLbltype.Text) == 2)
                     {
-                        if (Convert.ToInt32(qty) < Convert.ToInt32(PrdMinQty.Text))
+                        if (Convert.ToInt32(qty) < Convert.ToInt32(PrdMaxQty.Text))
                         {
                             PrdLblQty.Text = (Convert.ToInt32(qty) + 1).ToString();
                             using (SQLiteConnection conn = new SQLiteConnection(App.DatabasePath))
                             {
                                 conn.CreateTable<NorsazoProductList>();
-                                int cartcount = conn.Execute("Update NorsazoProductList set Quantity=Quantity+1 where Id=?", PrdLblId.Text);
+                                int updatedRows = conn.Execute("Update NorsazoProductList set Quantity=Quantity+1 where Id=?", PrdLblId.Text);
                             }
                         }
                     }
@@ -174,7 +174,7 @@ namespace ralveTro.Views
                         using (SQLiteConnection conn = new SQLiteConnection(App.DatabasePath))
                         {
                             conn.CreateTable<NorsazoProductList>();
-                            int cartcount = conn.Execute("Update NorsazoProductList set Quantity=Quantity+1 where Id=?", PrdLblId.Text);
+                            int updatedRows = conn.Execute("Update NorsazoProductList set Quantity=Quantity+1 where Id=?", PrdLblId.Text);
                         }
                     }
                 }
@@ -190,11 +190,11 @@ namespace ralveTro.Views
         {
             try
             {
-                StackLayout siteLaout = (StackLayout)((Element)((Image)Sender)).Parent;
-                Label PrdLblId = (siteLaout.Children[0] as Label);
-                Entry PrdLblQty = (siteLaout.Children[5] as StackLayout).Children[0] as Entry;
-                Label PrdLblType = (siteLaout.Children[1] as Label);
-                Label PrdMinQty = (siteLaout.Children[2] as Label);
+                StackLayout qtyLayout = (StackLayout)((Element)((Image)Sender)).Parent;
+                Label PrdLblId = (qtyLayout.Children[0] as Label);
+                Entry PrdLblQty = (qtyLayout.Children[5] as StackLayout).Children[0] as Entry;
+                Label PrdLblType = (qtyLayout.Children[1] as Label);
+                Label PrdMinQty = (qtyLayout.Children[2] as Label);
                 var qty = PrdLblQty.Text;
                 if (qty.Equals(""))
                 {
@@ -204,7 +204,7 @@ namespace ralveTro.Views
                         using (SQLiteConnection conn = new SQLiteConnection(App.DatabasePath))
                         {
                             conn.CreateTable<NorsazoProductList>();
-                            int cartcount = conn.Execute("Update NorsazoProductList set Quantity=? where Id=?", PrdMinQty.Text, PrdLblId.Text);
+                            int updatedRows = conn.Execute("Update NorsazoProductList set Quantity=? where Id=?", PrdMinQty.Text, PrdLblId.Text);
                         }
                     }
                     else
@@ -213,7 +213,7 @@ namespace ralveTro.Views
                         using (SQLiteConnection conn = new SQLiteConnection(App.DatabasePath))
                         {
                             conn.CreateTable<NorsazoProductList>();
-                            int cartcount = conn.Execute("Update NorsazoProductList set Quantity=0 where Id=?", PrdLblId.Text);
+                            int updatedRows = conn.Execute("Update NorsazoProductList set Quantity=0 where Id=?", PrdLblId.Text);
                         }
                     }
                 }
@@ -228,7 +228,7 @@ namespace ralveTro.Views
                             using (SQLiteConnection conn = new SQLiteConnection(App.DatabasePath))
                             {
                                 conn.CreateTable<NorsazoProductList>();
-                                int cartcount = conn.Execute("Update NorsazoProductList set Quantity=Quantity-1 where Id=?", PrdLblId.Text);
+                                int updatedRows = conn.Execute("Update NorsazoProductList set Quantity=Quantity-1 where Id=?", PrdLblId.Text);
                             }
                         }
                     }
@@ -238,7 +238,7 @@ namespace ralveTro.Views
                         using (SQLiteConnection conn = new SQLiteConnection(App.DatabasePath))
                         {
                             conn.CreateTable<NorsazoProductList>();
-                            int cartcount = conn.Execute("Update NorsazoProductList set Quantity=Quantity-1 where Id=?", PrdLblId.Text);
+                            int updatedRows = conn.Execute("Update NorsazoProductList set Quantity=Quantity-1 where Id=?", PrdLblId.Text);
                         }
                     }
                 }
@@ -257,8 +257,8 @@ namespace ralveTro.Views
                 {
                     conn.CreateTable<NorsazoProductList>();
 
-                    var notes = conn.Query<NorsazoProductList>("select sum(Quantity) as Quantity from NorsazoProductList");
-                    txtCartLbl.Text = notes[0].Quantity.ToString();
+                    var cartTotal = conn.Query<NorsazoProductList>("select sum(Quantity) as Quantity from NorsazoProductList");
+                    txtCartLbl.Text = cartTotal[0].Quantity.ToString();
                 }
             }
             catch (Exception ex)
@@ -329,19 +329,19 @@ namespace ralveTro.Views
                 conn.CreateTable<NorsazoProductList>();
 
                 //check minimum qty satisfy?
-                var notes =conn.Query<NorsazoProductList>("select distinct SubCategoryId,MinQty,SubCategoryOrder from NorsazoProductList where IsFiltered=true").ToList();
-                if (notes.Count > 0)
+                var subCategories =conn.Query<NorsazoProductList>("select distinct SubCategoryId,MinQty,SubCategoryOrder from NorsazoProductList where IsFiltered=true").ToList();
+                if (subCategories.Count > 0)
                 {
-                    int isCountCorrect =0;
-                    foreach (var prdCat in notes)
+                    int categoriesBelowMin =0;
+                    foreach (var prdCat in subCategories)
                     {
                         var categoryCount = conn.Query<NorsazoProductList>("select sum(Quantity) as Quantity from NorsazoProductList where SubCategoryId=?", prdCat.SubCategoryId);
                         if (Convert.ToInt32(categoryCount[0].Quantity) < Convert.ToInt32(prdCat.MinQty))
                         {
-                            isCountCorrect = isCountCorrect + 1;
+                            categoriesBelowMin = categoriesBelowMin + 1;
                         }
                     }
-                    if(isCountCorrect>0)
+                    if(categoriesBelowMin>0)
                     {
                         DisplayAlert("Alert", "Package category minimum quantity not satifying", "Ok");
                         return;
@@ -380,15 +380,15 @@ namespace ralveTro.Views
         {
             try
             {
-                List<NorsazoProductList> notes = new List<NorsazoProductList>();
+                List<NorsazoProductList> products = new List<NorsazoProductList>();
                 strPackageIds = new StringBuilder();
                 using (SQLiteConnection conn = new SQLiteConnection(App.DatabasePath))
                 {
                     conn.CreateTable<NorsazoProductList>();
-                    notes = conn.Query<NorsazoProductList>("Select * from NorsazoProductList order by PackageType desc").ToList();
+                    products = conn.Query<NorsazoProductList>("Select * from NorsazoProductList order by PackageType desc").ToList();
                     int count = 0;
                     int minnimumqty = 0;
-                    foreach (var data in notes)
+                    foreach (var data in products)
                     {
                         if (Convert.ToInt32(data.PackageType) == 3 )
                         {
@@ -434,17 +434,17 @@ namespace ralveTro.Views
         {
             try
             {
-                var notes = sender as Button;
-                Label Id = (Label)((StackLayout)((Element)notes).Parent).Children[3];
+                var addButton = sender as Button;
+                Label Id = (Label)((StackLayout)((Element)addButton).Parent).Children[3];
                 var cartTxt = txtCartLbl.Text == null ? "0" : txtCartLbl.Text;
                 var count = Convert.ToInt32(cartTxt);
                 txtCartLbl.Text = (count + 1).ToString();
                 using (SQLiteConnection conn = new SQLiteConnection(App.DatabasePath))
                 {
                     conn.CreateTable<NorsazoProductList>();
-                    int cartcount = conn.Execute("Update NorsazoProductList set Quantity=Quantity+1 where Id=?", Id.Text);
+                    int updatedRows = conn.Execute("Update NorsazoProductList set Quantity=Quantity+1 where Id=?", Id.Text);
                 }
-                notes.IsVisible = false;
+                addButton.IsVisible = false;
             }
             catch (Exception ex)
             {
@@ -481,42 +481,42 @@ namespace ralveTro.Views
         {
             try
             {
-                var notes = sender as Entry;
-                StackLayout nostStcakLayout = (StackLayout)((Element)((StackLayout)((Element)notes).Parent)).Parent;
-                Label Id = (Label)((StackLayout)nostStcakLayout).Children[0];
-                Label PrdType = (Label)((StackLayout)nostStcakLayout).Children[1];
-                Label PrdMinQty = (Label)((StackLayout)nostStcakLayout).Children[2];
-                Label PrdMaxQty = (Label)((StackLayout)nostStcakLayout).Children[3];
+                var qtyEntry = sender as Entry;
+                StackLayout qtyLayout = (StackLayout)((Element)((StackLayout)((Element)qtyEntry).Parent)).Parent;
+                Label Id = (Label)((StackLayout)qtyLayout).Children[0];
+                Label PrdType = (Label)((StackLayout)qtyLayout).Children[1];
+                Label PrdMinQty = (Label)((StackLayout)qtyLayout).Children[2];
+                Label PrdMaxQty = (Label)((StackLayout)qtyLayout).Children[3];
                 var oldvalue = OldValue;
-                if (notes.Text.Equals(""))
+                if (qtyEntry.Text.Equals(""))
                 {
-                    notes.Text = "0";
+                    qtyEntry.Text = "0";
 
                 }
                 if (Convert.ToInt32(PrdType.Text) == 2)
                 {
-                    if (Convert.ToInt32(notes.Text) <= Convert.ToInt32(PrdMaxQty.Text) && Convert.ToInt32(notes.Text) >= Convert.ToInt32(PrdMinQty.Text))
+                    if (Convert.ToInt32(qtyEntry.Text) <= Convert.ToInt32(PrdMaxQty.Text) && Convert.ToInt32(qtyEntry.Text) >= Convert.ToInt32(PrdMinQty.Text))
                     {
                         using (SQLiteConnection conn = new SQLiteConnection(App.DatabasePath))
                         {
-                            int dummyvariable = Convert.ToInt32(notes.Text) - Convert.ToInt32(oldvalue);
+                            int qtyChange = Convert.ToInt32(qtyEntry.Text) - Convert.ToInt32(oldvalue);
                             conn.CreateTable<NorsazoProductList>();
-                            int cartcount = conn.Execute("Update NorsazoProductList set Quantity=Quantity+? where Id=?", dummyvariable, Id.Text);
+                            int updatedRows = conn.Execute("Update NorsazoProductList set Quantity=Quantity+? where Id=?", qtyChange, Id.Text);
                         }
                     }
                     else
                     {
                         DisplayAlert("Alert", "Min-" + PrdMinQty.Text + " and Max-" + PrdMaxQty.Text, "Ok");
-                        notes.Text = oldvalue;
+                        qtyEntry.Text = oldvalue;
                     }
                 }
                 else
                 {
                     using (SQLiteConnection conn = new SQLiteConnection(App.DatabasePath))
                     {
-                        int dummyvariable = Convert.ToInt32(notes.Text) - Convert.ToInt32(oldvalue);
+                        int qtyChange = Convert.ToInt32(qtyEntry.Text) - Convert.ToInt32(oldvalue);
                         conn.CreateTable<NorsazoProductList>();
-                        int cartcount = conn.Execute("Update NorsazoProductList set Quantity=Quantity+? where Id=?", dummyvariable, Id.Text);
+                        int updatedRows = conn.Execute("Update NorsazoProductList set Quantity=Quantity+? where Id=?", qtyChange, Id.Text);
                     }
                 }
             }
@@ -529,33 +529,33 @@ namespace ralveTro.Views
 
         private void TxtQty_Focused(object sender, FocusEventArgs e)
         {
-            var notes = sender as Entry;
-            OldValue = notes.Text;
+            var qtyEntry = sender as Entry;
+            OldValue = qtyEntry.Text;
         }
 
         private void unitComboBox_SelectionChanged(object sender, Syncfusion.XForms.ComboBox.SelectionChangedEventArgs e)
         {
-            var nostas = sender as SfComboBox;
-            var notesas = (Uom)nostas.SelectedItem;
-            StackLayout sa = (StackLayout)((Element)nostas).Parent;//Right layout
-            (((StackLayout)sa).Children[1] as Entry).Text = notesas.Rate;
-            (((StackLayout)sa).Children[4] as Label).Text = notesas.OriginalRate;
-            StackLayout hiddenLayout = ((StackLayout)((StackLayout)((Element)(sa as Element)).Parent).Children[3]);
-            (hiddenLayout.Children[0] as Label).Text = notesas.Id;
-            Label uomic = (Label)((StackLayout)sa).Children[2];
+            var comboBox = sender as SfComboBox;
+            var uom = (Uom)comboBox.SelectedItem;
+            StackLayout rateLayout = (StackLayout)((Element)comboBox).Parent;//Right layout
+            (((StackLayout)rateLayout).Children[1] as Entry).Text = uom.Rate;
+            (((StackLayout)rateLayout).Children[4] as Label).Text = uom.OriginalRate;
+            StackLayout hiddenLayout = ((StackLayout)((StackLayout)((Element)(rateLayout as Element)).Parent).Children[3]);
+            (hiddenLayout.Children[0] as Label).Text = uom.Id;
+            Label unitIdLabel = (Label)((StackLayout)rateLayout).Children[2];
             using (SQLiteConnection conn = new SQLiteConnection(App.DatabasePath))
             {
                 try
                 {
-                    var notes = conn.Query<NorsazoProductList>("select Quantity,Id from NorsazoProductList where UnitId=? and MasterId=?", notesas.UnitId, notesas.MasterId);
-                    (((StackLayout)hiddenLayout.Children[5]).Children[0] as Entry).Text = notes[0].Quantity.ToString();
+                    var unitRows = conn.Query<NorsazoProductList>("select Quantity,Id from NorsazoProductList where UnitId=? and MasterId=?", uom.UnitId, uom.MasterId);
+                    (((StackLayout)hiddenLayout.Children[5]).Children[0] as Entry).Text = unitRows[0].Quantity.ToString();
                     if (autoComplete.SelectedIndex >= 0)
                     {
-                        SearchedItems.Where(w => w.Id == notes[0].Id).ToList().ForEach(f => f.Quantity = notes[0].Quantity.ToString());
+                        SearchedItems.Where(w => w.Id == unitRows[0].Id).ToList().ForEach(f => f.Quantity = unitRows[0].Quantity.ToString());
                     }
                     else
                     {
-                        Items.Where(w => w.Id == notes[0].Id).ToList().ForEach(f => f.Quantity = notes[0].Quantity.ToString());
+                        Items.Where(w => w.Id == unitRows[0].Id).ToList().ForEach(f => f.Quantity = unitRows[0].Quantity.ToString());
                     }
 
                 }
@@ -566,30 +566,30 @@ namespace ralveTro.Views
                 }
             }
            
-            uomic.Text = notesas.UnitId;
+            unitIdLabel.Text = uom.UnitId;
         }
 
         private void Rate_Unfocused(object sender, FocusEventArgs e)
         {
-            var nostas = sender as Entry;
-            StackLayout sa = (StackLayout)((Element)nostas).Parent;
-            Label originalRate = (Label)(sa).Children[4]; 
-            Label Id = (Label)((StackLayout)((StackLayout)((Layout<View>)sa).Parent).Children[3]).Children[0];
+            var rateEntry = sender as Entry;
+            StackLayout rateLayout = (StackLayout)((Element)rateEntry).Parent;
+            Label originalRate = (Label)(rateLayout).Children[4]; 
+            Label Id = (Label)((StackLayout)((StackLayout)((Layout<View>)rateLayout).Parent).Children[3]).Children[0];
             var val = originalRate.Text;
-            if (!double.TryParse(nostas.Text, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out double rate) || rate < double.Parse(originalRate.Text, CultureInfo.InvariantCulture))
+            if (!double.TryParse(rateEntry.Text, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out double rate) || rate < double.Parse(originalRate.Text, CultureInfo.InvariantCulture))
             {
                 DisplayAlert("Alert", "Can't apply rate less than original rate (AED:" + originalRate.Text + ")", "Ok");
-                nostas.Text = originalRate.Text;
+                rateEntry.Text = originalRate.Text;
                 val = originalRate.Text;
             }
             else
             {
-                val = nostas.Text;
+                val = rateEntry.Text;
             }
             using (SQLiteConnection conn = new SQLiteConnection(App.DatabasePath))
             {
                 conn.CreateTable<NorsazoProductList>();
-                int newrate = conn.Execute("Update NorsazoProductList set Rate=? where Id=?", val, Id.Text);
+                int updatedRows = conn.Execute("Update NorsazoProductList set Rate=? where Id=?", val, Id.Text);
             }
         }
     }
