@@ -178,7 +178,7 @@ namespace ralveTro.Views
                                             quantity = "0";
                                         List<Uom> listUOM = new List<Uom>();
                                         listUOM = sql.Query<Uom>("select UnitId,BaseUnit,Rate,Id,MasterId from NorsazoProductList where MasterId=?", pkg_item.ProductId).ToList();
-                                        var hnk = new NorsazoProductList
+                                        var packageProduct = new NorsazoProductList
                                         {
                                             MasterId = pkg_item.ProductId,
                                             Name = pkg_item.ProductName,
@@ -199,7 +199,7 @@ namespace ralveTro.Views
                                             UomIndex = 0,
                                         };
                                         sql.CreateTable<NorsazoProductList>();
-                                        result = sql.Insert(hnk);
+                                        result = sql.Insert(packageProduct);
                                     }
                                     if (result > 0)
                                     {
