@@ -54,13 +54,13 @@ namespace ralveTro.Views
 
         void Handle_Clicked(System.Object sender, System.EventArgs e)
         {
-            var mi = (StackLayout)((Grid)((Button)sender).Parent).Children[0];
-            Label custid_, custname;
-            custid_= (Label)mi.Children[0];
-            custname = (Label)mi.Children[1];
+            var detailsLayout = (StackLayout)((Grid)((Button)sender).Parent).Children[0];
+            Label custid_, idLabel;
+            custid_= (Label)detailsLayout.Children[0];
+            idLabel = (Label)detailsLayout.Children[1];
             GeneralUrls.CustomerId = custid_.Text;
 
-            Navigation.PushAsync(new CustomerDetails(Convert.ToInt32(custname.Text)));
+            Navigation.PushAsync(new CustomerDetails(Convert.ToInt32(idLabel.Text)));
         }
     }
 }
