@@ -60,8 +60,8 @@ namespace ralveTro.Views
                     {
                         conn.CreateTable<SalesVisitHeaderData>();
                         List<SalesVisitHeaderData> model = conn.Query<SalesVisitHeaderData>("select POSDocPath from SalesVisitHeaderData where Id=?", SalesId);
-                        string newString = model[0].POSDocPath + Img;
-                        var result = conn.Execute("Update SalesVisitHeaderData set POSDocPath=? where Id=?", newString, SalesId);
+                        string posDocPath = model[0].POSDocPath + Img;
+                        var result = conn.Execute("Update SalesVisitHeaderData set POSDocPath=? where Id=?", posDocPath, SalesId);
 
                         if (result > 0)
                         {
