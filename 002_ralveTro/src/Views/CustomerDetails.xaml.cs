@@ -49,16 +49,16 @@ namespace ralveTro.Views
                 using (SQLiteConnection conn = new SQLiteConnection(App.DatabasePath, true))
                 {
                     conn.CreateTable<CTypeData>();
-                    var customerData1 = conn.Query<CTypeData>("select * from CTypeData");
+                    var ctypeData = conn.Query<CTypeData>("select * from CTypeData");
                     UserDialogs.Instance.ShowLoading("Please wait...");
-                    var SalesManstatusstring = await client.GetStringAsync(GeneralUrls.get_salesman_status + customerData1[0].CType + "/" + GeneralUrls.LogSalesManId);
+                    var SalesManstatusstring = await client.GetStringAsync(GeneralUrls.get_salesman_status + ctypeData[0].CType + "/" + GeneralUrls.LogSalesManId);
 
-                    var deserializedOrder1 = JsonConvert.DeserializeObject<GetSalesManStatus>(SalesManstatusstring);
-                    var deserializedOrder2 = JsonConvert.DeserializeObject<List<SalesManStatus>>(deserializedOrder1.GetSalesManStatusResult);
-                    foreach (var AutoOrderlist in deserializedOrder2)
+                    var salesManStatusResult = JsonConvert.DeserializeObject<GetSalesManStatus>(SalesManstatusstring);
+                    var salesManStatuses = JsonConvert.DeserializeObject<List<SalesManStatus>>(salesManStatusResult.GetSalesManStatusResult);
+                    foreach (var salesManStatus in salesManStatuses)
                     {
-                        GeneralUrls.SalesManaBlockStatus = AutoOrderlist.StatusId;
-                        if (AutoOrderlist.StatusId == "2")
+                        GeneralUrls.SalesManaBlockStatus = salesManStatus.StatusId;
+                        if (salesManStatus.StatusId == "2")
                         {
                             this.lblSlmnBlckMessage.Text = "Your all customers are blocked.Kindly contact finance department";
                             sales.IsEnabled = false;
@@ -258,8 +258,8 @@ namespace ralveTro.Views
                         visitTypeString = "2";
                     }
                     conn.CreateTable<SalesVisitHeaderData>();
-                    var customerData = conn.Execute("update SalesVisitHeaderData set IsOpenSession=1,VisitType=?,PositionCoordinates=?,SessionStartOn=?,VisitId=? where Id=?", visitTypeString, postn, DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"), guid.ToString(), custDetailsViewModal.Items[0].Id.ToString());
-                    if (customerData > 0)
+                    var updatedRows = conn.Execute("update SalesVisitHeaderData set IsOpenSession=1,VisitType=?,PositionCoordinates=?,SessionStartOn=?,VisitId=? where Id=?", visitTypeString, postn, DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"), guid.ToString(), custDetailsViewModal.Items[0].Id.ToString());
+                    if (updatedRows > 0)
                     {
                         conn.CreateTable<SalesVisitHeaderOrderDetails>();
                         var dataHeaderOrderDetails = conn.Query<SalesVisitHeaderOrderDetails>("Select * from SalesVisitHeaderOrderDetails where Id=?", custDetailsViewModal.Items[0].Id.ToString());
@@ -288,8 +288,8 @@ namespace ralveTro.Views
                 using (SQLiteConnection conn = new SQLiteConnection(App.DatabasePath, true))
                 {
                     conn.CreateTable<SalesVisitHeaderData>();
-                    var customerData = conn.Execute("update SalesVisitHeaderData set VisitId=? where Id=?", guid.ToString(), custDetailsViewModal.Items[0].Id.ToString());
-                    if (customerData > 0)
+                    var updatedRows = conn.Execute("update SalesVisitHeaderData set VisitId=? where Id=?", guid.ToString(), custDetailsViewModal.Items[0].Id.ToString());
+                    if (updatedRows > 0)
                     {
                         await Navigation.PushAsync(new DataForm(Convert.ToInt32(custDetailsViewModal.Items[0].Id)));
                     }
