@@ -149,7 +149,7 @@ namespace ralveTro.Views
                 try
                 {
                     UserDialogs.Instance.ShowLoading("Saving...");
-                    var feedback = "00000000-0000-0000-0000-000000000000|0";
+                    var feedbackId = "00000000-0000-0000-0000-000000000000|0";
                     var feedbackValue = "";
                     string pdcCdcValue = "";
                     string posExistsValue = "";
@@ -171,7 +171,7 @@ namespace ralveTro.Views
                     if (feedbackIndex >= 0)
                     {
                         FeedBack currentFeedback = FeedbackData[feedbackIndex];
-                        feedback = currentFeedback.FeedbackId;
+                        feedbackId = currentFeedback.FeedbackId;
                         feedbackValue = currentFeedback.Feedback;
                     }
                     var reminderOnTxt = reminderOn.Text ?? "";
@@ -238,7 +238,7 @@ namespace ralveTro.Views
                     }
                     var visitId = Guid.NewGuid();
                     var version = new Version(DependencyService.Get<IAppVersionAndBuild>().GetVersionNumber());
-                    var result = new PostData()
+                    var visitHeader = new PostData()
                     {
                         VisitId = visitId.ToString(),
                         SalesmanId = LogSalesManId,
@@ -261,7 +261,7 @@ namespace ralveTro.Views
                         ListType = "2",
                         CompanyType = LogCType,
                         SessionEndOn = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"),
-                        FeedbackId = feedback.Remove(feedback.Length - 2),
+                        FeedbackId = feedbackId.Remove(feedbackId.Length - 2),
                         ExpectedValue = expectedValueTxt,
                         ChequeType = pdcCdcValue,
                         POSRemarks = "",
@@ -269,7 +269,7 @@ namespace ralveTro.Views
                         DeviceOSVersion = Xamarin.Essentials.DeviceInfo.Version.ToString(),
                         AppVersion = version.ToString()
                     };
-                    var postVisitJson = JsonConvert.SerializeObject(result);
+                    var postVisitJson = JsonConvert.SerializeObject(visitHeader);
                     var content = new StringContent(postVisitJson, Encoding.UTF8, "application/json");
                     var response = await client.PostAsync(create_sales_visit_header_url, content);
                     if (response.IsSuccessStatusCode)
