@@ -40,9 +40,9 @@ namespace ralveTro.Views
             using (SQLiteConnection con = new SQLiteConnection(App.DatabasePath, true))
             {
                 con.CreateTable<GetQuickFollowupCustomers>();
-                var Notifications = con.Query<GetQuickFollowupCustomers>("Select Id,Customer,TotalOutstanding,CollectionTarget from GetQuickFollowupCustomers where UpdatedStatus=0");
+                var reminders = con.Query<GetQuickFollowupCustomers>("Select Id,Customer,TotalOutstanding,CollectionTarget from GetQuickFollowupCustomers where UpdatedStatus=0");
                 var lists = new List<GetQuickFollowupCustomers>();
-                foreach (var item in Notifications)
+                foreach (var item in reminders)
                 {
                     lists.Add(new GetQuickFollowupCustomers()
                     {
