@@ -160,14 +160,14 @@ namespace ralveTro.Views
         {
             try
             {
-                DateTime todaydate = DateTime.Now;
+                DateTime reminderDate = DateTime.Now;
                 var result = await UserDialogs.Instance.DatePromptAsync("", DateTime.Now);
                 if (result.Ok)
                 {
-                    todaydate = Convert.ToDateTime(result.SelectedDate.ToShortDateString());
-                    if (todaydate >= Convert.ToDateTime(DateTime.Now.ToShortDateString()))
+                    reminderDate = Convert.ToDateTime(result.SelectedDate.ToShortDateString());
+                    if (reminderDate >= Convert.ToDateTime(DateTime.Now.ToShortDateString()))
                     {
-                        reminderOn.Text = string.Format("{0:yyyy-MM-dd}", todaydate);
+                        reminderOn.Text = string.Format("{0:yyyy-MM-dd}", reminderDate);
                     }
                     else
                     {
@@ -191,8 +191,8 @@ namespace ralveTro.Views
                 int i = collectionFeedback.SelectedIndex;
                 if (i >= 0)
                 {
-                    FeedBack st = FeedbackData[i];
-                    if (st.Feedback.Equals("Amount Collected"))
+                    FeedBack feedback = FeedbackData[i];
+                    if (feedback.Feedback.Equals("Amount Collected"))
                     {
                         checkAmountstk.IsVisible = false;
                         receiptNostk.IsVisible = false;
@@ -205,7 +205,7 @@ namespace ralveTro.Views
                         reminderOnstk.IsVisible = true;
                     }
 
-                    if (st.Feedback.Equals("Check will be ready on"))
+                    if (feedback.Feedback.Equals("Check will be ready on"))
                     {
                         expectedValuestk.IsVisible = true;
                         pdcCdc.IsVisible = true;
@@ -217,7 +217,7 @@ namespace ralveTro.Views
                         pdcCdc.IsVisible = false;
                     }
 
-                    if (st.Feedback.Equals("Others"))
+                    if (feedback.Feedback.Equals("Others"))
                     {
                         otherFeedbackstk.IsVisible = true;
                         reminderOnstk.IsVisible = true;
@@ -254,7 +254,7 @@ namespace ralveTro.Views
             {
                 try
                 {
-                    string feedback = "00000000-0000-0000-0000-000000000000|0";
+                    string feedbackId = "00000000-0000-0000-0000-000000000000|0";
                     string feedbackStr = "";
                     string pdcCdcValue = "";
                     string posExistsValue = "";
@@ -270,15 +270,15 @@ namespace ralveTro.Views
                     int i = collectionFeedback.SelectedIndex;
                     if (i >= 0)
                     {
-                        FeedBack st = FeedbackData[i];
-                        feedback = st.FeedbackId;
-                        feedbackStr = st.Feedback;
+                        FeedBack currentFeedback = FeedbackData[i];
+                        feedbackId = currentFeedback.FeedbackId;
+                        feedbackStr = currentFeedback.Feedback;
                     }
                     int j = paymentTerms.SelectedIndex;
                     if (j >= 0)
                     {
-                        int i1 = paymentTerm[j].Value;
-                        string paymentTermsstr = i1.ToString();
+                        int paymentTermValue = paymentTerm[j].Value;
+                        string paymentTermsstr = paymentTermValue.ToString();
                     }
                     string reminderOnTxt = reminderOn.Text;
                     string chequeAmountTxt = chequeAmont.Text;
@@ -346,7 +346,7 @@ namespace ralveTro.Views
                                 {
                                     conn.CreateTable<SalesVisitHeaderData>();
                                     string updateQry = "Update SalesVisitHeaderData set IsOpenSession=0,SyncStatus=1,IsVisitClosed=1,PaymentRemarks=?,PaymentFeedback=?,PaymentReminderOn=?,ExpectedAmount=?,ChequeType=?,IsPOSExists=?,POSRemarks=?,SessionEndOn=?,SalesFeedback=? where Id=" + SalesId.ToString() + "";
-                                    int updateCount = conn.Execute(updateQry, otherFeedbackTxt, feedback ?? "", reminderOnTxt ?? "", expectedValueTxt, pdcCdcValue, posExistsValue, posRemarksStr ?? "", DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"), feedbackResult);
+                                    int updateCount = conn.Execute(updateQry, otherFeedbackTxt, feedbackId ?? "", reminderOnTxt ?? "", expectedValueTxt, pdcCdcValue, posExistsValue, posRemarksStr ?? "", DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"), feedbackResult);
                                     if (updateCount > 0)
                                     {
                                         await _datas.UploadData();
@@ -368,7 +368,7 @@ namespace ralveTro.Views
                         {
                             conn.CreateTable<SalesVisitHeaderData>();
                             string updateQry = "Update SalesVisitHeaderData set IsOpenSession=0,SyncStatus=1,IsVisitClosed=1,PaymentRemarks=?,PaymentFeedback=?,PaymentReminderOn=?,ExpectedAmount=?,ChequeType=?,IsPOSExists=?,POSRemarks=?,SessionEndOn=?,SalesFeedback='' where Id=" + SalesId.ToString() + "";
-                            int updateCount = conn.Execute(updateQry, otherFeedbackTxt, feedback ?? "", reminderOnTxt ?? "", expectedValueTxt, pdcCdcValue, posExistsValue, posRemarksStr ?? "", DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"));
+                            int updateCount = conn.Execute(updateQry, otherFeedbackTxt, feedbackId ?? "", reminderOnTxt ?? "", expectedValueTxt, pdcCdcValue, posExistsValue, posRemarksStr ?? "", DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"));
                             if (updateCount > 0)
                             {
                                 await _datas.UploadData();
@@ -389,7 +389,7 @@ namespace ralveTro.Views
         {
             try
             {
-                string feedback = "00000000-0000-0000-0000-000000000000|0";
+                string feedbackId = "00000000-0000-0000-0000-000000000000|0";
                 string feedbackStr = "";
                 string paymentTermStr = "";
                 string pdcCdcValue = "";
@@ -411,15 +411,15 @@ namespace ralveTro.Views
                 int i = collectionFeedback.SelectedIndex;
                 if (i >= 0)
                 {
-                    FeedBack st = FeedbackData[i];
-                    feedback = st.FeedbackId;
-                    feedbackStr = st.Feedback;
+                    FeedBack currentFeedback = FeedbackData[i];
+                    feedbackId = currentFeedback.FeedbackId;
+                    feedbackStr = currentFeedback.Feedback;
                 }
                 int j = paymentTerms.SelectedIndex;
                 if (j >= 0)
                 {
-                    int i1 = paymentTerm[j].Value;
-                    paymentTermStr = i1.ToString();
+                    int paymentTermValue = paymentTerm[j].Value;
+                    paymentTermStr = paymentTermValue.ToString();
                 }
                 string reminderOnTxt = reminderOn.Text;
                 string chequeAmountTxt = chequeAmont.Text;
@@ -478,24 +478,24 @@ namespace ralveTro.Views
                 using (SQLiteConnection conn = new SQLiteConnection(App.DatabasePath, true))
                 {
                     conn.CreateTable<SalesVisitHeaderData>();
-                    List<SalesVisitHeaderData> senderRows = conn.Query<SalesVisitHeaderData>("Select CustomerId,VisitId from SalesVisitHeaderData where Id=" + SalesId.ToString() + "").ToList();
+                    List<SalesVisitHeaderData> visitRows = conn.Query<SalesVisitHeaderData>("Select CustomerId,VisitId from SalesVisitHeaderData where Id=" + SalesId.ToString() + "").ToList();
                     string updateQry = "Update SalesVisitHeaderData set PaymentRemarks=?,PaymentFeedback=?,PaymentReminderOn=?,ExpectedAmount=?,ChequeType=?,IsPOSExists=?,POSRemarks=?,SessionEndOn=? where Id=" + SalesId.ToString() + "";
-                    int updateCount = conn.Execute(updateQry, otherFeedbackTxt, feedback ?? "", reminderOnTxt ?? "", expectedValueTxt, pdcCdcValue, posExistsValue, posRemarksStr ?? "", DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"));
+                    int updateCount = conn.Execute(updateQry, otherFeedbackTxt, feedbackId ?? "", reminderOnTxt ?? "", expectedValueTxt, pdcCdcValue, posExistsValue, posRemarksStr ?? "", DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"));
                     if (updateCount > 0)
                     {
                         string myWareHouse = "0";
-                        string plateOfDispatchId = "0";
+                        string placeOfSupplyId = "0";
                         conn.CreateTable<MasterTable>();
                         List<MasterTable> warehouse = conn.Table<MasterTable>().ToList();
                         if (warehouse.Count > 0)
                         {
                             myWareHouse = warehouse[0].MyWarehouse;
-                            plateOfDispatchId = warehouse[0].PlaceOfSupply;
+                            placeOfSupplyId = warehouse[0].PlaceOfSupply;
                         }
                         var SOTable = new SODetails
                         {
                             SOId = SalesId.ToString(),
-                            CustomerId = senderRows[0].CustomerId,
+                            CustomerId = visitRows[0].CustomerId,
                             SalesManId = ralveTro.Utils.GeneralUrls.LogSalesManId,
                             WarehouseId = myWareHouse,
                             PreparedBy = ralveTro.Utils.GeneralUrls.PreparedById,
@@ -506,18 +506,18 @@ namespace ralveTro.Views
                             LPONo = lpoNoTxt,
                             CType = ralveTro.Utils.GeneralUrls.LogCType,
                             SOFullDetails = "",
-                            VisitId = senderRows[0].VisitId,
+                            VisitId = visitRows[0].VisitId,
                             AsOnPackageIds = "",
                             BranchId = ralveTro.Utils.GeneralUrls.LogBranchId,
                             DivisionId = "6",
                             SalesSegment = "0",
-                            PlaceofSupplyId = plateOfDispatchId,
+                            PlaceofSupplyId = placeOfSupplyId,
                             PlaceOfJurisdictionId = "11",
                             status=0
                         };
                         conn.CreateTable<SODetails>();
-                        int sO = conn.Query<SODetails>("select 1 from SODetails where SOId=" + SalesId.ToString() + " and status=0").Count;
-                        if (sO > 0)
+                        int existingOrders = conn.Query<SODetails>("select 1 from SODetails where SOId=" + SalesId.ToString() + " and status=0").Count;
+                        if (existingOrders > 0)
                         {
                             conn.Execute("Delete from SODetails where SOId=" + SalesId.ToString() + "");
                         }
