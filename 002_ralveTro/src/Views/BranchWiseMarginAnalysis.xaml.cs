@@ -53,14 +53,14 @@ namespace ralveTro.Views
                 double margin = 0.0;
                 double marginperc = 0.0;
 
-                List<GetBranchWiseMarginAnalysis> purchaseList = new List<GetBranchWiseMarginAnalysis>();
+                List<GetBranchWiseMarginAnalysis> marginList = new List<GetBranchWiseMarginAnalysis>();
 
                 UserDialogs.Instance.ShowLoading("Please wait...");
 
-                var type = GeneralUrls.SalesmanValue;
-                var customertype = GeneralUrls.CustomerValue;
-                var company = GeneralUrls.BranchValue;
-                var branch = GeneralUrls.CompanyValue;
+                var salesman = GeneralUrls.SalesmanValue;
+                var customer = GeneralUrls.CustomerValue;
+                var branch = GeneralUrls.BranchValue;
+                var company = GeneralUrls.CompanyValue;
                 var start = GeneralUrls.StartDateValue;
                 var end = GeneralUrls.EndDateValue;
                 var div = GeneralUrls.DivisionValue;
@@ -69,15 +69,15 @@ namespace ralveTro.Views
                 var prod = GeneralUrls.ProductValue;
                 var interbranch = GeneralUrls.IsInterBranch;
 
-                var uri = GeneralUrls.get_branch_wise_margin_report_url + type.ToString() + "/" + customertype.ToString() + "/" + company.ToString() + "/" + branch.ToString() + "/" + start + "/" + end + "/" + div.ToString() + "/" + cat.ToString() + "/" + subcat.ToString() + "/" + prod.ToString() + "/" + interbranch.ToString();
+                var uri = GeneralUrls.get_branch_wise_margin_report_url + salesman.ToString() + "/" + customer.ToString() + "/" + branch.ToString() + "/" + company.ToString() + "/" + start + "/" + end + "/" + div.ToString() + "/" + cat.ToString() + "/" + subcat.ToString() + "/" + prod.ToString() + "/" + interbranch.ToString();
 
                 var json = await client.GetStringAsync(uri);
-                GetBranchWiseMarginAnalysisOutPut jsonsearch = JsonConvert.DeserializeObject<GetBranchWiseMarginAnalysisOutPut>(json);
-                var obj = JsonConvert.DeserializeObject<List<GetBranchWiseMarginAnalysis>>(jsonsearch.GetBranchWiseMarginAnalysisResult);
+                GetBranchWiseMarginAnalysisOutPut output = JsonConvert.DeserializeObject<GetBranchWiseMarginAnalysisOutPut>(json);
+                var rows = JsonConvert.DeserializeObject<List<GetBranchWiseMarginAnalysis>>(output.GetBranchWiseMarginAnalysisResult);
 
-                foreach (var item in obj)
+                foreach (var item in rows)
                 {
-                        purchaseList.Add(new GetBranchWiseMarginAnalysis
+                        marginList.Add(new GetBranchWiseMarginAnalysis
                         {
                             BranchId = item.BranchId,
                             Branch = item.Branch,
@@ -105,15 +105,15 @@ namespace ralveTro.Views
                         marginperc = totsales == 0 ? 0 : (margin / totsales) * 100;
                 }
 
-                if (purchaseList.Count > 0)
+                if (marginList.Count > 0)
                 {
-                    purchaseList.Add(new GetBranchWiseMarginAnalysis { BranchId = "", Branch = "Total", Average = avg.ToString("N"), TotalSales = totsales.ToString("N"), Cost = cost.ToString("N"), Margin = margin.ToString("N"), MarginPercent = marginperc.ToString("N") + "%", CompanyType = "", CustomerId = "", SalesManId = "", StartDate = "", EndDate = "", DivisionId = "", CategoryId = "", SubCategoryId = "", ProductId = "", IsIncludeInterBranch = "" });
-                    dataGrid.ItemsSource = purchaseList;
+                    marginList.Add(new GetBranchWiseMarginAnalysis { BranchId = "", Branch = "Total", Average = avg.ToString("N"), TotalSales = totsales.ToString("N"), Cost = cost.ToString("N"), Margin = margin.ToString("N"), MarginPercent = marginperc.ToString("N") + "%", CompanyType = "", CustomerId = "", SalesManId = "", StartDate = "", EndDate = "", DivisionId = "", CategoryId = "", SubCategoryId = "", ProductId = "", IsIncludeInterBranch = "" });
+                    dataGrid.ItemsSource = marginList;
                 }
                 else
                 {
-                    purchaseList.Add(new GetBranchWiseMarginAnalysis { BranchId = "", Branch = "Total", Average = "", TotalSales = "", Cost = "", Margin = "", MarginPercent = "", CompanyType = "", CustomerId = "", SalesManId = "", StartDate = "", EndDate = "", DivisionId = "", CategoryId = "", SubCategoryId = "", ProductId = "", IsIncludeInterBranch = "" });
-                    dataGrid.ItemsSource = purchaseList;
+                    marginList.Add(new GetBranchWiseMarginAnalysis { BranchId = "", Branch = "Total", Average = "", TotalSales = "", Cost = "", Margin = "", MarginPercent = "", CompanyType = "", CustomerId = "", SalesManId = "", StartDate = "", EndDate = "", DivisionId = "", CategoryId = "", SubCategoryId = "", ProductId = "", IsIncludeInterBranch = "" });
+                    dataGrid.ItemsSource = marginList;
                 }
 
                 this.IsBackLayerRevealed = true;
