@@ -46,7 +46,7 @@ namespace ralveTro.Views
                 double cost = 0;
                 double margin = 0;
                 double marginperc = 0;
-                List<GetCategoryWiseMarginAnalysis> purchaseList = new List<GetCategoryWiseMarginAnalysis>();
+                List<GetCategoryWiseMarginAnalysis> marginList = new List<GetCategoryWiseMarginAnalysis>();
                 UserDialogs.Instance.ShowLoading("Please wait...");
                 var salesman = GeneralUrls.SalesmanValue;
                 var customer = GeneralUrls.CustomerValue;
@@ -62,10 +62,10 @@ namespace ralveTro.Views
                 var url =GeneralUrls.get_category_wise_margin_report_url + salesman.ToString()+"/"+customer.ToString()+"/"+branch.ToString()+"/"+company.ToString()+"/"+startDate+"/"+endDate+"/"+division.ToString()+"/"+categories.ToString()+"/"+subCategories.ToString()+"/"+product.ToString()+"/"+isIncludeInterBranch.ToString();
                 var response = await client.GetStringAsync(url);
 
-                GetCategoryWiseMarginAnalysisOutPut geAutoCompleteJson = JsonConvert.DeserializeObject<GetCategoryWiseMarginAnalysisOutPut>(response);
-                foreach (var item in JsonConvert.DeserializeObject<List<GetCategoryWiseMarginAnalysis>> (geAutoCompleteJson.GetCategoryWiseMarginAnalysisResult))
+                GetCategoryWiseMarginAnalysisOutPut output = JsonConvert.DeserializeObject<GetCategoryWiseMarginAnalysisOutPut>(response);
+                foreach (var item in JsonConvert.DeserializeObject<List<GetCategoryWiseMarginAnalysis>> (output.GetCategoryWiseMarginAnalysisResult))
                 {
-                    purchaseList.Add(new GetCategoryWiseMarginAnalysis()
+                    marginList.Add(new GetCategoryWiseMarginAnalysis()
                     {
                         CategoryId= item.CategoryId,
                         Category =item.Category,
@@ -89,10 +89,10 @@ namespace ralveTro.Views
                     margin = margin + double.Parse(item.Margin ?? "0.00", CultureInfo.InvariantCulture);
                     marginperc = totsales == 0 ? 0 : (margin / totsales)*100;
                 }
-                if (purchaseList.Count > 0)
+                if (marginList.Count > 0)
                 {
 
-                    purchaseList.Add(new GetCategoryWiseMarginAnalysis()
+                    marginList.Add(new GetCategoryWiseMarginAnalysis()
                     {
                         CategoryId= "",
                         Category = "Total",
@@ -114,7 +114,7 @@ namespace ralveTro.Views
                 }
                 else
                 {
-                    purchaseList.Add(new GetCategoryWiseMarginAnalysis()
+                    marginList.Add(new GetCategoryWiseMarginAnalysis()
                     {
                         CategoryId="",
                         Category = "Total",
@@ -135,7 +135,7 @@ namespace ralveTro.Views
                     });
                 }
 
-                dataGrid.ItemsSource = purchaseList;
+                dataGrid.ItemsSource = marginList;
                 this.IsBackLayerRevealed = true;
                 UserDialogs.Instance.HideLoading();
             }

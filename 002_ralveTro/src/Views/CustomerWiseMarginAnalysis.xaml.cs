@@ -47,7 +47,7 @@ namespace ralveTro.Views
                 double cost = 0;
                 double margin = 0;
                 double marginperc = 0;
-                List<GetCustomerWiseMarginAnalysis> purchaseList = new List<GetCustomerWiseMarginAnalysis>();
+                List<GetCustomerWiseMarginAnalysis> marginList = new List<GetCustomerWiseMarginAnalysis>();
                 Acr.UserDialogs.UserDialogs.Instance.ShowLoading("Please wait...");
 
                 int salesmn = GeneralUrls.SalesmanValue;
@@ -67,11 +67,11 @@ namespace ralveTro.Views
                        + "/" + division + "/" + category
                        + "/" + subcategory + "/" + product + "/" + inbrnch;
 
-                GetCustomerWiseMarginAnalysisOutPut jsonData = JsonConvert.DeserializeObject<GetCustomerWiseMarginAnalysisOutPut>(await client.GetStringAsync(fullURL));
-                var showInBrowserData = JsonConvert.DeserializeObject<List<GetCustomerWiseMarginAnalysis>>(jsonData.GetCustomerWiseMarginAnalysisResult);
-                foreach (var data in showInBrowserData)
+                GetCustomerWiseMarginAnalysisOutPut output = JsonConvert.DeserializeObject<GetCustomerWiseMarginAnalysisOutPut>(await client.GetStringAsync(fullURL));
+                var rows = JsonConvert.DeserializeObject<List<GetCustomerWiseMarginAnalysis>>(output.GetCustomerWiseMarginAnalysisResult);
+                foreach (var data in rows)
                 {
-                    purchaseList.Add(new GetCustomerWiseMarginAnalysis
+                    marginList.Add(new GetCustomerWiseMarginAnalysis
                     {
                         CustomerId = data.CustomerId,
                         Customer = data.Customer,
@@ -100,9 +100,9 @@ namespace ralveTro.Views
                     margin = margin + double.Parse(data.Margin == null ? "0.00" : data.Margin, CultureInfo.InvariantCulture);
                     marginperc = totsales == 0 ? 0 : (margin / totsales) * 100;
                 }
-                if (purchaseList.Count > 0)
+                if (marginList.Count > 0)
                 {
-                    purchaseList.Add(new GetCustomerWiseMarginAnalysis
+                    marginList.Add(new GetCustomerWiseMarginAnalysis
                     {
                         CustomerId = "",
                         Customer = "Total",
@@ -128,7 +128,7 @@ namespace ralveTro.Views
                 }
                 else
                 {
-                    purchaseList.Add(new GetCustomerWiseMarginAnalysis
+                    marginList.Add(new GetCustomerWiseMarginAnalysis
                     {
                         CustomerId = "",
                         Customer = "Total",
@@ -152,7 +152,7 @@ namespace ralveTro.Views
                         IsIncludeInterBranch = ""
                     });
                 }
-                dataGrid.ItemsSource = purchaseList;
+                dataGrid.ItemsSource = marginList;
                 IsBackLayerRevealed = true;
                 Acr.UserDialogs.UserDialogs.Instance.HideLoading();
             }

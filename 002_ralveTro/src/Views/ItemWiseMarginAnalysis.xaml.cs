@@ -51,7 +51,7 @@ namespace ralveTro.Views
                 double profi = 0;
                 double grossprofi = 0;
                 double profimrgn = 0;
-                List<GetItemWiseMarginAnalysis> purchaseList = new List<GetItemWiseMarginAnalysis>();
+                List<GetItemWiseMarginAnalysis> marginList = new List<GetItemWiseMarginAnalysis>();
                 UserDialogs.Instance.ShowLoading("Please wait...");
                 int SalesManValue = GeneralUrls.SalesmanValue;
                 int CustomerValue = GeneralUrls.CustomerValue;
@@ -64,13 +64,13 @@ namespace ralveTro.Views
                 int SubCategoriesValue = GeneralUrls.SubCategoriesValue;
                 int ProductValue = GeneralUrls.ProductValue;
                 int IsInterBranch = GeneralUrls.IsInterBranch;
-                var x = GeneralUrls.get_item_wise_margin_report_url + SalesManValue + "/" + CustomerValue + "/" + BranchValue + "/" + CompanyValue + "/" + StartDateValue + "/" + EndDateValue + "/"+DivisionValue+"/"+CategoriesValue+"/"+ SubCategoriesValue+"/"+ProductValue + "/" + IsInterBranch;
-                var loginResult = JsonConvert.DeserializeObject<GetItemWiseMarginAnalysisOutPut>(await client.GetStringAsync(x));
-                var customer = loginResult.GetItemWiseMarginAnalysisResult;
-                var rate1 = JsonConvert.DeserializeObject<List<GetItemWiseMarginAnalysis>>(customer);
-                foreach (var item in rate1)
+                var url = GeneralUrls.get_item_wise_margin_report_url + SalesManValue + "/" + CustomerValue + "/" + BranchValue + "/" + CompanyValue + "/" + StartDateValue + "/" + EndDateValue + "/"+DivisionValue+"/"+CategoriesValue+"/"+ SubCategoriesValue+"/"+ProductValue + "/" + IsInterBranch;
+                var output = JsonConvert.DeserializeObject<GetItemWiseMarginAnalysisOutPut>(await client.GetStringAsync(url));
+                var result = output.GetItemWiseMarginAnalysisResult;
+                var rows = JsonConvert.DeserializeObject<List<GetItemWiseMarginAnalysis>>(result);
+                foreach (var item in rows)
                 {
-                    purchaseList.Add(new GetItemWiseMarginAnalysis 
+                    marginList.Add(new GetItemWiseMarginAnalysis 
                     {
                         InvoiceDateInt=item.InvoiceDateInt,
                         InvoiceDate = JsonEpochDateToDateTime.JsonDateToDateTime(item.InvoiceDate, "yyyy-MM-dd"),
@@ -106,11 +106,11 @@ namespace ralveTro.Views
                     grossprofi += double.Parse(item.GrossProfit ?? "0.00", CultureInfo.InvariantCulture);
                     profimrgn = reven == 0 ? 0 : (grossprofi / reven) * 100;
                 }
-                if(purchaseList.Count>0)
-                    purchaseList.Add(new GetItemWiseMarginAnalysis { InvoiceDateInt="", InvoiceDate = "", VoucherNo = "", Customer = "", Category = "", SubCategory = "", ProductId = "", Product = "Total", ProductGroup = "", Branch = "", SalesMan = "", LPONo = "", TransUnit = "", Quantity = qty.ToString(), QuantityBase = "", SellingPrice = sprice.ToString("N"), Revenue =reven.ToString("N"), AvgCost=lstprchsprice.ToString("N"), CostofGoods= costgoods.ToString("N"), Profit= profi.ToString("N"), GrossProfit= grossprofi.ToString("N"), ProfitMarginPercent= profimrgn.ToString("N")+"%",CompanyType="",Region=""});
+                if(marginList.Count>0)
+                    marginList.Add(new GetItemWiseMarginAnalysis { InvoiceDateInt="", InvoiceDate = "", VoucherNo = "", Customer = "", Category = "", SubCategory = "", ProductId = "", Product = "Total", ProductGroup = "", Branch = "", SalesMan = "", LPONo = "", TransUnit = "", Quantity = qty.ToString(), QuantityBase = "", SellingPrice = sprice.ToString("N"), Revenue =reven.ToString("N"), AvgCost=lstprchsprice.ToString("N"), CostofGoods= costgoods.ToString("N"), Profit= profi.ToString("N"), GrossProfit= grossprofi.ToString("N"), ProfitMarginPercent= profimrgn.ToString("N")+"%",CompanyType="",Region=""});
                 else
-                    purchaseList.Add(new GetItemWiseMarginAnalysis { InvoiceDateInt = "", InvoiceDate = "", VoucherNo = "", Customer = "", Category = "", SubCategory = "", ProductId = "", Product = "Total:", ProductGroup = "", Branch = "", SalesMan = "", LPONo = "", TransUnit = "", Quantity ="", QuantityBase = "", SellingPrice="", Revenue ="", AvgCost = "", CostofGoods ="", Profit ="", GrossProfit ="", ProfitMarginPercent ="",CompanyType="",Region="" });
-                dataGrid.ItemsSource = purchaseList;
+                    marginList.Add(new GetItemWiseMarginAnalysis { InvoiceDateInt = "", InvoiceDate = "", VoucherNo = "", Customer = "", Category = "", SubCategory = "", ProductId = "", Product = "Total:", ProductGroup = "", Branch = "", SalesMan = "", LPONo = "", TransUnit = "", Quantity ="", QuantityBase = "", SellingPrice="", Revenue ="", AvgCost = "", CostofGoods ="", Profit ="", GrossProfit ="", ProfitMarginPercent ="",CompanyType="",Region="" });
+                dataGrid.ItemsSource = marginList;
                 IsBackLayerRevealed = true;
                 UserDialogs.Instance.HideLoading();
             }

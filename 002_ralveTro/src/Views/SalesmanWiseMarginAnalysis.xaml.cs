@@ -46,7 +46,7 @@ namespace ralveTro.Views
                 double margin = 0;
                 double marginperc = 0;
 
-                List<GetSalesmanWiseMarginAnalysis> purchaseList = new List<GetSalesmanWiseMarginAnalysis>();
+                List<GetSalesmanWiseMarginAnalysis> marginList = new List<GetSalesmanWiseMarginAnalysis>();
 
                 UserDialogs.Instance.ShowLoading("Please wait...");
                 int SalesManId= GeneralUrls.SalesmanValue;
@@ -65,15 +65,15 @@ namespace ralveTro.Views
                            
 
                 string responsestr = await client.GetStringAsync(apiAddress);               
-                var MyObject = JsonConvert.DeserializeObject<GetSalesmanWiseMarginAnalysisOutPut>(responsestr);
+                var output = JsonConvert.DeserializeObject<GetSalesmanWiseMarginAnalysisOutPut>(responsestr);
 
-                var ObjectResultStr = MyObject.GetSalesmanWiseMarginAnalysisResult;
-                var purchaseList1 = JsonConvert.DeserializeObject<List<GetSalesmanWiseMarginAnalysis>>(ObjectResultStr);
+                var ObjectResultStr = output.GetSalesmanWiseMarginAnalysisResult;
+                var rows = JsonConvert.DeserializeObject<List<GetSalesmanWiseMarginAnalysis>>(ObjectResultStr);
 
-                foreach (var aRecord in purchaseList1)
+                foreach (var aRecord in rows)
                 {
                     
-                        purchaseList.Add(new GetSalesmanWiseMarginAnalysis
+                        marginList.Add(new GetSalesmanWiseMarginAnalysis
                         {
 
                             SalesManId = aRecord.SalesManId,
@@ -110,9 +110,9 @@ namespace ralveTro.Views
                         marginperc = totsales == 0 ? 0 : margin / totsales * 100;                        
                 }
 
-                if (purchaseList.Count > 0)
+                if (marginList.Count > 0)
                 {
-                    purchaseList.Add(new GetSalesmanWiseMarginAnalysis
+                    marginList.Add(new GetSalesmanWiseMarginAnalysis
                     {
 
                         SalesManId = "",
@@ -142,7 +142,7 @@ namespace ralveTro.Views
                 }
                 else
                 {
-                    purchaseList.Add(new GetSalesmanWiseMarginAnalysis
+                    marginList.Add(new GetSalesmanWiseMarginAnalysis
                     {
 
                         SalesManId = "",
@@ -171,7 +171,7 @@ namespace ralveTro.Views
                     });
                 }
 
-                dataGrid.ItemsSource = purchaseList;
+                dataGrid.ItemsSource = marginList;
                 this.IsBackLayerRevealed = true;
                 UserDialogs.Instance.HideLoading();
             }
