@@ -60,21 +60,21 @@ namespace ralveTro.Views
                         CompanyId.ToString() + "/" + CustomerId.ToString() + "/" + SalesPersonID.ToString() + "/" + fromDate + "/" + toDate + "/" +
                     BranchId.ToString() + "/" + WarehouseId.ToString() + "/" + ProductId.ToString() + "/" + CategoryID.ToString() + "/" + SubCategoryID.ToString() + "/" +
                     DivisionID.ToString() + "/" + FromDay.ToString() + "/" + ToDay.ToString() + "/" + IsInterBranch.ToString() + "/" + SalesType.ToString() + "/" + PaymentMode.ToString());
-                var jo = JsonConvert.DeserializeObject<GetBranchWiseMonthlyAnalysisOutPut>(content);
-                var arrContent = jo.GetBranchWiseMonthlyAnalysisResult;
+                var output = JsonConvert.DeserializeObject<GetBranchWiseMonthlyAnalysisOutPut>(content);
+                var arrContent = output.GetBranchWiseMonthlyAnalysisResult;
 
-                string arr = GetDataList.Before(arrContent, "summaryData");
-                string cutString = arr.Remove(0, 13);
-                string cutString1 = cutString.Remove(cutString.Length - 3, 3);
+                string detailsPart = GetDataList.Before(arrContent, "summaryData");
+                string cutString = detailsPart.Remove(0, 13);
+                string detailsArr = cutString.Remove(cutString.Length - 3, 3);
 
-                string detailsTempArr = GetDataList.After(arrContent, "summaryData");
-                string Temparr = detailsTempArr.Remove(0, 3);
+                string summaryPart = GetDataList.After(arrContent, "summaryData");
+                string Temparr = summaryPart.Remove(0, 3);
                 string SummaryArr = Temparr.Remove(Temparr.Length - 2, 2);
 
                 DynamicJsonCollection = new List<Dictionary<string, object>>();
                 DynamicCollection = new ObservableCollection<DynamicModel>();
 
-                DynamicJsonCollection = JsonConvert.DeserializeObject<List<Dictionary<string, object>>>(cutString1);
+                DynamicJsonCollection = JsonConvert.DeserializeObject<List<Dictionary<string, object>>>(detailsArr);
                 DynamicCollection = PopulateData();
 
                 if (dataGridMonth.Columns.Count > 0)

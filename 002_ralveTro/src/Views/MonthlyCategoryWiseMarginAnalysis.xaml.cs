@@ -72,8 +72,8 @@ namespace ralveTro.Views
                 string formattedSales = before.Remove(0, 13);
                 string formattedDataReturned = formattedSales.Remove(formattedSales.Length - 3, 3);
                 string after = GetDataList.After(responseCollections, "summaryData");
-                string formattedSales1 = after.Remove(0, 3);
-                string summaryDatastr = formattedSales1.Remove(formattedSales1.Length - 2, 2);
+                string formattedSummary = after.Remove(0, 3);
+                string summaryDatastr = formattedSummary.Remove(formattedSummary.Length - 2, 2);
 
                 DynamicJsonCollection = new List<Dictionary<string, object>>();
                 DynamicCollection = new ObservableCollection<DynamicModel>();

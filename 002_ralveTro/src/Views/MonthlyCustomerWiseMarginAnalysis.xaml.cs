@@ -59,16 +59,16 @@ namespace ralveTro.Views
                 int SalesType = GeneralUrls.SalesTypeValue;
                 int PaymentMode = GeneralUrls.PaymentModeValue;
                 int custStatus = GeneralUrls.CustStatus;
-                var PostData = await client.GetStringAsync(GeneralUrls.get_customer_wise_monthly_report_url + Company.ToString() + "/" + Customer.ToString() + "/" + Salesman.ToString() + "/" + FromDate + "/" + ToDate + "/" + Branch.ToString() + "/" +
+                var response = await client.GetStringAsync(GeneralUrls.get_customer_wise_monthly_report_url + Company.ToString() + "/" + Customer.ToString() + "/" + Salesman.ToString() + "/" + FromDate + "/" + ToDate + "/" + Branch.ToString() + "/" +
                     Warehouse.ToString() + "/" + Product.ToString() + "/" + Category.ToString() + "/" + SubCategory.ToString() + "/" + Division.ToString() + "/" + FromDay.ToString() +  "/" + ToDay.ToString() + "/" +
                     InterBranch.ToString() + "/" + SalesType.ToString() + "/" + PaymentMode.ToString() + "/" + custStatus.ToString());
-                var data = JsonConvert.DeserializeObject<GetCustomerWiseMonthlyAnalysisOutPut>(PostData);
+                var data = JsonConvert.DeserializeObject<GetCustomerWiseMonthlyAnalysisOutPut>(response);
                 var jsondataLive = ((GetCustomerWiseMonthlyAnalysisOutPut)data).GetCustomerWiseMonthlyAnalysisResult;
 
-                string data2 = ((GetDataList.Before(jsondataLive, "summaryData"))).Remove(0, 13);
-                string dataDynamic = data2.Remove(data2.Length - 3, 3);
-                string data4 = ((GetDataList.After(jsondataLive, "summaryData"))).Remove(0, 3);
-                string dataSummary = data4.Remove(data4.Length - 2, 2);
+                string detailsPart = ((GetDataList.Before(jsondataLive, "summaryData"))).Remove(0, 13);
+                string dataDynamic = detailsPart.Remove(detailsPart.Length - 3, 3);
+                string summaryPart = ((GetDataList.After(jsondataLive, "summaryData"))).Remove(0, 3);
+                string dataSummary = summaryPart.Remove(summaryPart.Length - 2, 2);
 
                 DynamicJsonCollection = new List<Dictionary<string, object>>();
                 DynamicCollection = new ObservableCollection<DynamicModel>();
@@ -195,9 +195,9 @@ namespace ralveTro.Views
         {
             var collection = new ObservableCollection<DynamicModel>();
 
-            foreach (var userDictionary in DynamicJsonCollection)
+            foreach (var row in DynamicJsonCollection)
             {
-                var dynamicModel = new DynamicModel { Values = userDictionary };
+                var dynamicModel = new DynamicModel { Values = row };
                 collection.Add(dynamicModel);
             }
             return collection;

@@ -47,8 +47,8 @@ namespace ralveTro.Views
                 int comp = GeneralUrls.CompanyValue;
                 int cust = GeneralUrls.CustomerValue;
                 int sal = GeneralUrls.SalesmanValue;
-                string date = GeneralUrls.StartDateValue;
-                string date1 = GeneralUrls.EndDateValue;
+                string startDate = GeneralUrls.StartDateValue;
+                string endDate = GeneralUrls.EndDateValue;
                 FillDays();
                 int brnc = GeneralUrls.BranchValue;
                 int wh = GeneralUrls.WarehouseValue;
@@ -65,8 +65,8 @@ namespace ralveTro.Views
                 var response = await client.GetStringAsync(GeneralUrls.get_item_wise_monthly_report_url + comp.ToString()
                             + "/" + cust.ToString()
                             + "/" + sal.ToString()
-                            + "/" + date
-                            + "/" + date1
+                            + "/" + startDate
+                            + "/" + endDate
                             + "/" + brnc.ToString()
                             + "/" + wh.ToString()
                             + "/" + prd.ToString()
@@ -82,15 +82,15 @@ namespace ralveTro.Views
 
                 var res = result.GetItemWiseMonthlyAnalysisResult;
                 var detailedData = GetDataList.Before(res, "summaryData").Remove(0,13);
-                var str1 = detailedData.Remove(detailedData.Length - 3, 3);
+                var detailedJson = detailedData.Remove(detailedData.Length - 3, 3);
 
                 var summaryData = GetDataList.After(res, "summaryData").Remove(0,3);
-                var str2 = summaryData.Remove(summaryData.Length - 2, 2);
+                var summaryJson = summaryData.Remove(summaryData.Length - 2, 2);
 
                 DynamicJsonCollection = new List<Dictionary<string, object>>();
                 DynamicCollection = new ObservableCollection<DynamicModel>();
 
-                DynamicJsonCollection = JsonConvert.DeserializeObject<List<Dictionary<string, object>>>(str1);
+                DynamicJsonCollection = JsonConvert.DeserializeObject<List<Dictionary<string, object>>>(detailedJson);
                 DynamicCollection = PopulateData();
 
                 if (this.dataGridMonth.Columns.Count > 0)
@@ -130,7 +130,7 @@ namespace ralveTro.Views
                 DynamicJsonCollection = new List<Dictionary<string, object>>();
                 DynamicCollection = new ObservableCollection<DynamicModel>();
 
-                DynamicJsonCollection = JsonConvert.DeserializeObject<List<Dictionary<string, object>>>(str2);
+                DynamicJsonCollection = JsonConvert.DeserializeObject<List<Dictionary<string, object>>>(summaryJson);
                 DynamicCollection = PopulateData();
 
                 if (this.dataGridMonthSummary.Columns.Count > 0)

@@ -71,16 +71,16 @@ namespace ralveTro.Views
                 var Url = GeneralUrls.get_salesman_wise_monthly_report_url + CompanyId + "/" + CustomerValue + "/" + SalesmanValue + "/" + startDateValue + "/" + endDateValue + "/" + BranchValue + "/" + WarehouseValue + "/" + ProductValue + "/" + CategoriesValue + "/" + SubCategoriesValue + "/" + DivisionValue + "/" + startDayValue + "/" + endDayValue + "/" + IsInterBranch + "/" + SalesTypeValue + "/" + PaymentModeValue ;
 
 
-                var rootVehicles = await client.GetStringAsync(Url);
-                var jsonVehicles = JsonConvert.DeserializeObject<GetSalesmanWiseMonthlyAnalysisOutPut>(rootVehicles);
-                var DynamicReport = jsonVehicles.GetSalesmanWiseMonthlyAnalysisResult;
+                var response = await client.GetStringAsync(Url);
+                var output = JsonConvert.DeserializeObject<GetSalesmanWiseMonthlyAnalysisOutPut>(response);
+                var DynamicReport = output.GetSalesmanWiseMonthlyAnalysisResult;
                 var monthlywisedata = GetDataList.Before(DynamicReport, "summaryData");
                 monthlywisedata = monthlywisedata.Remove(0, 13);
                 monthlywisedata = monthlywisedata.Remove(monthlywisedata.Length-3,3);
 
-                var monthlydata = GetDataList.After(DynamicReport, "summaryData");
-                monthlydata = monthlydata.Remove(0, 3);
-                monthlydata = monthlydata.Remove(monthlydata.Length-2,2);
+                var summaryData = GetDataList.After(DynamicReport, "summaryData");
+                summaryData = summaryData.Remove(0, 3);
+                summaryData = summaryData.Remove(summaryData.Length-2,2);
 
 
                 DynamicJsonCollection = new List<Dictionary<string, object>>();
@@ -97,29 +97,29 @@ namespace ralveTro.Views
                     }
                 }
                 dataGridMonth.ItemsSource = DynamicCollection;
-                foreach (KeyValuePair<string, object> category in DynamicJsonCollection.Count > 0 ? DynamicJsonCollection[0] : new Dictionary<string, object>())
+                foreach (KeyValuePair<string, object> column in DynamicJsonCollection.Count > 0 ? DynamicJsonCollection[0] : new Dictionary<string, object>())
                 {
-                    if (category.Key.Equals("SalesMan"))
+                    if (column.Key.Equals("SalesMan"))
                     {
                         dataGridMonth.Columns.Add(new Syncfusion.SfDataGrid.XForms.GridTextColumn
                         {
-                            HeaderText = category.Key,
-                            MappingName = "Values[" + category.Key + "]"
+                            HeaderText = column.Key,
+                            MappingName = "Values[" + column.Key + "]"
                         });
                     }
                     else
                     {
-                        string col_header = category.Key;
+                        string col_header = column.Key;
 
-                        if (category.Key.Contains("-"))
+                        if (column.Key.Contains("-"))
                         {
-                            col_header = SetNewColumnHeader(category.Key);
+                            col_header = SetNewColumnHeader(column.Key);
 
                         }
                         dataGridMonth.Columns.Add(new Syncfusion.SfDataGrid.XForms.GridNumericColumn
                         {
                             HeaderText = col_header,
-                            MappingName = "Values[" + category.Key + "]",
+                            MappingName = "Values[" + column.Key + "]",
                             Format = "N"
 
                         });
@@ -127,7 +127,7 @@ namespace ralveTro.Views
                 }
                 DynamicJsonCollection = new List<Dictionary<string, object>>();
                 DynamicCollection = new ObservableCollection<DynamicModel>();
-                DynamicJsonCollection = JsonConvert.DeserializeObject<List<Dictionary<string, object>>>(monthlydata);
+                DynamicJsonCollection = JsonConvert.DeserializeObject<List<Dictionary<string, object>>>(summaryData);
                 DynamicCollection = PopulateData();
 
                 // Removing existing columns
@@ -139,29 +139,29 @@ namespace ralveTro.Views
                     }
                 }
                 dataGridMonthSummary.ItemsSource = DynamicCollection;
-                foreach (KeyValuePair<string, object> category in DynamicJsonCollection.Count > 0 ? DynamicJsonCollection[0] : new Dictionary<string, object>())
+                foreach (KeyValuePair<string, object> column in DynamicJsonCollection.Count > 0 ? DynamicJsonCollection[0] : new Dictionary<string, object>())
                 {
-                    if (category.Key.Equals("SalesMan"))
+                    if (column.Key.Equals("SalesMan"))
                     {
                         dataGridMonthSummary.Columns.Add(new Syncfusion.SfDataGrid.XForms.GridTextColumn
                         {
-                            HeaderText = category.Key,
-                            MappingName = "Values[" + category.Key + "]"
+                            HeaderText = column.Key,
+                            MappingName = "Values[" + column.Key + "]"
                         });
                     }
                     else
                     {
-                        string col_header = category.Key;
+                        string col_header = column.Key;
 
-                        if (category.Key.Contains("-"))
+                        if (column.Key.Contains("-"))
                         {
-                            col_header = SetNewColumnHeader(category.Key);
+                            col_header = SetNewColumnHeader(column.Key);
 
                         }
                         dataGridMonthSummary.Columns.Add(new Syncfusion.SfDataGrid.XForms.GridNumericColumn
                         {
                             HeaderText = col_header,
-                            MappingName = "Values[" + category.Key + "]",
+                            MappingName = "Values[" + column.Key + "]",
                             Format = "N"
 
                         });
@@ -243,8 +243,8 @@ namespace ralveTro.Views
             ObservableCollection<DynamicModel> collection = new ObservableCollection<DynamicModel>();
             foreach (Dictionary<string, object> data in DynamicJsonCollection)
             {
-                DynamicModel category = new DynamicModel() { Values = data };
-                collection.Add(category);
+                DynamicModel row = new DynamicModel() { Values = data };
+                collection.Add(row);
             }
             return collection;
         }
