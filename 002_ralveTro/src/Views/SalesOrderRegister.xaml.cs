@@ -95,8 +95,8 @@ namespace ralveTro.Views
 
 
                 var result = await client.GetStringAsync(urlvalue);
-                var value = JsonConvert.DeserializeObject<GetSalesOrderRegister>(result);
-                List<SalesReport> salesList = JsonConvert.DeserializeObject<List<SalesReport>>(value.GetSalesOrderRegisterResult);
+                var output = JsonConvert.DeserializeObject<GetSalesOrderRegister>(result);
+                List<SalesReport> salesList = JsonConvert.DeserializeObject<List<SalesReport>>(output.GetSalesOrderRegisterResult);
                 netTotal = vatTotal = discTotal = grossTotal = rateTotal = qtyTotal = 0;
                 foreach (SalesReport s in salesList)
                 {

@@ -53,30 +53,30 @@ namespace ralveTro.Views
                 List<GetSalesRegisterSummary> salesItem = new List<GetSalesRegisterSummary>();
                 salesItem.Clear();
                 UserDialogs.Instance.ShowLoading("Please wait...");
-                int second = GeneralUrls.CustomerValue;
-                int third = GeneralUrls.SalesmanValue;
-                String fifth = GeneralUrls.StartDateValue;
-                String six = GeneralUrls.EndDateValue;
-                int seven = GeneralUrls.WarehouseValue;
-                int nine = GeneralUrls.BranchValue;
-                int eleven = GeneralUrls.CompanyValue;
-                int thirteen = GeneralUrls.ProductValue;
-                int fourt = GeneralUrls.CategoriesValue;
-                int fif = GeneralUrls.SubCategoriesValue;
-                int six2 = GeneralUrls.DivisionValue;
-                int seven3 = GeneralUrls.IsInterBranch;
+                int customer = GeneralUrls.CustomerValue;
+                int salesman = GeneralUrls.SalesmanValue;
+                String startDate = GeneralUrls.StartDateValue;
+                String endDate = GeneralUrls.EndDateValue;
+                int warehouse = GeneralUrls.WarehouseValue;
+                int branch = GeneralUrls.BranchValue;
+                int company = GeneralUrls.CompanyValue;
+                int product = GeneralUrls.ProductValue;
+                int category = GeneralUrls.CategoriesValue;
+                int subcategory = GeneralUrls.SubCategoriesValue;
+                int division = GeneralUrls.DivisionValue;
+                int interBranch = GeneralUrls.IsInterBranch;
 
 
 
-                var fullurl = GeneralUrls.get_sales_reg_summary_report_url + second.ToString() + "/" + third.ToString()
-                                     + "/" + fifth + "/" + six + "/" + seven.ToString() + "/" + nine.ToString()
-                                     + "/" + eleven.ToString() + "/" + thirteen.ToString() + "/" + fourt.ToString() + "/"
-                                     + fif.ToString() + "/" + six2.ToString() + "/" + seven3.ToString();
+                var fullurl = GeneralUrls.get_sales_reg_summary_report_url + customer.ToString() + "/" + salesman.ToString()
+                                     + "/" + startDate + "/" + endDate + "/" + warehouse.ToString() + "/" + branch.ToString()
+                                     + "/" + company.ToString() + "/" + product.ToString() + "/" + category.ToString() + "/"
+                                     + subcategory.ToString() + "/" + division.ToString() + "/" + interBranch.ToString();
                 var content = await client.GetStringAsync(fullurl);
                 var response = JsonConvert.DeserializeObject<GetSalesRegisterSummaryResultOutPut>(content);
-                var deserialize = JsonConvert.DeserializeObject<List<GetSalesRegisterSummary>>(response.GetSalesRegisterSummaryResult);
+                var orders = JsonConvert.DeserializeObject<List<GetSalesRegisterSummary>>(response.GetSalesRegisterSummaryResult);
 
-                foreach (var order in deserialize)
+                foreach (var order in orders)
                 {
                     salesItem.Add(new GetSalesRegisterSummary
                     {

@@ -62,7 +62,7 @@ namespace ralveTro.Views
                 String StDate = GeneralUrls.StartDateValue,
                        EDate = GeneralUrls.EndDateValue;
                 int WareHouseNo = GeneralUrls.WarehouseValue,
-                BarNo = GeneralUrls.BranchValue,
+                BranchNo = GeneralUrls.BranchValue,
                 ComNo = GeneralUrls.CompanyValue,
                 ProdNo = GeneralUrls.ProductValue,
                 CategoriesNo = GeneralUrls.CategoriesValue,
@@ -70,7 +70,7 @@ namespace ralveTro.Views
                 DivNo = GeneralUrls.DivisionValue,
                 InterBranch = GeneralUrls.IsInterBranch;
                 /* END : for ReportFilter */
-                string dataUrl = GeneralUrls.get_sales_register_url + CustNo.ToString() + "/" + SalManNo.ToString() + "/" + StDate + "/" + EDate + "/" + WareHouseNo.ToString() + "/" + BarNo.ToString() + "/" + ComNo.ToString() + "/" + ProdNo.ToString() + "/" + CategoriesNo.ToString() + "/" + SubCatNo.ToString() + "/" + DivNo.ToString() + "/" + InterBranch.ToString() + "/" + GeneralUrls.LogUserId;
+                string dataUrl = GeneralUrls.get_sales_register_url + CustNo.ToString() + "/" + SalManNo.ToString() + "/" + StDate + "/" + EDate + "/" + WareHouseNo.ToString() + "/" + BranchNo.ToString() + "/" + ComNo.ToString() + "/" + ProdNo.ToString() + "/" + CategoriesNo.ToString() + "/" + SubCatNo.ToString() + "/" + DivNo.ToString() + "/" + InterBranch.ToString() + "/" + GeneralUrls.LogUserId;
                 var data = await client.GetStringAsync(dataUrl);
 
                 GetSalesRegister returnAllSalesRegister = JsonConvert.DeserializeObject<GetSalesRegister>(data);
