@@ -75,7 +75,7 @@ namespace ralveTro.Views
             {
                 if (e.IsChecked.Value)
                 {
-                    getSalesOrderRegister("0");
+                    getSalesOrderStatus("0");
                 }
             }
         }
@@ -86,12 +86,12 @@ namespace ralveTro.Views
             {
                 if (e.IsChecked.Value)
                 {
-                    getSalesOrderRegister("1");
+                    getSalesOrderStatus("1");
                 }
             }
         }
 
-        private async void getSalesOrderRegister(string linkType)
+        private async void getSalesOrderStatus(string linkType)
         {
             try
             {
@@ -110,7 +110,7 @@ namespace ralveTro.Views
                 var Warehouse = WarehouseValue;
                 var Branch = BranchValue;
                 var Company = CompanyValue;
-                var productGroup = ProductValue;
+                var product = ProductValue;
                 var categories = CategoriesValue;
                 var subCategories = SubCategoriesValue;
                 var division = DivisionValue;
@@ -122,7 +122,7 @@ namespace ralveTro.Views
                      Branch.ToString(),
                      Warehouse.ToString(),
                      Company.ToString(),
-                     productGroup.ToString(),
+                     product.ToString(),
                      ReportStartDate,
                      ReportEndDate,
                      isInterBranch.ToString(),
@@ -132,10 +132,10 @@ namespace ralveTro.Views
                      custStatus.ToString(),
                      division.ToString()) > 0)
                 {
-                    using (var conn1 = new SQLiteConnection(App.DatabasePath, true))
+                    using (var conn = new SQLiteConnection(App.DatabasePath, true))
                     {
-                        conn1.CreateTable<SalesOrderStatusTable>();
-                        saleslist = conn1.Table<SalesOrderStatusTable>().ToList();
+                        conn.CreateTable<SalesOrderStatusTable>();
+                        saleslist = conn.Table<SalesOrderStatusTable>().ToList();
                         dataGrid.QueryRowStyle -= DataGrid_QueryRowStyle;
                         dataGrid.QueryRowStyle += DataGrid_QueryRowStyle;
                         dataGrid.ItemsSource = saleslist;

@@ -16,13 +16,13 @@ namespace ralveTro.Views
             using (SQLiteConnection con = new SQLiteConnection(App.DatabasePath))
             {
                 con.CreateTable<CustomerStatusTable>();
-                var query = con.Table<CustomerStatusTable>().ToList();
-                gvCustStatus.ItemsSource = query;
+                var custStatusList = con.Table<CustomerStatusTable>().ToList();
+                gvCustStatus.ItemsSource = custStatusList;
                 lblCustStatus.Text = "Customer Status (" + startDate + " to " + endDate + ") As on " + Convert.ToDateTime(asOnDate).ToString("MMM-dd-yyyy");
 
                 con.CreateTable<SalesmanWiseCustomerStatusTable>();
-                var plannedOrderList = con.Table<SalesmanWiseCustomerStatusTable>().ToList();
-                gvSalesManWise.ItemsSource = plannedOrderList;
+                var salesManWiseList = con.Table<SalesmanWiseCustomerStatusTable>().ToList();
+                gvSalesManWise.ItemsSource = salesManWiseList;
                 lblSalesManWise.Text = "Salesman Wise Customer Status (" + startDate + " to " + endDate + ") As on " + Convert.ToDateTime(asOnDate).ToString("MMM-dd-yyyy");
 
                 con.CreateTable<SalesOrderStatusSummaryTable>();
