@@ -26,7 +26,7 @@ namespace ralveTro.Views
             BindingContext = vm;
             vm.DisplayInvalidLoginPrompt += () =>
             {
-                getSalesRegister();
+                getPurchaseRegister();
             };
             InitializeComponent();
             try
@@ -38,7 +38,7 @@ namespace ralveTro.Views
 
             }
         }
-        private async void getSalesRegister() 
+        private async void getPurchaseRegister() 
         {
             try
             {
@@ -60,10 +60,10 @@ namespace ralveTro.Views
 
                 string getPurchaseRegByParamsUrl = GeneralUrls.get_purchase_reg_report_url + company + "/" + supplier + "/" + warehouse + "/" 
                     + branch + "/" + category + "/" + subcategory + "/" + product + "/" + StartDate + "/" + EndDate + "/" + IsInterBranch;
-                var getPreviousSalesRegResponse = await client.GetStringAsync(getPurchaseRegByParamsUrl);
-                var getPreviousSalesRegResponseResult = JsonConvert.DeserializeObject<GetPurchaseRegisterDetailsOutPut>(getPreviousSalesRegResponse);
-                var getPreviousSalesRegResponseResultList = JsonConvert.DeserializeObject<List<GetPurchaseRegisterDetails>>(getPreviousSalesRegResponseResult.GetPurchaseRegisterDetailsResult);
-                foreach (var report in getPreviousSalesRegResponseResultList) {
+                var purchaseRegResponse = await client.GetStringAsync(getPurchaseRegByParamsUrl);
+                var purchaseRegResult = JsonConvert.DeserializeObject<GetPurchaseRegisterDetailsOutPut>(purchaseRegResponse);
+                var purchaseRegList = JsonConvert.DeserializeObject<List<GetPurchaseRegisterDetails>>(purchaseRegResult.GetPurchaseRegisterDetailsResult);
+                foreach (var report in purchaseRegList) {
                     purchaseList.Add(new GetPurchaseRegisterDetails() { Date = report.Date, Supplier = report.Supplier, Product = report.Product, Branch = report.Branch, Warehouse = report.Warehouse, PreparedBy = report.PreparedBy, BillNo = report.BillNo, SupplierDNNo = report.SupplierDNNo, LPONo = report.LPONo, LCTRNo = report.LCTRNo, TRExpiryDate = report.TRExpiryDate, DateOfBooking = report.DateOfBooking, Unit = report.Unit, Quantity = report.Quantity, Rate = double.Parse(report.Rate, CultureInfo.InvariantCulture).ToString("N"),Gross = double.Parse(report.Gross, CultureInfo.InvariantCulture).ToString("N"),Discount = double.Parse(report.Discount, CultureInfo.InvariantCulture).ToString("N"),VAT = double.Parse(report.VAT, CultureInfo.InvariantCulture).ToString("N"),Net = double.Parse(report.Net, CultureInfo.InvariantCulture).ToString("N")});
                     qty = qty + (double.Parse(report.Quantity, CultureInfo.InvariantCulture));
                     rate = rate + (double.Parse(report.Rate, CultureInfo.InvariantCulture));
