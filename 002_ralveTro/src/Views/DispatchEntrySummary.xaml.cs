@@ -8,8 +8,8 @@ namespace ralveTro.Views {
             this.InitializeComponent();
             using (SQLite.SQLiteConnection connection = new SQLite.SQLiteConnection(App.DatabasePath)) {
                 connection.CreateTable<ralveTro.Modal.DispatchEntrySummaryTable>();
-                var objDispatchCreditTable = connection.Table<ralveTro.Modal.DispatchEntrySummaryTable>().ToList();
-                dataGrid.ItemsSource = objDispatchCreditTable;
+                var dispatchSummaryList = connection.Table<ralveTro.Modal.DispatchEntrySummaryTable>().ToList();
+                dataGrid.ItemsSource = dispatchSummaryList;
             }
         }
     }

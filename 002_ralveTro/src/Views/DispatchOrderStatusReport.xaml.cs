@@ -68,7 +68,7 @@ namespace ralveTro.Views
             Application.Current.MainPage = new MainPage();
         }
 
-        private async void getDispatchEntry()
+        private async void getDispatchOrderStatus()
         {
             UserDialogs.Instance.ShowLoading("Please wait...");
             List<GetDispatchOrderStatus> mainDispatchData = new List<GetDispatchOrderStatus>();
@@ -92,9 +92,9 @@ namespace ralveTro.Views
                 // hit the api service
                 var response = await client.GetStringAsync(url);
                 var ServerResultsPayload = JsonConvert.DeserializeObject<GetDispatchOrderStatusOutPut>(response);
-                List<GetDispatchOrderStatus> basicTable = JsonConvert.DeserializeObject<List<GetDispatchOrderStatus>>(ServerResultsPayload.GetDispatchOrderStatusResult);
+                List<GetDispatchOrderStatus> dispatchOrders = JsonConvert.DeserializeObject<List<GetDispatchOrderStatus>>(ServerResultsPayload.GetDispatchOrderStatusResult);
                 // set into a local list.
-                foreach (var referenceTable in basicTable)
+                foreach (var referenceTable in dispatchOrders)
                 { // convert all items in the api and add it to our model class then add it to our list // Convert timestamp epoch dates into readable dates
                     mainDispatchData.Add(new GetDispatchOrderStatus
                     {
@@ -159,7 +159,7 @@ namespace ralveTro.Views
             if (e.IsChecked != null && (bool)e.IsChecked)
             {
                 GeneralUrls.LinkType = 0;
-                getDispatchEntry();
+                getDispatchOrderStatus();
             }
         }
 
@@ -168,7 +168,7 @@ namespace ralveTro.Views
             if (e.IsChecked != null && (bool)e.IsChecked)
             {
                 GeneralUrls.LinkType = 1;
-                getDispatchEntry();
+                getDispatchOrderStatus();
             }
         }
 
@@ -177,7 +177,7 @@ namespace ralveTro.Views
             if (e.IsChecked != null && (bool)e.IsChecked)
             {
                 GeneralUrls.LinkType = 2;
-                getDispatchEntry();
+                getDispatchOrderStatus();
             }
         }
 
