@@ -77,10 +77,10 @@ namespace ralveTro.Views
                 UserDialogs.Instance.ShowLoading("Loading Data...");
 
                 var content = await client.GetStringAsync(GeneralUrls.get_sales_summary_report_url + SalesmanValue.ToString() + "/" + CustomerValue.ToString()+"/" + StartDateValue + "/" + EndDateValue + "/" + BranchValue.ToString() + "/" + CompanyValue.ToString() + "/" + DivisionValue.ToString() + "/" + CategoriesValue + "/" + SubCategoriesValue + "/" + ProductValue + "/" + IsInterBranch);
-                var CompreJson = JsonConvert.DeserializeObject<GetSalesDetailsResultOutPut>(content).GetSalesDetailsResult;
+                var SalesJson = JsonConvert.DeserializeObject<GetSalesDetailsResultOutPut>(content).GetSalesDetailsResult;
                 DynamicJsonCollection = new List<Dictionary<string, object>>();
                 DynamicCollection = new ObservableCollection<DynamicModel>();
-                DynamicJsonCollection = JsonConvert.DeserializeObject<List<Dictionary<string, Object>>>(CompreJson);
+                DynamicJsonCollection = JsonConvert.DeserializeObject<List<Dictionary<string, Object>>>(SalesJson);
                 DynamicCollection = PopulateData();
                 //remove column if any
                 if (dataGrid.Columns.Count > 0)

@@ -46,7 +46,7 @@ namespace ralveTro.Views
             try
             {
                 double amountTot = 0;
-                var salesList = new List<GetExpenseMonthly>();
+                var expenseList = new List<GetExpenseMonthly>();
                 UserDialogs.Instance.ShowLoading("Please wait...");
 
                 var expense_id = GeneralUrls.ExpensesValue;
@@ -63,7 +63,7 @@ namespace ralveTro.Views
                 var outputValue = JsonConvert.DeserializeObject<List<GetExpenseMonthly>>(resjson.GetExpenseMonthlyResult);
                 foreach (var iem in outputValue)
                 {
-                    salesList.Add(new GetExpenseMonthly
+                    expenseList.Add(new GetExpenseMonthly
                     {
                         ExpenseDate = JsonEpochDateToDateTime.JsonDateToDateTime(iem.ExpenseDate, "yyyy-MM-dd"),
                         VoucherNo = iem.VoucherNo,
@@ -76,9 +76,9 @@ namespace ralveTro.Views
 
                 }
 
-                if (salesList.Count > 0)
+                if (expenseList.Count > 0)
                 {
-                    salesList.Add(new GetExpenseMonthly
+                    expenseList.Add(new GetExpenseMonthly
                     {
                         ExpenseDate = "",
                         VoucherNo = "",
@@ -90,7 +90,7 @@ namespace ralveTro.Views
                 }
                 else
                 {
-                    salesList.Add(new GetExpenseMonthly
+                    expenseList.Add(new GetExpenseMonthly
                     {
                         ExpenseDate = "",
                         VoucherNo = "",
@@ -102,7 +102,7 @@ namespace ralveTro.Views
                 }
 
 
-                dataGrid.ItemsSource = salesList;
+                dataGrid.ItemsSource = expenseList;
                 IsBackLayerRevealed = true;
                 UserDialogs.Instance.HideLoading();
             }

@@ -49,26 +49,26 @@ namespace ralveTro.Views
             {
                 UserDialogs.Instance.ShowLoading("Please wait...");
 
-                int Extension = GeneralUrls.ExpensesValue;
+                int ExpenseValue = GeneralUrls.ExpensesValue;
                 int CompanyValue = GeneralUrls.CompanyValue;
                 string StartDate = GeneralUrls.StartDateValue;
                 string EndDate = GeneralUrls.EndDateValue;
                 int DivisionValue = GeneralUrls.DivisionValue;
                 int BranchValue = GeneralUrls.BranchValue;
 
-                string geturl = GeneralUrls.get_expense_summary_report_url + Extension.ToString() + "/" + CompanyValue.ToString() + "/" + StartDate+"/"+ EndDate +"/"+ DivisionValue.ToString() + "/" + BranchValue.ToString();
+                string geturl = GeneralUrls.get_expense_summary_report_url + ExpenseValue.ToString() + "/" + CompanyValue.ToString() + "/" + StartDate+"/"+ EndDate +"/"+ DivisionValue.ToString() + "/" + BranchValue.ToString();
 
                 UserDialogs.Instance.ShowLoading("Please wait...");
                 var json = await client.GetStringAsync(geturl);
                 GetExpenseSummaryResultOutPut GetExpenseSummaryResultOutPutItem = JsonConvert.DeserializeObject<GetExpenseSummaryResultOutPut>(json);
-                string Value = GetExpenseSummaryResultOutPutItem.GetExpenseSummaryResult;
+                string SummaryJson = GetExpenseSummaryResultOutPutItem.GetExpenseSummaryResult;
 
 
                 
                 
                 DynamicJsonCollection = new List<Dictionary<string, object>>();
                 DynamicCollection = new ObservableCollection<DynamicModel>();
-                DynamicJsonCollection = JsonConvert.DeserializeObject<List<Dictionary<string, object>>>(Value);
+                DynamicJsonCollection = JsonConvert.DeserializeObject<List<Dictionary<string, object>>>(SummaryJson);
                 DynamicCollection = PopulateData();
 
 
@@ -112,9 +112,9 @@ namespace ralveTro.Views
             ObservableCollection<DynamicModel> DynamicCollection = new ObservableCollection<DynamicModel>();
             foreach (var element in DynamicJsonCollection)
             {
-                DynamicModel Todo = new DynamicModel { Values = element };
+                DynamicModel row = new DynamicModel { Values = element };
 
-                DynamicCollection.Add(Todo);
+                DynamicCollection.Add(row);
             }
             return DynamicCollection;
         }
