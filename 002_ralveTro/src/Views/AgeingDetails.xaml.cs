@@ -152,13 +152,13 @@ namespace ralveTro.Views
                 header1.Cells[12].Value = "CUSUM";
                 header1.Cells[12].StringFormat = cellstyle;
 
-                PdfStringFormat cellstyle1 = new PdfStringFormat();
-                cellstyle1.LineAlignment = PdfVerticalAlignment.Middle;
-                cellstyle1.Alignment = PdfTextAlignment.Right;
+                PdfStringFormat rightAligned = new PdfStringFormat();
+                rightAligned.LineAlignment = PdfVerticalAlignment.Middle;
+                rightAligned.Alignment = PdfTextAlignment.Right;
 
-                PdfStringFormat cellstyle2 = new PdfStringFormat();
-                cellstyle2.LineAlignment = PdfVerticalAlignment.Middle;
-                cellstyle2.Alignment = PdfTextAlignment.Left;
+                PdfStringFormat leftAligned = new PdfStringFormat();
+                leftAligned.LineAlignment = PdfVerticalAlignment.Middle;
+                leftAligned.Alignment = PdfTextAlignment.Left;
 
                 var cummSum = 0d;
                 for (int i = 0; i < dataList.Count; i++)
@@ -170,25 +170,25 @@ namespace ralveTro.Views
                     row4.Cells[1].Value = i != dataList.Count - 1 ? dataList[i].VoucherNo.Remove(0, 4) : dataList[i].VoucherNo;
                     row4.Cells[1].StringFormat = cellstyle;
                     row4.Cells[2].Value = dataList[i].LPONo;
-                    row4.Cells[2].StringFormat = cellstyle2;
+                    row4.Cells[2].StringFormat = leftAligned;
                     row4.Cells[3].Value = Convert.ToDouble(dataList[i].ZeroToThirty ?? "0.00").ToString("N");
-                    row4.Cells[3].StringFormat = cellstyle1;
+                    row4.Cells[3].StringFormat = rightAligned;
                     row4.Cells[4].Value = Convert.ToDouble(dataList[i].ThirtyOneToSixty ?? "0.00").ToString("N");
-                    row4.Cells[4].StringFormat = cellstyle1;
+                    row4.Cells[4].StringFormat = rightAligned;
                     row4.Cells[5].Value = Convert.ToDouble(dataList[i].SixtyOneToNinty ?? "0.00").ToString("N");
-                    row4.Cells[5].StringFormat = cellstyle1;
+                    row4.Cells[5].StringFormat = rightAligned;
                     row4.Cells[6].Value = Convert.ToDouble(dataList[i].NintyOneToOneTwenty ?? "0.00").ToString("N");
-                    row4.Cells[6].StringFormat = cellstyle1;
+                    row4.Cells[6].StringFormat = rightAligned;
                     row4.Cells[7].Value = Convert.ToDouble(dataList[i].OneTwentyOneToOneFifty ?? "0.00").ToString("N");
-                    row4.Cells[7].StringFormat = cellstyle1;
+                    row4.Cells[7].StringFormat = rightAligned;
                     row4.Cells[8].Value = Convert.ToDouble(dataList[i].OneFiftyOneToOneEighty ?? "0.00").ToString("N");
-                    row4.Cells[8].StringFormat = cellstyle1;
+                    row4.Cells[8].StringFormat = rightAligned;
                     row4.Cells[9].Value = Convert.ToDouble(dataList[i].OneEightyOneToThreeSixtyFive ?? "0.00").ToString("N");
-                    row4.Cells[9].StringFormat = cellstyle1;
+                    row4.Cells[9].StringFormat = rightAligned;
                     row4.Cells[10].Value = Convert.ToDouble(dataList[i].GreaterThanThreeSixty ?? "0.00").ToString("N");
-                    row4.Cells[10].StringFormat = cellstyle1;
+                    row4.Cells[10].StringFormat = rightAligned;
                     row4.Cells[11].Value = Convert.ToDouble(dataList[i].NetAmount ?? "0.00").ToString("N");
-                    row4.Cells[11].StringFormat = cellstyle1;
+                    row4.Cells[11].StringFormat = rightAligned;
                     if (i != dataList.Count - 1)
                     {
                         if (dataList[i].Status == "Due")
@@ -212,7 +212,7 @@ namespace ralveTro.Views
                     else
                     {
                         row4.Cells[0].ColumnSpan = 3;
-                        row4.Cells[0].StringFormat = cellstyle1;
+                        row4.Cells[0].StringFormat = rightAligned;
                         row4.Style.Font = new PdfStandardFont(PdfFontFamily.Helvetica, 7, PdfFontStyle.Bold);
                         row4.Cells[0].Value = "Total";
                     }
@@ -224,63 +224,63 @@ namespace ralveTro.Views
                 PdfGridCell cell1 = row5.Cells[0];
                 cell1.ColumnSpan = 11;
                 cell1.Value = "Balance";
-                cell1.StringFormat = cellstyle1;
+                cell1.StringFormat = rightAligned;
                 row5.Cells[11].Value = cummSum.ToString("N");
-                row5.Cells[11].StringFormat = cellstyle1;
+                row5.Cells[11].StringFormat = rightAligned;
 
                 PdfGridRow row6 = grid.Rows.Add();
                 row6.Style.TextBrush = PdfBrushes.SeaGreen;
                 PdfGridCell cell2 = row6.Cells[0];
                 cell2.ColumnSpan = 11;
                 cell2.Value = "On Account";
-                cell2.StringFormat = cellstyle1;
+                cell2.StringFormat = rightAligned;
                 row6.Cells[11].Value = Convert.ToDouble(dataList[0].OnAccount, CultureInfo.InvariantCulture).ToString("N");
-                row6.Cells[11].StringFormat = cellstyle1;
+                row6.Cells[11].StringFormat = rightAligned;
 
                 PdfGridRow row7 = grid.Rows.Add();
                 row7.Style.TextBrush = PdfBrushes.SeaGreen;
                 PdfGridCell cell3 = row7.Cells[0];
                 cell3.ColumnSpan = 11;
                 cell3.Value = "UnAdjusted";
-                cell3.StringFormat = cellstyle1;
+                cell3.StringFormat = rightAligned;
                 row7.Cells[11].Value = Convert.ToDouble(dataList[0].UnAdjusted, CultureInfo.InvariantCulture).ToString("N");
-                row7.Cells[11].StringFormat = cellstyle1;
+                row7.Cells[11].StringFormat = rightAligned;
                 double netbalance = (cummSum + (Convert.ToDouble(dataList[0].OnAccount ?? "0.00", CultureInfo.InvariantCulture)) - (Convert.ToDouble(dataList[0].UnAdjusted ?? "0.00", CultureInfo.InvariantCulture)));
                 PdfGridRow row8 = grid.Rows.Add();
                 row8.Style.TextBrush = PdfBrushes.SaddleBrown;
                 PdfGridCell cell4 = row8.Cells[0];
                 cell4.ColumnSpan = 11;
                 cell4.Value = "Net Balance";
-                cell4.StringFormat = cellstyle1;
+                cell4.StringFormat = rightAligned;
                 row8.Cells[11].Value = netbalance.ToString("N");
-                row8.Cells[11].StringFormat = cellstyle1;
+                row8.Cells[11].StringFormat = rightAligned;
 
                 PdfGridRow row9 = grid.Rows.Add();
                 row9.Style.TextBrush = PdfBrushes.SeaGreen;
                 PdfGridCell cell5 = row9.Cells[0];
                 cell5.ColumnSpan = 11;
                 cell5.Value = "PDC In Hand";
-                cell5.StringFormat = cellstyle1;
+                cell5.StringFormat = rightAligned;
                 row9.Cells[11].Value = Convert.ToDouble(dataList[0].PDCInHand ?? "0.00", CultureInfo.InvariantCulture).ToString("N");
-                row9.Cells[11].StringFormat = cellstyle1;
+                row9.Cells[11].StringFormat = rightAligned;
 
                 PdfGridRow row10 = grid.Rows.Add();
                 row10.Style.TextBrush = PdfBrushes.SaddleBrown;
                 PdfGridCell cell6 = row10.Cells[0];
                 cell6.ColumnSpan = 11;
                 cell6.Value = "Present Exposure";
-                cell6.StringFormat = cellstyle1;
+                cell6.StringFormat = rightAligned;
                 row10.Cells[11].Value = (Convert.ToDouble(dataList[0].PDCInHand ?? "0.00", CultureInfo.InvariantCulture) + netbalance).ToString("N");
-                row10.Cells[11].StringFormat = cellstyle1;
+                row10.Cells[11].StringFormat = rightAligned;
 
                 PdfGridRow row11 = grid.Rows.Add();
                 row11.Style.TextBrush = PdfBrushes.IndianRed;
                 PdfGridCell cell7 = row11.Cells[0];
                 cell7.ColumnSpan = 11;
                 cell7.Value = "Over Due Amount";
-                cell7.StringFormat = cellstyle1;
+                cell7.StringFormat = rightAligned;
                 row11.Cells[11].Value = Convert.ToDouble(dueDataList[0].OverDueAmount ?? "0.00", CultureInfo.InvariantCulture).ToString("N");
-                row11.Cells[11].StringFormat = cellstyle1;
+                row11.Cells[11].StringFormat = rightAligned;
                 row11.Cells[11].Style.BackgroundBrush = PdfBrushes.Gold;
 
                 PdfGridRow row12 = grid.Rows.Add();
@@ -288,9 +288,9 @@ namespace ralveTro.Views
                 PdfGridCell cell8 = row12.Cells[0];
                 cell8.ColumnSpan = 11;
                 cell8.Value = "Due Amount";
-                cell8.StringFormat = cellstyle1;
+                cell8.StringFormat = rightAligned;
                 row12.Cells[11].Value = Convert.ToDouble(dueDataList[0].DueAmount ?? "0.00", CultureInfo.InvariantCulture).ToString("N");
-                row12.Cells[11].StringFormat = cellstyle1;
+                row12.Cells[11].StringFormat = rightAligned;
                 row12.Cells[11].Style.BackgroundBrush = PdfBrushes.LightGoldenrodYellow;
 
                 PdfGridRow row13 = grid.Rows.Add();
@@ -298,52 +298,52 @@ namespace ralveTro.Views
                 PdfGridCell cell9 = row13.Cells[0];
                 cell9.ColumnSpan = 11;
                 cell9.Value = "Total Due Amount";
-                cell9.StringFormat = cellstyle1;
+                cell9.StringFormat = rightAligned;
                 row13.Cells[11].Value = Convert.ToDouble(dueDataList[0].CollectionTarget ?? "0.00", CultureInfo.InvariantCulture).ToString("N");
-                row13.Cells[11].StringFormat = cellstyle1;
+                row13.Cells[11].StringFormat = rightAligned;
 
-                PdfGrid grid2 = new PdfGrid();
-                grid2.Columns.Add(2);
-                grid2.Columns[0].Width = 100;
-                grid2.Columns[1].Width = 100;
+                PdfGrid dueGrid = new PdfGrid();
+                dueGrid.Columns.Add(2);
+                dueGrid.Columns[0].Width = 100;
+                dueGrid.Columns[1].Width = 100;
 
-                PdfGridRow row15 = grid2.Rows.Add();
+                PdfGridRow row15 = dueGrid.Rows.Add();
                 row15.Style.TextBrush = PdfBrushes.IndianRed;
                 row15.Cells[0].Value = "Payment Terms";
-                row15.Cells[0].StringFormat = cellstyle2;
+                row15.Cells[0].StringFormat = leftAligned;
                 row15.Cells[1].Value = dueDataList[0].PaymentTerms;
-                row15.Cells[1].StringFormat = cellstyle2;
+                row15.Cells[1].StringFormat = leftAligned;
 
-                PdfGridRow row16 = grid2.Rows.Add();
+                PdfGridRow row16 = dueGrid.Rows.Add();
                 row16.Style.TextBrush = PdfBrushes.IndianRed;
                 row16.Cells[0].Value = "Total CDC Amount";
-                row16.Cells[0].StringFormat = cellstyle2;
+                row16.Cells[0].StringFormat = leftAligned;
                 row16.Cells[1].Value = Convert.ToDouble(dueDataList[0].CDCAmt ?? "0.00", CultureInfo.InvariantCulture).ToString("N");
-                row16.Cells[1].StringFormat = cellstyle2;
+                row16.Cells[1].StringFormat = leftAligned;
 
-                PdfGridRow row17 = grid2.Rows.Add();
+                PdfGridRow row17 = dueGrid.Rows.Add();
                 row17.Style.TextBrush = PdfBrushes.IndianRed;
                 row17.Cells[0].Value = "Total PDC Amount";
-                row17.Cells[0].StringFormat = cellstyle2;
+                row17.Cells[0].StringFormat = leftAligned;
                 row17.Cells[1].Value = Convert.ToDouble(dueDataList[0].PDCAmt ?? "0.00", CultureInfo.InvariantCulture).ToString("N");
-                row17.Cells[1].StringFormat = cellstyle2;
+                row17.Cells[1].StringFormat = leftAligned;
 
-                PdfGridRow row18 = grid2.Rows.Add();
+                PdfGridRow row18 = dueGrid.Rows.Add();
                 row18.Style.TextBrush = PdfBrushes.IndianRed;
                 row18.Cells[0].Value = "Total Due Amount";
-                row18.Cells[0].StringFormat = cellstyle2;
+                row18.Cells[0].StringFormat = leftAligned;
                 row18.Cells[1].Value = Convert.ToDouble(dueDataList[0].CollectionTarget ?? "0.00", CultureInfo.InvariantCulture).ToString("N");
-                row18.Cells[1].StringFormat = cellstyle2;
+                row18.Cells[1].StringFormat = leftAligned;
                 row18.Style.Font = new PdfStandardFont(PdfFontFamily.Helvetica, 8, PdfFontStyle.Bold);
 
-                grid2.Draw(page, new Syncfusion.Drawing.PointF(document.PageSettings.Width / 3f, 50));
+                dueGrid.Draw(page, new Syncfusion.Drawing.PointF(document.PageSettings.Width / 3f, 50));
 
                 grid.Draw(page, new Syncfusion.Drawing.PointF(0, 120));
 
                 //New page for Ageing summary
-                PdfPage page1 = document.Pages.Add();
-                PdfGraphics graphics1 = page1.Graphics;
-                graphics1.DrawString("Ageing Summary - " + dataList[0].CustomerName, font, PdfBrushes.SeaGreen, new Syncfusion.Drawing.PointF(document.PageSettings.Width / 3f, 20));
+                PdfPage summaryPage = document.Pages.Add();
+                PdfGraphics summaryGraphics = summaryPage.Graphics;
+                summaryGraphics.DrawString("Ageing Summary - " + dataList[0].CustomerName, font, PdfBrushes.SeaGreen, new Syncfusion.Drawing.PointF(document.PageSettings.Width / 3f, 20));
 
 
 
@@ -381,16 +381,16 @@ namespace ralveTro.Views
                     PdfGridRow slabPdfRow = slabPdfGrid.Rows.Add();
                     slabPdfRow.Style.TextBrush = PdfBrushes.SeaGreen;
                     slabPdfRow.Cells[0].Value = slabDataList[i].RptPeriod;
-                    slabPdfRow.Cells[0].StringFormat = cellstyle2;
+                    slabPdfRow.Cells[0].StringFormat = leftAligned;
                     slabPdfRow.Cells[1].Value = Convert.ToDouble(slabDataList[i].NetBalance).ToString("N");
-                    slabPdfRow.Cells[1].StringFormat = cellstyle1;
+                    slabPdfRow.Cells[1].StringFormat = rightAligned;
                     if (i == slabDataList.Count - 1)
                     {
                         slabPdfRow.Style.TextBrush = PdfBrushes.SaddleBrown;
                     }
                 }
 
-                slabPdfGrid.Draw(page1, new Syncfusion.Drawing.PointF(100, 50));
+                slabPdfGrid.Draw(summaryPage, new Syncfusion.Drawing.PointF(100, 50));
 
 
 
@@ -428,22 +428,22 @@ namespace ralveTro.Views
                     PdfGridRow monthPdfRow = monthPdfGrid.Rows.Add();
                     monthPdfRow.Style.TextBrush = PdfBrushes.SeaGreen;
                     monthPdfRow.Cells[0].Value = monthDataList[i].RptPeriod;
-                    monthPdfRow.Cells[0].StringFormat = cellstyle2;
+                    monthPdfRow.Cells[0].StringFormat = leftAligned;
                     monthPdfRow.Cells[1].Value = Convert.ToDouble(monthDataList[i].NetBalance ?? "0.00").ToString("N");
-                    monthPdfRow.Cells[1].StringFormat = cellstyle1;
+                    monthPdfRow.Cells[1].StringFormat = rightAligned;
                     if (i == monthDataList.Count - 1)
                     {
                         monthPdfRow.Style.TextBrush = PdfBrushes.SaddleBrown;
                     }
                 }
 
-                monthPdfGrid.Draw(page1, new Syncfusion.Drawing.PointF(310, 50));
+                monthPdfGrid.Draw(summaryPage, new Syncfusion.Drawing.PointF(310, 50));
 
                 if (GeneralUrls.LogCType == ("6"))
                 {
-                    PdfPage page2 = document.Pages.Add();
-                    PdfGraphics graphics2 = page2.Graphics;
-                    graphics2.DrawString("Product Category Wise Summary - " + dataList[0].CustomerName, font, PdfBrushes.SeaGreen, new Syncfusion.Drawing.PointF(document.PageSettings.Width / 4f, 20));
+                    PdfPage productPage = document.Pages.Add();
+                    PdfGraphics productGraphics = productPage.Graphics;
+                    productGraphics.DrawString("Product Category Wise Summary - " + dataList[0].CustomerName, font, PdfBrushes.SeaGreen, new Syncfusion.Drawing.PointF(document.PageSettings.Width / 4f, 20));
 
                     productDataList = new List<ProductAgeingTable>();
                     using (SQLiteConnection product_conn = new SQLiteConnection(App.DatabasePath, true))
@@ -475,16 +475,16 @@ namespace ralveTro.Views
                         PdfGridRow prodPdfRow = prodPdfGrid.Rows.Add();
                         prodPdfRow.Style.TextBrush = PdfBrushes.SeaGreen;
                         prodPdfRow.Cells[0].Value = productDataList[i].ProductCategory;
-                        prodPdfRow.Cells[0].StringFormat = cellstyle2;
+                        prodPdfRow.Cells[0].StringFormat = leftAligned;
                         prodPdfRow.Cells[1].Value = Convert.ToDouble(productDataList[i].Balance).ToString("N");
-                        prodPdfRow.Cells[1].StringFormat = cellstyle1;
+                        prodPdfRow.Cells[1].StringFormat = rightAligned;
                         if (i == productDataList.Count - 1)
                         {
                             prodPdfRow.Style.TextBrush = PdfBrushes.SaddleBrown;
                         }
                     }
 
-                    prodPdfGrid.Draw(page2, new Syncfusion.Drawing.PointF(100, 50));
+                    prodPdfGrid.Draw(productPage, new Syncfusion.Drawing.PointF(100, 50));
                 }
 
                 MemoryStream stream = new MemoryStream();
@@ -534,7 +534,7 @@ namespace ralveTro.Views
                 int branchVal = GeneralUrls.BranchValue;
                 int warehouseVal = GeneralUrls.WarehouseValue;
                 int paymentModeVal = GeneralUrls.PaymentModeValue;
-                int divisionUseYn = GeneralUrls.DivisionValue;
+                int divisionVal = GeneralUrls.DivisionValue;
                 string startDate = GeneralUrls.StartDateValue;
                 string endDate = GeneralUrls.EndDateValue;
 
@@ -545,7 +545,7 @@ namespace ralveTro.Views
                         dataGrid.ItemsSource = null;
                         dataGrid.IsVisible = true;
                         dataGridMonth.IsVisible = false;
-                        await _datas.AgeingDetailsData(customerVal.ToString(), ageingType, salemanVal.ToString(), logcType.ToString(), prodVal.ToString(), branchVal.ToString(), warehouseVal.ToString(), paymentModeVal.ToString(), divisionUseYn.ToString(), startDate, endDate);
+                        await _datas.AgeingDetailsData(customerVal.ToString(), ageingType, salemanVal.ToString(), logcType.ToString(), prodVal.ToString(), branchVal.ToString(), warehouseVal.ToString(), paymentModeVal.ToString(), divisionVal.ToString(), startDate, endDate);
 
                         conn.CreateTable<AgeingDetailsTable>();
                         var data = conn.Table<AgeingDetailsTable>().ToList();
@@ -570,17 +570,17 @@ namespace ralveTro.Views
                         Export.IsEnabled = false;
 
                         UserDialogs.Instance.ShowLoading("Please wait...");
-                        string jsonActivationCode = await client.GetStringAsync(GeneralUrls.get_ageing_url + customerVal.ToString() + "/" + ageingType + "/" + salemanVal.ToString() + "/" + logcType.ToString() + "/" + prodVal.ToString() + "/" + branchVal.ToString() + "/" + warehouseVal.ToString() + "/" + paymentModeVal.ToString() + "/" + divisionUseYn.ToString() + "/" + startDate + "/" + endDate);
+                        string ageingJson = await client.GetStringAsync(GeneralUrls.get_ageing_url + customerVal.ToString() + "/" + ageingType + "/" + salemanVal.ToString() + "/" + logcType.ToString() + "/" + prodVal.ToString() + "/" + branchVal.ToString() + "/" + warehouseVal.ToString() + "/" + paymentModeVal.ToString() + "/" + divisionVal.ToString() + "/" + startDate + "/" + endDate);
 
-                        var AgeingData = JsonConvert.DeserializeObject<GetAgeingDetailsFull>(jsonActivationCode);
-                        var result1 = GetDataList.Before(AgeingData.GetAgeingDetailsFullResult, "monthAgeing");
-                        var result2 = result1.Remove(0, 13);
-                        var s2 = result2.Remove(result2.Length - 3, 3);
+                        var AgeingData = JsonConvert.DeserializeObject<GetAgeingDetailsFull>(ageingJson);
+                        var before = GetDataList.Before(AgeingData.GetAgeingDetailsFullResult, "monthAgeing");
+                        var trimmed = before.Remove(0, 13);
+                        var monthAgeingJson = trimmed.Remove(trimmed.Length - 3, 3);
                         UserDialogs.Instance.HideLoading();
 
                         DynamicJsonCollection = new List<Dictionary<string, object>>();
                         DynamicCollection = new ObservableCollection<DynamicModel>();
-                        DynamicJsonCollection = JsonConvert.DeserializeObject<List<Dictionary<string, object>>>(s2);
+                        DynamicJsonCollection = JsonConvert.DeserializeObject<List<Dictionary<string, object>>>(monthAgeingJson);
                         DynamicCollection = PopulateData();
 
                         if (dataGridMonth.Columns.Count > 0)
