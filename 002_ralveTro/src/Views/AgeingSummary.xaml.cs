@@ -13,9 +13,9 @@ namespace ralveTro.Views
     public partial class AgeingSummary : TabbedPage
     {
         //SQL Table Model List Declaration
-        List<SlabAgeingTable> resulteset;
-        List<MonthlyAgeingTable> resulteset2;
-        List<MonthlyCollectionAgeingTable> resulteset3;
+        List<SlabAgeingTable> slabresultset;
+        List<MonthlyAgeingTable> monthlyresultset;
+        List<MonthlyCollectionAgeingTable> collectionresultset;
         List<AgeingDetailsTable> mainresulset;
         List<ProductAgeingTable> productresultset;
         double totalbalance;
@@ -41,9 +41,9 @@ namespace ralveTro.Views
             try
             {
                 mainresulset = new List<AgeingDetailsTable>();
-                resulteset = new List<SlabAgeingTable>();
-                resulteset2 = new List<MonthlyAgeingTable>();
-                resulteset3 = new List<MonthlyCollectionAgeingTable>();
+                slabresultset = new List<SlabAgeingTable>();
+                monthlyresultset = new List<MonthlyAgeingTable>();
+                collectionresultset = new List<MonthlyCollectionAgeingTable>();
                 productresultset = new List<ProductAgeingTable>();
 
                 using (SQLiteConnection conn = new SQLiteConnection(App.DatabasePath))
@@ -60,8 +60,8 @@ namespace ralveTro.Views
                     conn.CreateTable<MonthlyAgeingTable>();
 
                     // Fetch Records
-                    resulteset2 = conn.Table<MonthlyAgeingTable>().ToList();
-                    monthly.ItemsSource = resulteset2;
+                    monthlyresultset = conn.Table<MonthlyAgeingTable>().ToList();
+                    monthly.ItemsSource = monthlyresultset;
                     mntlyageingTBalance.Text = totalbalance.ToString();
                     mntlyageingOnAccount.Text = string.Format("{0:N}", (mainresulset.FirstOrDefault()?.OnAccount));
                     mntlyageingUnAdjusted.Text = string.Format("{0:N}", (mainresulset.FirstOrDefault()?.UnAdjusted));
@@ -72,8 +72,8 @@ namespace ralveTro.Views
                     conn.CreateTable<SlabAgeingTable>();
 
                     // Fetch Records
-                    resulteset = conn.Table<SlabAgeingTable>().ToList();
-                    slab.ItemsSource = resulteset;
+                    slabresultset = conn.Table<SlabAgeingTable>().ToList();
+                    slab.ItemsSource = slabresultset;
                     slabageingTBalance.Text = totalbalance.ToString();
                     slabageingOnAccount.Text = string.Format("{0:N}", (mainresulset.FirstOrDefault()?.OnAccount));
                     slabageingUnAdjusted.Text = string.Format("{0:N}", (mainresulset.FirstOrDefault()?.UnAdjusted));
@@ -83,8 +83,8 @@ namespace ralveTro.Views
                     conn.CreateTable<MonthlyCollectionAgeingTable>();
 
                     // Fetch Records
-                    resulteset3 = conn.Table<MonthlyCollectionAgeingTable>().ToList();
-                    collection.ItemsSource = resulteset3;
+                    collectionresultset = conn.Table<MonthlyCollectionAgeingTable>().ToList();
+                    collection.ItemsSource = collectionresultset;
                     mcollageingTBalance.Text = netbalance.ToString();
 
                     //Table Creation
