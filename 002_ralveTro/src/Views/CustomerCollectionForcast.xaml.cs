@@ -102,15 +102,15 @@ namespace ralveTro.Views
                 Int32 divisionId = GeneralUrls.DivisionValue;
                 String startDate = GeneralUrls.StartDateValue;
                 String endDate = GeneralUrls.EndDateValue;
-                Int32 saleGroupData = GeneralUrls.SalesTypeValue;
+                Int32 salesTypeId = GeneralUrls.SalesTypeValue;
                 Int32 isInterBranch = GeneralUrls.IsInterBranch;
-                var basedonId = (PaymentTerms)basedon.SelectedItem;
+                var selectedBasis = (PaymentTerms)basedon.SelectedItem;
                 UserDialogs.Instance.ShowLoading("Loading Data...");
 
-                var data = await client.GetStringAsync(GeneralUrls.get_collection_forcast_report_url + companyId + "/" + divisionId + "/" + branchId + "/" + salesmanId + "/" + customerId + "/" + warehouseId + "/" + paymentModeId + "/" + startDate + "/" + endDate + "/" + saleGroupData + "/" + isInterBranch + "/" + basedonId.Value + "/" + IsBadCase);
+                var data = await client.GetStringAsync(GeneralUrls.get_collection_forcast_report_url + companyId + "/" + divisionId + "/" + branchId + "/" + salesmanId + "/" + customerId + "/" + warehouseId + "/" + paymentModeId + "/" + startDate + "/" + endDate + "/" + salesTypeId + "/" + isInterBranch + "/" + selectedBasis.Value + "/" + IsBadCase);
                 var root = JsonConvert.DeserializeObject<GetAgeingSummaryResultOutPut>(data).GetAgeingSummaryResult;
-                String Summary = GetDataList.Before(root, "summaryData").Remove(0, 13);
-                String json = Summary.Remove(Summary.Length - 3, 3);
+                String forecast = GetDataList.Before(root, "summaryData").Remove(0, 13);
+                String json = forecast.Remove(forecast.Length - 3, 3);
                 String expected = GetDataList.After(root, "summaryData").Remove(0, 3);
                 String jsonExpected = expected.Remove(expected.Length - 2, 2);
                 DynamicJsonCollection = new List<Dictionary<string, object>>();
@@ -190,8 +190,8 @@ namespace ralveTro.Views
             ObservableCollection<DynamicModel> myData = new ObservableCollection<DynamicModel>();
             foreach (var dict in DynamicJsonCollection)
             {
-                var pvo = new DynamicModel { Values = dict };
-                myData.Add(pvo);
+                var model = new DynamicModel { Values = dict };
+                myData.Add(model);
             }
             return myData;
         }
@@ -201,8 +201,8 @@ namespace ralveTro.Views
             ObservableCollection<DynamicModel> myData = new ObservableCollection<DynamicModel>();
             foreach (var dict in DynamicJsonCollectionExpected)
             {
-                var pvo = new DynamicModel { Values = dict };
-                myData.Add(pvo);
+                var model = new DynamicModel { Values = dict };
+                myData.Add(model);
             }
             return myData;
         }
