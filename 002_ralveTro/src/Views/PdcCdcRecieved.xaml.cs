@@ -131,13 +131,13 @@ namespace ralveTro.Views
             using (SQLiteConnection conn = new SQLite.SQLiteConnection(App.DatabasePath, true))
             {
                 conn.CreateTable<GetChequeReceivedSummary>();
-                var customerList = conn.Table<GetChequeReceivedSummary>().ToList();
+                var chequeList = conn.Table<GetChequeReceivedSummary>().ToList();
 
                 var datase = new List<GetChequeReceivedSummary>();
                 var total = (double)0.0;
-                if (customerList.Count > 0)
+                if (chequeList.Count > 0)
                 {
-                    foreach (var item in customerList)
+                    foreach (var item in chequeList)
                     {
                         datase.Add(new GetChequeReceivedSummary
                         {
