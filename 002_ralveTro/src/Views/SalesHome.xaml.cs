@@ -132,27 +132,27 @@ namespace ralveTro.Views
         public async void GetSalesCarddetails()
         {
             string SalemanId = GeneralUrls.LogSalesManId;
-            int TyrrenhistID = 1;
+            int CompanyTypeId = 1;
             int BranchId = 0;
             int isByComp = 0;
 
             if(Convert.ToInt32(GeneralUrls.LogCType) > 0)
             {
-                TyrrenhistID = Convert.ToInt32(GeneralUrls.LogCType);
+                CompanyTypeId = Convert.ToInt32(GeneralUrls.LogCType);
 
-                if (TyrrenhistID == 1)
+                if (CompanyTypeId == 1)
                 {
                     lblHeader.Text = "Dashboard Based on Trading Company";
                 }
-                else if (TyrrenhistID == 2)
+                else if (CompanyTypeId == 2)
                 {
                     lblHeader.Text = "Dashboard Based on Norsazo Company";
                 }
-                else if (TyrrenhistID == 3)
+                else if (CompanyTypeId == 3)
                 {
                     lblHeader.Text = "Dashboard Based on Tyre Company";
                 }
-                else if (TyrrenhistID == 4)
+                else if (CompanyTypeId == 4)
                 {
                     lblHeader.Text = "Dashboard Based on Transport Company";
                 }
@@ -172,11 +172,11 @@ namespace ralveTro.Views
                 TargetTotal = 0; WTargetTotal = 0; TotalTargetTotal = 0; TotalSalesTotal = 0; WTotalSalesTotal = 0; GTotalSalesTotal = 0;
                     SalesPercentTotal = 0; WSalesPercentTotal = 0; GTotalSalesPercentTotal = 0; ETOTotal = 0;
 
-                string req_url = GeneralUrls.get_bind_sales_card_details_url + SalemanId + "/" + BranchId + "/" + isByComp + "/" + TyrrenhistID + "/" + "0";
-                var values = await client.GetStringAsync(req_url);
+                string req_url = GeneralUrls.get_bind_sales_card_details_url + SalemanId + "/" + BranchId + "/" + isByComp + "/" + CompanyTypeId + "/" + "0";
+                var salesCardJson = await client.GetStringAsync(req_url);
 
-                BindSalesCardDetailsOutPut outputcd = JsonConvert.DeserializeObject<BindSalesCardDetailsOutPut>(values);
-                List<BindSalesCardDetails> TargetDetails = JsonConvert.DeserializeObject<List<BindSalesCardDetails>>(outputcd.BindSalesCardDetailsResult);
+                BindSalesCardDetailsOutPut salesCardOutput = JsonConvert.DeserializeObject<BindSalesCardDetailsOutPut>(salesCardJson);
+                List<BindSalesCardDetails> TargetDetails = JsonConvert.DeserializeObject<List<BindSalesCardDetails>>(salesCardOutput.BindSalesCardDetailsResult);
 
                 ytdPointer.Value = Convert.ToDouble(TargetDetails[0].TotalYTD, CultureInfo.InvariantCulture);
                 ytdHeader.Text = this.ToKMB(Convert.ToDecimal(TargetDetails[0].TotalYTD, CultureInfo.InvariantCulture));
@@ -211,11 +211,11 @@ namespace ralveTro.Views
                 //sales vs target details
 
                 req_url = GeneralUrls.get_sales_target_vs_acheive_url + SalemanId + "/" + BranchId + "/" +
-                    isByComp + "/" + TyrrenhistID + "/" + "0";
-                var values1 = await client.GetStringAsync(req_url);
+                    isByComp + "/" + CompanyTypeId + "/" + "0";
+                var targetVsSalesJson = await client.GetStringAsync(req_url);
 
-                SalesTargetVsAcheivedOutPut output1 = JsonConvert.DeserializeObject<SalesTargetVsAcheivedOutPut>(values1);
-                List<SalesTargetVsAcheived> targetvssales = JsonConvert.DeserializeObject<List<SalesTargetVsAcheived>>(output1.SalesTargetVsAcheivedResult);
+                SalesTargetVsAcheivedOutPut targetVsSalesOutput = JsonConvert.DeserializeObject<SalesTargetVsAcheivedOutPut>(targetVsSalesJson);
+                List<SalesTargetVsAcheived> targetvssales = JsonConvert.DeserializeObject<List<SalesTargetVsAcheived>>(targetVsSalesOutput.SalesTargetVsAcheivedResult);
 
                 var griddata = new List<SalesTargetVsAcheived>();
 
@@ -271,11 +271,11 @@ namespace ralveTro.Views
                     SalesPercentTotal = 0; WSalesPercentTotal = 0; GTotalSalesPercentTotal = 0; ETOTotal = 0;
 
                 req_url = GeneralUrls.get_collection_vs_acheived_url + SalemanId + "/" + BranchId + "/" + isByComp + "/" + 
-                    TyrrenhistID + "/" + "3";
-                var values5 = await client.GetStringAsync(req_url);
+                    CompanyTypeId + "/" + "3";
+                var collectionVsTargetJson = await client.GetStringAsync(req_url);
 
-                BindCollectionVsAcheivedOutPut output5 = JsonConvert.DeserializeObject<BindCollectionVsAcheivedOutPut>(values5);
-                List<BindCollectionVsAcheived> collectionvstarget = JsonConvert.DeserializeObject<List<BindCollectionVsAcheived>>(output5.BindCollectionVsAcheivedResult);
+                BindCollectionVsAcheivedOutPut collectionVsTargetOutput = JsonConvert.DeserializeObject<BindCollectionVsAcheivedOutPut>(collectionVsTargetJson);
+                List<BindCollectionVsAcheived> collectionvstarget = JsonConvert.DeserializeObject<List<BindCollectionVsAcheived>>(collectionVsTargetOutput.BindCollectionVsAcheivedResult);
 
                 var collectiongriddata = new List<BindCollectionVsAcheived>();
 
@@ -313,11 +313,11 @@ namespace ralveTro.Views
                 //Year wise chart
 
                 req_url = GeneralUrls.get_year_wise_chart_url + SalemanId + "/" + BranchId + "/" + isByComp + "/" +
-                    TyrrenhistID + "/" + "0";
-                var values10 = await client.GetStringAsync(req_url);
+                    CompanyTypeId + "/" + "0";
+                var yearChartJson = await client.GetStringAsync(req_url);
 
-                BindMonthlyTotalSalesDetailsOutPut output10 = JsonConvert.DeserializeObject<BindMonthlyTotalSalesDetailsOutPut>(values10);
-                List<BindMonthlyTotalSalesDetails> yearchart = JsonConvert.DeserializeObject<List<BindMonthlyTotalSalesDetails>>(output10.BindMonthlyTotalSalesDetailsResult);
+                BindMonthlyTotalSalesDetailsOutPut yearChartOutput = JsonConvert.DeserializeObject<BindMonthlyTotalSalesDetailsOutPut>(yearChartJson);
+                List<BindMonthlyTotalSalesDetails> yearchart = JsonConvert.DeserializeObject<List<BindMonthlyTotalSalesDetails>>(yearChartOutput.BindMonthlyTotalSalesDetailsResult);
 
                 yearChart.ItemsSource = yearchart;
                 sfYearChart.Title.Text = "Total Sales of " + collectiongriddata[0].Salesman + " for the Year of " + yearchart[0].YearValue;
