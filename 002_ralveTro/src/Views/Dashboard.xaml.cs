@@ -119,7 +119,7 @@ namespace ralveTro.Views
 
                 StackLayout stkLoc = (StackLayout)grd.Children[0];
 
-                Label lblName = (Label)stkLoc.Children[0];
+                Label lblId = (Label)stkLoc.Children[0];
                 Label lblCustomerId = (Label)stkLoc.Children[2];
 
                 List<SalesVisitHeaderData> checkOpenSessions;
@@ -133,10 +133,10 @@ namespace ralveTro.Views
                 }
                     if (checkOpenSessions.Count > 0)
                     {
-                        if (checkOpenSessions[0].Id == Convert.ToInt32(lblName.Text))
+                        if (checkOpenSessions[0].Id == Convert.ToInt32(lblId.Text))
                         {
                             GeneralUrls.CustomerId = checkOpenSessions[0].CustomerId;
-                            Navigation.PushAsync(new CustomerDetails(Convert.ToInt32(lblName.Text)));
+                            Navigation.PushAsync(new CustomerDetails(Convert.ToInt32(lblId.Text)));
                         }
                         else
                         {
@@ -150,8 +150,8 @@ namespace ralveTro.Views
                         using (SQLiteConnection dbCon = new SQLiteConnection(App.DatabasePath, true))
                         {
                             dbCon.CreateTable<SalesVisitHeaderData>();
-                            var getCustomerType = dbCon.Query<SalesVisitHeaderData>("Select * from SalesVisitHeaderData where CustType=1 and CustomerId=?", lblCustomerId.Text);
-                            if (getCustomerType.Count > 0)
+                            var dailyCustomers = dbCon.Query<SalesVisitHeaderData>("Select * from SalesVisitHeaderData where CustType=1 and CustomerId=?", lblCustomerId.Text);
+                            if (dailyCustomers.Count > 0)
                             {
                                 dbCon.CreateTable<ActivePlanExists>();
                                 List<ActivePlanExists> dbPlanStatus = dbCon.Table<ActivePlanExists>().ToList();
@@ -160,11 +160,11 @@ namespace ralveTro.Views
                                     if (dbPlanStatus[0].IsExists.Equals("true"))
                                     {
                                         dbCon.CreateTable<SalesVisitHeaderData>();
-                                        var result = dbCon.Execute("update SalesVisitHeaderData set SalesPlanId=? where Id=?", dbPlanStatus[0].PlanId, lblName.Text);
+                                        var result = dbCon.Execute("update SalesVisitHeaderData set SalesPlanId=? where Id=?", dbPlanStatus[0].PlanId, lblId.Text);
                                         if (result > 0)
                                         {
                                             GeneralUrls.CustomerId = lblCustomerId.Text;
-                                            Navigation.PushAsync(new CustomerDetails(Convert.ToInt32(lblName.Text)));
+                                            Navigation.PushAsync(new CustomerDetails(Convert.ToInt32(lblId.Text)));
                                         }
                                     }
                                     else
@@ -176,13 +176,13 @@ namespace ralveTro.Views
                                 {
 
                                     GeneralUrls.CustomerId = lblCustomerId.Text;
-                                    Navigation.PushAsync(new CustomerDetails(Convert.ToInt32(lblName.Text)));
+                                    Navigation.PushAsync(new CustomerDetails(Convert.ToInt32(lblId.Text)));
                                 }
                             }
                             else
                             {
                                 GeneralUrls.CustomerId = lblCustomerId.Text;
-                                Navigation.PushAsync(new CustomerDetails(Convert.ToInt32(lblName.Text)));
+                                Navigation.PushAsync(new CustomerDetails(Convert.ToInt32(lblId.Text)));
                             }
                         }
                     }
