@@ -87,11 +87,11 @@ namespace ralveTro.Views
                     try
                     {
                         var content = await client.GetStringAsync(GeneralUrls.create_area_url + "/" + Uri.EscapeDataString(result.Text) + "/" + reg);
-                        var foodItems = JsonConvert.DeserializeObject<CreateAreaOutput>(content);
-                        var nnn = foodItems.CreateAreaResult;
-                        var l = JsonConvert.DeserializeObject<List<CreateArea>>(nnn);
+                        var areaOutput = JsonConvert.DeserializeObject<CreateAreaOutput>(content);
+                        var areas = areaOutput.CreateAreaResult;
+                        var newAreas = JsonConvert.DeserializeObject<List<CreateArea>>(areas);
 
-                        if (l[0].Result.Equals("Success"))
+                        if (newAreas[0].Result.Equals("Success"))
                         {
                             await DisplayAlert("New Area", "Successfully created new area", "Ok");
 
@@ -195,7 +195,7 @@ namespace ralveTro.Views
 
             string name = txtname.Text;
             string contact = contactPerson.Text;
-            string otherEmail = email.Text;
+            string emailAddress = email.Text;
             string phone = mobileNo.Text;
             string tel = telephone.Text;
             string fx = fax.Text;
@@ -221,7 +221,7 @@ namespace ralveTro.Views
                 SalesManId = GeneralUrls.LogSalesManId,
                 CustomerName = name,
                 ContactPerson = contact,
-                Email = otherEmail,
+                Email = emailAddress,
                 MobileNo = phone,
                 TelePhone = tel,
                 Fax = fx,
@@ -236,10 +236,10 @@ namespace ralveTro.Views
             var content = new StringContent(json, Encoding.UTF8, "application/json");
             try
             {
-                var statuscode = await client.PostAsync(GeneralUrls.create_customer_url, content);
-                if (statuscode.IsSuccessStatusCode)
+                var response = await client.PostAsync(GeneralUrls.create_customer_url, content);
+                if (response.IsSuccessStatusCode)
                 {
-                    var cusrecord = JsonConvert.DeserializeObject<CreateCustomerOutput>((await statuscode.Content.ReadAsStringAsync()).ToString());
+                    var cusrecord = JsonConvert.DeserializeObject<CreateCustomerOutput>((await response.Content.ReadAsStringAsync()).ToString());
                     var record = JsonConvert.DeserializeObject<List<CreateArea>>(cusrecord.CreateCustomerResult);
 
                     if (record[0].Result.Equals("Success"))
