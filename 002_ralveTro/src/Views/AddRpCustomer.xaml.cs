@@ -129,7 +129,7 @@ namespace ralveTro.Views
 
         async void BtnAddCustomer_Clicked(object sender, EventArgs e)
         {
-            string vm = "";
+            string weekday2Value = "";
             if (txtcname.Text == null || txtcname.Text.Equals(""))
             {
                 DisplayAlert("Alert", "Please enter customer name", "Ok");
@@ -193,19 +193,19 @@ namespace ralveTro.Views
                 if (plannedTo.SelectedIndex >= 0)
                 {
                     weekday2 = plannedTo.Text.ToString();
-                    vm = plannedTo.SelectedValue.ToString();
+                    weekday2Value = plannedTo.SelectedValue.ToString();
                 }
                 else
                 {
                     weekday2 = "";
-                    vm = "0";
+                    weekday2Value = "0";
                 }
 
-                RpCreateCustomer rpdata = new RpCreateCustomer() { SalesManId = GeneralUrls.LogSalesManId, CustomerName = custName, SAL_Name1YH = salesName1, SAL_Number1YH = salesNumber1, SAL_Email1YH = salesEmail1, SAL_Name2YH = salesName2 == null ? "" : salesName2, SAL_Number2YH = salesNumber2 == null ? "" : salesNumber2, SAL_Email2YH = salesEmail2 == null ? "" : salesEmail2, COL_Name1YH = collectionName1, COL_Number1YH = collectionNumber1, COL_Email1YH = collectionEmail1, COL_Name2YH = collectionName2 == null ? "" : collectionName2, COL_Number2YH = collectionNumber2 == null ? "" : collectionNumber2, COL_Email2YH = collectionEmail2 == null ? "" : collectionEmail2, EmirateID = emirate, AreaID = areavalue, ddlWeekDay = weekday1, ddlWeekDayValue = weekday1Value, ddlWeekDay1 = weekday2, ddlWeekDay1Value = vm, Ctype = GeneralUrls.LogCType };
-                string ckjs = JsonConvert.SerializeObject(rpdata);
+                RpCreateCustomer rpdata = new RpCreateCustomer() { SalesManId = GeneralUrls.LogSalesManId, CustomerName = custName, SAL_Name1YH = salesName1, SAL_Number1YH = salesNumber1, SAL_Email1YH = salesEmail1, SAL_Name2YH = salesName2 == null ? "" : salesName2, SAL_Number2YH = salesNumber2 == null ? "" : salesNumber2, SAL_Email2YH = salesEmail2 == null ? "" : salesEmail2, COL_Name1YH = collectionName1, COL_Number1YH = collectionNumber1, COL_Email1YH = collectionEmail1, COL_Name2YH = collectionName2 == null ? "" : collectionName2, COL_Number2YH = collectionNumber2 == null ? "" : collectionNumber2, COL_Email2YH = collectionEmail2 == null ? "" : collectionEmail2, EmirateID = emirate, AreaID = areavalue, ddlWeekDay = weekday1, ddlWeekDayValue = weekday1Value, ddlWeekDay1 = weekday2, ddlWeekDay1Value = weekday2Value, Ctype = GeneralUrls.LogCType };
+                string json = JsonConvert.SerializeObject(rpdata);
                 try
                 {
-                    HttpResponseMessage response = await client.PostAsync(GeneralUrls.create_rpcustomer_url, new StringContent(ckjs, Encoding.UTF8, "application/json"));
+                    HttpResponseMessage response = await client.PostAsync(GeneralUrls.create_rpcustomer_url, new StringContent(json, Encoding.UTF8, "application/json"));
                     if (response.IsSuccessStatusCode)
                     {
                         string responseData = (await response.Content.ReadAsStringAsync()).ToString();
