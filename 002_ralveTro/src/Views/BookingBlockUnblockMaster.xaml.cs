@@ -213,22 +213,22 @@ namespace ralveTro.Views
                 UserDialogs.Instance.ShowLoading("Saving details...");
 
                 string blId = lblCurBlockId.Text;
-                int curCmpId = companyEntry.SelectedIndex;
-                int curSmanId = salesmanEntry.SelectedIndex;
-                int curStsId = actionEntry.SelectedIndex;
+                int cmpSel = companyEntry.SelectedIndex;
+                int smanSel = salesmanEntry.SelectedIndex;
+                int stsSel = actionEntry.SelectedIndex;
                 string user = GeneralUrls.LogUserId;
                 string rmks = txtRemarks.Text == null ? "" : txtRemarks.Text;
 
-                if (curCmpId >= 0 && curSmanId >= 0 && curStsId >= 0 && rmks != "" && lblCurStatus.Text != "None")
+                if (cmpSel >= 0 && smanSel >= 0 && stsSel >= 0 && rmks != "" && lblCurStatus.Text != "None")
                 {
-                    string cmpId = cmpList[curCmpId].CompanyId;
-                    string smanId = smnList[curSmanId].SalesManId;
-                    string stsId = stsList[curStsId].StatusId;
+                    string cmpId = cmpList[cmpSel].CompanyId;
+                    string smanId = smnList[smanSel].SalesManId;
+                    string stsId = stsList[stsSel].StatusId;
                     SetSalesManStatus setSalesManStatus = new SetSalesManStatus { BlockedId = blId, CompanyId = cmpId, StatusId = stsId, SalesManId = smanId, CreatedBy = user, Remarks = rmks };
-                    string getData = JsonConvert.SerializeObject(setSalesManStatus);
+                    string json = JsonConvert.SerializeObject(setSalesManStatus);
 
 
-                    var response = await client.PostAsync(GeneralUrls.set_salesman_status, new StringContent(getData, Encoding.UTF8, "application/json"));
+                    var response = await client.PostAsync(GeneralUrls.set_salesman_status, new StringContent(json, Encoding.UTF8, "application/json"));
                     if (response.IsSuccessStatusCode)
                     {
                         SetSalesManStatusResponse getResult = JsonConvert.DeserializeObject<SetSalesManStatusResponse>(response.Content.ReadAsStringAsync().Result.ToString());
