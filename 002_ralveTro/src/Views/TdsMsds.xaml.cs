@@ -25,7 +25,7 @@ namespace ralveTro.Views
 		HttpClient client = new HttpClient();
 		bool isDownloading = true;
 		string selectedItem;
-		List<GetTdsMsds> prdtlf = new List<GetTdsMsds>();
+		List<GetTdsMsds> dataSheets = new List<GetTdsMsds>();
 		
 		public TdsMsds ()
 		{
@@ -58,10 +58,10 @@ namespace ralveTro.Views
 				var rootObject = JsonConvert.DeserializeObject<GetTdsMsdsOutput>(dataresult);
 				var result = rootObject.GetTdsMsdsResult;
 
-				prdtlf = JsonConvert.DeserializeObject<List<GetTdsMsds>>(result);
+				dataSheets = JsonConvert.DeserializeObject<List<GetTdsMsds>>(result);
 
-				itemListView.ItemsSource = prdtlf;
-				autoComplete.DataSource = prdtlf;
+				itemListView.ItemsSource = dataSheets;
+				autoComplete.DataSource = dataSheets;
 
 				UserDialogs.Instance.HideLoading();
 			}
@@ -155,7 +155,7 @@ namespace ralveTro.Views
 				int index = autoComplete.SelectedIndex;
 				if (index >= 0)
 				{
-					var model = prdtlf[index];
+					var model = dataSheets[index];
 
 					var myList = new ObservableCollection<GetTdsMsds>();
 					myList.Add(new GetTdsMsds()
@@ -172,7 +172,7 @@ namespace ralveTro.Views
 				}
 				else
 				{
-					itemListView.ItemsSource = prdtlf;
+					itemListView.ItemsSource = dataSheets;
 				}
 			}
 			catch (Exception) { }
@@ -201,13 +201,13 @@ namespace ralveTro.Views
 			DownloadFile(url);
 		}
 
-		public async void DownloadFile(string FileName)
+		public async void DownloadFile(string fileUrl)
 		{
 			try
 			{
-				if (await IsValidUrl(FileName))
+				if (await IsValidUrl(fileUrl))
 				{
-					Device.OpenUri(new Uri(FileName));
+					Device.OpenUri(new Uri(fileUrl));
 				}
 				else
 				{
